@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Behaviour with no members.
+/// </summary>
+public class AddRandomPrefabChildren : MonoBehaviour
+{
+
+}

@@ -1,0 +1,18 @@
+using UnityEditor;
+using UnityEngine;
+using UnityEngine.Rendering;
+using UnityEditor.SceneManagement;
+using UnityEngine.SceneManagement;
+
+
+namespace AmplifyImpostors
+{
+	/// <summary>
+	/// Automatic is 0 and the default.
+	/// </summary>
+	public enum CutMode
+	{
+		Automatic,
+		Manual
+	}
+}

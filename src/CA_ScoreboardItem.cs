@@ -1,0 +1,12 @@
+using UnityEngine;
+
+
+[System.Serializable]
+public class CA_ScoreboardItem
+{
+    /// <summary>
+    /// Only a label for the inspector.
+    /// </summary>
+    public string debugName;
+
+}

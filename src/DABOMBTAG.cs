@@ -1,0 +1,9 @@
+/*
+ * Empty marker component; its presence on an object is its only data.
+ */
+using UnityEngine;
+
+public class DABOMBTAG : MonoBehaviour
+{
+    
+}

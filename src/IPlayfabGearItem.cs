@@ -1,0 +1,7 @@
+/// <summary>
+/// Gear that can report its PlayFab item id.
+/// </summary>
+public interface IPlayfabGearItem
+{
+    string GetItemID();
+}

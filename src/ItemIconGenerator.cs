@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class ItemIconGenerator : MonoBehaviour
+{
+    /// <summary>
+    /// Square or Full framing choice for item icons.
+    /// </summary>
+    public enum ItemGenerationAspect
+    {
+        Square,
+        Full
+    }
+
+    
+}

@@ -1,0 +1,63 @@
+/*
+ * Sends a player report to the reportPlayer cloud script through PlayFabManager. The call passes
+ * the reported and reporting player IDs, the match ID, the incident type name and a comment. A
+ * function result that parses to 200 counts as success. Any other result resubmits with the
+ * iteration raised by one, so after six unsuccessful attempts OnComplete receives false.
+ */
+using System;
+using KudosEndpoints;
+using PlayFab;
+using PlayFab.ClientModels;
+using UnityEngine;
+using UnityEngine.Networking;
+
+public static class KudosAPIManager
+{
+    #region Report Player
+
+    public static void SubmitReportCloudScript(string playerID, string localPlayerID, string matchID, IncidentType type, string comment, System.Action<bool> OnComplete = null, int iteration = 0)
+    {
+        // Iterations 0 through 5 are the six real attempts; the call made with iteration 6 stops
+        // here.
+        if (iteration > 5)
+        {
+            OnComplete?.Invoke(false);
+            return;
+        }
+
+        PlayFabManager.RunCloudScript("reportPlayer", new { playerID = playerID, userID = localPlayerID, matchID = matchID, type = type.ToString(), comment = comment },
+        (result) =>
+        {
+            foreach (var l in result.Logs)
+            {
+                if (l != null)
+                    Debug.Log(l.Message);
+            }
+
+            if (result.Error != null)
+            {
+                Debug.Log(result.Error.Error + " : " + result.Error.StackTrace);
+            }
+
+            // int.Parse throws unless the function result's text is an integer.
+            if (int.Parse(result.FunctionResult.ToString()) == 200)
+            {
+                Debug.Log("Report Success");
+                OnComplete?.Invoke(true);
+                return;
+            }
+
+            SubmitReportCloudScript(playerID, localPlayerID, matchID, type, comment, OnComplete, iteration + 1);
+
+        },
+        (error) =>
+        {
+            // A request-level error is only logged: there is no retry and OnComplete is not
+            // invoked.
+            Debug.Log(error.ErrorMessage);
+            return;
+        }
+        );
+    }
+    #endregion
+}

@@ -1,0 +1,52 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Landfall.TABG.UI.MainMenu
+{
+    /// <summary>
+    /// Voice-pack reward tile; selecting it plays a preview.
+    /// </summary>
+    public class BattlePassVoicePackUI : BattlePassItemUI
+    {
+        public Image iconImage;
+
+        private CatchPhraseVoice voice;
+
+        public override void Setup(Battlepass.Item item, int lvl, int clothingIndex, bool free, bool hasReached)
+        {
+            Setup(item, free, hasReached, lvl);
+
+            this.item = item;
+
+            level = lvl;
+
+            Sprite icon = item.voice.Icon;
+            iconImage.sprite = icon;
+
+            voice = item.voice;
+        }
+
+        public override void Select()
+        {
+            base.Select();
+
+            BattlepassUI.PreviewVoice(voice);
+        }
+
+        public override void Deselect()
+        {
+            base.Deselect();
+
+            BattlepassUI.StopPreviewingVoice();
+        }
+
+        /// <summary>
+        /// Stops the preview if the tile is destroyed while still selected, for example on a page
+        /// change.
+        /// </summary>
+        public void OnDestroy()
+        {
+            BattlepassUI.StopPreviewingVoice();
+        }
+    }
+}

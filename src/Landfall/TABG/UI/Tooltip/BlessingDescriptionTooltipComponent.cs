@@ -1,0 +1,47 @@
+using UnityEngine;
+using TMPro;
+
+namespace Landfall.TABG.UI.Tooltip
+{
+    /// <summary>
+    /// Appends one coloured line per blessing stat. Lines are added to the existing text, so the
+    /// field must start empty.
+    /// </summary>
+    public class BlessingDescriptionTooltipComponent : TooltipComponent
+    {
+        public Color positiveColor;
+        public Color negativeColor;
+
+        public override void Setup(Slot slot)
+        {
+            TextMeshProUGUI tmpText = GetComponent<TextMeshProUGUI>();
+
+            BlessingPickup blessing = slot.GetItemInSlot().GetComponent<BlessingPickup>();
+            if (blessing)
+            {
+                CurseStatDescription[] statDescriptions = blessing.currentBlessing.statDescriptions;
+                for (int i = 0; i < statDescriptions.Length; i++)
+                {
+                    if (i > 0)
+                    {
+                        tmpText.text += System.Environment.NewLine;
+                    }
+                    // The colour tag is opened but never closed, so each later tag overrides the
+                    // previous one.
+                    tmpText.text += "<color=#" + ColorUtility.ToHtmlStringRGB(statDescriptions[i].isPositive ? positiveColor : negativeColor) + ">";
+
+                    if (!string.IsNullOrEmpty(statDescriptions[i].specificText))
+                    {
+                        tmpText.text += statDescriptions[i].specificText;
+                    }
+                    else
+                    {
+                        // Without specific text the line shows the amount, a gap, then the value
+                        // in white.
+                        tmpText.text += statDescriptions[i].amount + "    <color=white>" + statDescriptions[i].value;
+                    }
+                }
+            }
+        }
+    }
+}

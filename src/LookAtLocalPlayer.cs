@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// Note the flag reads inverted: true aims at the torso, false at the player camera.
+/// </summary>
+public class LookAtLocalPlayer : MonoBehaviour
+{
+	private void Update()
+	{
+		if (Player.localPlayer)
+		{
+			if (this.lookAtCamera)
+			{
+				base.transform.LookAt(Player.localPlayer.Torso.transform.position);
+				return;
+			}
+			base.transform.LookAt(Player.localPlayer.m_playerCamera.transform.position);
+		}
+	}
+
+	public bool lookAtCamera;
+}

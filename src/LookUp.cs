@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class LookUp : MonoBehaviour
+{
+	private void Start()
+	{
+		// Rotates about the axis between local up and world up by the angle between them, so local
+		// up ends on world up.
+		base.transform.Rotate(Vector3.Cross(base.transform.up, Vector3.up) * Vector3.Angle(base.transform.up, Vector3.up), Space.World);
+	}
+
+	private void Update()
+	{
+		base.transform.Rotate(Vector3.Cross(base.transform.up, Vector3.up) * Vector3.Angle(base.transform.up, Vector3.up), Space.World);
+	}
+}

@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Runs ManagedUpdate on every registered object once per frame.
+/// </summary>
+public class ManagedUpdateHandler : MonoBehaviour
+{
+    private List<ManagedUpdateObject> m_updateObjects = new List<ManagedUpdateObject>();
+
+    private static ManagedUpdateHandler m_instance;
+    public static ManagedUpdateHandler Instance
+    {
+        get { return m_instance; }
+    }
+
+    void Start()
+    {
+        // The instance is set in Start, so registrants need this object's Start to have run first.
+        m_instance = this;
+    }
+
+    void OnDestroy()
+    {
+        if (m_instance == this)
+        {
+            m_instance = null;
+        }
+    }
+
+    void Update()
+    {
+        // Objects run in registration order; registering the same object twice makes it run twice.
+        for (int i = 0; i < m_updateObjects.Count; i++)
+        {
+            m_updateObjects[i].ManagedUpdate();
+        }
+    }
+
+    public void Add(ManagedUpdateObject obj)
+    {
+        m_updateObjects.Add(obj);
+    }
+
+    public void Remove(ManagedUpdateObject obj)
+    {
+        m_updateObjects.Remove(obj);
+    }
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// Menu clock that skips long frames and adds at most 0.03 s per frame.
+/// </summary>
+public class MenuClock : MonoBehaviour
+{
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+		if (Time.unscaledDeltaTime > 0.2f)
+		{
+			return;
+		}
+		MenuClock.CurrentTime += Mathf.Clamp(Time.unscaledDeltaTime, 0f, 0.03f);
+	}
+
+	public static float CurrentTime;
+}

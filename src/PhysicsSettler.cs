@@ -1,0 +1,8 @@
+/*
+ * Declares an empty component with no fields or behavior.
+ */
+using UnityEngine;
+
+public class PhysicsSettler : MonoBehaviour
+{
+}

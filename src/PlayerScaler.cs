@@ -1,0 +1,13 @@
+using Landfall.Network;
+using UnityEngine;
+
+public class PlayerScaler : MonoBehaviour
+{
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+	}
+}

@@ -1,0 +1,10 @@
+/*
+ * Exposes one Inspector-assigned GameObject reference for other scripts to read.
+ */
+using UnityEngine;
+
+public class PublicGameObject : MonoBehaviour {
+
+	public GameObject publicGameObject;
+
+}

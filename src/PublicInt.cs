@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PublicInt : MonoBehaviour
+{
+	public int publicInt;
+}

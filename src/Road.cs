@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Road : MonoBehaviour
+{
+	public GameObject firstPoint;
+
+	public GameObject lastPoint;
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class SetRandomRotation : MonoBehaviour
+{
+	public Vector3 min;
+	public Vector3 max;
+	// Start is called before the first frame update
+	void Start()
+    {
+        // Each axis is drawn on its own between min and max, and the result is applied in local
+        // space.
+        transform.localEulerAngles = new Vector3(Random.Range(min.x, max.x), Random.Range(min.y, max.y), Random.Range(min.z, max.z));
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Behaviour with no members.
+/// </summary>
+public class ZorroStreaming : MonoBehaviour
+{
+}
