@@ -1,0 +1,254 @@
+/*
+ * The start: does the engine's part of starting the game. It holds the table of scenes that the
+ * game loads, each as the list of root classes that the scene carries, loads scene 0 and runs the
+ * frame loop while typed commands on standard input stand in for the player:
+ *   key <KeyCode> down|up, mouse <x> <y>, button <0|1|2> down|up, click <object name>,
+ *   wait <frames>, quit
+ * The loop ends on Application.Quit, on `quit` or at the end of the input. No scene files exist:
+ * each unassigned serialized reference of an engine-object type on a scene's objects gets a blank
+ * placeholder, as missing art does.
+ */
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+
+public static class Program
+{
+    private const int PlaceholderDepth = 3;
+
+    /// <summary>The scenes in build order: a name and the root classes that the scene carries.</summary>
+    public static readonly List<KeyValuePair<string, Type[]>> Scenes = new List<KeyValuePair<string, Type[]>>
+    {
+        new KeyValuePair<string, Type[]>("MainMenu", new Type[]
+        {
+            typeof(ManagedUpdateHandler),
+            typeof(ManagedFixedUpdateHandler),
+        }),
+        new KeyValuePair<string, Type[]>("BattleRoyale", new Type[]
+        {
+            typeof(ManagedUpdateHandler),
+            typeof(ManagedFixedUpdateHandler),
+        }),
+        new KeyValuePair<string, Type[]>("DevTest", new Type[0]),
+        new KeyValuePair<string, Type[]>("TABG_CS", new Type[0]),
+        new KeyValuePair<string, Type[]>("Deception_Network", new Type[0]),
+    };
+
+    public static int Main(string[] args)
+    {
+        Start();
+        Run(Console.In);
+        return 0;
+    }
+
+    /// <summary>Sets up the scene table and loads scene 0, as the engine does when the game starts.</summary>
+    public static void Start()
+    {
+        SceneManager.SetBuildScenes(Scenes.Select(s => s.Key), BuildScene);
+        SceneManager.LoadNow(0, LoadSceneMode.Single);
+    }
+
+    /// <summary>Runs the commands until Application.Quit, `quit` or the end of the input, then quits as the engine does.</summary>
+    public static void Run(TextReader input)
+    {
+        string line;
+        while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
+        {
+            Execute(line.Trim());
+        }
+        Engine.Shutdown();
+    }
+
+    public static void Execute(string command)
+    {
+        string[] parts = command.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0 || parts[0].StartsWith("#"))
+        {
+            return;
+        }
+        string argument = parts.Length > 1 ? parts[1].Trim() : "";
+        string[] words = argument.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        switch (parts[0])
+        {
+            case "key":
+                Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), words[0], true), words[1] == "down");
+                break;
+            case "button":
+                Input.SetKey(KeyCode.Mouse0 + int.Parse(words[0]), words[1] == "down");
+                break;
+            case "mouse":
+                Input.SetMousePosition(new Vector2(float.Parse(words[0]), float.Parse(words[1])));
+                break;
+            case "click":
+                Click(argument);
+                break;
+            case "wait":
+                Engine.RunFrames(int.Parse(argument));
+                break;
+            case "quit":
+                Application.Quit();
+                break;
+            default:
+                Console.Error.WriteLine("Unknown command: " + command);
+                break;
+        }
+    }
+
+    /// <summary>Delivers a click to the active object of that name: its pointer handlers run, as the event system runs them.</summary>
+    public static void Click(string objectName)
+    {
+        GameObject target = UnityEngine.Object.FindObjectsOfType<GameObject>().FirstOrDefault(g => g.name == objectName);
+        if (target == null)
+        {
+            Console.Error.WriteLine("No active object named " + objectName);
+            return;
+        }
+        PointerEventData data = new PointerEventData(EventSystem.current)
+        {
+            button = PointerEventData.InputButton.Left,
+            position = Input.mousePosition
+        };
+        ExecuteEvents.Execute(target, data, ExecuteEvents.pointerEnterHandler);
+        ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
+        ExecuteEvents.Execute(target, data, ExecuteEvents.pointerUpHandler);
+        ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
+    }
+
+    private static void BuildScene(int index)
+    {
+        foreach (Type rootClass in Scenes[index].Value)
+        {
+            GameObject root = new GameObject(rootClass.Name);
+            Component component = root.AddComponent(rootClass);
+            FillSerializedFields(component, root.transform, PlaceholderDepth);
+        }
+    }
+
+    /// <summary>Gives the object's serialized fields what loading a scene gives them: blank placeholders for unassigned engine objects, empty lists, new serializable objects.</summary>
+    private static void FillSerializedFields(object target, Transform root, int depth)
+    {
+        foreach (FieldInfo field in Serialization.SerializedFields(target.GetType()))
+        {
+            if (field.DeclaringType.Assembly != typeof(Program).Assembly)
+            {
+                continue;
+            }
+            object value = field.GetValue(target);
+            Type type = field.FieldType;
+            if (typeof(UnityEngine.Object).IsAssignableFrom(type))
+            {
+                if ((UnityEngine.Object)value == null && depth > 0)
+                {
+                    field.SetValue(target, Placeholder(type, field.Name, root, depth - 1));
+                }
+            }
+            else if (value == null && type == typeof(string))
+            {
+                field.SetValue(target, "");
+            }
+            else if (value == null && type.IsArray)
+            {
+                field.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
+            }
+            else if (value == null && typeof(IList).IsAssignableFrom(type))
+            {
+                field.SetValue(target, Activator.CreateInstance(type));
+            }
+            else if (!type.IsValueType && !typeof(IList).IsAssignableFrom(type) && type != typeof(string) && depth > 0)
+            {
+                if (value == null)
+                {
+                    value = Serialization.NewInstance(type);
+                    field.SetValue(target, value);
+                }
+                FillSerializedFields(value, root, depth - 1);
+            }
+        }
+    }
+
+    private static UnityEngine.Object Placeholder(Type type, string fieldName, Transform root, int depth)
+    {
+        if (type == typeof(GameObject))
+        {
+            return Child(fieldName, root);
+        }
+        if (typeof(Component).IsAssignableFrom(type))
+        {
+            if (type.IsAbstract)
+            {
+                return null;
+            }
+            GameObject child = Child(fieldName, root);
+            Component component = child.AddComponent(type);
+            if (component != null)
+            {
+                FillSerializedFields(component, child.transform, depth);
+            }
+            return component;
+        }
+        if (type.IsAbstract || type == typeof(UnityEngine.Object))
+        {
+            return null;
+        }
+        if (typeof(ScriptableObject).IsAssignableFrom(type))
+        {
+            ScriptableObject asset = ScriptableObject.CreateInstance(type);
+            asset.name = fieldName;
+            FillSerializedFields(asset, root, depth);
+            return asset;
+        }
+        UnityEngine.Object blank = BlankAsset(type);
+        if (blank != null)
+        {
+            blank.name = fieldName;
+        }
+        return blank;
+    }
+
+    private static GameObject Child(string name, Transform parent)
+    {
+        GameObject child = new GameObject(name);
+        child.transform.SetParent(parent, false);
+        return child;
+    }
+
+    /// <summary>A blank asset of the type, made with its simplest constructor.</summary>
+    private static UnityEngine.Object BlankAsset(Type type)
+    {
+        if (type == typeof(Sprite))
+        {
+            return Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
+        }
+        ConstructorInfo constructor = type.GetConstructors().OrderBy(c => c.GetParameters().Length).FirstOrDefault();
+        if (constructor == null)
+        {
+            return null;
+        }
+        object[] arguments = constructor.GetParameters().Select(p => BlankArgument(p.ParameterType)).ToArray();
+        return (UnityEngine.Object)constructor.Invoke(arguments);
+    }
+
+    private static object BlankArgument(Type type)
+    {
+        if (type == typeof(int))
+        {
+            return 1;
+        }
+        if (type == typeof(string))
+        {
+            return "";
+        }
+        if (typeof(UnityEngine.Object).IsAssignableFrom(type))
+        {
+            return type.IsAbstract ? null : BlankAsset(type);
+        }
+        return type.IsValueType ? Activator.CreateInstance(type) : null;
+    }
+}

@@ -1,0 +1,345 @@
+// Stand-in for the Unity engine (UnityEngine): the physics step that the frame loop runs after
+// FixedUpdate. It integrates every awake Rigidbody (forces, gravity, drag, constraints; no contact
+// solving), then finds the collider pairs that overlap and sends the trigger and collision messages
+// (Enter when a pair starts overlapping, Stay while it does, Exit when it stops or a side is gone) to
+// the scripts on both objects and on their rigidbodies' objects.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.StandIn
+{
+    internal static class PhysicsWorld
+    {
+        internal static readonly Vector3 Gravity = new Vector3(0f, -9.81f, 0f);
+
+        private sealed class Contact
+        {
+            public Collider First;
+            public Collider Second;
+            public bool IsTrigger;
+        }
+
+        private struct LiveCollider
+        {
+            public Collider Collider;
+            public ColliderShape Shape;
+            public Bounds Bounds;
+            public Rigidbody Body;
+        }
+
+        private static readonly List<Collider> s_colliders = new List<Collider>();
+        private static readonly List<Rigidbody> s_bodies = new List<Rigidbody>();
+        private static Dictionary<(int, int), Contact> s_contacts = new Dictionary<(int, int), Contact>();
+
+        internal static void Register(Collider collider)
+        {
+            if (!s_colliders.Any(c => ReferenceEquals(c, collider)))
+            {
+                s_colliders.Add(collider);
+            }
+        }
+
+        internal static void Unregister(Collider collider)
+        {
+            s_colliders.RemoveAll(c => ReferenceEquals(c, collider));
+        }
+
+        internal static void Register(Rigidbody body)
+        {
+            if (!s_bodies.Any(b => ReferenceEquals(b, body)))
+            {
+                s_bodies.Add(body);
+            }
+        }
+
+        internal static void Unregister(Rigidbody body)
+        {
+            s_bodies.RemoveAll(b => ReferenceEquals(b, body));
+        }
+
+        /// <summary>The colliders that have woken, in the order they woke (callers filter by IsLive).</summary>
+        internal static IReadOnlyList<Collider> Colliders()
+        {
+            return s_colliders;
+        }
+
+        internal static void Step(float deltaTime)
+        {
+            Integrate(deltaTime);
+            UpdateContacts();
+        }
+
+        private static int Depth(Transform transform)
+        {
+            int depth = 0;
+            for (Transform t = transform.m_parent; t != null; t = t.m_parent)
+            {
+                depth++;
+            }
+            return depth;
+        }
+
+        // Every body's new world pose is found from its pose before the step, then written parents
+        // first, so that a body moved by the physics does not carry a child body along with it.
+        private static void Integrate(float deltaTime)
+        {
+            List<Rigidbody> bodies = s_bodies.Where(b => b.IsLive).OrderBy(b => Depth(b.transform)).ToList();
+            Vector3[] positions = new Vector3[bodies.Count];
+            Quaternion[] rotations = new Quaternion[bodies.Count];
+            bool[] moved = new bool[bodies.Count];
+            for (int i = 0; i < bodies.Count; i++)
+            {
+                Rigidbody body = bodies[i];
+                positions[i] = body.transform.position;
+                rotations[i] = body.transform.rotation;
+            }
+            for (int i = 0; i < bodies.Count; i++)
+            {
+                Rigidbody body = bodies[i];
+                if (!body.isKinematic)
+                {
+                    Advance(body, deltaTime, ref positions[i], ref rotations[i]);
+                    moved[i] = true;
+                }
+                if (body.m_hasTargetPosition)
+                {
+                    positions[i] = body.m_targetPosition;
+                    moved[i] = true;
+                }
+                body.ClearForces();
+                body.m_hasTargetPosition = false;
+            }
+            for (int i = 0; i < bodies.Count; i++)
+            {
+                if (moved[i] && bodies[i].IsLive)
+                {
+                    bodies[i].transform.SetPositionAndRotation(positions[i], rotations[i]);
+                }
+            }
+        }
+
+        private static void Advance(Rigidbody body, float deltaTime, ref Vector3 position, ref Quaternion rotation)
+        {
+            float mass = body.mass;
+            Vector3 velocity = body.velocity + (body.m_force / mass + body.m_acceleration) * deltaTime + body.m_impulse / mass + body.m_velocityChange;
+            if (body.useGravity)
+            {
+                velocity += Gravity * deltaTime;
+            }
+            velocity *= Mathf.Clamp01(1f - body.drag * deltaTime);
+            float inertia = body.Inertia;
+            Vector3 angularVelocity = body.angularVelocity + (body.m_torque / inertia + body.m_angularAcceleration) * deltaTime
+                + body.m_angularImpulse / inertia + body.m_angularVelocityChange;
+            angularVelocity *= Mathf.Clamp01(1f - body.angularDrag * deltaTime);
+            if (angularVelocity.magnitude > Rigidbody.MaxAngularVelocity)
+            {
+                angularVelocity = angularVelocity.normalized * Rigidbody.MaxAngularVelocity;
+            }
+            RigidbodyConstraints constraints = body.constraints;
+            if ((constraints & RigidbodyConstraints.FreezePositionX) != 0)
+            {
+                velocity.x = 0f;
+            }
+            if ((constraints & RigidbodyConstraints.FreezePositionY) != 0)
+            {
+                velocity.y = 0f;
+            }
+            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0)
+            {
+                velocity.z = 0f;
+            }
+            if ((constraints & RigidbodyConstraints.FreezeRotation) != 0)
+            {
+                Vector3 local = Quaternion.Inverse(rotation) * angularVelocity;
+                if ((constraints & RigidbodyConstraints.FreezeRotationX) != 0)
+                {
+                    local.x = 0f;
+                }
+                if ((constraints & RigidbodyConstraints.FreezeRotationY) != 0)
+                {
+                    local.y = 0f;
+                }
+                if ((constraints & RigidbodyConstraints.FreezeRotationZ) != 0)
+                {
+                    local.z = 0f;
+                }
+                angularVelocity = rotation * local;
+            }
+            body.velocity = velocity;
+            body.angularVelocity = angularVelocity;
+            position += velocity * deltaTime;
+            float speed = angularVelocity.magnitude;
+            if (speed > 1e-9f)
+            {
+                rotation = Quaternion.AngleAxis(speed * deltaTime * Mathf.Rad2Deg, angularVelocity / speed) * rotation;
+            }
+        }
+
+        private static (int, int) KeyOf(Collider a, Collider b)
+        {
+            int idA = a.GetInstanceID();
+            int idB = b.GetInstanceID();
+            return idA < idB ? (idA, idB) : (idB, idA);
+        }
+
+        private static void UpdateContacts()
+        {
+            List<LiveCollider> live = new List<LiveCollider>();
+            foreach (Collider collider in s_colliders)
+            {
+                ColliderShape shape;
+                if (collider.IsLive && collider.TryGetWorldShape(out shape))
+                {
+                    Bounds bounds = shape.Bounds;
+                    live.Add(new LiveCollider { Collider = collider, Shape = shape, Bounds = bounds, Body = collider.attachedRigidbody });
+                }
+            }
+            live = live.OrderBy(l => l.Bounds.min.x).ToList();
+
+            Dictionary<(int, int), Contact> current = new Dictionary<(int, int), Contact>();
+            List<KeyValuePair<Contact, string>> messages = new List<KeyValuePair<Contact, string>>();
+            for (int i = 0; i < live.Count; i++)
+            {
+                LiveCollider a = live[i];
+                float reach = a.Bounds.max.x;
+                for (int j = i + 1; j < live.Count && live[j].Bounds.min.x <= reach; j++)
+                {
+                    LiveCollider b = live[j];
+                    bool isTrigger = a.Collider.isTrigger || b.Collider.isTrigger;
+                    if (!Interacts(a.Body, b.Body, isTrigger) || !a.Bounds.Intersects(b.Bounds) || !ColliderShape.Overlaps(a.Shape, b.Shape))
+                    {
+                        continue;
+                    }
+                    (int, int) key = KeyOf(a.Collider, b.Collider);
+                    Contact contact;
+                    string phase = "Stay";
+                    if (!s_contacts.TryGetValue(key, out contact) || contact.IsTrigger != isTrigger)
+                    {
+                        if (contact != null)
+                        {
+                            messages.Add(new KeyValuePair<Contact, string>(contact, "Exit"));
+                        }
+                        contact = new Contact { First = a.Collider, Second = b.Collider, IsTrigger = isTrigger };
+                        phase = "Enter";
+                    }
+                    current[key] = contact;
+                    messages.Add(new KeyValuePair<Contact, string>(contact, phase));
+                }
+            }
+            foreach (KeyValuePair<(int, int), Contact> previous in s_contacts)
+            {
+                if (!current.ContainsKey(previous.Key))
+                {
+                    messages.Add(new KeyValuePair<Contact, string>(previous.Value, "Exit"));
+                }
+            }
+            s_contacts = current;
+
+            foreach (KeyValuePair<Contact, string> message in messages)
+            {
+                Contact contact = message.Key;
+                string name = (contact.IsTrigger ? "OnTrigger" : "OnCollision") + message.Value;
+                bool exit = message.Value == "Exit";
+                Deliver(contact.First, contact.Second, name, contact.IsTrigger, exit);
+                Deliver(contact.Second, contact.First, name, contact.IsTrigger, exit);
+            }
+        }
+
+        // As in the engine: a trigger needs a rigidbody on one side; a collision needs a body that is
+        // not kinematic on one side; colliders of one rigidbody do not touch each other.
+        private static bool Interacts(Rigidbody a, Rigidbody b, bool isTrigger)
+        {
+            if (a == null && b == null)
+            {
+                return false;
+            }
+            if (a != null && ReferenceEquals(a, b))
+            {
+                return false;
+            }
+            if (isTrigger)
+            {
+                return true;
+            }
+            return (a != null && !a.isKinematic) || (b != null && !b.isKinematic);
+        }
+
+        private static void Deliver(Collider self, Collider other, string message, bool isTrigger, bool exit)
+        {
+            if (ReferenceEquals(self.m_gameObject, null))
+            {
+                return;
+            }
+            object argument = isTrigger ? (object)other : MakeCollision(self, other, exit);
+            GameObject colliderObject = self.m_gameObject;
+            Rigidbody body = self.m_destroyed ? null : self.attachedRigidbody;
+            SendToScripts(colliderObject, message, argument);
+            if (body != null && !ReferenceEquals(body.m_gameObject, colliderObject))
+            {
+                SendToScripts(body.m_gameObject, message, argument);
+            }
+        }
+
+        private static void SendToScripts(GameObject target, string message, object argument)
+        {
+            if (target == null || !target.activeInHierarchy)
+            {
+                return;
+            }
+            foreach (Component component in target.m_components.ToList())
+            {
+                if (component is MonoBehaviour && !component.m_destroyed)
+                {
+                    Messages.Send(component, message, argument);
+                }
+            }
+        }
+
+        private static Collision MakeCollision(Collider self, Collider other, bool exit)
+        {
+            Rigidbody selfBody = self.m_destroyed ? null : self.attachedRigidbody;
+            Rigidbody otherBody = other.m_destroyed ? null : other.attachedRigidbody;
+            Collision collision = new Collision();
+            collision.m_Collider = other;
+            collision.m_Rigidbody = otherBody;
+            Vector3 selfVelocity = selfBody != null ? selfBody.velocity : Vector3.zero;
+            Vector3 otherVelocity = otherBody != null ? otherBody.velocity : Vector3.zero;
+            collision.m_RelativeVelocity = otherVelocity - selfVelocity;
+            ColliderShape selfShape;
+            ColliderShape otherShape;
+            if (exit || !self.TryGetWorldShape(out selfShape) || !other.TryGetWorldShape(out otherShape))
+            {
+                return collision;
+            }
+            Vector3 onSelf;
+            Vector3 onOther;
+            ColliderShape.ClosestPoints(selfShape, otherShape, out onSelf, out onOther);
+            Vector3 normal;
+            float depth;
+            ColliderShape.ComputePenetration(selfShape, otherShape, out normal, out depth);
+            if (normal == Vector3.zero)
+            {
+                normal = (onSelf - onOther).sqrMagnitude > 1e-12f ? (onSelf - onOther).normalized : Vector3.up;
+            }
+            Vector3 point = (onSelf - onOther).sqrMagnitude > 1e-12f ? onOther + normal * otherShape.Radius : onOther;
+            ContactPoint contact = new ContactPoint();
+            contact.m_Point = point;
+            contact.m_Normal = normal;
+            collision.m_Contacts = new[] { contact };
+
+            float inverseMass = InverseMass(selfBody) + InverseMass(otherBody);
+            float closing = Vector3.Dot(otherVelocity - selfVelocity, normal);
+            if (inverseMass > 0f && closing > 0f)
+            {
+                collision.m_Impulse = normal * (closing / inverseMass);
+            }
+            return collision;
+        }
+
+        private static float InverseMass(Rigidbody body)
+        {
+            return body == null || body.isKinematic ? 0f : 1f / body.mass;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for the Unity engine (UnityEngine): RectOffset, the padding of a layout group.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public class RectOffset
+    {
+        public int left { get; set; }
+
+        public int right { get; set; }
+
+        public int top { get; set; }
+
+        public int bottom { get; set; }
+    }
+}
