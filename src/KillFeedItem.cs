@@ -2,6 +2,7 @@ using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Random = UnityEngine.Random;
 
 // Token: 0x02000522 RID: 1314
 public class KillFeedItem : MonoBehaviour
