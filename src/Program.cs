@@ -1,12 +1,12 @@
 /*
  * The start: does the engine's part of starting the game. It holds the table of scenes that the
- * game loads, each as the list of root classes that the scene carries, loads scene 0 and runs the
+ * game loads, each as the root objects (their classes) that the scene carries, loads scene 0 and runs the
  * frame loop while typed commands on standard input stand in for the player:
  *   key <KeyCode> down|up, mouse <x> <y>, button <0|1|2> down|up, click <object name>,
  *   wait <frames>, quit
  * The loop ends on Application.Quit, on `quit` or at the end of the input. No scene files exist:
- * each unassigned serialized reference of an engine-object type on a scene's objects gets a blank
- * placeholder, as missing art does.
+ * each unassigned serialized reference of an engine-object type on a scene's objects points at the
+ * scene's root object of that class if there is one, else gets a blank placeholder, as missing art does.
  */
 using System;
 using System.Collections;
@@ -23,23 +23,39 @@ public static class Program
 {
     private const int PlaceholderDepth = 3;
 
-    /// <summary>The scenes in build order: a name and the root classes that the scene carries.</summary>
-    public static readonly List<KeyValuePair<string, Type[]>> Scenes = new List<KeyValuePair<string, Type[]>>
+    private static List<Component> s_sceneRoots;
+
+    /// <summary>The scenes in build order: a name and the root objects that the scene carries, each as its components.</summary>
+    public static readonly List<KeyValuePair<string, Type[][]>> Scenes = new List<KeyValuePair<string, Type[][]>>
     {
-        new KeyValuePair<string, Type[]>("MainMenu", new Type[]
-        {
-            typeof(ManagedUpdateHandler),
-            typeof(ManagedFixedUpdateHandler),
-        }),
-        new KeyValuePair<string, Type[]>("BattleRoyale", new Type[]
-        {
-            typeof(ManagedUpdateHandler),
-            typeof(ManagedFixedUpdateHandler),
-        }),
-        new KeyValuePair<string, Type[]>("DevTest", new Type[0]),
-        new KeyValuePair<string, Type[]>("TABG_CS", new Type[0]),
-        new KeyValuePair<string, Type[]>("Deception_Network", new Type[0]),
+        Scene("MainMenu",
+            new[] { typeof(ManagedUpdateHandler) },
+            new[] { typeof(ManagedFixedUpdateHandler) },
+            new[] { typeof(SteamManager) },
+            new[] { typeof(EventSystem) },
+            new[] { typeof(CursorRefocuser) },
+            new[] { typeof(InterfaceSoundHandler) },
+            new[] { typeof(Sonigon.SonigonFmodBankManager) },
+            new[] { typeof(MenuCamPhysics) },
+            new[] { typeof(MenuClock) },
+            new[] { typeof(MenuPostProcessing) },
+            new[] { typeof(CameraIdleMovement) },
+            new[] { typeof(Landfall.TABG.UI.MainMenu.NotificationPopup), typeof(CanvasGroup) }),
+        Scene("BattleRoyale",
+            new[] { typeof(ManagedUpdateHandler) },
+            new[] { typeof(ManagedFixedUpdateHandler) }),
+        Scene("DevTest"),
+        Scene("TABG_CS"),
+        Scene("Deception_Network"),
+        Scene("Brawl",
+            new[] { typeof(ManagedUpdateHandler) },
+            new[] { typeof(ManagedFixedUpdateHandler) }),
     };
+
+    private static KeyValuePair<string, Type[][]> Scene(string name, params Type[][] roots)
+    {
+        return new KeyValuePair<string, Type[][]>(name, roots);
+    }
 
     public static int Main(string[] args)
     {
@@ -51,6 +67,7 @@ public static class Program
     /// <summary>Sets up the scene table and loads scene 0, as the engine does when the game starts.</summary>
     public static void Start()
     {
+        RegisterResources();
         SceneManager.SetBuildScenes(Scenes.Select(s => s.Key), BuildScene);
         SceneManager.LoadNow(0, LoadSceneMode.Single);
     }
@@ -121,14 +138,41 @@ public static class Program
         ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
     }
 
+    /// <summary>The data assets that the game loads from Resources, in their plainest working form.</summary>
+    private static void RegisterResources()
+    {
+        BrawlSceneDatabase brawlScenes = DataAsset<BrawlSceneDatabase>("BrawlSceneDatabase");
+        brawlScenes.SetScenes(new List<string> { "Brawl" });
+        DataAsset<Landfall.TABG.ClientInformation>("ClientInformation");
+        DataAsset<EquipableDatabase>("EquipableDatabase");
+        DataAsset<FeaturedStoreDatabase>("FeaturedStoreDatabase");
+        DataAsset<CatchPhraseBank>("CatchPhraseBankDatabase");
+        DataAsset<MoneyCoinPackCatalog>("Money Coin Pack Catalog");
+    }
+
+    private static T DataAsset<T>(string path) where T : ScriptableObject
+    {
+        T asset = ScriptableObject.CreateInstance<T>();
+        asset.name = path;
+        FillSerializedFields(asset, null, 0);
+        Resources.Register(path, asset);
+        return asset;
+    }
+
     private static void BuildScene(int index)
     {
-        foreach (Type rootClass in Scenes[index].Value)
+        List<Component> rootComponents = new List<Component>();
+        foreach (Type[] components in Scenes[index].Value)
         {
-            GameObject root = new GameObject(rootClass.Name);
-            Component component = root.AddComponent(rootClass);
-            FillSerializedFields(component, root.transform, PlaceholderDepth);
+            GameObject root = new GameObject(components[0].Name);
+            rootComponents.AddRange(components.Select(type => root.AddComponent(type)));
         }
+        s_sceneRoots = rootComponents;
+        foreach (Component component in rootComponents)
+        {
+            FillSerializedFields(component, component.transform, PlaceholderDepth);
+        }
+        s_sceneRoots = null;
     }
 
     /// <summary>Gives the object's serialized fields what loading a scene gives them: blank placeholders for unassigned engine objects, empty lists, new serializable objects.</summary>
@@ -181,6 +225,11 @@ public static class Program
         }
         if (typeof(Component).IsAssignableFrom(type))
         {
+            Component inScene = s_sceneRoots.FirstOrDefault(type.IsInstanceOfType);
+            if (inScene != null)
+            {
+                return inScene;
+            }
             if (type.IsAbstract)
             {
                 return null;
