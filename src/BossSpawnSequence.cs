@@ -41,9 +41,7 @@ public class BossSpawnSequence : MonoBehaviour
 
     void Spawn() {
         Vector3 spawnPoint = GetSpawnPos();
-        // The held point includes transform.position, but GetSpawnPos compares local offsets, so
-        // holds only line up when this object sits at the origin.
-        StartCoroutine(HoldPoint(spawnPoint));
+        StartCoroutine(HoldPoint(spawnPoint - transform.position));
         Instantiate(objectToSpawn, spawnPoint, Quaternion.identity);
     }
 
@@ -67,8 +65,7 @@ public class BossSpawnSequence : MonoBehaviour
             if (Vector3.Distance(toReturn, occupiedPoints[i]) < occupationDistance) {
                 // Rerolls the whole point on any clash; if every point is blocked this keeps
                 // recursing without end.
-                toReturn = GetSpawnPos();
-                break;
+                return GetSpawnPos();
             }
         }
 

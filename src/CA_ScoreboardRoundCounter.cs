@@ -15,7 +15,7 @@ public class CA_ScoreboardRoundCounter : MonoBehaviour
         // Empty arrays draw all slots unmarked until the first points change.
         Go(new bool[] { }, new bool[] { });
     }
-    public void Go(bool[] redPoints, bool[] bluePoints)
+    public void Go(bool[] bluePoints, bool[] redPoints)
     {
         for (int i = transform.childCount - 1; i >= 0; i--)
         {

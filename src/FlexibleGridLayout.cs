@@ -41,12 +41,13 @@ public class FlexibleGridLayout : LayoutGroup
         cellSize.x = cellWidth;
         cellSize.y = cellHeight;
 
-        // Neither counter is advanced in the loop, so every child is placed at the first cell.
         int columnCounter = 0;
         int rowCounter = 0;
 
         for (int i = 0; i < rectChildren.Count; i++)
         {
+            rowCounter = i / columnCount;
+            columnCounter = i % columnCount;
             RectTransform item = rectChildren[i];
             var xPos = (cellSize.x * columnCounter) + (spacing.x * columnCounter) + padding.left;
             var yPos = (cellSize.y * rowCounter) + (spacing.y * rowCounter) + padding.top;

@@ -43,8 +43,8 @@ public class GM_Timer : MonoBehaviour
 
             // Seconds round up, e.g. 65.3 left shows "01:06"; a leftover below 1 second still
             // shows as 1.
-            int minutes = Mathf.FloorToInt(currentTimer / 60F);
-            int seconds = Mathf.CeilToInt(currentTimer % 60F);
+            int minutes = Mathf.CeilToInt(currentTimer) / 60;
+            int seconds = Mathf.CeilToInt(currentTimer) % 60;
 
             displayTime = "";
 

@@ -59,13 +59,12 @@ public class RemoveAfterSeconds : MonoBehaviour
 			grenadeSounds.GrenadeSFXShrink();
 			shrinkSoundPlayed = true;
 		}
-		// Nothing stops this branch from running again on later frames, so with shrink on, a new
-		// coroutine starts every frame until the object is gone.
 		if (seconds < 0f)
 		{
 			if (shrink)
 			{
 				StartCoroutine(Shrink());
+				enabled = false;
 			}
 			else
 			{

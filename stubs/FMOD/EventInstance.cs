@@ -2,10 +2,11 @@
 // library) into the stand-in's table, so every copy of a handle refers to the same instance.
 // Nothing is heard: start makes the instance PLAYING and stop makes it STOPPED (a fade-out takes no
 // time). With no audio to play out, release ends the instance at once: it reads STOPPED and its
-// handle is no longer valid. Parameters, volume, pitch, timeline position, properties and 3D
-// attributes read back as set (a property not set reads -1, the event's own value; an instance
-// attached to an object reads that object's position). Calls on an invalid handle return
-// ERR_INVALID_HANDLE, and an invalid handle reads STOPPED.
+// handle is no longer valid; a playing instance that is released has played as a one-shot and is
+// recorded in RuntimeManager.PlayedOneShots. Parameters, volume, pitch, timeline position,
+// properties and 3D attributes read back as set (a property not set reads -1, the event's own
+// value; an instance attached to an object reads that object's position). Calls on an invalid
+// handle return ERR_INVALID_HANDLE, and an invalid handle reads STOPPED.
 using FMOD.StandIn;
 using FMODUnity;
 
@@ -54,9 +55,17 @@ namespace FMOD.Studio
 
         public RESULT release()
         {
-            if (State == null)
+            EventState state = State;
+            if (state == null)
             {
                 return RESULT.ERR_INVALID_HANDLE;
+            }
+            if (state.State == PLAYBACK_STATE.PLAYING)
+            {
+                ATTRIBUTES_3D attributes;
+                get3DAttributes(out attributes);
+                VECTOR at = attributes.position;
+                RuntimeManager.PlayedOneShots.Add(new RuntimeManager.OneShot { Path = state.Path, Position = new UnityEngine.Vector3(at.x, at.y, at.z) });
             }
             StudioState.Free(m_handle);
             return RESULT.OK;

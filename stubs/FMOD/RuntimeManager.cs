@@ -3,9 +3,9 @@
 // EventInstance). No banks are read, so every non-empty event path names an event; an empty path
 // is not found, as an unassigned event field is in the library: CreateInstance throws and
 // PlayOneShot logs a warning.
-// Part of the stand-in: PlayedOneShots, the record of every one-shot played (PlayOneShot and
-// PlayOneShotAttached), each with its event path and position, in order, so that a run can see
-// what played. A run may read or clear it.
+// Part of the stand-in: PlayedOneShots, the record of every one-shot played (an instance started
+// and then released, as PlayOneShot and PlayOneShotAttached do), each with its event path and
+// position, in order, so that a run can see what played. A run may read or clear it.
 // PlayOneShot also has the game's two non-stock forms: with volume and pitch, and with volume,
 // pitch and one parameter (a name and a value; an empty name sets none).
 using System;
@@ -66,7 +66,6 @@ namespace FMODUnity
             }
             instance.start();
             instance.release();
-            PlayedOneShots.Add(new OneShot { Path = path, Position = position });
         }
 
         public static void PlayOneShotAttached(string path, GameObject gameObject)
@@ -79,7 +78,6 @@ namespace FMODUnity
             AttachInstanceToGameObject(instance, gameObject.transform);
             instance.start();
             instance.release();
-            PlayedOneShots.Add(new OneShot { Path = path, Position = gameObject.transform.position });
         }
 
         public static void AttachInstanceToGameObject(EventInstance instance, Transform transform)

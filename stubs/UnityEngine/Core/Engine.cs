@@ -307,7 +307,7 @@ namespace UnityEngine.StandIn
 
         internal static void QueueDestroy(Object obj)
         {
-            if (!s_destroyQueue.Contains(obj))
+            if (!s_destroyQueue.Any(o => ReferenceEquals(o, obj)))
             {
                 s_destroyQueue.Add(obj);
             }
@@ -384,10 +384,10 @@ namespace UnityEngine.StandIn
             Transform parent = gameObject.m_transform.m_parent;
             if (parent != null)
             {
-                parent.m_children.Remove(gameObject.m_transform);
+                parent.m_children.RemoveAll(t => ReferenceEquals(t, gameObject.m_transform));
             }
             gameObject.m_destroyed = true;
-            s_gameObjects.Remove(gameObject);
+            s_gameObjects.RemoveAll(g => ReferenceEquals(g, gameObject));
         }
 
         private static void DestroyComponent(Component component)
@@ -402,7 +402,7 @@ namespace UnityEngine.StandIn
                 component.OnEngineDisable();
             }
             ReleaseComponent(component);
-            component.m_gameObject.m_components.Remove(component);
+            component.m_gameObject.m_components.RemoveAll(c => ReferenceEquals(c, component));
         }
 
         private static void ReleaseComponent(Component component)
@@ -417,7 +417,7 @@ namespace UnityEngine.StandIn
             }
             component.m_destroyed = true;
             component.OnEngineDestroy();
-            s_components.Remove(component);
+            s_components.RemoveAll(c => ReferenceEquals(c, component));
             if (component is MonoBehaviour)
             {
                 Coroutines.StopAll((MonoBehaviour)component);
@@ -573,6 +573,7 @@ namespace UnityEngine.StandIn
             s_posted.Clear();
             s_deferDepth = 0;
             Input.ResetState();
+            PlayerPrefs.Unload();
             QuitRequested = false;
         }
     }

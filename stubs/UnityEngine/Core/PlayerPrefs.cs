@@ -84,6 +84,11 @@ namespace UnityEngine
             }
         }
 
+        internal static void Unload()
+        {
+            s_store = null;
+        }
+
         private static void Remove(string key)
         {
             Values.Ints.Remove(key);

@@ -1,0 +1,969 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using FMOD.Studio;
+using Landfall.Network;
+using Landfall.TABG;
+using Landfall.TABG.UI;
+using Landfall.TABG.UI.MainMenu;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>The main menu, its popups and UI pieces, the store and cosmetics lookups, screen effects and the map.</summary>
+public class MenuTests : EngineTest
+{
+    // Main-menu presentation and patch-notes popup (notes-4 job 12, notes-3 job 34).
+
+    [Fact]
+    public void NotificationPopupShowsANewPatchNoteAfterOneSecondAndItsButtonsWork()
+    {
+        PatchNotes note = NewPatchNote(DateTime.UtcNow.AddDays(-1));
+        note.HeaderText = "Season 2";
+        note.Notes = new[] { "New map", "New gun" };
+        note.ReadMoreURL = "https://example.invalid/notes";
+        RegisterClientInformation(note);
+
+        Transform list = new GameObject("List").transform;
+        GameObject template = Add<TextMeshProUGUI>("Note", list).gameObject;
+        template.SetActive(false);
+        GameObject readMore = Add<Button>("ReadMore", list).gameObject;
+        readMore.SetActive(false);
+        Button confirm = Add<Button>("Confirm", list);
+        UpdateNotificationPage page = Make<UpdateNotificationPage>("Page");
+        page.m_HeaderText = Add<TextMeshProUGUI>("Header", page.transform);
+        page.m_UpdateIconImage = Add<Image>("Icon", page.transform);
+        page.m_PatchNotePrefab = template;
+        page.m_ReadMoreButton = readMore;
+        page.m_ConfirmationButton = confirm.transform;
+        readMore.GetComponent<Button>().onClick.AddListener(page.ReadMore);
+        confirm.onClick.AddListener(page.Close);
+
+        GameObject popupObject = new GameObject("Popup");
+        CanvasGroup group = popupObject.AddComponent<CanvasGroup>();
+        group.alpha = 0f;
+        NotificationPopup popup = popupObject.AddComponent<NotificationPopup>();
+        popup.m_UpdateNotifcationPage = page;
+        page.NotificationPopup = popup;
+
+        Frames(45);
+        Assert.Equal("", page.m_HeaderText.text ?? "");
+        Assert.False(group.blocksRaycasts);
+
+        Frames(60);
+        Assert.Equal("Season 2", page.m_HeaderText.text);
+        string[] order = Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).name).ToArray();
+        Assert.Equal(new[] { "Note", "Note(Clone)", "Note(Clone)", "ReadMore", "Confirm" }, order);
+        Assert.Equal("New map", list.GetChild(1).GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal("New gun", list.GetChild(2).GetComponent<TextMeshProUGUI>().text);
+        Assert.True(readMore.activeSelf);
+        Assert.True(group.alpha > 0.9f);
+        Assert.True(group.interactable);
+
+        Program.Click("ReadMore");
+        Assert.Equal("https://example.invalid/notes", Application.OpenedUrl);
+
+        Program.Click("Confirm");
+        Frames(60);
+        Assert.True(group.alpha < 0.1f);
+        Assert.False(group.blocksRaycasts);
+    }
+
+    [Fact]
+    public void ClientInformationGivesARecentPatchNoteOnlyOnceAndNeverAnOldOne()
+    {
+        ClientInformation info = RegisterClientInformation(null);
+        Assert.Null(ClientInformation.Instance.GetNewPatchnote());
+
+        info.m_LatestPatchNotes = NewPatchNote(DateTime.UtcNow.AddDays(-15));
+        Assert.Null(ClientInformation.Instance.GetNewPatchnote());
+
+        PatchNotes recent = NewPatchNote(DateTime.UtcNow.AddDays(-13));
+        info.m_LatestPatchNotes = recent;
+        Assert.Same(recent, ClientInformation.Instance.GetNewPatchnote());
+        Assert.Null(ClientInformation.Instance.GetNewPatchnote());
+
+        PatchNotes next = NewPatchNote(DateTime.UtcNow);
+        info.m_LatestPatchNotes = next;
+        Assert.Same(next, ClientInformation.Instance.GetNewPatchnote());
+    }
+
+    [Fact]
+    public void MessageOfTheDayKeepsTheFirstHandlerAndOutlivesIt()
+    {
+        MessageOfTheDayHandler first = MakeMotdHandler("Motd");
+        Frames(1);
+        first.SetMessageOfTheDay("Double XP weekend");
+        Assert.Equal("Double XP weekend", first.GetComponentInChildren<TextMeshProUGUI>().text);
+
+        MessageOfTheDayHandler second = MakeMotdHandler("Motd2");
+        Frames(1);
+        Assert.True(second == null);
+        Assert.Same(first, MessageOfTheDayHandler.Instance);
+
+        Object.Destroy(first.gameObject);
+        Frames(1);
+        MessageOfTheDayHandler later = MakeMotdHandler("Motd3");
+        Frames(1);
+        Assert.Same(later, MessageOfTheDayHandler.Instance);
+        Assert.Equal("Double XP weekend", later.GetComponentInChildren<TextMeshProUGUI>().text);
+    }
+
+    [Fact]
+    public void MenuCameraSpringsToTheMiddleOfItsTargets()
+    {
+        MenuCamPhysics cam = Make<MenuCamPhysics>("MenuCam");
+        Rigidbody left = Make<Rigidbody>("Left");
+        Rigidbody right = Make<Rigidbody>("Right");
+        left.useGravity = false;
+        right.useGravity = false;
+        left.position = new Vector3(10f, 0f, 0f);
+        right.position = new Vector3(10f, 4f, 10f);
+        cam.targets = new[] { left, right };
+
+        Frames(2500);
+
+        Assert.True(Vector3.Distance(cam.transform.position, new Vector3(10f, 2f, 5f)) < 0.2f, cam.transform.position.ToString());
+    }
+
+    [Fact]
+    public void MenuClockRunsOnUnscaledTimeWhilePaused()
+    {
+        Make<MenuClock>();
+        Frames(1);
+        float start = MenuClock.CurrentTime;
+        Time.timeScale = 0f;
+        try
+        {
+            Frames(10);
+        }
+        finally
+        {
+            Time.timeScale = 1f;
+        }
+
+        Assert.Equal(start + 10 * Time.unscaledDeltaTime, MenuClock.CurrentTime, 4);
+    }
+
+    [Fact]
+    public void TabsShowOnlyTheClickedTabAndFireItsEvent()
+    {
+        TABS tabs = Make<TABS>("Tabs");
+        TabButton[] buttons = new[] { "TabPlay", "TabStore", "TabDrip" }.Select(n => AddTabButton(n, tabs.transform)).ToArray();
+        GameObject[] pages = new[] { "PagePlay", "PageStore", "PageDrip" }.Select(n => new GameObject(n)).ToArray();
+        int storeOpened = 0;
+        tabs.tabObjects = pages;
+        tabs.onTabSelectedEvent = new[] { new UnityEvent(), new UnityEvent() };
+        tabs.onTabSelectedEvent[1].AddListener(() => storeOpened++);
+
+        Frames(1);
+        Assert.Equal(new[] { true, false, false }, pages.Select(p => p.activeSelf));
+
+        Program.Click("TabDrip");
+        Assert.Equal(new[] { false, false, true }, pages.Select(p => p.activeSelf));
+        Program.Click("TabStore");
+        Assert.Equal(new[] { false, true, false }, pages.Select(p => p.activeSelf));
+        Assert.Equal(1, storeOpened);
+
+        ExecuteEvents.Execute(buttons[2].gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerExitHandler);
+        ExecuteEvents.Execute(buttons[0].gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
+        Frames(1);
+        Assert.Equal(new[] { 0.4f, 0.65f, 0f }, buttons.Select(b => b.selectionImage.color.a));
+    }
+
+    [Fact]
+    public void PopulateWithSpritesClonesTheTemplateOncePerSprite()
+    {
+        Transform grid = new GameObject("Grid").transform;
+        grid.localScale = new Vector3(2f, 2f, 2f);
+        GameObject template = new GameObject("Cell");
+        template.transform.SetParent(grid, false);
+        Add<Image>("Img", template.transform);
+        template.SetActive(false);
+        PopulateWithSprites populate = Make<PopulateWithSprites>();
+        populate.targetObj = template;
+        populate.sprites = new[] { NewSprite("a"), NewSprite("b") };
+
+        populate.Spawn();
+
+        Assert.Equal(3, grid.childCount);
+        for (int i = 0; i < 2; i++)
+        {
+            Transform clone = grid.GetChild(i + 1);
+            Assert.True(clone.gameObject.activeSelf);
+            Assert.Equal(Vector3.one, clone.localScale);
+            Assert.Same(populate.sprites[i], clone.Find("Img").GetComponent<Image>().sprite);
+        }
+    }
+
+    // Menu intro, transitions and end-of-match screens (notes-1 job 27).
+
+    [Fact]
+    public void IdleCameraFollowsTheMouseAndSpringsBack()
+    {
+        Transform rig = new GameObject("Rig").transform;
+        CameraIdleMovement cam = Add<CameraIdleMovement>("IdleCam", rig);
+        cam.transform.localPosition = new Vector3(0f, 1f, 0f);
+        Frames(1);
+
+        float mouseY = 0f;
+        for (int i = 0; i < 60; i++)
+        {
+            mouseY += 100f;
+            Program.Execute("mouse 0 " + mouseY.ToString(CultureInfo.InvariantCulture));
+            Frames(1);
+        }
+        Assert.True(cam.transform.localPosition.y > 1.07f, cam.transform.localPosition.ToString());
+
+        Frames(150);
+        Assert.InRange(cam.transform.localPosition.y, 0.99f, 1.06f);
+    }
+
+    [Fact]
+    public void BattleCameraStartsHiddenThenShowsAndMovesToThePodium()
+    {
+        GameObject root = new GameObject("BattleCam");
+        root.SetActive(false);
+        Camera camera = Add<Camera>("Camera", root.transform);
+        BattleCameraTAG battleCam = root.AddComponent<BattleCameraTAG>();
+        Transform podium = new GameObject("Podium").transform;
+        podium.position = new Vector3(5f, 2f, -3f);
+        podium.rotation = Quaternion.Euler(0f, 90f, 0f);
+        SetField(battleCam, "m_PodiumPosition", podium);
+        root.SetActive(true);
+        Assert.False(camera.gameObject.activeSelf);
+
+        battleCam.Init();
+        battleCam.GoToPodium();
+
+        Assert.True(camera.gameObject.activeInHierarchy);
+        Assert.Equal(podium.position, camera.transform.position);
+        Assert.True(Quaternion.Angle(podium.rotation, camera.transform.rotation) < 0.01f);
+    }
+
+    [Fact]
+    public void FlexibleGridSizesCellsFromTheParentRect()
+    {
+        GameObject gridObject = new GameObject("Grid", typeof(RectTransform));
+        ((RectTransform)gridObject.transform).sizeDelta = new Vector2(300f, 300f);
+        FlexibleGridLayout grid = gridObject.AddComponent<FlexibleGridLayout>();
+        grid.columns = 3;
+        grid.spacing = new Vector2(10f, 10f);
+        RectTransform[] cells = Enumerable.Range(0, 5).Select(i => (RectTransform)new GameObject("Cell" + i, typeof(RectTransform)).transform).ToArray();
+        foreach (RectTransform cell in cells)
+        {
+            cell.SetParent(gridObject.transform, false);
+        }
+
+        grid.SetLayoutHorizontal();
+
+        Assert.Equal(100f - 20f / 3f, grid.cellSize.x, 3);
+        Assert.Equal(100f - 20f / 3f, grid.cellSize.y, 3);
+        Assert.All(cells, c => Assert.Equal(grid.cellSize, c.sizeDelta));
+        Assert.Equal(5, cells.Select(c => c.anchoredPosition).Distinct().Count());
+        Assert.Equal(cells[0].anchoredPosition.x, cells[3].anchoredPosition.x);
+    }
+
+    [Fact]
+    public void ColorAndTextChangerAppliesOnlyTheChosenPresetsChanges()
+    {
+        TextMeshProUGUI title = Add<TextMeshProUGUI>("Title", null);
+        TextMeshProUGUI untouched = Add<TextMeshProUGUI>("Untouched", null);
+        title.text = "READY";
+        untouched.text = "keep";
+        Image background = Add<Image>("Background", null);
+        ColorAndTextChanger changer = Make<ColorAndTextChanger>();
+        changer.instances = new[]
+        {
+            new ColorAndTextChangerInstance
+            {
+                texts = new[]
+                {
+                    new TextsToChange { text = title, changeText = true, setTextTo = "NOT READY", changeTextColor = true, textColor = Color.red },
+                    new TextsToChange { text = untouched, setTextTo = "changed", textColor = Color.red },
+                },
+                images = new[] { background },
+                changeImageColor = true,
+                imageColor = Color.green,
+            },
+            new ColorAndTextChangerInstance
+            {
+                texts = new TextsToChange[0],
+                images = new[] { background },
+                imageColor = Color.blue,
+            },
+        };
+
+        changer.ChangeTextAndColor(0);
+        changer.ChangeTextAndColor(1);
+
+        Assert.Equal("NOT READY", title.text);
+        Assert.Equal(Color.red, title.color);
+        Assert.Equal("keep", untouched.text);
+        Assert.NotEqual(Color.red, untouched.color);
+        Assert.Equal(Color.green, background.color);
+    }
+
+    [Fact]
+    public void TextJiggleSkipsTheFirstChangeThenKicksByKindOfChange()
+    {
+        TextMeshProUGUI text = Make<TextMeshProUGUI>("Kills");
+        text.text = "5";
+        ScaleJiggle jiggle = text.gameObject.AddComponent<ScaleJiggle>();
+        text.gameObject.AddComponent<AddScaleJiggleOnTextChange>();
+        Frames(1);
+
+        text.text = "6";
+        Frames(3);
+        Assert.Equal(1f, text.transform.localScale.x);
+
+        text.text = "7";
+        Frames(3);
+        float rise = text.transform.localScale.x - 1f;
+        Frames(200);
+
+        text.text = "2";
+        Frames(3);
+        float fall = text.transform.localScale.x - 1f;
+        Frames(200);
+
+        text.text = "WINNER";
+        Frames(3);
+        float word = text.transform.localScale.x - 1f;
+
+        Assert.True(rise > 0f, "rise " + rise);
+        Assert.Equal(-rise, fall, 4);
+        Assert.True(word > 3f * rise, "word " + word);
+    }
+
+    // Equipables, featured store, coin packs (notes-1 job 19, notes-4 job 6).
+
+    [Fact]
+    public void EquipableDatabaseFindsItemsByIdAndType()
+    {
+        DatabaseEntry parrot = Make<DatabaseEntry>("Parrot");
+        parrot.itemID = "Parrot:Red";
+        MusicKit funk = Make<MusicKit>("Funk");
+        funk.itemID = "Music:Funk";
+        EquipableDatabase database = ScriptableObject.CreateInstance<EquipableDatabase>();
+        database.Parrots = new[] { parrot };
+        database.MusicKits = new DatabaseEntry[] { funk };
+        Resources.Register("EquipableDatabase", database);
+
+        EquipableType type;
+        Assert.Same(funk, EquipableDatabase.GetItem("Music:Funk", out type));
+        Assert.Equal(EquipableType.Music, type);
+        Assert.Same(parrot, EquipableDatabase.GetItem("Parrot:Red", EquipableType.Parrot));
+        Assert.Null(EquipableDatabase.GetItem("Parrot:Red", EquipableType.Music));
+        Assert.Null(EquipableDatabase.GetItemsOfType(EquipableType.KillParticle));
+        Assert.Throws<Exception>(() => EquipableDatabase.GetItem("Parrot:Blue", out type));
+
+        DatabaseEntry blue = Make<DatabaseEntry>("Blue");
+        blue.itemID = "Parrot:Blue";
+        EquipableDatabase.SetItems(EquipableType.Parrot, new[] { blue });
+        Assert.Same(blue, EquipableDatabase.GetItem("Parrot:Blue", out type));
+        Assert.Equal(EquipableType.Parrot, type);
+    }
+
+    [Fact]
+    public void StoreDatabasesAreReadFromTheirResourcesAssets()
+    {
+        FeaturedStoreDatabase featured = ScriptableObject.CreateInstance<FeaturedStoreDatabase>();
+        featured.timedFeatureStoreSets = new[] { new TimedStoreFeatureSetPack { StoreSet = new[] { ScriptableObject.CreateInstance<ItemSet>() }, TimeStampUTC = "2024-01-01" } };
+        Resources.Register("FeaturedStoreDatabase", featured);
+        MoneyCoinPackCatalog catalog = ScriptableObject.CreateInstance<MoneyCoinPackCatalog>();
+        catalog.moneyCoinPacks = new[] { new MoneyCoinPackCatalog.Pack { MoneyCoinAmount = 500, RealMoneyCost = 5, BonusMC = 50 } };
+        Resources.Register("Money Coin Pack Catalog", catalog);
+
+        Assert.Same(featured.timedFeatureStoreSets, FeaturedStoreDatabase.TimedFeaturedSets);
+        Assert.Same(catalog.moneyCoinPacks, MoneyCoinPackCatalog.MoneyCoinPacks);
+    }
+
+    [Fact]
+    public void FeaturedSetVisualPassesPointerEventsOnAndToleratesMissingOnes()
+    {
+        FeaturedSetVisual visual = Make<FeaturedSetVisual>();
+        int entered = 0;
+        visual.OnMouseEnterEvent = new UnityEvent();
+        visual.OnMouseEnterEvent.AddListener(() => entered++);
+
+        visual.OnMouseEnterUI();
+        visual.OnMouseExitUI();
+
+        Assert.Equal(1, entered);
+    }
+
+    [Fact]
+    public void MoneyCoinsIconShowsEitherAnAmountOrASprite()
+    {
+        MoneyCoinsIcon icon = Make<MoneyCoinsIcon>();
+        icon.otherIcon = Add<Image>("Other", icon.transform);
+        icon.MCIcon = Add<Image>("Coin", icon.transform);
+        icon.MCText = Add<TextMeshProUGUI>("Amount", icon.transform);
+
+        icon.Configure(250);
+        Assert.Equal("250 MC", icon.MCText.text);
+        Assert.Equal(new[] { false, true, true }, new Behaviour[] { icon.otherIcon, icon.MCIcon, icon.MCText }.Select(b => b.enabled));
+
+        Sprite parrot = NewSprite("parrot");
+        icon.Configure(parrot);
+        Assert.Same(parrot, icon.otherIcon.sprite);
+        Assert.Equal(new[] { true, false, false }, new Behaviour[] { icon.otherIcon, icon.MCIcon, icon.MCText }.Select(b => b.enabled));
+
+        icon.Configure((Sprite)null);
+        Assert.False(icon.otherIcon.enabled);
+    }
+
+    // Catchphrase voices (notes-1 job 21).
+
+    [Fact]
+    public void CatchphraseStringIsParsedIntoWordsVoiceAndPitch()
+    {
+        CatchPhraseBank.SetCatchphrase("BIG|SHINY|HAT|Voice:Bob|2");
+
+        Assert.Equal(new[] { "BIG", "SHINY", "HAT" }, CatchPhraseBank.currentPhrases);
+        Assert.Equal("Voice:Bob", CatchPhraseBank.currentVoiceID);
+        Assert.Equal(2f, CatchPhraseBank.currentPitch);
+    }
+
+    [Fact]
+    public void CatchphraseBankAndVoicesLookUpWordsAndVoices()
+    {
+        AudioClip hat = new AudioClip { name = "Bob-Noun-Hat" };
+        CatchPhraseVoice bob = NewVoice("Voice:Bob", "Bob", hat);
+        CatchPhraseVoice ryan = NewVoice("Voice:Ryan", "Ryan");
+        CatchPhraseBank bank = RegisterBank(bob, ryan);
+        bank.DefaultFreeVoices = new[] { ryan };
+
+        Assert.Same(bob, bank.GetVoiceFromItemID("Voice:Bob"));
+        Assert.Null(bank.GetVoiceFromItemID("Voice:Nobody"));
+        Assert.Equal(new[] { "Voice:Ryan" }, CatchPhraseBank.GetDefaultFreeVoices());
+        Assert.Same(hat, bob.GetClipFromWord("Hat"));
+        Assert.Same(bank.blank, bob.GetClipFromWord("Shoe"));
+        Assert.Same(bank.blank, bob.GetClipFromWord(""));
+        Assert.Equal("Hat", CatchPhraseVoice.GetWordFromFileName(hat.name));
+        Assert.Null(CatchPhraseVoice.GetWordFromFileName(bank.blank.name));
+        Assert.Equal("HATS", CatchPhraseVoice.Plurulize("Hat"));
+        Assert.Equal("SHOES", CatchPhraseVoice.Plurulize("shoes"));
+    }
+
+    [Fact]
+    public void VoiceDropdownListsTheBanksVoicesInOrder()
+    {
+        RegisterBank(NewVoice("Voice:Bob", "Bob"), NewVoice("Voice:Ryan", "Ryan"));
+        GameObject dropdownObject = new GameObject("VoiceDropdown");
+        TMP_Dropdown dropdown = dropdownObject.AddComponent<TMP_Dropdown>();
+        dropdownObject.AddComponent<CatchphraseVoiceDropdownUISelector>();
+
+        Frames(1);
+
+        Assert.Equal(new[] { "Bob", "Ryan" }, dropdown.options.Select(o => o.text));
+    }
+
+    // Battle-pass pieces (notes-1 job 17).
+
+    [Fact]
+    public void BattlepassLevelCellShowsLevelReachAndProgress()
+    {
+        BattlepassLevelUI cell = Make<BattlepassLevelUI>();
+        cell.unlockedOutline = new GameObject("Outline");
+        cell.m_lvlText = Add<TextMeshProUGUI>("Level", cell.transform);
+        cell.xpBarProgressFilImage = Add<Image>("Fill", cell.transform);
+
+        cell.Init(7, 0.25f, false);
+        Assert.False(cell.unlockedOutline.activeSelf);
+        Assert.Equal("LVL 7", cell.m_lvlText.text);
+        Assert.Equal(0.25f, cell.xpBarProgressFilImage.fillAmount);
+
+        cell.Init(8, 1f, true);
+        Assert.True(cell.unlockedOutline.activeSelf);
+    }
+
+    [Fact]
+    public void MusicPreviewPlaysAtTheListenerAndReleasesWhenHidden()
+    {
+        BattlepassMusicPreview preview = Make<BattlepassMusicPreview>("MusicPreview");
+        preview.gameObject.SetActive(false);
+        preview.listenerTransform = new GameObject("Listener").transform;
+        preview.listenerTransform.position = new Vector3(3f, 4f, 5f);
+        MusicKit kit = Make<MusicKit>("Kit");
+        kit.soundEvent = "event:/Music/Funk";
+
+        preview.Setup(kit);
+        Frames(1);
+
+        EventInstance sound = GetField<EventInstance>(preview, "soundInstance");
+        PLAYBACK_STATE state;
+        sound.getPlaybackState(out state);
+        FMOD.ATTRIBUTES_3D attributes;
+        sound.get3DAttributes(out attributes);
+        Assert.True(preview.gameObject.activeSelf);
+        Assert.Equal(PLAYBACK_STATE.PLAYING, state);
+        Assert.Equal(3f, attributes.position.x);
+        Assert.Equal(5f, attributes.position.z);
+
+        preview.gameObject.SetActive(false);
+        Assert.False(sound.isValid());
+    }
+
+    [Fact]
+    public void VoicePreviewShowsTheVoiceAndPlaysOneOfItsWords()
+    {
+        BattlepassVoicePreview preview = Make<BattlepassVoicePreview>("VoicePreview");
+        preview.gameObject.SetActive(false);
+        preview.icon = Add<Image>("Icon", preview.transform);
+        preview.wordsCount = Add<TextMeshProUGUI>("Words", preview.transform);
+        preview.audioSource = Add<AudioSource>("Audio", preview.transform);
+        AudioClip hat = new AudioClip { name = "Bob-Noun-Hat" };
+        AudioClip big = new AudioClip { name = "Bob-Adjective-Big" };
+        CatchPhraseVoice voice = NewVoice("Voice:Bob", "Bob", hat, big);
+        voice.Icon = NewSprite("bob");
+
+        preview.Setup(voice);
+        preview.PlayRandom();
+
+        Assert.True(preview.gameObject.activeSelf);
+        Assert.Same(voice.Icon, preview.icon.sprite);
+        Assert.Equal("WORDS: 2", preview.wordsCount.text);
+        Assert.Contains(preview.audioSource.clip, new[] { hat, big });
+    }
+
+    [Fact]
+    public void BoughtPopupRunsItsCallbackOnceOnOkAndHides()
+    {
+        BattlepassBoughtPopup popup = Make<BattlepassBoughtPopup>("BoughtPopup");
+        popup.gameObject.SetActive(false);
+        int closed = 0;
+
+        popup.Show(() => closed++);
+        Assert.True(popup.gameObject.activeSelf);
+        popup.Ok();
+        Assert.False(popup.gameObject.activeSelf);
+        Assert.Equal(1, closed);
+
+        popup.Show(null);
+        popup.Ok();
+        Assert.False(popup.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void BattlepassXpLevelsUpOnlyPastEachLevelsCostAndAtMostTenTimes()
+    {
+        BattlepassInstanceStats stats = new BattlepassInstanceStats("Season1");
+        uint first = (uint)Mathf.CeilToInt(BattlepassInstanceStats.GetXPNeededToLevel(0, "Season1"));
+        uint second = (uint)Mathf.CeilToInt(BattlepassInstanceStats.GetXPNeededToLevel(1, "Season1"));
+
+        stats.AddXP(first + second + 10);
+        Assert.Equal(2u, stats.level);
+        Assert.Equal(10u, stats.xp);
+
+        stats.AddXP(10000000);
+        Assert.Equal(12u, stats.level);
+    }
+
+    [Fact]
+    public void BattlepassStatsGiveTheStoredPassOrAnUnstoredFreshOne()
+    {
+        BattlepassStats stats = new BattlepassStats("Season1");
+        stats.GetPass("Season1").AddXP(5000);
+
+        BattlepassInstanceStats unknown = stats.GetPass("Season2");
+
+        Assert.Equal(1u, stats.GetPass("Season1").level);
+        Assert.Equal("Season2", unknown.passName);
+        Assert.Equal(0u, unknown.level);
+        Assert.False(stats.HasPass("Season2"));
+    }
+
+    // Store rows and previews (notes-5 job 28), gear and leaderboard rows.
+
+    [Fact]
+    public void StorePopupRowShowsItsItemThenLoadingThenBought()
+    {
+        StorePopupItem row = Make<StorePopupItem>("Row");
+        row.nameText = Add<TextMeshProUGUI>("Name", row.transform);
+        row.costText = Add<TextMeshProUGUI>("Cost", row.transform);
+        row.loadingBG = Add<Image>("Loading", row.transform);
+        row.spinningImage = Add<Image>("Spinner", row.transform);
+        row.boughtImage = Add<Image>("Bought", row.transform);
+        row.icon = Add<Image>("Icon", row.transform);
+
+        row.Setup("Cowboy Hat", NewSprite("hat"), 300, false);
+        Assert.Equal("Cowboy Hat", row.nameText.text);
+        Assert.Equal("300 MC", row.costText.text);
+        Assert.False(row.costText.enabled);
+        Assert.True(row.icon.enabled);
+        row.Setup("Bundle", null, 900);
+        Assert.True(row.costText.enabled);
+        Assert.False(row.icon.enabled);
+
+        row.SetLoading();
+        Assert.Equal(new[] { true, true, false }, new[] { row.loadingBG, row.spinningImage, row.boughtImage }.Select(i => i.enabled));
+        Frames(10);
+        Assert.Equal(40f, row.spinningImage.rectTransform.localEulerAngles.z, 2);
+        row.SetPurchased();
+        Assert.Equal(new[] { true, false, true }, new[] { row.loadingBG, row.spinningImage, row.boughtImage }.Select(i => i.enabled));
+    }
+
+    [Fact]
+    public void ThriftShopPreviewFramesTheGearTypeAndSpins()
+    {
+        ThriftShopCharacter shop = Make<ThriftShopCharacter>("Shop");
+        shop.cameraTransform = new GameObject("ShopCamera").transform;
+        shop.rotationTransform = new GameObject("Turntable").transform;
+        shop.CamPoses = new[]
+        {
+            new ThriftShopCharacter.ShopCameraPos { gearType = Gear.GearType.HEAD, LocalPos = new Vector3(0f, 1.6f, 1f) },
+            new ThriftShopCharacter.ShopCameraPos { gearType = Gear.GearType.TORSO, LocalPos = new Vector3(0f, 1.1f, 1.5f) },
+            new ThriftShopCharacter.ShopCameraPos { gearType = Gear.GearType.HEAD, LocalPos = new Vector3(9f, 9f, 9f) },
+        };
+        Gear hat = MakeGear("Hat", null);
+        hat.previewOffset = new Vector3(0f, -0.2f, 0f);
+        hat.previewScale = new Vector3(1.5f, 1.5f, 1.5f);
+
+        shop.Setup(Gear.GearType.HEAD, hat);
+        Assert.Equal(new Vector3(0f, 1.6f, 1f), shop.cameraTransform.localPosition);
+        Assert.Equal(hat.previewOffset, shop.rotationTransform.localPosition);
+        Assert.Equal(hat.previewScale, shop.rotationTransform.localScale);
+
+        shop.Setup(Gear.GearType.FEET);
+        Assert.Equal(new Vector3(0f, 1.6f, 1f), shop.cameraTransform.localPosition);
+        Assert.Equal(Vector3.zero, shop.rotationTransform.localPosition);
+        Assert.Equal(Vector3.one, shop.rotationTransform.localScale);
+
+        Frames(25);
+        Assert.Equal(60f, shop.rotationTransform.localEulerAngles.y, 2);
+    }
+
+    [Fact]
+    public void GearSwapsItsColourOnEveryRendererAndRestoresTheDefault()
+    {
+        Material standard = new Material((Shader)null) { name = "Standard" };
+        Material red = new Material((Shader)null) { name = "Red" };
+        Gear gear = MakeGear("Jacket", standard);
+        GameObject sleeve = new GameObject("Sleeve");
+        sleeve.AddComponent<MeshRenderer>().sharedMaterials = new[] { standard };
+        gear.AddObject(sleeve);
+
+        gear.SetSharedMaterial(red, 4);
+        Assert.Equal(4, gear.ColorIndex);
+        Assert.Same(red, gear.GetComponentInChildren<Renderer>().sharedMaterials[0]);
+        Assert.Same(red, sleeve.GetComponent<Renderer>().sharedMaterials[0]);
+
+        gear.SetDefaultMaterial();
+        Assert.Equal(-1, gear.ColorIndex);
+        Assert.Same(standard, sleeve.GetComponent<Renderer>().sharedMaterials[0]);
+
+        gear.SetObjectsActive(false);
+        Assert.False(sleeve.activeSelf);
+        Assert.False(gear.gameObject.activeSelf);
+        gear.Remove();
+        Frames(1);
+        Assert.True(gear == null);
+        Assert.True(sleeve == null);
+    }
+
+    [Fact]
+    public void LeaderboardRowEscapesTheNameAndTintsOnlyTheLocalPlayer()
+    {
+        LeaderboardUICell mine = MakeLeaderboardCell("Mine");
+        LeaderboardUICell theirs = MakeLeaderboardCell("Theirs");
+
+        mine.Configure("<b>me</b>", 42, 1, true);
+        theirs.Configure("you", 7, 2, false);
+
+        Assert.Equal("<noparse><b>me</b></noparse>", mine.nameText.text);
+        Assert.Equal(new[] { "1", "42" }, new[] { mine.placementText.text, mine.valueText.text });
+        Assert.All(new[] { mine.placementText, mine.nameText, mine.valueText }, t => Assert.Equal(Color.magenta, t.color));
+        Assert.All(new[] { theirs.placementText, theirs.nameText, theirs.valueText }, t => Assert.NotEqual(Color.magenta, t.color));
+    }
+
+    // Leaving and HUD labels (notes-5 job 33).
+
+    [Fact]
+    public void QuitButtonEndsTheGame()
+    {
+        QuitGame quit = Make<QuitGame>("QuitButton");
+        quit.gameObject.AddComponent<Button>().onClick.AddListener(quit.Quit);
+
+        Program.Click("QuitButton");
+
+        Assert.True(Engine.QuitRequested);
+    }
+
+    [Fact]
+    public void SetTextAndPlayAnimationUsesThePresetOfTheCalledSlot()
+    {
+        SetTextAndPlayAnimation helper = Make<SetTextAndPlayAnimation>("Banner");
+        Animator animator = Add<Animator>("Anim", helper.transform);
+        TextMeshProUGUI text = Add<TextMeshProUGUI>("Text", helper.transform);
+        helper.anim1 = new String2 { string1 = "READY", string2 = "Pop" };
+        helper.anim3 = new String2 { string1 = "FIGHT", string2 = "Slam" };
+
+        helper.Anim3();
+
+        Assert.Equal("FIGHT", text.text);
+        Assert.Equal("Slam", PlayedState(animator));
+    }
+
+    // Camera shake and screen effects (notes-5 job 17).
+
+    [Fact]
+    public void WobbleShakeFallsOffWithDistanceAndSettlesBack()
+    {
+        Transform rig = new GameObject("Rig").transform;
+        WobbleShake wobble = Add<WobbleShake>("Wobble", rig);
+        wobble.movementMultiplier = 1f;
+        Add<Camera>("Camera", wobble.transform);
+        Frames(1);
+
+        wobble.AddShake(new Vector3(0f, 1f, 0f), 0.9f, new Vector3(0f, 0f, 500f));
+        Assert.Equal(Vector3.zero, wobble.velocity);
+        wobble.AddShake(new Vector3(0f, 1f, 0f), 0.9f, new Vector3(10f, 0f, 0f));
+        Assert.Equal(-(27.5f - 10f) / 27.5f, wobble.velocity.x, 4);
+        Assert.Equal(0.9f, wobble.friction);
+        wobble.AddShake(new Vector3(1f, 0f, 0f), 0.8f, Vector3.zero);
+        Assert.Equal(1f, wobble.velocity.y, 4);
+        Assert.Equal(0.9f, wobble.friction);
+
+        Frames(1);
+        Assert.True(Vector3.Angle(wobble.transform.forward, Vector3.forward) > 1f);
+        Frames(300);
+        Assert.True(Vector3.Angle(wobble.transform.forward, Vector3.forward) < 0.5f);
+    }
+
+    [Fact]
+    public void ScreenBorderEffectRunsTheChosenEffectsStartThenEnd()
+    {
+        ScreenBorderEffect border = Make<ScreenBorderEffect>();
+        List<string> calls = new List<string>();
+        border.borderEffects = Enumerable.Range(0, 2).Select(i => new ScreenBorderEffectInstance { startEvent = new UnityEvent(), endEvent = new UnityEvent() }).ToArray();
+        for (int i = 0; i < 2; i++)
+        {
+            int index = i;
+            border.borderEffects[i].startEvent.AddListener(() => calls.Add("start" + index));
+            border.borderEffects[i].endEvent.AddListener(() => calls.Add("end" + index));
+        }
+
+        border.PlayEffect(1, 0.5f);
+        Assert.Equal(new[] { "start1" }, calls);
+        Frames(20);
+        Assert.Equal(new[] { "start1" }, calls);
+        Frames(10);
+        Assert.Equal(new[] { "start1", "end1" }, calls);
+    }
+
+    // Server debug camera (notes-5 job 32) and the map view (notes-4 job 25).
+
+    [Fact]
+    public void ServerCameraPansFasterWhenZoomedOutOrSprintingAndZoomsWithKeys()
+    {
+        Camera camera = Make<Camera>("ServerCam");
+        camera.orthographicSize = 100f;
+        camera.gameObject.AddComponent<ServerCameraMovement>();
+        Frames(1);
+
+        Program.Execute("key W down");
+        Frames(50);
+        Program.Execute("key LeftShift down");
+        Frames(50);
+        Program.Execute("key W up");
+        Program.Execute("key LeftShift up");
+        Assert.Equal(30f, camera.transform.position.z, 1);
+
+        Program.Execute("key L down");
+        Frames(1);
+        Program.Execute("key L up");
+        Program.Execute("key D down");
+        Frames(50);
+        Program.Execute("key D up");
+        Assert.Equal(110f, camera.orthographicSize);
+        Assert.Equal(12.1f, camera.transform.position.x, 1);
+    }
+
+    [Fact]
+    public void MarkerCopyMirrorsTheMarkerAtTheEdgeWhileItIsShown()
+    {
+        TextMeshProUGUI marker = Make<TextMeshProUGUI>("Marker");
+        marker.transform.localPosition = new Vector3(120f, 0f, 0f);
+        marker.text = "A";
+        marker.color = Color.yellow;
+        MarkerCopy copy = Make<MarkerCopy>("MarkerCopy");
+        copy.marker = marker.transform;
+        copy.offset = 5f;
+        TextMeshProUGUI copyText = Add<TextMeshProUGUI>("Label", copy.transform);
+        copyText.gameObject.SetActive(false);
+
+        Frames(1);
+        Assert.Equal(new Vector3(125f, 48f, 0f), copy.transform.localPosition);
+        Assert.True(copyText.gameObject.activeSelf);
+        Assert.Equal("A", copyText.text);
+        Assert.Equal(Color.yellow, copyText.color);
+
+        marker.gameObject.SetActive(false);
+        Frames(1);
+        Assert.False(copyText.gameObject.activeSelf);
+
+        marker.text = "B";
+        marker.gameObject.SetActive(true);
+        Frames(1);
+        Assert.Equal("B", copyText.text);
+    }
+
+    [Fact]
+    public void MapZoomsWithTheWheelAndPansOnlyWithinTheZoomedBounds()
+    {
+        MapControl control = Make<MapControl>("MapControl");
+        control.xScale = 100f;
+        control.yScale = 50f;
+        Transform map = new GameObject("Map").transform;
+        map.SetParent(control.transform, false);
+        Transform mover = new GameObject("Move").transform;
+        mover.SetParent(map, false);
+        Frames(1);
+
+        Program.Execute("button 0 down");
+        Drag(0, 40);
+        Assert.Equal(Vector3.zero, mover.localPosition);
+
+        Input.AddScroll(new Vector2(0f, 100f));
+        Frames(150);
+        Assert.Equal(20f, map.localScale.x, 1);
+
+        Drag(40, 40);
+        Program.Execute("button 0 up");
+        Assert.Equal(Mathf.Sqrt(19f) * 100f, mover.localPosition.x, 1);
+        Assert.Equal(Mathf.Sqrt(19f) * 50f, mover.localPosition.y, 1);
+
+        map.gameObject.SetActive(false);
+        Input.AddScroll(new Vector2(0f, -100f));
+        Frames(100);
+        Assert.Equal(20f, map.localScale.x, 1);
+    }
+
+    private static void Drag(int from, int frames)
+    {
+        for (int i = from + 1; i <= from + frames; i++)
+        {
+            Program.Execute("mouse " + (i * 500) + " " + (i * 500));
+            Frames(1);
+        }
+    }
+
+    private static PatchNotes NewPatchNote(DateTime timestamp)
+    {
+        PatchNotes note = ScriptableObject.CreateInstance<PatchNotes>();
+        note.name = "PN_" + Guid.NewGuid().ToString("N");
+        note.PatchTimestamp = timestamp.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+        return note;
+    }
+
+    private static ClientInformation RegisterClientInformation(PatchNotes note)
+    {
+        ClientInformation info = ScriptableObject.CreateInstance<ClientInformation>();
+        info.m_LatestPatchNotes = note;
+        Resources.Register("ClientInformation", info);
+        return info;
+    }
+
+    private static MessageOfTheDayHandler MakeMotdHandler(string name)
+    {
+        GameObject handlerObject = new GameObject(name);
+        handlerObject.SetActive(false);
+        Add<TextMeshProUGUI>("Text", handlerObject.transform);
+        MessageOfTheDayHandler handler = handlerObject.AddComponent<MessageOfTheDayHandler>();
+        handlerObject.SetActive(true);
+        return handler;
+    }
+
+    private static TabButton AddTabButton(string name, Transform parent)
+    {
+        TabButton button = Add<TabButton>(name, parent);
+        button.selectionImage = button.gameObject.AddComponent<Image>();
+        return button;
+    }
+
+    private static CatchPhraseVoice NewVoice(string itemId, string displayName, params AudioClip[] words)
+    {
+        CatchPhraseVoice voice = ScriptableObject.CreateInstance<CatchPhraseVoice>();
+        voice.ItemID = itemId;
+        voice.DisplayName = displayName;
+        foreach (AudioClip word in words)
+        {
+            voice.AllWords[word.name.Split('-')[2]] = word;
+        }
+        return voice;
+    }
+
+    private static CatchPhraseBank RegisterBank(params CatchPhraseVoice[] voices)
+    {
+        CatchPhraseBank bank = ScriptableObject.CreateInstance<CatchPhraseBank>();
+        bank.voices = voices;
+        bank.blank = new AudioClip { name = "Blank" };
+        Resources.Register("CatchPhraseBankDatabase", bank);
+        return bank;
+    }
+
+    private static Gear MakeGear(string name, Material material)
+    {
+        GameObject gearObject = new GameObject(name);
+        gearObject.SetActive(false);
+        GameObject mesh = new GameObject("Mesh");
+        mesh.transform.SetParent(gearObject.transform, false);
+        mesh.AddComponent<MeshRenderer>().sharedMaterials = new[] { material };
+        Gear gear = gearObject.AddComponent<Gear>();
+        gearObject.SetActive(true);
+        return gear;
+    }
+
+    private static LeaderboardUICell MakeLeaderboardCell(string name)
+    {
+        LeaderboardUICell cell = Make<LeaderboardUICell>(name);
+        cell.placementText = Add<TextMeshProUGUI>("Placement", cell.transform);
+        cell.nameText = Add<TextMeshProUGUI>("Name", cell.transform);
+        cell.valueText = Add<TextMeshProUGUI>("Value", cell.transform);
+        cell.localPlayerColor = Color.magenta;
+        return cell;
+    }
+
+    private static T Add<T>(string name, Transform parent) where T : Component
+    {
+        GameObject child = new GameObject(name);
+        if (parent != null)
+        {
+            child.transform.SetParent(parent, false);
+        }
+        return child.AddComponent<T>();
+    }
+
+    private static Sprite NewSprite(string name)
+    {
+        Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
+        sprite.name = name;
+        return sprite;
+    }
+
+    private static void SetField(object target, string name, object value)
+    {
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+    }
+
+    private static T GetField<T>(object target, string name)
+    {
+        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+    }
+
+    private static string PlayedState(Animator animator)
+    {
+        Dictionary<int, string> played = GetField<Dictionary<int, string>>(animator, "m_playedStates");
+        string state;
+        return played.TryGetValue(0, out state) ? state : null;
+    }
+}
