@@ -154,7 +154,6 @@ public static class Program
     {
         T asset = ScriptableObject.CreateInstance<T>();
         asset.name = path;
-        FillSerializedFields(asset, null, 0);
         Resources.Register(path, asset);
         return asset;
     }
@@ -175,43 +174,25 @@ public static class Program
         s_sceneRoots = null;
     }
 
-    /// <summary>Gives the object's serialized fields what loading a scene gives them: blank placeholders for unassigned engine objects, empty lists, new serializable objects.</summary>
+    /// <summary>Gives each unassigned serialized reference to an engine object a placeholder, in the object and the serializable objects it holds.</summary>
     private static void FillSerializedFields(object target, Transform root, int depth)
     {
         foreach (FieldInfo field in Serialization.SerializedFields(target.GetType()))
         {
-            if (field.DeclaringType.Assembly != typeof(Program).Assembly)
+            if (field.DeclaringType.Assembly != typeof(Program).Assembly || depth <= 0)
             {
                 continue;
             }
             object value = field.GetValue(target);
-            Type type = field.FieldType;
-            if (typeof(UnityEngine.Object).IsAssignableFrom(type))
+            if (typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType))
             {
-                if ((UnityEngine.Object)value == null && depth > 0)
+                if ((UnityEngine.Object)value == null)
                 {
-                    field.SetValue(target, Placeholder(type, field.Name, root, depth - 1));
+                    field.SetValue(target, Placeholder(field.FieldType, field.Name, root, depth - 1));
                 }
             }
-            else if (value == null && type == typeof(string))
+            else if (value != null && !(value is string) && !(value is IList) && !field.FieldType.IsValueType)
             {
-                field.SetValue(target, "");
-            }
-            else if (value == null && type.IsArray)
-            {
-                field.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
-            }
-            else if (value == null && typeof(IList).IsAssignableFrom(type))
-            {
-                field.SetValue(target, Activator.CreateInstance(type));
-            }
-            else if (!type.IsValueType && !typeof(IList).IsAssignableFrom(type) && type != typeof(string) && depth > 0)
-            {
-                if (value == null)
-                {
-                    value = Serialization.NewInstance(type);
-                    field.SetValue(target, value);
-                }
                 FillSerializedFields(value, root, depth - 1);
             }
         }

@@ -1,9 +1,9 @@
 // Stand-in for the FMOD Studio API (FMOD.Studio): EventInstance, a handle (a struct, as in the
 // library) into the stand-in's table, so every copy of a handle refers to the same instance.
 // Nothing is heard: start makes the instance PLAYING and stop makes it STOPPED (a fade-out takes no
-// time). With no audio to play out, release ends the instance at once: it reads STOPPED and its
-// handle is no longer valid; a playing instance that is released has played as a one-shot and is
-// recorded in RuntimeManager.PlayedOneShots. Parameters, volume, pitch, timeline position,
+// time). As in the library, release frees a stopped instance at once and a playing one when it stops
+// (there is no audio whose end would stop it); a freed handle is no longer valid. A playing instance
+// that is released has played as a one-shot and is recorded in RuntimeManager.PlayedOneShots. Parameters, volume, pitch, timeline position,
 // properties and 3D attributes read back as set (a property not set reads -1, the event's own
 // value; an instance attached to an object reads that object's position). Calls on an invalid
 // handle return ERR_INVALID_HANDLE, and an invalid handle reads STOPPED.
@@ -50,6 +50,10 @@ namespace FMOD.Studio
                 return RESULT.ERR_INVALID_HANDLE;
             }
             state.State = PLAYBACK_STATE.STOPPED;
+            if (state.Released)
+            {
+                StudioState.Free(m_handle);
+            }
             return RESULT.OK;
         }
 
@@ -66,6 +70,8 @@ namespace FMOD.Studio
                 get3DAttributes(out attributes);
                 VECTOR at = attributes.position;
                 RuntimeManager.PlayedOneShots.Add(new RuntimeManager.OneShot { Path = state.Path, Position = new UnityEngine.Vector3(at.x, at.y, at.z) });
+                state.Released = true;
+                return RESULT.OK;
             }
             StudioState.Free(m_handle);
             return RESULT.OK;

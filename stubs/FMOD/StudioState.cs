@@ -11,6 +11,7 @@ namespace FMOD.StandIn
     {
         public string Path;
         public PLAYBACK_STATE State = PLAYBACK_STATE.STOPPED;
+        public bool Released;
         public float Volume = 1f;
         public float Pitch = 1f;
         public int TimelinePosition;

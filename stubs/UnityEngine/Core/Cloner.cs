@@ -96,6 +96,37 @@ namespace UnityEngine.StandIn
             return type.IsDefined(typeof(SerializableAttribute), false) && !type.IsGenericTypeDefinition && type.Namespace != "System" && !(type.Namespace ?? "").StartsWith("System.");
         }
 
+        /// <summary>Gives a new script's serialized fields what the engine's serializer gives them: "" for strings,
+        /// empty arrays and lists, and new objects of serializable classes; references to engine objects stay null.</summary>
+        public static void InitializeDefaults(object target)
+        {
+            InitializeDefaults(target, 0);
+        }
+
+        private static void InitializeDefaults(object target, int depth)
+        {
+            foreach (FieldInfo field in SerializedFields(target.GetType()))
+            {
+                Type type = field.FieldType;
+                if (field.DeclaringType.Assembly == s_engineAssembly || typeof(Object).IsAssignableFrom(type) || type.IsValueType)
+                {
+                    continue;
+                }
+                object value = field.GetValue(target);
+                if (value == null && depth < MaxDepth)
+                {
+                    value = type == typeof(string) ? ""
+                        : type.IsArray ? Array.CreateInstance(type.GetElementType(), 0)
+                        : NewInstance(type);
+                    field.SetValue(target, value);
+                }
+                if (value != null && !(value is string) && !(value is IList) && depth < MaxDepth)
+                {
+                    InitializeDefaults(value, depth + 1);
+                }
+            }
+        }
+
         internal static void CopyFields(object source, object target, Dictionary<Object, Object> map, int depth)
         {
             foreach (FieldInfo field in SerializedFields(source.GetType()))

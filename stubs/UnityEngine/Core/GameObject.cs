@@ -155,6 +155,7 @@ namespace UnityEngine
                 }
             }
             Component component = (Component)Activator.CreateInstance(componentType, true);
+            StandIn.Serialization.InitializeDefaults(component);
             AttachComponent(component);
             Engine.ComponentAdded(component);
             return component;

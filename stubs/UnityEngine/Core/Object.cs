@@ -149,9 +149,13 @@ namespace UnityEngine
             {
                 go = ((Component)target).gameObject;
             }
-            if (go != null)
+            if (go != null && go.transform.parent != null)
             {
-                go.transform.root.gameObject.m_dontDestroyOnLoad = true;
+                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+            }
+            else if (go != null)
+            {
+                go.m_dontDestroyOnLoad = true;
             }
         }
 

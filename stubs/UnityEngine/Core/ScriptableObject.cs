@@ -14,6 +14,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             ScriptableObject instance = (ScriptableObject)Activator.CreateInstance(type, true);
+            StandIn.Serialization.InitializeDefaults(instance);
             instance.Register();
             return instance;
         }
