@@ -177,9 +177,13 @@ public static class Program
     /// <summary>Gives each unassigned serialized reference to an engine object a placeholder, in the object and the serializable objects it holds.</summary>
     private static void FillSerializedFields(object target, Transform root, int depth)
     {
+        if (depth <= 0)
+        {
+            return;
+        }
         foreach (FieldInfo field in Serialization.SerializedFields(target.GetType()))
         {
-            if (field.DeclaringType.Assembly != typeof(Program).Assembly || depth <= 0)
+            if (field.DeclaringType.Assembly != typeof(Program).Assembly)
             {
                 continue;
             }

@@ -251,7 +251,6 @@ namespace UnityEngine.StandIn
             copy.SetActive(source.activeSelf);
             copy.layer = source.layer;
             copy.tag = source.tag;
-            copy.isStatic = source.isStatic;
             map[source] = copy;
             Transform sourceTransform = source.transform;
             Transform transform = copy.transform;

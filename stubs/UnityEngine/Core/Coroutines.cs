@@ -112,7 +112,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour m_owner;
         internal IEnumerator m_routine;
-        internal string m_methodName;
         internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         internal object m_waitingOn;
         internal float m_resumeTime;
@@ -132,7 +131,7 @@ namespace UnityEngine.StandIn
     {
         private static readonly List<Coroutine> s_running = new List<Coroutine>();
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null)
             {
@@ -143,7 +142,7 @@ namespace UnityEngine.StandIn
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine coroutine = new Coroutine { m_owner = owner, m_routine = routine, m_methodName = methodName };
+            Coroutine coroutine = new Coroutine { m_owner = owner, m_routine = routine };
             coroutine.m_stack.Push(routine);
             s_running.Add(coroutine);
             Advance(coroutine);
@@ -161,14 +160,6 @@ namespace UnityEngine.StandIn
         internal static void Stop(MonoBehaviour owner, IEnumerator routine)
         {
             foreach (Coroutine coroutine in s_running.Where(c => c.m_owner == owner && c.m_routine == routine).ToList())
-            {
-                Finish(coroutine);
-            }
-        }
-
-        internal static void Stop(MonoBehaviour owner, string methodName)
-        {
-            foreach (Coroutine coroutine in s_running.Where(c => c.m_owner == owner && c.m_methodName == methodName).ToList())
             {
                 Finish(coroutine);
             }
@@ -194,11 +185,6 @@ namespace UnityEngine.StandIn
         {
             coroutine.m_done = true;
             s_running.Remove(coroutine);
-        }
-
-        public static int RunningCount
-        {
-            get { return s_running.Count; }
         }
 
         /// <summary>Resumes the coroutines that wait for the given point of the frame.</summary>

@@ -18,12 +18,6 @@ namespace UnityEngine
         Quad
     }
 
-    public enum SendMessageOptions
-    {
-        RequireReceiver,
-        DontRequireReceiver
-    }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> m_components = new List<Component>();
@@ -95,16 +89,9 @@ namespace UnityEngine
             set { m_tag = value ?? "Untagged"; }
         }
 
-        public bool isStatic { get; set; }
-
         public Scene scene
         {
             get { return new Scene(m_dontDestroyOnLoad ? SceneManager.DontDestroyHandle : m_sceneHandle); }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return m_tag == tag;
         }
 
         public void SetActive(bool value)
@@ -176,24 +163,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public Component GetComponent(string type)
-        {
-            foreach (Component component in m_components)
-            {
-                if (!component.m_destroyed && component.GetType().Name == type)
-                {
-                    return component;
-                }
-            }
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null && !(component is Object && (Object)(object)component == null);
         }
 
         public T[] GetComponents<T>()
@@ -276,13 +245,8 @@ namespace UnityEngine
 
         public void GetComponentsInChildren<T>(List<T> results)
         {
-            GetComponentsInChildren(false, results);
-        }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
             results.Clear();
-            results.AddRange(GetComponentsInChildren<T>(includeInactive));
+            results.AddRange(GetComponentsInChildren<T>(false));
         }
 
         public Component[] GetComponentsInChildren(Type type)
@@ -315,68 +279,6 @@ namespace UnityEngine
             return SelfAndAncestors(includeInactive).SelectMany(go => go.ComponentsOf(type)).FirstOrDefault();
         }
 
-        public T[] GetComponentsInParent<T>()
-        {
-            return GetComponentsInParent<T>(false);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            return SelfAndAncestors(includeInactive).SelectMany(go => go.ComponentsOf(typeof(T))).Cast<T>().ToArray();
-        }
-
-        public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
-        {
-            return SelfAndAncestors(includeInactive).SelectMany(go => go.ComponentsOf(type)).ToArray();
-        }
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = false;
-            foreach (Component component in m_components.ToList())
-            {
-                if (component is MonoBehaviour && !component.m_destroyed)
-                {
-                    received |= Messages.Send(component, methodName, value == null ? new object[0] : new[] { value });
-                }
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (GameObject go in SelfAndDescendants(false).ToList())
-            {
-                go.SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            }
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (GameObject go in SelfAndAncestors(false).ToList())
-            {
-                go.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-            }
-        }
-
         public static GameObject Find(string name)
         {
             if (name.Contains("/"))
@@ -395,19 +297,9 @@ namespace UnityEngine
             return Engine.LiveGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
         public static GameObject FindGameObjectWithTag(string tag)
         {
             return Engine.LiveGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.m_tag == tag);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.LiveGameObjects().Where(g => g.activeInHierarchy && g.m_tag == tag).ToArray();
         }
 
         public static GameObject CreatePrimitive(PrimitiveType type)

@@ -32,11 +32,6 @@ namespace UnityEngine.StandIn
             s_entries.RemoveAll(e => ReferenceEquals(e.Owner, owner));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_entries.Any(e => e.Owner == owner && (method == null || e.Method == method));
-        }
-
         internal static void Run()
         {
             float now = UnityEngine.Time.time;

@@ -49,11 +49,6 @@ namespace UnityEngine.StandIn
             return found;
         }
 
-        public static bool Has(object target, string name)
-        {
-            return Find(target.GetType(), name, 0) != null;
-        }
-
         /// <summary>Calls the message and returns whether the target had it.</summary>
         public static bool Send(object target, string name, params object[] arguments)
         {

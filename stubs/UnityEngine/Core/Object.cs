@@ -8,20 +8,6 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
-    }
-
     public class Object
     {
         private static int s_nextInstanceId = 1;
@@ -29,7 +15,6 @@ namespace UnityEngine
         private string m_name = "";
         private readonly int m_instanceId;
         internal bool m_destroyed;
-        internal bool m_destroyPending;
 
         public Object()
         {
@@ -55,8 +40,6 @@ namespace UnityEngine
             }
         }
 
-        public HideFlags hideFlags { get; set; }
-
         public int GetInstanceID()
         {
             return m_instanceId;
@@ -80,11 +63,6 @@ namespace UnityEngine
         public override string ToString()
         {
             return m_name + " (" + GetType().FullName + ")";
-        }
-
-        internal bool IsAlive
-        {
-            get { return !m_destroyed; }
         }
 
         public static bool operator ==(Object a, Object b)
@@ -124,7 +102,6 @@ namespace UnityEngine
                 Engine.DestroyLater(obj, t);
                 return;
             }
-            obj.m_destroyPending = true;
             Engine.QueueDestroy(obj);
         }
 

@@ -26,11 +26,5 @@ namespace UnityEngine
         {
             return Load(path) as T;
         }
-
-        public static Object Load(string path, Type systemTypeInstance)
-        {
-            Object asset = Load(path);
-            return asset != null && systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
-        }
     }
 }

@@ -49,20 +49,9 @@ namespace UnityEngine.SceneManagement
             get { return buildIndex < 0 ? "" : SceneUtility.GetScenePathByBuildIndex(buildIndex); }
         }
 
-        public bool isLoaded
-        {
-            get { return SceneManager.s_loaded.ContainsKey(m_handle); }
-        }
-
         public bool IsValid()
         {
             return m_handle != 0;
-        }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            int handle = m_handle;
-            return Engine.LiveGameObjects().Where(g => g.transform.parent == null && g.scene.handle == handle).ToArray();
         }
 
         public static bool operator ==(Scene a, Scene b)
@@ -252,8 +241,6 @@ namespace UnityEngine
     {
         private bool m_isDone;
 
-        public event Action<AsyncOperation> completed;
-
         public bool isDone
         {
             get { return m_isDone; }
@@ -264,19 +251,9 @@ namespace UnityEngine
             get { return m_isDone ? 1f : 0f; }
         }
 
-        public bool allowSceneActivation { get; set; } = true;
-
         protected internal void Complete()
         {
-            if (m_isDone)
-            {
-                return;
-            }
             m_isDone = true;
-            if (completed != null)
-            {
-                completed(this);
-            }
         }
     }
 }

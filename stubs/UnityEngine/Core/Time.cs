@@ -31,19 +31,7 @@ namespace UnityEngine
 
         public static float fixedTime { get; private set; }
 
-        public static float fixedUnscaledTime
-        {
-            get { return unscaledTime; }
-        }
-
         public static float fixedDeltaTime { get; set; } = 0.02f;
-
-        public static float fixedUnscaledDeltaTime
-        {
-            get { return fixedDeltaTime; }
-        }
-
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
 
         public static float timeScale
         {
@@ -61,11 +49,6 @@ namespace UnityEngine
         public static float timeSinceLevelLoad
         {
             get { return time - s_levelLoadTime; }
-        }
-
-        public static bool inFixedTimeStep
-        {
-            get { return s_inFixedTimeStep; }
         }
 
         private static float s_levelLoadTime;
