@@ -1,6 +1,7 @@
 using Landfall.Network;
 using System;
 using System.Diagnostics;
+using TABGInput;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 using Object = UnityEngine.Object;

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using TABGMono;
-using myUI;
 using UnityEngine;
 using Photon.Pun;
 using UnityEngine.UI;

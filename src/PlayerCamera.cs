@@ -1,4 +1,3 @@
-using TABGMono;
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;
 

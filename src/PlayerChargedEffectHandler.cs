@@ -72,7 +72,7 @@ public class PlayerChargedEffectHandler : MonoBehaviour
 		// The force points backward from the camera.
 		if (!PhotonServerConnector.IsNetworkMatch || sender.PlayerIndex == Player.localPlayer.GetComponent<NetworkPlayer>().Index)
 		{
-			player.m_playerDeath.TakeDamage(zapCharge.dmg / PlayerDeath.globalDmgMultiplier * -player.m_playerCamera.transform.forward, Vector3.zero, explosion: false, null, shave: false, networkForce: true, null, null, true, true, false);
+			player.m_playerDeath.TakeDamage(zapCharge.dmg / PlayerDeath.globalDmgMultiplier * -player.m_playerCamera.transform.forward, Vector3.zero, downDamage: false, null, shouldDamageTimer: false, dealSelfDamage: true, null, null, true, true, false);
 		}
 		// The downward push applies only to a player who is already down or dead.
 		if (zapCharge.torsoDownForce != 0f && (player.m_playerDeath.dead || player.m_playerDeath.isDown))

@@ -39,7 +39,7 @@ public class PlayerDamageOverTimeHandler : MonoBehaviour
                 // victim applies it, with the sender as owner, and the sender must still be alive.
                 if (!PhotonServerConnector.IsNetworkMatch && !BossFightHandler.IN_BOSS_FIGHT && player)
                 {
-                    player.m_playerDeath.TakeDamage(Vector3.up * statusEffects[i].amount, player.Torso.transform.position, explosion: false, null, shave: false, networkForce: false, null, null, false, statusEffects[i].lethal, false);
+                    player.m_playerDeath.TakeDamage(Vector3.up * statusEffects[i].amount, player.Torso.transform.position, downDamage: false, null, shouldDamageTimer: false, dealSelfDamage: false, null, null, false, statusEffects[i].lethal, false);
                 }
                 else if (player == Player.localPlayer && player && player.m_hasControl && player.m_hasControl.hasControl && !statusEffects[i].sender.IsDead)
                 {
@@ -49,7 +49,7 @@ public class PlayerDamageOverTimeHandler : MonoBehaviour
                     // vertical part.
                     randomDirection.y = 0f;
                     randomDirection = randomDirection.normalized;
-                    player.m_playerDeath.TakeDamage(randomDirection * statusEffects[i].amount, player.Torso.transform.position, explosion: false, null, shave: false, networkForce: true, null, owner, false, statusEffects[i].lethal, true);
+                    player.m_playerDeath.TakeDamage(randomDirection * statusEffects[i].amount, player.Torso.transform.position, downDamage: false, null, shouldDamageTimer: false, dealSelfDamage: true, null, owner, false, statusEffects[i].lethal, true);
                 }
                 EmitParts(statusEffects[i].effectType, statusEffects[i].amount);
                 // The hit sound for damage over time plays on the local player only for other

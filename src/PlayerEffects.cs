@@ -54,7 +54,7 @@ public class PlayerEffects : MonoBehaviour
 	{
 		switch (effectID)
 		{
-		case PlayerEffectType.Shave:
+		case PlayerEffectType.MovementSlow:
 			AddSlow(amount, duration, sender);
 			break;
 		case PlayerEffectType.Fire:

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker component for the right foot.
+/// </summary>
+public class FootRight : MonoBehaviour
+{
+}
