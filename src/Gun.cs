@@ -832,7 +832,7 @@ public class Gun : TABGWeapon
         if(WeaponNeedsExtraInfo()) {
             networkWrap = new ShootWrapper(shootPositions[0].position, shootPositions[0].rotation, projectileSyncWatcher, currentBulletEffectType);
         }else {
-            networkWrap = new ShootWrapper(true, WeaponType.AK47 , projectileSyncWatcher, currentBulletEffectType);
+            networkWrap = new ShootWrapper(true, WeaponType.Gun, projectileSyncWatcher, currentBulletEffectType);
         }
 
         if (networkShootAction != null)
@@ -1045,8 +1045,8 @@ public class Gun : TABGWeapon
         }
         // The ammo recorded for the slot goes back to inventory, then both the slot and the
         // magazine are zeroed.
-        invetory.AddItem(m_ammoType.GetComponent<Pickup>(), invetory.GetWeaponAmmo(equipSlot, TABGWeapon.slot01));
-        invetory.SetWeaponAmmo(equipSlot, TABGWeapon.slot01, 0);
+        invetory.AddItem(m_ammoType.GetComponent<Pickup>(), invetory.GetWeaponAmmo(equipSlot, this.slot01));
+        invetory.SetWeaponAmmo(equipSlot, this.slot01, 0);
         this.bullets = 0;
     }
 

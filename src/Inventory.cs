@@ -756,10 +756,10 @@ public class Inventory
     /// <summary>
     /// The requested mode may be adjusted by TrySetFiremode to one the gun supports.
     /// </summary>
-    public void SetWeaponFireMode(Pickup.EquipSlots equipSlot, int firemode, bool slot01)
+    public void SetWeaponFireMode(Pickup.EquipSlots equipSlot, int firemode, bool isMainWeapon = true)
     {
         WeaponSlot weaponSlot = GetWeaponSlot(equipSlot);
-        if (slot01)
+        if (isMainWeapon)
         {
             weaponSlot.Slot01.TrySetFiremode(firemode);
         }
@@ -818,10 +818,10 @@ public class Inventory
     /// <summary>
     /// Returns 0 for an unknown slot.
     /// </summary>
-    public int GetWeaponAmmo(Pickup.EquipSlots slot, bool slot01)
+    public int GetWeaponAmmo(Pickup.EquipSlots slot, bool isMainWeapon = true)
     {
         WeaponSlot weaponSlot = GetWeaponSlot(slot);
-        if (slot01)
+        if (isMainWeapon)
         {
             if (weaponSlot != null && weaponSlot.Slot01 != null)
             {
@@ -836,9 +836,9 @@ public class Inventory
         return 0;
     }
 
-    public int GetWeaponFireMode(Pickup.EquipSlots slot, bool slot01)
+    public int GetWeaponFireMode(Pickup.EquipSlots slot, bool isMainWeapon = true)
     {
-        return GetWeaponSlot(slot).GetWeaponFireMode(slot01);
+        return GetWeaponSlot(slot).GetWeaponFireMode(isMainWeapon);
     }
 
     /// <summary>

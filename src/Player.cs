@@ -167,7 +167,7 @@ public class Player : MonoBehaviour
 	/// <summary>
 	/// Linear search by name. Returns defaultValue if the name has never been saved.
 	/// </summary>
-	internal float LoadFloat(string floatName, float defaultValue)
+	internal float LoadFloat(string floatName, float defaultValue = 0f)
 	{
 		for (int i = 0; i < savedFloats.Count; i++)
 		{

@@ -113,10 +113,10 @@ public class TABGWeapon : MonoBehaviour
 		base.transform.parent = null;
 	}
 
-	public void Setup(Pickup.EquipSlots slot, bool dualWield, Player player, bool slot01)
+	public void Setup(Pickup.EquipSlots slot, bool isDualWield, Player player, bool slot01 = true)
 	{
 		weaponSlot = slot;
-		isDualWeilding = dualWield;
+		isDualWeilding = isDualWield;
 		this.player = player;
 		this.slot01 = slot01;
 	}

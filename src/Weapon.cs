@@ -46,7 +46,7 @@ public class Weapon : MonoBehaviour
 		// press unless the gun allows holding.
 		if ((bool)gun && ((int)gun.currentFireMode > 1 || !autoInput || gun.alwaysAllowHoldToFireGun))
 		{
-			gun.Shoot(actor, ADS, SetNetworkShoot, isFromReload: false, directionWrapper, shootFromCluster: false, isFirstShot, -1);
+			gun.Shoot(actor, ADS, SetNetworkShoot, burstShot: false, directionWrapper, forceShoot: false, isFirstShot, -1);
 			// Mode 0 fires once and stops remote shooting at once.
 			if ((int)gun.currentFireMode == 0 && RemoteStopShooting != null)
 			{

@@ -229,7 +229,7 @@ public class WeaponHandler : MonoBehaviour
                 }
 
                 weaponSlot.Slot01.SpawnedWeapon = pickup.gameObject;
-                player.m_interactionHandler.Equip(pickup, equipping2: false);
+                player.m_interactionHandler.Equip(pickup, hasOffhand: false);
                 if (weaponSlot.Slot02.WeaponInSlot != null)
                 {
                     pickup = weaponSlot.Slot02.WeaponInSlot;
@@ -255,7 +255,7 @@ public class WeaponHandler : MonoBehaviour
             }
             else
             {
-                player.m_interactionHandler.Equip(null, equipping2: false);
+                player.m_interactionHandler.Equip(null, hasOffhand: false);
             }
         }
 
@@ -469,7 +469,6 @@ public class WeaponHandler : MonoBehaviour
         }
         else if (m_PlayerActions.GrenadeSlot.WasPressed)
         {
-            InventoryItem grenadeInSelectedSlot = Player.localPlayer.m_inventory.GetGrenadeInSelectedSlot();
             if (CurrentWeapon == Pickup.EquipSlots.ThrowableSlot && Player.localPlayer == player)
             {
                 // This advances to the next grenade slot that holds a pickup, wrapping to 0, and
@@ -834,7 +833,7 @@ public class WeaponHandler : MonoBehaviour
                 p.TABGWeapon.Setup(equipSlots, dualWeild, player);
 
                 weaponSlot.Slot01.SpawnedWeapon = p.gameObject;
-                player.m_interactionHandler.Equip(p, equipping2: false);
+                player.m_interactionHandler.Equip(p, hasOffhand: false);
                 if (dualWeild)
                 {
                     // The off-hand copy is set up under WeaponSlot03. Because it is spawned with
@@ -866,7 +865,7 @@ public class WeaponHandler : MonoBehaviour
         }
         else
         {
-            player.m_interactionHandler.Equip(null, equipping2: false);
+            player.m_interactionHandler.Equip(null, hasOffhand: false);
         }
     }
     

@@ -854,10 +854,10 @@ namespace Landfall.Network
                     return;
                 }
                 // Only primary weapons report an ammo item; every other weapon type sends -1.
-                int ammoIndex = sendShootingData.WeaponType == WeaponType.Primary ? m_Weaponhandler.rightWeapon.gun.AmmoItemIndex : -1;
+                int ammoIndex = sendShootingData.WeaponType == WeaponType.Gun ? m_Weaponhandler.rightWeapon.gun.AmmoItemIndex : -1;
 
                 // Sanity check that its semi..
-                if (sendShootingData.WeaponType == WeaponType.Primary)
+                if (sendShootingData.WeaponType == WeaponType.Gun)
                 {
                     int fireMode = m_Weaponhandler.rightWeapon.gun.currentFireMode;
                     // A shot that wants syncing is sent as semi whatever the gun's fire mode.

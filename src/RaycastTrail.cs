@@ -1,0 +1,44 @@
+using UnityEngine;
+
+/// <summary>
+/// Casts along the path the projectile moved since the last frame and hands the nearest hit that
+/// counts to ProjectileHit. The shooter's own body is passed through unless hitSelf is set.
+/// </summary>
+public class RaycastTrail : MonoBehaviour
+{
+	public LayerMask mask = -1;
+
+	public bool hitSelf;
+
+	private ProjectileHit hit;
+
+	private SpawnerHolder spawnerHolder;
+
+	private Vector3 lastPosition;
+
+	private void Start()
+	{
+		this.hit = base.GetComponent<ProjectileHit>();
+		this.spawnerHolder = base.GetComponent<SpawnerHolder>();
+		this.lastPosition = base.transform.position;
+	}
+
+	private void LateUpdate()
+	{
+		Vector3 path = base.transform.position - this.lastPosition;
+		RaycastHit[] hits = Physics.RaycastAll(new Ray(this.lastPosition, path), path.magnitude, this.mask);
+		for (int i = 0; i < hits.Length; i++)
+		{
+			if (!this.hitSelf && this.spawnerHolder && this.spawnerHolder.spawner && this.spawnerHolder.spawner.root == hits[i].transform.root)
+			{
+				continue;
+			}
+			if (this.hit.Hit(hits[i]))
+			{
+				break;
+			}
+		}
+		// Taken after the hit, so a hit that moves the projectile starts the next cast from there.
+		this.lastPosition = base.transform.position;
+	}
+}
