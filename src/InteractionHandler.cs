@@ -385,7 +385,7 @@ public class InteractionHandler : MonoBehaviour
 		{
 			objectToPickUp.GetComponent<Pickup>().canInteract = false;
 			weapon = objectToPickUp.GetComponent<Weapon>();
-			weaponHandler.SetWeapon(weapon);
+			weaponHandler.SetWeapon(weapon, true);
 			var holdable = weapon.GetComponent<HoldableObject>();
 
 			holdable.holder = transform;

@@ -595,6 +595,14 @@ public class Inventory
         return num;
     }
 
+    /// <summary>
+    /// Looks for the bomb's item index in the backpack stacks only.
+    /// </summary>
+    public bool HasBombInInventory()
+    {
+        return GetPickupTypeCountInInventory(PhotonServerHandler.BOMB_ITEM_INDEX) > 0;
+    }
+
     public int GetPickupTypeCountInInventory(int type)
     {
         ItemSlot[] itemSlotsWithType = GetItemSlotsWithType(type);

@@ -238,7 +238,7 @@ namespace Landfall.Network
                     duplicateWeapon = FindWeapon(gunID);
                 }
 
-                GameObject thrownItem = player.NetworkPlayerHandler.ThrowItem(lootIndex, gunID, itemIndex, origin, velocity, craziness);
+                Pickup thrownItem = player.NetworkPlayerHandler.ThrowItem(lootIndex, gunID, itemIndex, origin, velocity, craziness);
                 // The thrown object is tracked so a later loot-removed event can find and destroy
                 // it by gun id.
                 NetworkGun gunObject = new NetworkGun(thrownItem, gunID, lootIndex);

@@ -2,9 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
-using Landfall.TABG.Inventory;
 using Landfall.TABG;
-using Landfall.TABG.Gear;
+using Stack = Inventory.Stack;
 
 namespace Landfall.TABG.UI
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Landfall.TABG.Inventory;
+using Stack = Inventory.Stack;
 
 namespace Landfall.TABG.UI
 {

@@ -1,0 +1,6 @@
+public enum AttatchmentType
+{
+    Scope,
+    Muzzle,
+    Utlity
+}
