@@ -7,5 +7,6 @@ public enum GameMode : byte
     Brawl,
     Test,
     Bomb,
-    Deception
+    Deception,
+    HUNGERGAMES
 }

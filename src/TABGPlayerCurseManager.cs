@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Sirenix.Utilities;
 using Steamworks;
-using TABGPhoton.Common.Packets;
 using UnityEngine;
 using UnityEngine.UI;
 

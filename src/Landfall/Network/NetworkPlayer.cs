@@ -636,7 +636,7 @@ namespace Landfall.Network
         /// </summary>
         public void Sit(Seat s, SeatAction a, Vector3 carPosExtra, Quaternion carRotExtra)
         {
-            if (a == SeatAction.GetIN)
+            if (a == SeatAction.GetIn)
             {
                 if (s == null)
                 {

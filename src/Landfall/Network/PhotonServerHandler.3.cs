@@ -362,9 +362,9 @@ namespace Landfall.Network
 					carIndex = binaryReader.ReadInt32();
 					seatingIndex = binaryReader.ReadInt32();
 					seatAction = (SeatAction)binaryReader.ReadByte();
-					// Position and rotation are only present for Take; for other actions the reads
+					// Position and rotation are only present for GetIn; for other actions the reads
 					// stop here and both stay at their default values.
-					if (seatAction == SeatAction.Take)
+					if (seatAction == SeatAction.GetIn)
 					{
 						seatPosition.x = binaryReader.ReadSingle();
 						seatPosition.y = binaryReader.ReadSingle();
@@ -413,13 +413,13 @@ namespace Landfall.Network
 			if (tabgplayerClient != null)
 			{
 				// A player with no object is respawned at the seat position, which is the default
-				// zero vector for non-Take actions.
+				// zero vector for non-GetIn actions.
 				if (tabgplayerClient.PlayerObject == null) {
 					Debug.LogError("Seat Command, PLayer is null, respawning player: ");
                     this.RespawnPlayer(tabgplayerClient, tabgplayerClient.Health, seatPosition, tabgplayerClient.PlayerIndex, 0f);
 				}
 
-				if (seatAction == SeatAction.Take)
+				if (seatAction == SeatAction.GetIn)
 				{
 					// Only a local player taking the driver seat drives the car locally;
 					// tabgclientSeat is dereferenced here even though a missing seat was only

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.IO;
 using System;
-using Landfall.Chat;
 
 using System.Linq;
 using Rewired;
@@ -238,7 +237,7 @@ namespace Landfall.Network
                     duplicateWeapon = FindWeapon(gunID);
                 }
 
-                GameObject thrownItem = player.NetworkPlayerHandler.ThrowItem(lootIndex, gunID, itemIndex, origin, velocity, craziness);
+                Pickup thrownItem = player.NetworkPlayerHandler.ThrowItem(lootIndex, gunID, itemIndex, origin, velocity, craziness);
                 // The thrown object is tracked so a later loot-removed event can find and destroy
                 // it by gun id.
                 NetworkGun gunObject = new NetworkGun(thrownItem, gunID, lootIndex);

@@ -2,7 +2,6 @@ namespace Landfall.Network
 {
 	using Landfall.TABG;
 	using Landfall.TABG.UI;
-	using Shared;
 	using System;
 	using System.Collections.Generic;
 	using System.IO;

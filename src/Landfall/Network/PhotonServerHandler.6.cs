@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Landfall.TABG.Gameplay;
-using Poly;
 using UnityEngine;
 using Client = TABGPhoton.Common.OperationCode;
 using Random = UnityEngine.Random;

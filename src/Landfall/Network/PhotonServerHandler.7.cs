@@ -17,7 +17,6 @@ using System.Linq;
 using Photon.Realtime;
 using System.Collections;
 using TABGPhoton.Common;
-using TABG.Achievements;
 using System.IO;
 using Photon.Pun;
 

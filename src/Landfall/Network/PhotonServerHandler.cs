@@ -262,12 +262,12 @@ namespace Landfall.Network
                 if (Input.GetKeyDown(KeyCode.RightArrow))
                 {
                     bool onlyTeam = CurrentGameMode == GameMode.Deception;
-                    SearchForNewSpectator(next: true, onlyTeam);
+                    SearchForNewSpectator(Additive: true, onlyTeam);
                 }
                 else if (Input.GetKeyDown(KeyCode.LeftArrow))
                 {
                     bool onlyTeam2 = CurrentGameMode == GameMode.Deception;
-                    SearchForNewSpectator(next: false, onlyTeam2);
+                    SearchForNewSpectator(Additive: false, onlyTeam2);
                 }
             }
             if (m_Client.loadBalancingPeer.TrafficStatsEnabled && Input.GetKeyDown(KeyCode.H))
@@ -819,7 +819,7 @@ namespace Landfall.Network
             gameObject.name = "(LOCAL)" + playerIndex + " : " + PhotonServerConnector.PlayerName;
             LocalPlayer = new TABGPlayerClient(PhotonServerConnector.PlayerName, playerIndex, groupIndex, dev, colour);
             LocalPlayer.UpdateObject(gameObject);
-            gameObject.FetchComponent<NetworkPlayer>().GetControl(this, isControllable: true, LocalPlayer);
+            gameObject.FetchComponent<NetworkPlayer>().GetControl(this, control: true, LocalPlayer);
             PlayerMaterialSwapper component = gameObject.GetComponent<PlayerMaterialSwapper>();
             if (CurrentGameMode == GameMode.Deception)
             {

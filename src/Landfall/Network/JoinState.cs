@@ -1,0 +1,9 @@
+namespace Landfall.Network
+{
+    public enum JoinState
+    {
+        Searching,
+        Created,
+        Joined
+    }
+}

@@ -1,0 +1,8 @@
+namespace Landfall.Network
+{
+    public enum MarkerType : byte
+    {
+        Ping,
+        Marker
+    }
+}

@@ -1,0 +1,11 @@
+namespace Landfall.Network
+{
+    public enum Region
+    {
+        US_WEST,
+        US_EAST,
+        EU,
+        AS,
+        Test
+    }
+}

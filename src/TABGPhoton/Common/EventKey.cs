@@ -1,0 +1,7 @@
+namespace TABGPhoton.Common
+{
+    public enum EventKey : byte
+    {
+        CustomEventContent = 17
+    }
+}
