@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.IO;
 using System;
-using Landfall.Chat;
 
 using System.Linq;
 using Rewired;
