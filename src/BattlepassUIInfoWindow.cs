@@ -66,7 +66,7 @@ public class BattlepassUIInfoWindow : MonoBehaviour
         }
 
 		// The gradient is shown only for rarities above Common.
-		gradient.enabled = item.itemImportance != Battlepass.ItemImportance.Common;
+		gradient.enabled = item.itemImportance != Battlepass.Item.ItemImportance.Non;
 		gradient.color = Battlepass.GetColor(item.itemImportance);
     }
 }

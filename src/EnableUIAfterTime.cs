@@ -34,7 +34,7 @@ public class EnableUIAfterTime : MonoBehaviour
 		buttonUI = GetComponentsInChildren<Button>();
 		text = GetComponentsInChildren<TextMeshProUGUI>();
 		img = GetComponentsInChildren<Image>();
-		if (ResultsStats.reslut == Result.Disqualification)
+		if (ResultsStats.reslut == ResultsStats.Result.Disqualification)
 		{
 			Disable();
 		}

@@ -5,7 +5,6 @@
  * iteration raised by one, so after six unsuccessful attempts OnComplete receives false.
  */
 using System;
-using KudosEndpoints;
 using PlayFab;
 using PlayFab.ClientModels;
 using UnityEngine;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Landfall.TABG.UI;
 
 /// <summary>
 /// Loads PlayFab rankings, caches each type, vision and length combination, and draws one cell per

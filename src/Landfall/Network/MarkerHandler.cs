@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using System;
 using Object = UnityEngine.Object;
-using Target = Landfall.TABG.Target;
 using Landfall.TABG;
 using TMPro;
 using System.Collections;

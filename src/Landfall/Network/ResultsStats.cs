@@ -30,7 +30,8 @@ namespace Landfall.Network
         {
             None,
             Defeat,
-            Victory
+            Victory,
+            Disqualification
         }
         public struct KillInformation
         {

@@ -45,7 +45,7 @@ namespace Landfall.TABG.UI {
                     break;
             }
             // Common rewards hide the gradient, though its color is still set from the importance.
-            gradient.enabled = item.itemImportance != Battlepass.ItemImportance.Common;
+            gradient.enabled = item.itemImportance != Battlepass.Item.ItemImportance.Non;
             gradient.color = Battlepass.GetColor(item.itemImportance);
         }
     }

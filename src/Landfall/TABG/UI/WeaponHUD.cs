@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Landfall.TABG.Inventory;
 using UnityEngine;
 
 
@@ -35,7 +34,7 @@ namespace Landfall.TABG.UI
             }
         }
 
-        public void DrawSlot(WeaponSlot slot, bool selected = false)
+        public void DrawSlot(Inventory.WeaponSlot slot, bool selected = false)
         {
             // A missing or empty slot draws nothing, so the icons close up with no gaps.
             if (slot == null)

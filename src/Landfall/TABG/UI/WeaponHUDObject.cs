@@ -1,5 +1,4 @@
 using System.Linq;
-using Inventory;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -19,7 +18,7 @@ namespace Landfall.TABG.UI
 
         public Image AloneSmallWeaponIcon;
 
-        public GameObject Setup(WeaponSlot slot, bool selected)
+        public GameObject Setup(Inventory.WeaponSlot slot, bool selected)
         {
             base.gameObject.SetActive(true);
             // Slot01 must hold a weapon; this line reads it without a null check.

@@ -32,7 +32,7 @@ namespace Landfall.TABG.UI.MainMenu
         {
             base.Select();
 
-            if (item.equipableType == Battlepass.Item.EquipableType.Parrot)
+            if (item.equipableType == EquipableType.Parrot)
             {
                 BattlepassUI.PreviewParrot(equipable);
             }

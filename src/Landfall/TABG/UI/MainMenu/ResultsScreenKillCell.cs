@@ -26,7 +26,7 @@ namespace Landfall.TABG.UI.MainMenu
 				for (int i = 0; i < player.GearData.Length; i += 2)
 				{
 					GearDataEntry entry = GearDatabase.Instance.GetDataEntry(player.GearData[i]);
-					if (!entry.Equals(null) && entry.m_gear && entry.m_gear.GearT == Gear.GearTypes.Heat)
+					if (!entry.Equals(null) && entry.m_gear && entry.m_gear.GearT == Gear.GearType.HEAD)
 					{
 						dataEntry = entry;
 						found = true;
