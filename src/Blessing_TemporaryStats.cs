@@ -21,7 +21,7 @@ public class Blessing_TemporaryStats : MonoBehaviour
 	{
 		if ((bool)player)
 		{
-			player.ChangeStats(tmpStats, addOrRemove: true);
+			player.ChangeStats(tmpStats, add: true);
 		}
 		statsAreOn = true;
 		// Restarts the timer on every call; stats are added again each time, so repeated calls
@@ -38,7 +38,7 @@ public class Blessing_TemporaryStats : MonoBehaviour
 			{
 				if ((bool)player)
 				{
-					player.ChangeStats(tmpStats, addOrRemove: false);
+					player.ChangeStats(tmpStats, add: false);
 				}
 				statsAreOn = false;
 			}
@@ -51,7 +51,7 @@ public class Blessing_TemporaryStats : MonoBehaviour
 		// blessing never removes them twice.
 		if ((bool)player && statsAreOn)
 		{
-			player.ChangeStats(tmpStats, addOrRemove: false);
+			player.ChangeStats(tmpStats, add: false);
 		}
 		statsAreOn = false;
 	}

@@ -35,7 +35,7 @@ public class BossController : MonoBehaviour
 		bossUnit.GetComponent<HasControl>().hasControl = false;
 		bossUnit.GetComponent<HasControl>().hasVisualControl = false;
 		bossUnit.GetComponent<HasControl>().isDummy = true;
-		bossUnit.Initialize(OnlyVisual: false);
+		bossUnit.Initialize(false);
 		bossUnit.GetComponent<Player>().isFriendly = false;
 		// The unit is deactivated and reactivated around the rescale, so components see the scaled
 		// size when they re-enable.

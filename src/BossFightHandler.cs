@@ -5,7 +5,6 @@ using Landfall.Network;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.SceneManagement;
-using Landfall.TABG.Atmosphere;
 using Photon.Pun;
 
 public class BossFightHandler : MonoBehaviour

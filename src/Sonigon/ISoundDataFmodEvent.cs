@@ -1,0 +1,10 @@
+/*
+ * A sound data asset that names an FMOD event.
+ */
+namespace Sonigon
+{
+    public interface ISoundDataFmodEvent
+    {
+        string GetFmodEventPath();
+    }
+}
