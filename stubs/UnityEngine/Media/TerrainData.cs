@@ -21,6 +21,7 @@ namespace UnityEngine
         private Color m_wavingGrassTint = new Color(0.7f, 0.6f, 0.5f, 0f);
         private int m_detailResolution;
         private int m_detailResolutionPerPatch;
+        private int m_alphamapResolution = 16;
 
         public int heightmapResolution
         {
@@ -35,6 +36,29 @@ namespace UnityEngine
                 m_heightmapResolution = resolution;
                 m_heights = new float[resolution * resolution];
             }
+        }
+
+        public int alphamapResolution
+        {
+            get { return m_alphamapResolution; }
+        }
+
+        /// <summary>The splat weights of the layers over a block of the alphamap: nothing is painted here, so the first layer covers all.</summary>
+        public float[,,] GetAlphamaps(int x, int y, int width, int height)
+        {
+            if (x < 0 || y < 0 || width < 0 || height < 0 || x + width > m_alphamapResolution || y + height > m_alphamapResolution)
+            {
+                throw new ArgumentException("Invalid argument for GetAlphaMaps");
+            }
+            float[,,] weights = new float[height, width, Math.Max(1, m_terrainLayers.Length)];
+            for (int row = 0; row < height; row++)
+            {
+                for (int column = 0; column < width; column++)
+                {
+                    weights[row, column, 0] = 1f;
+                }
+            }
+            return weights;
         }
 
         public Vector3 size

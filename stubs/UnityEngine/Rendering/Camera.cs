@@ -15,6 +15,7 @@ namespace UnityEngine
         private float m_fieldOfView = 60f;
         private float m_farClipPlane = 1000f;
         private float m_orthographicSize = 5f;
+        private bool m_orthographic;
         private int m_cullingMask = -1;
         private CameraClearFlags m_clearFlags = CameraClearFlags.Skybox;
         private Color m_backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0.019607844f);
@@ -32,6 +33,12 @@ namespace UnityEngine
         {
             get { return m_farClipPlane; }
             set { m_farClipPlane = value; }
+        }
+
+        public bool orthographic
+        {
+            get { return m_orthographic; }
+            set { m_orthographic = value; }
         }
 
         public float orthographicSize

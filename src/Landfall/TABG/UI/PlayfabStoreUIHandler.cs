@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using PlayFab.ClientModels;
 using FMODUnity;
-using Landfall.TABG.Inventory;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Serialization;
