@@ -149,9 +149,7 @@ public class OceanShoreSystem : GlobalTextureSystemComponent
     {
         float[] kernal = new float[radius * 2 + 1];
         float total = 0;
-        // The loop stops before x reaches radius, so the two end taps keep their zero. With radius
-        // 2, only indices 1, 2 and 3 get weights.
-        for (int x = 0; x < radius; x++)
+        for (int x = 0; x <= radius; x++)
         {
             // Only relative values matter, because every weight is divided by the total
             // afterwards.
@@ -172,7 +170,7 @@ public class OceanShoreSystem : GlobalTextureSystemComponent
         for (int i = 0; i < radius * 2 + 1; i++)
         {
             // After normalising, the weights sum to 1. For example, radius 2 and sigma 1.333 give
-            // about 0.301, 0.398 and 0.301.
+            // about 0.103, 0.239, 0.317, 0.239 and 0.103.
             kernal[i] /= total;
         }
         return kernal;

@@ -7,6 +7,7 @@ using UnityEngine;
 /// one. For each stage the server gives the white circle (SyncRing) and then starts the move
 /// (StartMoving): the blue circle moves and shrinks from where it was onto the white one over the
 /// stage's move time, which is the base time scaled by that stage's entry in ringSpeeds. The
+/// move sound plays when a move starts and counts as playing until the move ends. The
 /// server keeps the time travelled in the move in sync. When KillPlayersOutside runs, a local
 /// player outside the blue circle dies to the ring, which the ring death actions report.
 /// </summary>
@@ -110,6 +111,10 @@ public class TheRing : MonoBehaviour
 			currentBluePosition = Vector3.Lerp(startBluePosition, currentWhiteRingPosition, progress);
 			currentBlueSize = Mathf.Lerp(startBlueSize, currentWhiteSize, progress);
 			isMoving = progress < 1f;
+			if (!isMoving)
+			{
+				isPlayingMoveSound = false;
+			}
 		}
 		whiteRing.position = currentWhiteRingPosition;
 		whiteRing.localScale = new Vector3(currentWhiteSize, whiteRing.localScale.y, currentWhiteSize);

@@ -6,15 +6,23 @@ using AmplifyImpostors;
 using Crest;
 using DeepSky.Haze;
 using EasyRoads3Dv3;
+using FMODUnity;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.StandIn;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>The level designer's terrain tools, physics roads, water height, settled props, world chunks and streaming, and the world's export tools.</summary>
+/// <summary>The level designer's terrain tools, physics roads, water height, settled props, world chunks and streaming, the world's export tools, day and night, the ocean's shore data, the ring and the world's interactables.</summary>
 public class WorldTests : EngineTest
 {
+    /// <summary>Each test runs as an offline match.</summary>
+    public WorldTests()
+    {
+        Landfall.Network.PhotonServerConnector.SetNetworkMatch(false);
+    }
+
     // Level designer: fix terrain and place buildings/vegetation (notes-5 job 22).
 
     [Fact]
@@ -893,6 +901,495 @@ public class WorldTests : EngineTest
         Assert.Equal(-1f, squareAreas.Sum(), 4);
     }
 
+    // Stream the world around the viewer: chunk grids, far LODs and the streamers (issue 14).
+
+    [Fact]
+    public void StreamingShowsTheChunksAroundTheViewerAndTheFarLodsElsewhere()
+    {
+        SoltanixStreaming streaming = Make<SoltanixStreaming>("Streaming");
+        Camera camera = Make<Camera>("Player Camera");
+        camera.transform.position = new Vector3(-640f, 50f, -640f);
+        streaming.SetNewCamera(camera.transform);
+        GameObject near = Chunk("House", new Vector3(-400f, 0f, -700f), ChunkObject.ChunkType.Prop);
+        GameObject far = Chunk("Far House", new Vector3(600f, 0f, 600f), ChunkObject.ChunkType.Mid);
+        GameObject farLod = Chunk("Far LOD", new Vector3(600f, 0f, 600f), ChunkObject.ChunkType.World, ChunkObject.ChunkingBehaviour.ActiveWhenPlayerFar);
+        GameObject terrain = Chunk("Terrain", new Vector3(-768f, 0f, -768f), ChunkObject.ChunkType.World, terrain: true);
+
+        Frames(1);
+
+        Assert.True(near.activeSelf && terrain.activeSelf && farLod.activeSelf);
+        Assert.False(far.activeSelf);
+
+        camera.transform.position = new Vector3(640f, 50f, 640f);
+        Frames(1);
+
+        Assert.False(near.activeSelf || terrain.activeSelf || farLod.activeSelf);
+        Assert.True(far.activeSelf);
+    }
+
+    [Fact]
+    public void ChunkerKeepsItsBlockOnTheMapAndReloadsItAfterAReset()
+    {
+        SoltanixStreaming streaming = Make<SoltanixStreaming>("Streaming");
+        SoltanixChunker grid = streaming.propChunks;
+        Assert.Equal(4, grid.GetAdjecentChunks(new Vector2Int(0, 0)).Count);
+        Assert.Equal(6, grid.GetAdjecentChunks(new Vector2Int(3, 7)).Count);
+        Assert.Equal(grid.GetAdjecentChunks(new Vector2Int(7, 7)), grid.GetAdjecentChunks(new Vector2Int(12, 9)));
+        Camera camera = Make<Camera>("Player Camera");
+        camera.transform.position = new Vector3(-640f, 50f, -640f);
+        streaming.SetNewCamera(camera.transform);
+        GameObject offMap = Chunk("Off The Map", new Vector3(1500f, 0f, 0f), ChunkObject.ChunkType.Prop);
+        GameObject house = Chunk("House", new Vector3(-640f, 0f, -640f), ChunkObject.ChunkType.Prop);
+        Frames(1);
+
+        streaming.ResetStream();
+        Assert.False(house.activeSelf);
+        GameObject late = Chunk("Late House", new Vector3(-600f, 0f, -600f), ChunkObject.ChunkType.Prop);
+        Frames(1);
+
+        Assert.True(house.activeSelf && late.activeSelf && offMap.activeSelf);
+        Assert.DoesNotContain(grid.chunks.Cast<SoltanixChunkPiece>(), p => p.chunkObjects.Contains(offMap.GetComponent<ChunkObject>()));
+    }
+
+    [Fact]
+    public void LoadingTheAreaSceneResetsTheStreamOnceItIsIn()
+    {
+        SoltanixStreaming streaming = Make<SoltanixStreaming>("Streaming");
+        Camera camera = Make<Camera>("Player Camera");
+        camera.transform.position = new Vector3(-640f, 50f, -640f);
+        streaming.SetNewCamera(camera.transform);
+        GameObject house = Chunk("House", new Vector3(-640f, 0f, -640f), ChunkObject.ChunkType.Prop);
+        Frames(1);
+        house.SetActive(false);
+        UnityEngine.SceneManagement.SceneManager.SetBuildScenes(new[] { "Match", "Area" }, index => new GameObject("Scene " + index));
+
+        Make<LoadMainWorldSubScenesAsync>("Sub Scenes").Go();
+        Frames(10);
+
+        Assert.NotNull(GameObject.Find("Scene 1"));
+        Assert.True(house.activeSelf);
+    }
+
+    [Fact]
+    public void TallWorkShowsTheViewBakedNearestTheCamerasAngle()
+    {
+        Camera camera = MakePlayer(Vector3.zero).m_playerCamera.GetComponent<Camera>();
+        GameObject tower = new GameObject("Tower LOD");
+        MakeChild(tower.transform, "Billboard", Vector3.zero).AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+        TallWorkLOD lod = tower.AddComponent<TallWorkLOD>();
+        lod.LODs = Enumerable.Range(0, 4).Select(i => new Texture2D(2, 2) { name = "View " + i }).ToArray();
+        lod.DepthLODs = Enumerable.Range(0, 4).Select(i => new Texture2D(2, 2) { name = "Depth " + i }).ToArray();
+        lod.transform.position = camera.transform.position + new Vector3(-100f, 0f, 10f);
+
+        Frames(1);
+
+        Material material = lod.GetComponentInChildren<MeshRenderer>().material;
+        Assert.Equal("View 3", ShaderValue<Texture>(material, "_MainTex", "textureValue").name);
+        Assert.Equal("Depth 3", ShaderValue<Texture>(material, "_DepthTex", "textureValue").name);
+        Assert.Equal(270f, lod.transform.eulerAngles.y, 3);
+    }
+
+    [Fact]
+    public void StreamersFollowTheLockedPlayerWhoIsFreedWhenLoadingIsDone()
+    {
+        AssignAllStreamers assign = Make<AssignAllStreamers>("Streamers");
+        assign.m_streamers.Add(Make<Streamer>("Terrain Streamer"));
+        assign.m_streamers.Add(Make<Streamer>("Prop Streamer"));
+        Player player = MakePlayer(Vector3.zero);
+        Gravity gravity = player.gameObject.AddComponent<Gravity>();
+
+        player.LockPlayer();
+
+        Assert.All(assign.m_streamers, s => Assert.Same(player.m_hip.transform, s.player));
+        Assert.True(player.Torso.GetComponent<Rigidbody>().isKinematic);
+        Assert.False(gravity.enabled);
+
+        assign.DoneLoading();
+
+        Assert.False(player.Torso.GetComponent<Rigidbody>().isKinematic);
+        Assert.True(gravity.enabled);
+    }
+
+    // The ring: its shrinking, the wall, damage outside it and its visuals (issue 14).
+
+    [Fact]
+    public void RingMovesTheBlueCircleOntoTheWhiteOneOverTheStagesTime()
+    {
+        RuntimeManager.PlayedOneShots.Clear();
+        TheRing ring = MakeRing(out List<string> deaths);
+
+        Frames(1);
+
+        Assert.Equal(1000f, ring.blueRing.localScale.x);
+        ring.SyncRing(1, new Vector3(200f, 0f, 0f), 400f);
+        Frames(1);
+        Assert.Equal(new Vector3(200f, 0f, 0f), ring.whiteRing.position);
+        Assert.Equal(new Vector3(400f, 1f, 400f), ring.whiteRing.localScale);
+        Assert.Equal(1, ring.currentRingID);
+
+        ring.StartMoving();
+        ring.StartMoving();
+        Frames(150);
+
+        Assert.Equal(100f, ring.currentBluePosition.x, 2);
+        Assert.Equal(700f, ring.blueRing.localScale.x, 2);
+        ring.SyncTime(4.48f);
+        Frames(1);
+        Assert.Equal(150f, ring.currentBluePosition.x, 2);
+        Frames(80);
+        Assert.Equal(new Vector3(200f, 0f, 0f), ring.blueRing.position);
+        Assert.Equal(400f, ring.currentBlueSize);
+
+        ring.SyncRing(2, new Vector3(250f, 0f, 50f), 100f);
+        ring.StartMoving();
+        Frames(101);
+
+        Assert.Equal(new Vector3(250f, 0f, 50f), ring.currentBluePosition);
+        Assert.Equal(new[] { "event:/Ring/Move", "event:/Ring/Move" }, RuntimeManager.PlayedOneShots.Select(o => o.Path));
+        Assert.Empty(deaths);
+    }
+
+    [Fact]
+    public void OnlyALiveLocalPlayerOutsideTheBlueCircleDiesToTheRing()
+    {
+        TheRing ring = MakeRing(out List<string> deaths);
+        Player player = MakePlayer(new Vector3(0f, 0f, 990f));
+        MakePlayer(new Vector3(5000f, 0f, 0f), false);
+        Frames(1);
+
+        ring.KillPlayersOutside();
+        Assert.Empty(deaths);
+
+        player.transform.position = new Vector3(0f, 500f, 1001f);
+        player.m_playerDeath.dead = true;
+        ring.KillPlayersOutside();
+        Assert.Empty(deaths);
+
+        player.m_playerDeath.dead = false;
+        ring.KillPlayersOutside();
+        Assert.Equal(new[] { "ring death" }, deaths);
+    }
+
+    [Fact]
+    public void RingWallRaisesItsFirstRingAndClosingItKillsThoseOutsideLater()
+    {
+        TheRing ring = MakeRing(out List<string> deaths);
+        Player player = MakePlayer(new Vector3(0f, 0f, 1200f));
+        MakeBox("Ground", new Vector3(0f, 10f, 0f), new Vector3(2000f, 20f, 2000f)).layer = LayerMask.NameToLayer("Terrain");
+        Transform pillars = new GameObject("Pillars").transform;
+        GameObject prefab = new GameObject("Pillar Base");
+        prefab.SetActive(false);
+        GameObject pillar = MakeChild(prefab.transform, "Pillar", new Vector3(0f, 0f, 500f));
+        pillar.AddComponent<FollowTransform>();
+        pillar.AddComponent<GroundMover>();
+        GameObject cube = MakeBox("Cube", new Vector3(0f, 0f, 500f), new Vector3(4f, 40f, 4f), pillar.transform);
+        MakeChild(pillar.transform, "Ground Probe", new Vector3(0f, 0f, 500f)).AddComponent<Raycast>();
+        GameObject anims = MakeChild(prefab.transform, "Anims", Vector3.zero);
+        anims.SetActive(false);
+        RingPillar basePillar = prefab.AddComponent<RingPillar>();
+        basePillar.pillar = pillar.transform;
+        basePillar.pillarParent = pillars;
+        basePillar.anims = anims;
+        prefab.SetActive(true);
+        GameObject wall = new GameObject("Ring Wall");
+        wall.SetActive(false);
+        RingEffect effect = wall.AddComponent<RingEffect>();
+        effect.pillarBase = prefab;
+        effect.lava = new GameObject("Lava");
+        wall.SetActive(true);
+
+        Frames(50);
+
+        RingPillar[] all = Object.FindObjectsOfType<RingPillar>();
+        Assert.Equal(75, all.Length);
+        Assert.Equal(40, all.Count(p => p.isActive));
+        Assert.Equal(75, pillars.childCount);
+        Assert.InRange(cube.transform.position.y, 0.001f, 1f);
+        Assert.All(all.Where(p => !p.isActive), p => Assert.True(p.pillar.position.y > 4000f));
+
+        ring.isPlayingMoveSound = true;
+        effect.CloseGates(1);
+        Time.timeScale = 25f;
+        Time.fixedDeltaTime = 0.5f;
+        try
+        {
+            Frames(21);
+            Assert.False(ring.isPlayingMoveSound);
+            Assert.True(anims.activeSelf);
+            Frames(30);
+            Assert.Equal(12, cube.layer);
+            Assert.False(pillar.GetComponentInChildren<Raycast>().enabled);
+            Assert.Empty(deaths);
+            Frames(50);
+            Assert.Equal(new[] { "ring death" }, deaths);
+        }
+        finally
+        {
+            Time.timeScale = 1f;
+            Time.fixedDeltaTime = 0.02f;
+        }
+    }
+
+    [Fact]
+    public void PushZonePushesOnlyTheLocalGroundedPlayerTowardTheRingCentre()
+    {
+        Player player = MakePlayer(Vector3.zero);
+        Rigidbody torso = player.Torso.GetComponent<Rigidbody>();
+        DontStandHere zone = MakeBox("No Standing", new Vector3(0f, 1.3f, 0f), new Vector3(4f, 4f, 4f)).AddComponent<DontStandHere>();
+        zone.GetComponent<BoxCollider>().isTrigger = true;
+        zone.force = 10f;
+        zone.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        Vector3 Push()
+        {
+            Frames(1);
+            torso.velocity = Vector3.zero;
+            Frames(5);
+            return torso.velocity;
+        }
+
+        Vector3 forward = Push();
+        MakeRing(out _).currentBluePosition = new Vector3(0f, 1.3f, -100f);
+        Vector3 toCentre = Push();
+        player.GetComponent<Skydiving>().isSkydiving = true;
+        Vector3 skydiving = Push();
+        player.GetComponent<Skydiving>().isSkydiving = false;
+        MakePlayer(new Vector3(50f, 0f, 0f));
+
+        Assert.True(forward.x > 0.5f && Mathf.Abs(forward.z) < 0.001f);
+        Assert.True(toCentre.z < -0.5f && Mathf.Abs(toCentre.x) < 0.01f);
+        Assert.Equal(Vector3.zero, skydiving);
+        Assert.Equal(Vector3.zero, Push());
+    }
+
+    [Fact]
+    public void OutsideRingLookSwapsStandardMaterialsForSharedTransparentCopiesAndBack()
+    {
+        Shader standard = (Shader)System.Activator.CreateInstance(typeof(Shader), true);
+        Make<RingPlayerMaterialHandler>("Ring Materials").standardShader = standard;
+        Material skin = new Material(standard) { name = "Skin" };
+        Material glass = new Material((Shader)null) { name = "Glass" };
+        Player first = MakePlayer(Vector3.zero);
+        Player second = MakePlayer(Vector3.zero, false);
+        first.m_head.gameObject.AddComponent<MeshRenderer>().sharedMaterials = new[] { skin, glass };
+        second.m_head.gameObject.AddComponent<MeshRenderer>().sharedMaterials = new[] { skin };
+        first.gameObject.AddComponent<DebugTheRing>();
+
+        Input.SetKey(KeyCode.PageUp, true);
+        Frames(1);
+        Input.SetKey(KeyCode.PageUp, false);
+        RingPlayerMaterialHandler.SwitchToOutsideRing(second);
+
+        Material[] outside = first.m_head.GetComponent<MeshRenderer>().sharedMaterials;
+        Assert.NotSame(skin, outside[0]);
+        Assert.Same(glass, outside[1]);
+        Assert.Same(outside[0], second.m_head.GetComponent<MeshRenderer>().sharedMaterials[0]);
+        Assert.Equal(3000, outside[0].renderQueue);
+        Assert.Equal(2000, skin.renderQueue);
+
+        Input.SetKey(KeyCode.PageDown, true);
+        Frames(1);
+
+        Assert.Equal(new[] { skin, glass }, first.m_head.GetComponent<MeshRenderer>().sharedMaterials);
+    }
+
+    // Day and night and the atmosphere (issue 14).
+
+    [Fact]
+    public void DayAndNightBlendsLightSkyWaterAndHazeBetweenTheKeyframesAroundTheTime()
+    {
+        Player player = MakePlayer(new Vector3(0f, 30f, 0f));
+        DayAndNightCycle cycle = MakeDayAndNight();
+        DS_HazeContextItem haze = cycle.zone.Context.m_ContextItems[0];
+
+        Frames(1);
+
+        Assert.Equal(1f, cycle.light.intensity, 2);
+        Assert.Equal(0f, cycle.postVolume.profile.GetSetting<ColorGrading>().postExposure.value, 2);
+        Assert.Equal(0.5f, ShaderValue<Vector4>(cycle.skyMat, "_Color1", "vectorValue").y, 2);
+        Assert.Equal(1f, ShaderValue<Vector4>(cycle.sunMat, "_EmissionColor", "vectorValue").x, 2);
+        Assert.Equal(0.5f, ShaderValue<Vector4>(cycle.oceanMat, "_Diffuse", "vectorValue").z, 2);
+        Assert.Equal(0.45f, RenderSettings.ambientSkyColor.r, 2);
+        Assert.Equal(player.m_head.transform.position.y, haze.m_FogStartHeight);
+        Assert.Equal(1.5f, haze.m_FogExtinctionScale, 2);
+        Assert.Equal(0.25f, cycle.core.Time, 2);
+        Assert.Equal(90f, cycle.sunY.localEulerAngles.y, 1);
+
+        cycle.SyncTimeOfDay(0.9f);
+        Frames(1);
+        Assert.Equal(2f, cycle.light.intensity, 3);
+
+        DayAndNightOverRide overRide = Make<DayAndNightOverRide>("Cave Light");
+        overRide.timeFrames = new[] { new DayAndNightCycle.TimeOfDay { time = 0f, lightStr = 0.1f } };
+        Frames(1);
+        Assert.Equal(0.1f, cycle.light.intensity, 3);
+        overRide.enabled = false;
+        cycle.SyncTimeOfDay(0.99999f);
+        Frames(1);
+        Assert.Equal(0f, cycle.timeOfDay, 3);
+        Assert.Equal(0f, cycle.light.intensity, 3);
+    }
+
+    [Fact]
+    public void BossFightHoldsTheExposureAndAnOfflineStartPicksARandomTime()
+    {
+        DayAndNightCycle fixedStart = MakeDayAndNight();
+        DayAndNightCycle randomStart = MakeDayAndNight(false);
+        BossFightHandler.IN_BOSS_FIGHT = true;
+        try
+        {
+            Frames(1);
+        }
+        finally
+        {
+            BossFightHandler.IN_BOSS_FIGHT = false;
+        }
+
+        Assert.Equal(1.2f, fixedStart.postVolume.profile.GetSetting<ColorGrading>().postExposure.value);
+        Assert.Equal(0.25f, fixedStart.timeOfDay, 2);
+        Assert.NotEqual(fixedStart.timeOfDay, randomStart.timeOfDay);
+    }
+
+    // The ocean: water height around the player and the shore data (issue 14).
+
+    [Fact]
+    public void DepthCacheFollowsThePlayerOnlyOnceTheyHaveDriftedAway()
+    {
+        OceanDepthCache cache = Make<OceanDepthCache>("Depth Cache");
+        DepthCacheMover mover = cache.gameObject.AddComponent<DepthCacheMover>();
+        mover.depthCache = cache;
+        Player player = MakePlayer(new Vector3(30f, 5f, 0f), false);
+
+        Frames(1);
+        Assert.Equal(Vector3.zero, mover.transform.position);
+
+        Player.spectatingPlayer = player;
+        player.transform.position = new Vector3(40f, 5f, 0f);
+        Frames(1);
+        Assert.Equal(new Vector3(40f, 109f, 0f), mover.transform.position);
+
+        MakePlayer(new Vector3(40f, 0f, 30f));
+        Frames(1);
+        Assert.Equal(new Vector3(40f, 109f, 0f), mover.transform.position);
+
+        Player.localPlayer.transform.position = new Vector3(40f, 0f, 80f);
+        Frames(1);
+        Assert.Equal(new Vector3(40f, 109f, 80f), mover.transform.position);
+    }
+
+    [Fact]
+    public void ShoreAndTerrainColourBakesWriteTheirTexturesAndPublishThem()
+    {
+        string textures = Path.Combine(UseDataFolder(), "5 Textures", "GlobalTextures");
+        Light sun = Make<Light>("Sun");
+        GameObject world = new GameObject("Global Textures");
+        world.SetActive(false);
+        GlobalTextureSystem system = world.AddComponent<GlobalTextureSystem>();
+        system.WorldSizeX = 64;
+        system.WorldSizeY = 32;
+        OceanShoreSystem shore = world.AddComponent<OceanShoreSystem>();
+        shore.m_ShoreIntensityTex = new Texture2D(4, 4) { name = "ShoreSDF" };
+        shore.padding = 8;
+        shore.m_ContractComputeShader = (ComputeShader)System.Activator.CreateInstance(typeof(ComputeShader), true);
+        shore.m_BlurComputeShader = (ComputeShader)System.Activator.CreateInstance(typeof(ComputeShader), true);
+        TerrainColorSystem colour = world.AddComponent<TerrainColorSystem>();
+        colour.m_TerrainColorTexture = new Texture2D(4, 4) { name = "TerrainColor" };
+        world.SetActive(true);
+
+        Assert.Equal("ShoreSDF", GlobalShaderValue<Texture>("_LandfallShoreIntensityTex", "textureValue").name);
+        Assert.Equal(8f, GlobalShaderValue<float>("_LandfallShorePadding", "floatValue"));
+        Assert.Equal("TerrainColor", GlobalShaderValue<Texture>("_LandfallTerrainColorTex", "textureValue").name);
+
+        shore.BakeShoreTexture();
+        colour.BakeTerrainColorTexture();
+
+        Assert.Equal(80, PngWidth(Path.Combine(textures, "ShoreSDF.png")));
+        Assert.Equal(128, PngWidth(Path.Combine(textures, "TerrainColor.png")));
+        Assert.Equal(128, PngWidth(Path.Combine(textures, "TerrainLODColor.png")));
+        Assert.True(sun.enabled);
+        Assert.Null(GameObject.Find("WorldCamera"));
+        Assert.Null(GameObject.Find("terrainColorLight"));
+        float[] weights = (float[])typeof(OceanShoreSystem).GetMethod("OneDimensinalKernel", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(shore, new object[] { 2, 2f / 1.5f });
+        Assert.Equal(1f, weights.Sum(), 4);
+        Assert.Equal(0.103f, weights[0], 3);
+    }
+
+    // World interactables: elevators, falling trees and their sync (issue 14).
+
+    [Fact]
+    public void ElevatorClosesCarriesThePlayersInsideToTheCalledFloorAndOpensThere()
+    {
+        GameObject shaft = new GameObject("Elevators");
+        Elevator[] cars = new Elevator[2];
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject car = MakeChild(shaft.transform, "Car " + i, new Vector3(0f, i * 20f, 0f));
+            MakeChild(car.transform, "Cabin", car.transform.position).transform.localScale = new Vector3(4f, 3f, 4f);
+            car.transform.GetChild(0).gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            MakeChild(car.transform, "Door", car.transform.position).AddComponent<CurveAnimation>();
+            cars[i] = car.AddComponent<Elevator>();
+        }
+        ElevatorHandler handler = shaft.AddComponent<ElevatorHandler>();
+        Player rider = MakePlayer(new Vector3(0f, 19f, 0f));
+        Player waiting = MakePlayer(new Vector3(10f, 19f, 0f), false);
+        Frames(1);
+        Assert.True(cars[1].isOpen);
+
+        cars[1].ButtonPress(0);
+        handler.GoToFloor(1);
+
+        Assert.False(cars[1].isOpen);
+        Assert.Equal(CurveAnimationUse.Out, cars[1].GetComponentInChildren<CurveAnimation>().currentState);
+        Frames(60);
+        Assert.Equal(new Vector3(0f, -1f, 0f), rider.transform.position);
+        Assert.Equal(new Vector3(10f, 19f, 0f), waiting.transform.position);
+        Assert.False(cars[0].isOpen);
+        Frames(200);
+        Assert.True(cars[0].isOpen);
+        Assert.Equal(CurveAnimationUse.In, cars[0].GetComponentInChildren<CurveAnimation>().currentState);
+        Assert.Equal(0, handler.currentOpenElevator);
+    }
+
+    [Fact]
+    public void FastCarFellsATreeThatTheSyncAlsoHidesInTheOtherClientsWorld()
+    {
+        RuntimeManager.PlayedOneShots.Clear();
+        GameObject world = new GameObject("Terrain Root");
+        MakeTerrain("Tile 0", new Vector3(-100f, 0f, 0f), new Vector3(50f, 10f, 50f), 0f).transform.SetParent(world.transform);
+        Terrain tile = MakeTerrain("Tile 1", new Vector3(-25f, -20f, -25f), new Vector3(50f, 10f, 50f), 0f);
+        tile.transform.SetParent(world.transform);
+        PlaceOn(tile, "Bush", new Vector3(-10f, 0f, 10f));
+        GameObject tree = PlaceOn(tile, "Tree", Vector3.zero);
+        tree.AddComponent<BoxCollider>().size = new Vector3(1f, 10f, 1f);
+        tree.AddComponent<TerrainCollidable>();
+        tree.AddComponent<DestructibleObject>();
+        GameObject otherClientsWorld = Object.Instantiate(world);
+        otherClientsWorld.transform.position = new Vector3(0f, 0f, 500f);
+        GameObject syncer = new GameObject("Prop Sync");
+        syncer.AddComponent<Landfall.Network.ProjectileSyncWatcher>();
+        syncer.AddComponent<PropDestructionSyncer>().wc_TerrainRoot = otherClientsWorld;
+        GameObject splinters = new GameObject("Splinters");
+        MakeChild(splinters.transform, "Particles", Vector3.zero).AddComponent<ParticleSystem>();
+        GameObject car = MakeBox("Car", new Vector3(-6f, 0f, 0f), new Vector3(2f, 2f, 2f));
+        Rigidbody body = car.AddComponent<Rigidbody>();
+        body.useGravity = false;
+        body.velocity = new Vector3(20f, 0f, 0f);
+        MakeChild(car.transform, "Bumper", car.transform.position).AddComponent<CollisionKillTree>().destrObj = splinters;
+
+        Frames(15);
+
+        Assert.False(tree.activeSelf);
+        Assert.Equal(20f, body.velocity.x, 3);
+        Transform felled = GameObject.Find("Splinters(Clone)").transform.GetChild(1);
+        Assert.NotNull(felled.GetComponent<Rigidbody>());
+        Assert.False(felled.GetComponent<TerrainCollidable>());
+        Assert.Single(RuntimeManager.PlayedOneShots);
+        Transform mirrored = otherClientsWorld.transform.GetChild(1).GetChild(0);
+        Assert.True(mirrored.GetChild(1).gameObject.activeSelf);
+        Frames(25);
+        Assert.False(mirrored.GetChild(1).gameObject.activeSelf);
+        Assert.True(mirrored.GetChild(0).gameObject.activeSelf);
+    }
+
     /// <summary>A terrain tile as a scene holds it: Terrain, TerrainCollider and a first child that holds its placed objects.</summary>
     private static Terrain MakeTerrain(string name, Vector3 position, Vector3 size, float height01)
     {
@@ -989,5 +1486,100 @@ public class WorldTests : EngineTest
             }
         }
         throw new System.MissingFieldException(type.Name, field);
+    }
+
+    private static GameObject Chunk(string name, Vector3 position, ChunkObject.ChunkType type, ChunkObject.ChunkingBehaviour behaviour = ChunkObject.ChunkingBehaviour.ActiveWhenPlayerClose, bool terrain = false)
+    {
+        ChunkObject chunk = Make<ChunkObject>(name);
+        chunk.transform.position = position;
+        chunk.chunkType = type;
+        chunk.chunkingBehaviour = behaviour;
+        chunk.isTerrain = terrain;
+        return chunk.gameObject;
+    }
+
+    /// <summary>A player as its prefab carries it (camera, look pivots, hip, torso, head), woken offline as a remote body; the local one is then marked as Initialize(true) marks it.</summary>
+    private static Player MakePlayer(Vector3 position, bool local = true)
+    {
+        Resources.Register("EquipableDatabase", ScriptableObject.CreateInstance<EquipableDatabase>());
+        GameObject root = new GameObject("Player");
+        root.transform.position = position;
+        MakeChild(root.transform, "Camera", position + new Vector3(0f, 1.6f, 0f)).AddComponent<StudioListener>().gameObject.AddComponent<Camera>().gameObject.AddComponent<PlayerCamera>();
+        MakeChild(root.transform, "X Rot", position).AddComponent<TABG.RotateByMouseInput>();
+        MakeChild(root.transform, "Y Rot", position).AddComponent<TABG.MouseYLook>();
+        MakeChild(root.transform, "Hip", position + Vector3.up).AddComponent<Hip>();
+        GameObject torso = MakeBox("Torso", position + new Vector3(0f, 1.3f, 0f), new Vector3(0.5f, 0.6f, 0.3f), root.transform);
+        torso.AddComponent<Rigidbody>().useGravity = false;
+        torso.AddComponent<Torso>();
+        MakeChild(root.transform, "Head", position + new Vector3(0f, 1.8f, 0f)).AddComponent<Head>();
+        root.AddComponent<HasControl>().hasControl = false;
+        root.AddComponent<RigidbodyHolder>();
+        root.AddComponent<Skydiving>().enabled = false;
+        root.AddComponent<PlayerDeath>();
+        Player player = root.AddComponent<Player>();
+        if (local)
+        {
+            Player.localPlayer = player;
+        }
+        return player;
+    }
+
+    /// <summary>The ring as the server handler spawns it (stage sizes and speeds, base time, ring-death report), with its white and blue circles.</summary>
+    private static TheRing MakeRing(out List<string> deaths)
+    {
+        GameObject gameObject = new GameObject("The Ring");
+        gameObject.SetActive(false);
+        TheRing ring = gameObject.AddComponent<TheRing>();
+        ring.whiteRing = MakeChild(gameObject.transform, "White", Vector3.zero).transform;
+        ring.blueRing = MakeChild(gameObject.transform, "Blue", Vector3.zero).transform;
+        ring.moveSound = "event:/Ring/Move";
+        gameObject.SetActive(true);
+        ring.ringSizes = new[] { 1000f, 400f, 100f };
+        ring.ringSpeeds = new[] { 1f, 1.5f, 0.5f };
+        ring.SetBaseTime(4f);
+        List<string> reported = new List<string>();
+        ring.AddOnRingDeathAction(() => reported.Add("ring death"));
+        deaths = reported;
+        return ring;
+    }
+
+    /// <summary>The day and night cycle as the match scene holds it: keyframes at 0 (dark) and 0.5 (bright), a quarter through the day.</summary>
+    private static DayAndNightCycle MakeDayAndNight(bool ignoreRandom = true)
+    {
+        GameObject gameObject = new GameObject("Day And Night");
+        gameObject.SetActive(false);
+        DayAndNightCycle cycle = gameObject.AddComponent<DayAndNightCycle>();
+        PostProcessProfile profile = ScriptableObject.CreateInstance<PostProcessProfile>();
+        profile.settings.Add(ScriptableObject.CreateInstance<ColorGrading>());
+        cycle.postVolume = gameObject.AddComponent<PostProcessVolume>();
+        cycle.postVolume.sharedProfile = profile;
+        cycle.light = gameObject.AddComponent<Light>();
+        cycle.core = gameObject.AddComponent<DS_HazeCore>();
+        cycle.zone = gameObject.AddComponent<DS_HazeZone>();
+        cycle.skyMat = new Material((Shader)null);
+        cycle.sunMat = new Material((Shader)null);
+        cycle.oceanMat = new Material((Shader)null);
+        cycle.sunX = MakeChild(gameObject.transform, "Sun X", Vector3.zero).transform;
+        cycle.sunY = MakeChild(cycle.sunX, "Sun Y", Vector3.zero).transform;
+        cycle.sunXCurve = AnimationCurve.Linear(0f, -90f, 1f, 270f);
+        cycle.sunYCurve = AnimationCurve.Linear(0f, 0f, 1f, 360f);
+        cycle.timeFrames = new[]
+        {
+            new DayAndNightCycle.TimeOfDay { time = 0f, lightStr = 0f, exposure = -1f, hazeStr = 1f, sunMatColor = Color.black, skyColor = Color.black, ambienceColor = Color.black, DiffuseColor = Color.black },
+            new DayAndNightCycle.TimeOfDay { time = 0.5f, lightStr = 2f, exposure = 1f, hazeStr = 2f, sunMatColor = Color.white, skyColor = Color.white, ambienceColor = Color.white, DiffuseColor = Color.white },
+        };
+        cycle.timeOfDay = 0.25f;
+        cycle.dayLenght = 1000f;
+        cycle.ignoreRandom = ignoreRandom;
+        gameObject.SetActive(true);
+        return cycle;
+    }
+
+    /// <summary>A global shader value, read as the engine's Shader.GetGlobal* would.</summary>
+    private static T GlobalShaderValue<T>(string property, string kind)
+    {
+        object globals = typeof(Shader).GetField("s_globals", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        object entry = globals.GetType().GetMethod("Find").Invoke(globals, new object[] { property });
+        return (T)entry.GetType().GetField(kind).GetValue(entry);
     }
 }
