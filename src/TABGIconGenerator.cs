@@ -58,15 +58,15 @@ public class TABGIconGenerator : MonoBehaviour
                     // ReadPixels needs the finished frame, so capture waits for end of frame.
                     yield return new WaitForEndOfFrame();
 
-                    if (!Directory.Exists("Assets/Icons/"))
-                    {
-                        Directory.CreateDirectory("Assets/Icons/");
-                    }
-
                     string foldantz = normalFolder;
                     if (isWhiteIcons)
                     {
                         foldantz = whiteFolder;
+                    }
+
+                    if (!Directory.Exists("Assets/" + foldantz + "/"))
+                    {
+                        Directory.CreateDirectory("Assets/" + foldantz + "/");
                     }
 
                     string filename = "Assets/"+foldantz+"/" + pickups[i].gameObject.name + ".png";

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): Application. The data folders come from the
 // environment variables UNITY_DATA_PATH and UNITY_PERSISTENT_DATA_PATH, defaulting to "Data" and
-// "PersistentData" under the working directory; Quit ends the stand-in's frame loop.
+// "PersistentData" under the working directory; isEditor is true when UNITY_EDITOR is "1", a run that
+// stands in for the editor's play mode; Quit ends the stand-in's frame loop.
 using System;
 using System.IO;
 using UnityEngine.StandIn;
@@ -21,7 +22,7 @@ namespace UnityEngine
 
         public static bool isEditor
         {
-            get { return false; }
+            get { return Environment.GetEnvironmentVariable("UNITY_EDITOR") == "1"; }
         }
 
         public static bool isPlaying

@@ -1,0 +1,583 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Galvovel.Cron;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using ZenvaTro;
+using Object = UnityEngine.Object;
+
+/// <summary>The editor tools, the bundled packages' parts, the managed update loops of the body, the debug tools and the rest of engine-core.</summary>
+public class EditorToolTests : EngineCoreTest
+{
+    // The global animation, balance and collision checkers (notes-1 job 31).
+
+    [Fact]
+    public void GlobalLoopsDriveTheBodyPartsThatRegisterUntilTheyAreDestroyed()
+    {
+        Make<GlobalAnimationObject>();
+        Make<GlobalBalance>();
+        Make<GlobalCollisionChecker>();
+        GameObject root = new GameObject("Body");
+        root.SetActive(false);
+        root.AddComponent<AnimationHandler>();
+        root.AddComponent<StepHandler>().enabled = false;
+        root.AddComponent<Strength>().enabled = false;
+        InputHandler input = root.AddComponent<InputHandler>();
+        input.enabled = false;
+        GameObject leg = Child(root.transform, "Leg");
+        leg.AddComponent<Torso>();
+        Rigidbody legBody = Body(leg, Vector3.one);
+        leg.AddComponent<AnimationObject>().animations = new[] { new AnimationObject.StepForce { forwardForce = new Vector3(0f, 0f, 10f) } };
+        GameObject head = Child(root.transform, "Head");
+        head.transform.rotation = Quaternion.Euler(0f, 0f, 30f);
+        Rigidbody headBody = Body(head, Vector3.one);
+        head.AddComponent<Balance>();
+        CollisionChecker checker = Child(root.transform, "Foot").AddComponent<CollisionChecker>();
+        root.SetActive(true);
+        input.inputMovementDirection = Vector3.right;
+
+        Frames(5);
+
+        Near(new Vector3(1f, 0f, 0f), legBody.velocity);
+        Assert.True(headBody.angularVelocity.z < 0f);
+        Near(0.1f, checker.sinceGrounded);
+
+        Object.Destroy(leg);
+        Object.Destroy(head);
+        Frames(1);
+        Assert.DoesNotContain("Exception", Logged(() => Frames(5)));
+        Near(0.22f, checker.sinceGrounded);
+    }
+
+    // Place and ground level objects in the editor (notes-1 job 24).
+
+    [Fact]
+    public void GoToGroundSinksAnObjectUntilItsLowestReachingGroundPointTouchesTheMasksGround()
+    {
+        int map = LayerMask.NameToLayer("Map");
+        Ground("Ground", new Vector3(0f, -0.5f, 0f), new Vector3(100f, 1f, 100f)).layer = map;
+        Ground("Step", new Vector3(1f, 0.25f, 0f), new Vector3(1f, 0.5f, 1f)).layer = map;
+        Ground("Roof", new Vector3(0f, 10f, 200f), new Vector3(4f, 1f, 4f));
+        GameObject level = new GameObject("Level");
+        GoToGround car = Grounded(level, "Car", new Vector3(0f, 5f, 0f));
+        Child(car.transform, "Wheel L", new Vector3(-1f, -1f, 0f)).AddComponent<NeedGroundPoint>();
+        Child(car.transform, "Wheel R", new Vector3(1f, -1f, 0f)).AddComponent<NeedGroundPoint>();
+        GoToGround crate = Grounded(level, "Crate", new Vector3(5f, 3f, 0f));
+        GoToGround sign = Grounded(level, "Sign", new Vector3(0f, 40f, 200f));
+
+        Press(level.AddComponent<GoToGroundAllChildren>(), "Go");
+
+        Near(new Vector3(0f, 1f, 0f), car.transform.position);
+        Near(new Vector3(5f, 0f, 0f), crate.transform.position);
+        Near(new Vector3(0f, 530f, 200f), sign.transform.position);
+    }
+
+    [Fact]
+    public void GenerateLodMeshesPlacesOneFarChunkPerChildAndReplacesEarlierOnes()
+    {
+        GameObject prefab = new GameObject("Far LOD");
+        GenerateLODMeshes generator = Make<GenerateLODMeshes>("Island");
+        generator.prefab = prefab;
+        Child(generator.transform, "Tile A", new Vector3(0f, 0f, 0f));
+        Child(generator.transform, "Tile B", new Vector3(256f, 0f, 0f));
+
+        generator.GenerateLODMehes();
+        GameObject first = generator.lods[0];
+        generator.GenerateLODMehes();
+
+        Assert.True(first == null);
+        Assert.Equal(2, generator.lods.Count);
+        Assert.Equal(4, generator.transform.childCount);
+        Near(new Vector3(384f, 92f, 128f), generator.lods[1].transform.position);
+        ChunkObject chunk = generator.lods[1].GetComponent<ChunkObject>();
+        Assert.Equal(ChunkObject.ChunkingBehaviour.ActiveWhenPlayerFar, chunk.chunkingBehaviour);
+        Assert.Equal(ChunkObject.ChunkType.World, chunk.chunkType);
+        Assert.False(chunk.isTerrain);
+    }
+
+
+    // The bundled packages' parts: cron schedule fields (third-party-partial) and the ocean (notes-5 job 21).
+
+    [Fact]
+    public void CronFieldsParseStarsValuesRangesListsAndStepsWithinTheirBounds()
+    {
+        Assert.Equal(new[] { 0, 15, 30, 45 }, new MinutesCronEntry("*/15").Values);
+        Assert.Equal(new[] { 1, 2, 3, 10, 20, 25, 30 }, new DaysCronEntry("20/5,1-3,10,2").Values);
+        Assert.Equal(Enumerable.Range(1, 12), new MonthsCronEntry("*").Values);
+        Assert.True(new MonthsCronEntry("6-8").Matches(7));
+        foreach (string wrong in new[] { "0", "13", "8-6", "*/0", "", "x" })
+        {
+            Assert.Throws<CronEntryException>(() => new MonthsCronEntry(wrong));
+        }
+    }
+
+    [Fact]
+    public void OceanManagerFeedsItsMaterialAndAnswersWaveQueriesOnItsOverriddenClock()
+    {
+        LocalPlayer(new Vector3(0f, 35f, 0f));
+        OceanManager ocean = Ocean(0.5f);
+        Make<ZenvaTro.Testing.TestOverrideOceanTimeFunction>();
+
+        Frames(3);
+
+        float clock = Mathf.Sin(Time.time);
+        Material material = ocean.GetComponentInChildren<MeshRenderer>().sharedMaterial;
+        Near(clock, ShaderValue<float>(typeof(Shader), "s_globals", "_OceanTime", "floatValue"));
+        Assert.Equal(10f, ShaderValue<float>(material, "m_properties", "_WaterSurfaceHeight", "floatValue"));
+        Near(0.5f, ShaderValue<float>(material, "m_properties", "_WaveAmountMultiplier", "floatValue"));
+        Assert.Equal(2f, ShaderValue<float[]>(material, "m_properties", "_GerstnerAmplitudes", "floatArray")[0]);
+        float angle = 0.5f * 3f + clock;
+        Near(new Vector3(3f + Mathf.Cos(angle), 5f + 2f * Mathf.Sin(angle), 0f), ocean.GetGerstnerPositon(new Vector3(3f, 5f, 0f)));
+    }
+
+    [Fact]
+    public void FloatingObjectsRideTheWavesAroundTheirStartAndTiltWithTheSurface()
+    {
+        OceanManager ocean = Ocean(0f);
+        ZenvaTro.Testing.TestWaterHeight marker = Make<ZenvaTro.Testing.TestWaterHeight>();
+        marker.transform.position = new Vector3(3f, 0f, 0f);
+        MoveObjectWizenvaTro boat = Placed<MoveObjectWizenvaTro>(b => SetField(b, "_smoothingTime", 0.0001f));
+        boat.transform.position = new Vector3(3f, 10f, 0f);
+        boat.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+
+        Frames(5);
+
+        float angle = 1.5f + Time.time;
+        Near(new Vector3(3f, 10f + 2f * Mathf.Sin(angle), 0f), marker.transform.position);
+        Near(new Vector3(3f, 10f + 2f * Mathf.Sin(angle), 0f), boat.transform.position);
+        Near(new Vector3(-2f * (Mathf.Sin(angle + 0.05f) - Mathf.Sin(angle)), 0.1f, 0f).normalized, boat.transform.up);
+    }
+
+
+    // Debug and dev tools (notes-1 job 30, notes-5 job 34).
+
+    [Fact]
+    public void GodCamFliesAlongTheCameraWhileItHoldsThePlayersControl()
+    {
+        Player player = LocalPlayer(new Vector3(0f, 2f, 0f));
+        player.m_playerCamera.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        HasControl control = player.GetComponent<HasControl>();
+        GodCam godCam = Placed<GodCam>(g => { }, player.transform);
+        Assert.False(control.hasControl);
+
+        Input.SetKey(KeyCode.W, true);
+        Input.SetKey(KeyCode.LeftShift, true);
+        Frames(10);
+        Input.SetKey(KeyCode.W, false);
+        Input.SetKey(KeyCode.LeftShift, false);
+        Input.SetKey(KeyCode.Space, true);
+        Frames(1);
+        Input.SetKey(KeyCode.Space, false);
+        Vector3 velocity = godCam.velocity;
+        Frames(1);
+
+        Assert.True(godCam.transform.localPosition.x > 0.3f);
+        Near(0f, godCam.transform.localPosition.z);
+        Near(new Vector3(velocity.x, velocity.y, 0f) * 0.95f, godCam.velocity);
+        Assert.True(velocity.y > 0.9f);
+        godCam.enabled = false;
+        Assert.True(control.hasControl);
+    }
+
+    [Fact]
+    public void ScreenShotToolPausesBehindThePlayersCameraAndCyclesItsCameras()
+    {
+        LocalPlayer(new Vector3(0f, 2f, 0f));
+        GameObject tool = new GameObject("Screenshot Tool");
+        GameObject mover = Child(tool.transform, "Mover");
+        mover.SetActive(false);
+        mover.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        GameObject[] cams = new[] { "Cam A", "Cam B", "Cam C" }.Select(n => Child(tool.transform, n)).ToArray();
+        foreach (GameObject cam in cams)
+        {
+            cam.AddComponent<Camera>();
+        }
+        tool.AddComponent<ScreenShotTool>();
+        Frames(1);
+        Assert.Equal(new[] { true, false, false }, cams.Select(c => c.activeSelf));
+
+        Press(KeyCode.LeftArrow);
+        Assert.Equal(new[] { false, false, true }, cams.Select(c => c.activeSelf));
+        Press(KeyCode.RightArrow);
+        Press(KeyCode.RightArrow);
+        Assert.Equal(new[] { false, true, false }, cams.Select(c => c.activeSelf));
+
+        Press(KeyCode.B);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(mover.activeSelf);
+        Near(new Vector3(-5f, 2f, 0f), mover.transform.position);
+        Press(KeyCode.B);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(mover.activeSelf);
+    }
+
+    [Fact]
+    public void SlowMotionScalesTimeByTheWheelOnlyInTheEditor()
+    {
+        Make<SlowMotion>();
+        try
+        {
+            Input.AddScroll(new Vector2(0f, 10f));
+            Frames(1);
+            Assert.Equal(1f, Time.timeScale);
+
+            Environment.SetEnvironmentVariable("UNITY_EDITOR", "1");
+            Input.AddScroll(new Vector2(0f, 10f));
+            Frames(1);
+            Near(1.3f, Time.timeScale);
+            Input.AddScroll(new Vector2(0f, -100f));
+            Frames(1);
+            Near(0.01f, Time.timeScale);
+            Input.AddScroll(new Vector2(0f, 1000f));
+            Frames(1);
+            Assert.Equal(20f, Time.timeScale);
+            Press(KeyCode.T);
+            Assert.Equal(1f, Time.timeScale);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("UNITY_EDITOR", null);
+            Time.timeScale = 1f;
+        }
+    }
+
+    [Fact]
+    public void DebugTheRingSwitchesItsPlayerToTheSeeThroughLookAndBack()
+    {
+        Make<RingPlayerMaterialHandler>();
+        Player player = LocalPlayer(Vector3.up);
+        Material skin = new Material((Shader)null);
+        MeshRenderer body = Child(player.transform, "Body").AddComponent<MeshRenderer>();
+        body.sharedMaterial = skin;
+        player.gameObject.AddComponent<DebugTheRing>();
+
+        Press(KeyCode.PageUp);
+        Assert.NotSame(skin, body.sharedMaterial);
+        Assert.Equal(3000, body.sharedMaterial.renderQueue);
+        Press(KeyCode.PageDown);
+        Assert.Same(skin, body.sharedMaterial);
+    }
+
+    [Fact]
+    public void AdsDebuggerSwitchesOffItsListedScriptsAndTheRootsMouseRelease()
+    {
+        GameObject root = new GameObject("Player");
+        RemoveMouse removeMouse = root.AddComponent<RemoveMouse>();
+        SlowMotion slowMotion = Child(root.transform, "Slow Motion").AddComponent<SlowMotion>();
+        LookAtLocalPlayer look = Child(root.transform, "Look").AddComponent<LookAtLocalPlayer>();
+        ADSDEBUGGER debugger = Placed<ADSDEBUGGER>(d => d.sctipsToDisable = new MonoBehaviour[] { slowMotion }, root.transform);
+
+        Assert.False(slowMotion.enabled);
+        Assert.True(look.enabled);
+        Assert.False(removeMouse.enabled);
+        Assert.Same(debugger, ADSDEBUGGER.Instance);
+    }
+
+    [Fact]
+    public void DebugDudeRidesTheLocalGunsMuzzleWhichTheArrowsPushAlongItsAim()
+    {
+        GameObject me = new GameObject("Player");
+        me.SetActive(false);
+        Player.localPlayer = me.AddComponent<Player>();
+        GameObject gun = new GameObject("Gun");
+        gun.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        GameObject muzzle = Child(gun.transform, "Muzzle", new Vector3(0f, 0f, 1f));
+        muzzle.AddComponent<ShootPosition>();
+        me.AddComponent<WeaponHandler>().rightWeapon = gun.AddComponent<Weapon>();
+        DEBUGDUDE dude = Make<DEBUGDUDE>();
+
+        Frames(1);
+        Near(new Vector3(1f, 0f, 0f), dude.transform.position);
+        Press(KeyCode.UpArrow);
+        Near(new Vector3(51f, 0f, 0f), dude.transform.position);
+        Press(KeyCode.DownArrow);
+        Press(KeyCode.DownArrow);
+        Near(new Vector3(-49f, 0f, 0f), muzzle.transform.position);
+    }
+
+    [Fact]
+    public void DebugGunFiresEveryChildGunAtItsRateAndOwnsEveryProjectile()
+    {
+        GameObject prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        GameObject bullet = Child(prefabs.transform, "Bullet");
+        bullet.AddComponent<ProjectileHit>();
+        LootDatabase loot = ScriptableObject.CreateInstance<LootDatabase>();
+        SetField(loot, "m_items", new Dictionary<int, PickupDataEntry> { { 7, new PickupDataEntry { prefab = Child(prefabs.transform, "Pistol").AddComponent<Pickup>().gameObject } } });
+        Resources.Register("LootDatabase", loot);
+        LootDatabase.Instance.Init();
+        GameObject debugGun = new GameObject("Debug Gun");
+        debugGun.SetActive(false);
+        Gun[] guns = new[] { 0.1f, 0.2f }.Select(rate =>
+        {
+            GameObject gun = Child(debugGun.transform, "Gun");
+            gun.AddComponent<Rigidbody>();
+            gun.AddComponent<Pickup>().m_itemIndex = 7;
+            gun.AddComponent<DragHandler>();
+            gun.AddComponent<HoldableObject>();
+            gun.AddComponent<Recoil>();
+            Child(gun.transform, "Muzzle").AddComponent<ShootPosition>();
+            Gun g = gun.AddComponent<Gun>();
+            g.rateOfFire = rate;
+            g.projectile = bullet;
+            return g;
+        }).ToArray();
+        debugGun.AddComponent<DebugGun>();
+        debugGun.SetActive(true);
+
+        Frames(41);
+
+        ProjectileHit[] shots = Object.FindObjectsOfType<ProjectileHit>();
+        Assert.Equal(new[] { 6, 3 }, guns.Select(g => shots.Count(p => p.gunThatShotMe == g.transform)));
+        Assert.All(shots, p => Assert.True((bool)FieldOf(typeof(ProjectileHit), "isMine").GetValue(p)));
+    }
+
+
+    // Generate icons and map images in the editor (notes-5 job 23).
+
+    [Fact]
+    public void GearCamPhotographsEachGearOfACategoryOnTheCharacterIntoTheDataFolder()
+    {
+        InEditorProject(assets =>
+        {
+            GameObject prefabs = new GameObject("Gear Prefabs");
+            prefabs.SetActive(false);
+            Dictionary<int, GearDataEntry> items = new Dictionary<int, GearDataEntry>();
+            foreach (string name in new[] { "Helmet", "Shirt", "Cap" })
+            {
+                GameObject prefab = Child(prefabs.transform, name);
+                prefab.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+                prefab.AddComponent<Gear>().GearT = name == "Shirt" ? Gear.GearType.TORSO : Gear.GearType.HEAD;
+                items[items.Count] = new GearDataEntry(prefab, items.Count);
+            }
+            GearDatabase database = ScriptableObject.CreateInstance<GearDatabase>();
+            SetField(database, "m_items", items);
+            Resources.Register("Gear Database", database);
+            CharacterGearHandler character = Placed<CharacterGearHandler>(c => c.m_transformHead = Child(c.transform, "Head").transform);
+            SoltanixGearCam gearCam = Make<SoltanixGearCam>();
+            gearCam.characterGear = character;
+            gearCam.cam = gearCam.transform;
+            gearCam.camera = gearCam.gameObject.AddComponent<Camera>();
+            gearCam.headPos = new Vector3(0f, 1.8f, 1f);
+
+            Press(gearCam, "GoHead");
+
+            string folder = Path.Combine(assets, "5 Textures", "GeneratedGearIcons");
+            Assert.Equal(new[] { "Cap.png", "Helmet.png" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n));
+            Assert.Equal(512, PngWidth(Path.Combine(folder, "Cap.png")));
+            Near(gearCam.headPos, gearCam.transform.position);
+            Assert.Equal("Cap(Clone)", Object.FindObjectsOfType<Gear>().Single().name);
+        });
+    }
+
+    [Fact]
+    public void ItemIconGeneratorShowsEachPickupInTurnAndSavesTheScreenAsAnIcon()
+    {
+        InEditorProject(assets =>
+        {
+            GameObject prefabs = new GameObject("Loot");
+            prefabs.SetActive(false);
+            List<Pickup> pickups = new[] { "AK", "Pistol" }.Select(n =>
+            {
+                GameObject prefab = Child(prefabs.transform, n);
+                prefab.AddComponent<Rigidbody>();
+                return prefab.AddComponent<Pickup>();
+            }).ToList();
+            TABGIconGenerator generator = Child(new GameObject("Icon Rig").transform, "Camera").AddComponent<TABGIconGenerator>();
+            generator.transform.parent.position = new Vector3(3f, 3f, 3f);
+            generator.StartCoroutine(generator.GenerateIcons(pickups));
+            Frames(1);
+            GameObject shown = GameObject.Find("AK(Clone)");
+            Assert.True(shown.GetComponent<Rigidbody>().isKinematic);
+            Assert.Null(shown.GetComponent<Pickup>());
+            Assert.Equal(Vector3.zero, generator.transform.parent.position);
+
+            // Nothing in the tree sets the step flags (the editor script that drove them is missing),
+            // so the test sets them as that script would.
+            Step(generator, "screenshot");
+            generator.isWhiteIcons = true;
+            Step(generator, "screenshot");
+            Assert.Equal(64, PngWidth(Path.Combine(assets, "Icons", "AK.png")));
+            Assert.Equal(64, PngWidth(Path.Combine(assets, "WhiteIcons", "AK.png")));
+            Step(generator, "next");
+            Assert.True(shown == null);
+            Assert.NotNull(GameObject.Find("Pistol(Clone)"));
+            Step(generator, "last");
+            Assert.NotNull(GameObject.Find("AK(Clone)"));
+            Assert.Null(GameObject.Find("Pistol(Clone)"));
+        });
+    }
+
+    [Fact]
+    public void TakeScreenShotShowsOneMapLayerAtATimeAndCapturesEachAtFourTimesTheScreen()
+    {
+        InEditorProject(assets =>
+        {
+            GameObject island = new GameObject("Island");
+            Child(island.transform, "Terrain").AddComponent<TerrainCollider>();
+            GameObject tower = new GameObject("Tower");
+            tower.AddComponent(typeof(TakeScreenShot).Assembly.GetType("MapObject"));
+            GameObject school = new GameObject("School");
+            school.AddComponent<TABG_Area>();
+            GameObject road = new GameObject("Road");
+            road.AddComponent<EasyRoads3Dv3.ERModularBase>();
+            GameObject shrine = new GameObject("Shrine");
+            Child(shrine.transform, "Altar").AddComponent<Altar>();
+            TakeScreenShot tool = Make<TakeScreenShot>();
+
+            tool.GetRefs();
+            Assert.Equal(new[] { tower, island }, tool.map);
+            Assert.Equal(new[] { shrine }, tool.altars);
+            Press(tool, "PrepareRoads");
+            Assert.Equal(new[] { false, false, false, true, false }, new[] { island, tower, school, road, shrine }.Select(g => g.activeSelf));
+            Press(tool, "GoRoads");
+            Press(tool, "EnableAll");
+            Assert.All(new[] { island, tower, school, road, shrine }, g => Assert.True(g.activeSelf));
+            Assert.Equal(256, PngWidth(Path.Combine(Application.persistentDataPath, "Roads_Image.png")));
+        });
+    }
+
+    /// <summary>Calls a tool's method by name at any access level, as its inspector button or editor script does; its exceptions reach the test.</summary>
+    private static object Press(object tool, string method, params object[] arguments)
+    {
+        try
+        {
+            return tool.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(tool, arguments);
+        }
+        catch (TargetInvocationException e)
+        {
+            throw e.InnerException;
+        }
+    }
+
+    /// <summary>Presses a key for one frame, as the start's `key` commands do.</summary>
+    private static void Press(KeyCode key)
+    {
+        Input.SetKey(key, true);
+        Frames(1);
+        Input.SetKey(key, false);
+    }
+
+    /// <summary>Runs an editor tool in an editor project: the working directory is the project and the data folder its Assets folder, on a small screen.</summary>
+    private static void InEditorProject(Action<string> run)
+    {
+        string project = Path.Combine(Application.persistentDataPath, "Project");
+        string assets = Path.Combine(project, "Assets");
+        Directory.CreateDirectory(assets);
+        string workingDirectory = Directory.GetCurrentDirectory();
+        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", assets);
+        Directory.SetCurrentDirectory(project);
+        Screen.SetResolution(64, 32, false, 60);
+        try
+        {
+            run(Application.dataPath);
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(workingDirectory);
+            Environment.SetEnvironmentVariable("UNITY_DATA_PATH", null);
+            Screen.SetResolution(1920, 1080, true, 60);
+        }
+    }
+
+    private static void Step(TABGIconGenerator generator, string flag)
+    {
+        SetField(generator, flag, true);
+        Frames(1);
+    }
+
+    private static int PngWidth(string file)
+    {
+        byte[] bytes = File.ReadAllBytes(file);
+        Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, bytes.Take(4));
+        return (bytes[16] << 24) | (bytes[17] << 16) | (bytes[18] << 8) | bytes[19];
+    }
+
+    private static GoToGround Grounded(GameObject level, string name, Vector3 position)
+    {
+        GoToGround tool = Child(level.transform, name, position).AddComponent<GoToGround>();
+        tool.mask = LayerMask.GetMask("Map");
+        return tool;
+    }
+
+    private static GameObject Ground(string name, Vector3 position, Vector3 size)
+    {
+        GameObject ground = new GameObject(name);
+        ground.transform.position = position;
+        ground.AddComponent<BoxCollider>().size = size;
+        return ground;
+    }
+
+    /// <summary>An ocean at height 10 whose first wave runs along x (amplitude 2, wavelength 0.5, phase 1); the other seven are still.</summary>
+    private static OceanManager Ocean(float steepness)
+    {
+        WaterSetting setting = ScriptableObject.CreateInstance<WaterSetting>();
+        WaterSetting.GerstnerWaveSetting[] waves = Enumerable.Range(0, 8).Select(i => new WaterSetting.GerstnerWaveSetting()).ToArray();
+        waves[0]._direction = 90f;
+        waves[0]._wavelength = 0.5f;
+        waves[0]._phase = 1f;
+        SetField(waves[0], "_amplitude", 2f);
+        SetField(waves[0], "_steepness", steepness);
+        SetField(setting, "_waves", waves);
+        return Placed<OceanManager>(o =>
+        {
+            o.transform.position = new Vector3(0f, 10f, 0f);
+            SetField(o, "_waterSetting", setting);
+            Child(o.transform, "Surface").AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+        });
+    }
+
+    /// <summary>The local player, with its camera: a root whose Player wakes as a remote one and is then made the local player.</summary>
+    private static Player LocalPlayer(Vector3 cameraPosition)
+    {
+        Resources.Register("EquipableDatabase", ScriptableObject.CreateInstance<EquipableDatabase>());
+        GameObject root = new GameObject("Player");
+        root.SetActive(false);
+        root.AddComponent<HasControl>().hasControl = false;
+        GameObject camera = Child(root.transform, "Camera", cameraPosition);
+        camera.AddComponent<Camera>();
+        camera.AddComponent<FMODUnity.StudioListener>();
+        PlayerCamera playerCamera = camera.AddComponent<PlayerCamera>();
+        Child(root.transform, "Torso", cameraPosition - Vector3.up).AddComponent<Torso>();
+        Child(root.transform, "Rotation").AddComponent<TABG.RotateByMouseInput>();
+        Child(root.transform, "Look").AddComponent<TABG.MouseYLook>();
+        Player player = root.AddComponent<Player>();
+        root.SetActive(true);
+        player.m_playerCamera = playerCamera;
+        SetField(playerCamera, "cam", camera.GetComponent<Camera>());
+        Player.localPlayer = player;
+        return player;
+    }
+
+    private static void SetField(object target, string field, object value)
+    {
+        FieldOf(target.GetType(), field).SetValue(target, value);
+    }
+
+    /// <summary>A value that a material (or the global shader state) holds, read as the engine's GetFloat/GetFloatArray would.</summary>
+    private static T ShaderValue<T>(object holder, string store, string property, string kind)
+    {
+        Type type = holder as Type ?? holder.GetType();
+        object properties = FieldOf(type, store).GetValue(holder is Type ? null : holder);
+        object entry = properties.GetType().GetMethod("Find").Invoke(properties, new object[] { property });
+        Assert.NotNull(entry);
+        return (T)entry.GetType().GetField(kind).GetValue(entry);
+    }
+
+    private static FieldInfo FieldOf(Type type, string field)
+    {
+        for (Type current = type; current != null; current = current.BaseType)
+        {
+            FieldInfo info = current.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+            if (info != null)
+            {
+                return info;
+            }
+        }
+        throw new MissingFieldException(type.Name, field);
+    }
+}
