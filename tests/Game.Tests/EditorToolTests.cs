@@ -99,7 +99,6 @@ public class EditorToolTests : EngineCoreTest
         Assert.False(chunk.isTerrain);
     }
 
-
     // The bundled packages' parts: cron schedule fields (third-party-partial) and the ocean (notes-5 job 21).
 
     [Fact]
@@ -137,7 +136,7 @@ public class EditorToolTests : EngineCoreTest
     [Fact]
     public void FloatingObjectsRideTheWavesAroundTheirStartAndTiltWithTheSurface()
     {
-        OceanManager ocean = Ocean(0f);
+        Ocean(0f);
         ZenvaTro.Testing.TestWaterHeight marker = Make<ZenvaTro.Testing.TestWaterHeight>();
         marker.transform.position = new Vector3(3f, 0f, 0f);
         MoveObjectWizenvaTro boat = Placed<MoveObjectWizenvaTro>(b => SetField(b, "_smoothingTime", 0.0001f));
@@ -151,7 +150,6 @@ public class EditorToolTests : EngineCoreTest
         Near(new Vector3(3f, 10f + 2f * Mathf.Sin(angle), 0f), boat.transform.position);
         Near(new Vector3(-2f * (Mathf.Sin(angle + 0.05f) - Mathf.Sin(angle)), 0.1f, 0f).normalized, boat.transform.up);
     }
-
 
     // Debug and dev tools (notes-1 job 30, notes-5 job 34).
 
@@ -336,6 +334,48 @@ public class EditorToolTests : EngineCoreTest
         Assert.All(shots, p => Assert.True((bool)FieldOf(typeof(ProjectileHit), "isMine").GetValue(p)));
     }
 
+    [Fact]
+    public void ServerCheckerBotBuildsItsScoreboardAndFilesEachJoinTimeUnderItsRegionAndMode()
+    {
+        MenuCamSequence menu = Make<MenuCamSequence>("Menu");
+        menu.enabled = false;
+        MenuCamSequence.instance = menu;
+        Transform path = menu.transform;
+        foreach (string step in "MainMenuCam/UICAM/Canvas/MainScreen/LowerLeftButtons/Ready".Split('/'))
+        {
+            path = Child(path, step).transform;
+        }
+        UnityEngine.UI.Button ready = path.gameObject.AddComponent<UnityEngine.UI.Button>();
+        GameObject bot = new GameObject("Server Checker Bot");
+        bot.SetActive(false);
+        SCB_Populator board = Child(bot.transform, "Board").AddComponent<SCB_Populator>();
+        GameObject region = Child(board.transform, "Region");
+        region.SetActive(false);
+        Label(region.transform, "Name");
+        GameObject mode = Child(region.transform, "Mode");
+        mode.SetActive(false);
+        mode.AddComponent<SCB_Mode>().mehColor = Color.yellow;
+        Label(mode.transform, "Name");
+        Label(Child(mode.transform, "Grid").transform, "Tile").AddComponent<UnityEngine.UI.Image>();
+        board.baseRegion = region.AddComponent<SCB_Region>();
+        board.baseRegion.modeBase = mode;
+        ServerCheckerBot checker = bot.AddComponent<ServerCheckerBot>();
+        checker.regions = new[] { "eu", "us" };
+        checker.modes = new[] { "SOLO", "DUO", "SQUAD" };
+        bot.SetActive(true);
+
+        Frames(1);
+
+        Assert.Same(ready, checker.playButton);
+        Assert.Equal(new[] { "Region", "Region(Clone)", "Region(Clone)" }, Enumerable.Range(0, 3).Select(i => board.transform.GetChild(i).name));
+        Transform us = board.transform.GetChild(2);
+        Assert.Equal(new[] { "us", "Solo", "Duo", "Squad" }, us.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Where(t => t.name == "Name").Select(t => t.text));
+        // A check ends with this call once JoinedRoom has ended its wait; the check itself needs the menu's network start.
+        Press(board, "EnterData", 1, 2, true, 12.4f);
+        Transform tile = us.GetChild(4).Find("Grid").GetChild(1);
+        Assert.Equal("12s", tile.GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal(Color.yellow, tile.GetComponent<UnityEngine.UI.Image>().color);
+    }
 
     // Generate icons and map images in the editor (notes-5 job 23).
 
@@ -441,12 +481,130 @@ public class EditorToolTests : EngineCoreTest
         });
     }
 
+    // The rest of engine-core: shared helpers that other objects or the local player drive (notes-1 job 31).
+
+    [Fact]
+    public void DragHandlerSetsAHeldPickupsDragAtOnceAndEasesBodyPartsButSkipsSimplifiedPlayers()
+    {
+        Make<ManagedUpdateHandler>();
+        Player player = LocalPlayer(Vector3.up);
+        Rigidbody arm = Drag(Child(player.transform, "Arm"), 2f, 0.5f);
+        Rigidbody leg = Drag(new GameObject("Leg"), 2f, 0.5f);
+        GameObject rifle = new GameObject("Rifle");
+        rifle.AddComponent<Pickup>().shouldNotBeCulled = true;
+        rifle.AddComponent<Weapon>().isADS = true;
+        Rigidbody held = Drag(rifle, 1f, 2f);
+        held.GetComponent<DragHandler>().ADSMultiplier = 3f;
+        GameObject loot = new GameObject("Loot");
+        loot.AddComponent<Pickup>();
+        Rigidbody lying = Drag(loot, 1f, 2f);
+        player.isSimplified = true;
+
+        Frames(1);
+
+        Near(1.6f, leg.drag);
+        Near(3.2f, leg.angularDrag);
+        Assert.Equal(new[] { 2f, 6f, 1f }, new[] { arm.drag, held.drag, lying.drag });
+    }
+
+    [Fact]
+    public void CallOtherUpdateCopiesEachEnabledFollowersTargetScaleEveryFrame()
+    {
+        Transform target = new GameObject("Target").transform;
+        FollowScale[] followers = { Make<FollowScale>(), Make<FollowScale>() };
+        followers[0].multiplier = 2f;
+        followers[1].enabled = false;
+        foreach (FollowScale follower in followers)
+        {
+            follower.target = target;
+        }
+        Placed<CallOtherUpdate>(c => c.follow = followers);
+
+        target.localScale = new Vector3(1f, 2f, 3f);
+        Frames(1);
+
+        Near(new Vector3(2f, 4f, 6f), followers[0].transform.localScale);
+        Near(Vector3.one, followers[1].transform.localScale);
+    }
+
+    [Fact]
+    public void DestroyIfNotLocalPlayerWaitsForTheLocalPlayerThenKeepsOnlyItsCopy()
+    {
+        GameObject mine = Child(LocalPlayer(Vector3.up).transform, "Halo");
+        DestroyIfNotLocalPlayer keep = mine.AddComponent<DestroyIfNotLocalPlayer>();
+        GameObject other = new GameObject("Other Halo");
+        other.AddComponent<DestroyIfNotLocalPlayer>();
+        GameObject hidden = new GameObject("Hidden Halo");
+        hidden.AddComponent<DestroyIfNotLocalPlayer>().disableInsteadOfDestroy = true;
+        Player local = Player.localPlayer;
+        Player.localPlayer = null;
+        Frames(1);
+        Assert.True(other != null && hidden.activeSelf && keep != null);
+
+        Player.localPlayer = local;
+        Frames(1);
+
+        Assert.True(keep == null && mine != null && other == null);
+        Assert.False(hidden.activeSelf);
+    }
+
+    [Fact]
+    public void PlayerFacingHelpersLookAtTheLocalPlayerAndKeepTheirScreenSize()
+    {
+        Player player = LocalPlayer(new Vector3(0f, 2f, 0f));
+        LookAtLocalPlayer atCamera = Make<LookAtLocalPlayer>();
+        atCamera.transform.position = new Vector3(0f, 2f, -10f);
+        LookAtLocalPlayer atTorso = Placed<LookAtLocalPlayer>(l => l.lookAtCamera = true);
+        atTorso.transform.position = new Vector3(0f, 1f, 10f);
+        FixedFrustumScale marker = Placed<FixedFrustumScale>(f => f.transform.localScale = new Vector3(1f, 2f, 1f));
+        marker.scaleFactorOverDistance = AnimationCurve.Linear(0f, 1f, 20f, 0.5f);
+        marker.transform.position = new Vector3(10f, 2f, 0f);
+
+        Frames(1);
+
+        Near(Vector3.forward, atCamera.transform.forward);
+        Near(Vector3.back, atTorso.transform.forward);
+        Near(new Vector3(1.5f, 3f, 1.5f), marker.transform.localScale);
+    }
+
+    [Fact]
+    public void InteractableEventNamesTheInteractKeyAndFiresOnceUnlessReusable()
+    {
+        List<string> log = new List<string>();
+        InteractableEvent door = Placed<InteractableEvent>(d => { d.promt = "Press {0} to open"; d.onInteract = Counting(log, "door"); });
+        InteractableEvent bell = Placed<InteractableEvent>(d => { d.promt = "{0}: ring"; d.oneUse = false; d.onInteract = Counting(log, "bell"); });
+        Frames(1);
+
+        door.Interact();
+        door.Interact();
+        bell.Interact();
+        bell.Interact();
+
+        Assert.Equal("Press E to open", door.GetPrompt());
+        Assert.Equal(new[] { "door", "bell", "bell" }, log);
+    }
+
+    [Fact]
+    public void PhysicsFunctionsSeeThroughAllButTerrainAndMapAndScaleForcesByDrag()
+    {
+        GameObject wall = Ground("Wall", new Vector3(0f, 1f, 5f), new Vector3(4f, 2f, 1f));
+        Ground("Crate", new Vector3(0f, 1f, -5f), Vector3.one);
+        Assert.True(PhysicsFunctions.CanSee(new Vector3(0f, 1f, 0f), new Vector3(0f, 1f, 10f)));
+        wall.layer = LayerMask.NameToLayer("Map");
+        Assert.False(PhysicsFunctions.CanSee(new Vector3(0f, 1f, 0f), new Vector3(0f, 1f, 10f)));
+        Assert.True(PhysicsFunctions.CanSee(new Vector3(0f, 1f, 0f), new Vector3(0f, 1f, 4f)));
+
+        Rigidbody body = new GameObject("Body").AddComponent<Rigidbody>();
+        Assert.Equal(new[] { 0.15f, 0.5f, 1f }, new[] { 0.8f, 4f, 20f }.Select(d => { body.drag = d; return (float)Press(typeof(PhysicsFunctions), "DragMultiplier", body); }));
+    }
+
     /// <summary>Calls a tool's method by name at any access level, as its inspector button or editor script does; its exceptions reach the test.</summary>
     private static object Press(object tool, string method, params object[] arguments)
     {
         try
         {
-            return tool.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(tool, arguments);
+            Type type = tool as Type ?? tool.GetType();
+            return type.GetMethod(method, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(tool is Type ? null : tool, arguments);
         }
         catch (TargetInvocationException e)
         {
@@ -497,6 +655,22 @@ public class EditorToolTests : EngineCoreTest
         return (bytes[16] << 24) | (bytes[17] << 16) | (bytes[18] << 8) | bytes[19];
     }
 
+    private static GameObject Label(Transform parent, string name)
+    {
+        GameObject label = Child(parent, name);
+        label.AddComponent<TMPro.TextMeshProUGUI>();
+        return label;
+    }
+
+    private static Rigidbody Drag(GameObject gameObject, float drag, float amount)
+    {
+        Rigidbody body = gameObject.AddComponent<Rigidbody>();
+        body.drag = drag;
+        body.angularDrag = drag * 2f;
+        gameObject.AddComponent<DragHandler>().dragAmount = amount;
+        return body;
+    }
+
     private static GoToGround Grounded(GameObject level, string name, Vector3 position)
     {
         GoToGround tool = Child(level.transform, name, position).AddComponent<GoToGround>();
@@ -531,24 +705,27 @@ public class EditorToolTests : EngineCoreTest
         });
     }
 
-    /// <summary>The local player, with its camera: a root whose Player wakes as a remote one and is then made the local player.</summary>
+    /// <summary>The local player with its camera and torso: its Player wakes as a remote one (the local set-up needs the whole body), then takes the local part and control.</summary>
     private static Player LocalPlayer(Vector3 cameraPosition)
     {
         Resources.Register("EquipableDatabase", ScriptableObject.CreateInstance<EquipableDatabase>());
         GameObject root = new GameObject("Player");
         root.SetActive(false);
-        root.AddComponent<HasControl>().hasControl = false;
+        HasControl control = root.AddComponent<HasControl>();
+        control.hasControl = false;
         GameObject camera = Child(root.transform, "Camera", cameraPosition);
         camera.AddComponent<Camera>();
         camera.AddComponent<FMODUnity.StudioListener>();
         PlayerCamera playerCamera = camera.AddComponent<PlayerCamera>();
-        Child(root.transform, "Torso", cameraPosition - Vector3.up).AddComponent<Torso>();
+        Torso torso = Child(root.transform, "Torso", cameraPosition - Vector3.up).AddComponent<Torso>();
         Child(root.transform, "Rotation").AddComponent<TABG.RotateByMouseInput>();
         Child(root.transform, "Look").AddComponent<TABG.MouseYLook>();
         Player player = root.AddComponent<Player>();
         root.SetActive(true);
         player.m_playerCamera = playerCamera;
+        player.m_torso = torso;
         SetField(playerCamera, "cam", camera.GetComponent<Camera>());
+        control.hasControl = true;
         Player.localPlayer = player;
         return player;
     }
