@@ -224,6 +224,11 @@ public class EditorToolTests : EngineCoreTest
             Assert.Equal(1f, Time.timeScale);
 
             Environment.SetEnvironmentVariable("UNITY_EDITOR", "1");
+            Landfall.Network.PhotonServerConnector.SetNetworkMatch(true);
+            Input.AddScroll(new Vector2(0f, 10f));
+            Frames(1);
+            Assert.Equal(1f, Time.timeScale);
+            Landfall.Network.PhotonServerConnector.SetNetworkMatch(false);
             Input.AddScroll(new Vector2(0f, 10f));
             Frames(1);
             Near(1.3f, Time.timeScale);
@@ -238,6 +243,7 @@ public class EditorToolTests : EngineCoreTest
         }
         finally
         {
+            Landfall.Network.PhotonServerConnector.SetNetworkMatch(false);
             Environment.SetEnvironmentVariable("UNITY_EDITOR", null);
             Time.timeScale = 1f;
         }
@@ -708,6 +714,7 @@ public class EditorToolTests : EngineCoreTest
     /// <summary>The local player with its camera and torso: its Player wakes as a remote one (the local set-up needs the whole body), then takes the local part and control.</summary>
     private static Player LocalPlayer(Vector3 cameraPosition)
     {
+        Landfall.Network.PhotonServerConnector.SetNetworkMatch(false);
         Resources.Register("EquipableDatabase", ScriptableObject.CreateInstance<EquipableDatabase>());
         GameObject root = new GameObject("Player");
         root.SetActive(false);
