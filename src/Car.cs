@@ -7,9 +7,10 @@ using UnityEngine;
 /// network match) simulates its main body: throttle pushes it forward and steering turns it, as
 /// far as its wheels touch the ground, and sideways sliding is held back by grip, less while
 /// drifting. After the local driver gets out, that client keeps simulating the car for a while
-/// and sends its pose to the others. On every other client the body is kinematic and eases to the
-/// pose received from the network, with the received input on its input handler. A frozen car
-/// stays where it is until it is driven or updated.
+/// and sends its pose to the others, until another client's update takes over. On every other
+/// client the body is kinematic, counts as grounded and eases to the pose received from the
+/// network, with the received input on its input handler; updates for a car driven here are
+/// ignored. A frozen car stays where it is until it is driven or updated.
 /// </summary>
 public class Car : MonoBehaviour
 {
@@ -105,6 +106,7 @@ public class Car : MonoBehaviour
 		}
 		else
 		{
+			groundMultiplier = 1f;
 			mainRig.position = Vector3.Lerp(mainRig.position, recievedPosition, Time.fixedDeltaTime * networkLerpSpeed);
 			mainRig.rotation = Quaternion.Slerp(mainRig.rotation, recievedRotation, Time.fixedDeltaTime * networkLerpSpeed);
 		}
@@ -202,10 +204,14 @@ public class Car : MonoBehaviour
 
 	public void NetworkUpdate(Vector3 pos, Quaternion rot, Vector3 inputDirection, CarDrivingState state)
 	{
-		if (isLocal)
+		if ((bool)temporaryOwner)
 		{
 			temporaryOwner = null;
 			StopLocalDrive();
+		}
+		else if (isLocal)
+		{
+			return;
 		}
 		isFrozen = false;
 		recievedPosition = pos;

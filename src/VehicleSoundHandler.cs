@@ -254,6 +254,7 @@ public class VehicleSoundHandler : MonoBehaviour
         isPlayingSkidLoop = true;
         EventInstance skidSound = Create3DSound(skidLoopEvent, positionTransform.position);
         skidSound.start();
+        sfxSkid = skidSound;
         skidLoopInstance = skidSound;
     }
 
