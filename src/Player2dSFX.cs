@@ -70,6 +70,8 @@ public class Player2dSFX : MonoBehaviour {
             StudioListener studioListener;
             studioListener = transform.parent.gameObject.GetComponentInChildren<StudioListener>();
             listenerGameobject = studioListener.gameObject;
+            highWindEventInstance = RuntimeManager.CreateInstance(highWindEvent);
+            highWindEventInstance.start();
         }
         playerPosition = transform.root.GetComponentInChildren<Hip>().transform;
         swimming = transform.root.GetComponent<Swimming>();

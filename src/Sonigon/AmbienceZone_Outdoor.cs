@@ -1,15 +1,10 @@
 /*
- * Values of the FMOD Ambience_Outdoor parameter; None (0) is what the area manager sends when no
- * outdoor ambience area holds the player.
+ * Values of the FMOD Ambience_Outdoor parameter, as the FMOD project numbers them; the tag
+ * assets hold them. The area manager sends 0 when no area of that kind holds the player.
  */
 namespace Sonigon
 {
     public enum AmbienceZone_Outdoor
     {
-        None,
-        Field,
-        Forest,
-        Town,
-        Beach
     }
 }

@@ -3,7 +3,7 @@
  * one per character under this object, one per category under each character button, and one per
  * word under each category button. Pressing Space destroys every child and rebuilds the tree, so
  * it reflects the bank's current contents. GetWordKey joins the current character, category and
- * first word with hyphens. The Show methods look entries up by exact name.
+ * first word with hyphens. The Show methods look entries up by exact name and make them current.
  */
 using FMODUnity;
 using System.Linq;
@@ -96,8 +96,8 @@ namespace Sonigon
             string _charName = charName;
             // First throws InvalidOperationException when no character has this name; the
             // comparison is exact and case-sensitive.
-            Sonigon.CatchphraseCharacterData currChar = catchphraseBank.catchphraseCharacters.First(x => x.characterName == _charName);
-            foreach (Sonigon.CatchphraseCategoryData categoryData in currChar.categoryDatas)
+            currCharData = catchphraseBank.catchphraseCharacters.First(x => x.characterName == _charName);
+            foreach (Sonigon.CatchphraseCategoryData categoryData in currCharData.categoryDatas)
             {
             }
         }
@@ -107,11 +107,11 @@ namespace Sonigon
             string _charName = charName;
             string _categoryName = categoryName;
 
-            Sonigon.CatchphraseCharacterData currChar = catchphraseBank.catchphraseCharacters.First(x => x.characterName == _charName);
+            currCharData = catchphraseBank.catchphraseCharacters.First(x => x.characterName == _charName);
             // Both lookups throw InvalidOperationException when the character or the category name
             // is absent.
-            Sonigon.CatchphraseCategoryData cateData = currChar.categoryDatas.First(x => x.categoryName == _categoryName);
-            foreach (string word in cateData.words)
+            currCategoryData = currCharData.categoryDatas.First(x => x.categoryName == _categoryName);
+            foreach (string word in currCategoryData.words)
             {
             }
         }

@@ -1,14 +1,10 @@
 /*
- * Values of the FMOD ReverbZone_Indoor snapshot parameter; None (0) is what the area manager sends
- * when no indoor reverb area holds the player.
+ * Values of the FMOD ReverbZone_Indoor snapshot parameter, as the FMOD project numbers them;
+ * the tag assets hold them. The area manager sends 0 when no area of that kind holds the player.
  */
 namespace Sonigon
 {
     public enum ReverbZone_Inside
     {
-        None,
-        Small,
-        Medium,
-        Large
     }
 }

@@ -1,7 +1,7 @@
 /*
  * Trigger volume that reacts to a locally controlled object entering or leaving. On either event
- * it requires a HasControl component on the collider's root with hasControl set, then looks up a
- * Player2dSFX in the children.
+ * it requires a HasControl component on the collider's root with hasControl set, then tells the
+ * Player2dSFX in the root's children that the player is in or out of a tall structure.
  */
 using UnityEngine;
 
@@ -34,6 +34,7 @@ namespace Sonigon
             if (controllable != null && controllable.hasControl)
             {
                 Player2dSFX player2dSFX = other.transform.root.GetComponentInChildren<Player2dSFX>();
+                player2dSFX.EnterTallStructure(true, offsetToPlayerHeight);
             }
         }
 
@@ -43,9 +44,8 @@ namespace Sonigon
             HasControl controllable = other.transform.root.GetComponent<HasControl>();
             if (controllable != null && controllable.hasControl)
             {
-                // Unlike OnTriggerEnter, this searches below the entering collider's own transform
-                // rather than its root.
-                Player2dSFX player2dSFX = other.GetComponentInChildren<Player2dSFX>();
+                Player2dSFX player2dSFX = other.transform.root.GetComponentInChildren<Player2dSFX>();
+                player2dSFX.EnterTallStructure(false, 0f);
             }
         }
     }

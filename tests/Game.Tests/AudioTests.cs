@@ -1,11 +1,16 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using FMOD.Studio;
 using FMODUnity;
+using Landfall.Network;
 using Sonigon;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class AudioTests : EngineTest
 {
@@ -16,7 +21,14 @@ public class AudioTests : EngineTest
 
     private static void SetField(object target, string field, object value)
     {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        const BindingFlags fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        Type type = target.GetType();
+        while (type.GetField(field, fields) == null)
+        {
+            type = type.BaseType;
+        }
+        FieldInfo info = type.GetField(field, fields);
+        info.SetValue(target, info.FieldType.IsEnum ? Enum.ToObject(info.FieldType, value) : value);
     }
 
     private static T MakeInactive<T>(string name) where T : Component
@@ -388,5 +400,392 @@ public class AudioTests : EngineTest
         Assert.Equal(new[] { "{305c631d-6460-4fe8-a5fa-4ab93a1d8bbb}" }, Played());
         Assert.InRange(RuntimeManager.PlayedOneShots[0].Position.x, -0.01f, 0.01f);
         Assert.InRange(RuntimeManager.PlayedOneShots[0].Position.y, 0.3f, 0.6f);
+    }
+
+    private static StudioEventEmitter[] AreaSwitchers(SonigonSoundAreaManager manager)
+    {
+        string[] fields = { "reverbSnapshotSwitcher_Indoor", "reverbSnapshotSwitcher_Outdoor", "ambSwitcher_Indoor", "ambSwitcher_Outdoor" };
+        StudioEventEmitter[] switchers = fields.Select(f => Emitter(manager, "event:/Areas/" + f)).ToArray();
+        for (int i = 0; i < fields.Length; i++)
+        {
+            SetField(manager, fields[i], switchers[i]);
+        }
+        return switchers;
+    }
+
+    private static T AreaTag<T>(string valueField, int value, bool indoor, int reflection = -1) where T : SoundTagBase
+    {
+        T tag = ScriptableObject.CreateInstance<T>();
+        SetField(tag, valueField, value);
+        SetField(tag, "isIndoor", indoor);
+        if (reflection >= 0)
+        {
+            SoundReflectionData data = ScriptableObject.CreateInstance<SoundReflectionData>();
+            SetField(data, "reflectionType", reflection);
+            SetField(tag, "soundReflectionData", data);
+        }
+        return tag;
+    }
+
+    private static float[] AreaValues(StudioEventEmitter[] switchers)
+    {
+        float indoor;
+        float reflection;
+        RuntimeManager.StudioSystem.getParameterByName("GlobalIndoor", out indoor);
+        RuntimeManager.StudioSystem.getParameterByName("GlobalReflectionType", out reflection);
+        return new[]
+        {
+            SonigonFmodHelper.GetParameterValue(switchers[0], "ReverbZone_Indoor"), SonigonFmodHelper.GetParameterValue(switchers[1], "ReverbZone_Outdoor"),
+            SonigonFmodHelper.GetParameterValue(switchers[2], "Ambience_Indoor"), SonigonFmodHelper.GetParameterValue(switchers[3], "Ambience_Outdoor"), indoor, reflection
+        };
+    }
+
+    [Fact]
+    public void SoundAreasHoldingTheLocalPlayerSetReverbAmbienceReflectionAndTimeOfDay()
+    {
+        SonigonSoundAreaManager manager = MakeInactive<SonigonSoundAreaManager>("Sound Areas");
+        StudioEventEmitter[] switchers = AreaSwitchers(manager);
+        DayAndNightCycle.instance = MakeInactive<DayAndNightCycle>("Day And Night");
+        DayAndNightCycle.instance.timeOfDay = 0.7f;
+        manager.gameObject.SetActive(true);
+        Player player = LocalPlayer(Vector3.zero);
+        SonigonSoundAreaTrigger town = Make<BoxCollider>("Town").gameObject.AddComponent<SonigonSoundAreaTrigger>();
+        town.GetComponent<BoxCollider>().size = new Vector3(100f, 20f, 100f);
+        SetField(town, "reverbTag", AreaTag<SoundTagReverbOutdoor>("reverbType", 2, false, 1));
+        SetField(town, "ambienceTag", AreaTag<SoundTagAmbOutdoor>("ambienceZone", 4, false));
+        SonigonSoundAreaTrigger hall = Make<BoxCollider>("Hall").gameObject.AddComponent<SonigonSoundAreaTrigger>();
+        hall.transform.position = new Vector3(20f, 0f, 0f);
+        SetField(hall, "reverbTag", AreaTag<SoundTagReverbIndoor>("reverbType", 3, true));
+        SetField(hall, "ambienceTag", AreaTag<SoundTagAmbIndoor>("ambienceZone", 2, true));
+
+        Frames(5);
+        Assert.True(switchers.All(s => s.IsPlaying()));
+        Assert.Equal(new[] { 0f, 2f, 0f, 4f, 0f, 2f }, AreaValues(switchers));
+        Assert.Equal(0.2f, SonigonFmodHelper.GetParameterValue(switchers[3], "TimeOfDay"), 4);
+
+        player.transform.position = new Vector3(20f, 0f, 0f);
+        Frames(5);
+        Assert.Equal(new[] { 3f, 0f, 2f, 4f, 1f, 1f }, AreaValues(switchers));
+
+        player.transform.position = Vector3.zero;
+        Frames(5);
+        Assert.Equal(new[] { 0f, 2f, 0f, 4f, 0f, 2f }, AreaValues(switchers));
+        manager.enabled = false;
+        Assert.DoesNotContain(switchers, s => s.IsPlaying());
+    }
+
+    [Fact]
+    public void GunShotsCutThePreviousShotAndLayerTheAreasReflectionOnlyWithReflectionData()
+    {
+        SonigonSoundAreaManager manager = MakeInactive<SonigonSoundAreaManager>("Sound Areas");
+        AreaSwitchers(manager);
+        manager.gameObject.SetActive(true);
+        manager.AddReverb(AreaTag<SoundTagReverbOutdoor>("reverbType", 2, false, 3));
+        WeaponReflectionData reflection = ScriptableObject.CreateInstance<WeaponReflectionData>();
+        SetField(reflection, "reflectionEvent", "event:/Gun/Reflection");
+        SetField(reflection, "reflectionVolumeDB", -6f);
+        SetField(reflection, "reflectionDistortion", 0.5f);
+        GunSFX rifle = Make<GunSFX>("Rifle");
+        rifle.shootSound = "event:/Gun/RifleShot";
+        SetField(rifle, "reflectionData", reflection);
+        GunSFX pistol = Make<GunSFX>("Pistol");
+        pistol.shootSound = "event:/Gun/PistolShot";
+        pistol.supressedSound = "event:/Gun/Suppressed";
+        GameObject muzzle = new GameObject("Muzzle");
+        muzzle.transform.position = new Vector3(1f, 2f, 3f);
+
+        rifle.PlayShootSound(muzzle);
+        rifle.PlayShootSound(muzzle);
+        pistol.PlayShootSound(muzzle);
+        pistol.PlaySupressedSound(muzzle);
+
+        Assert.Equal(new[] { "event:/Gun/RifleShot", "event:/Gun/Reflection", "event:/Gun/RifleShot", "event:/Gun/Reflection", "event:/Gun/PistolShot", "event:/Gun/Suppressed" }, Played());
+        Assert.All(RuntimeManager.PlayedOneShots, o => Assert.Equal(new Vector3(1f, 2f, 3f), o.Position));
+        Assert.Single(Instances("event:/Gun/RifleShot"));
+        EventInstance layer = Instances("event:/Gun/Reflection").Single();
+        Assert.Equal(3f, SonigonFmodHelper.GetParameterValue(layer, "ReflectionType"));
+        Assert.Equal(-6f, SonigonFmodHelper.GetParameterValue(layer, "ReflectionVolume"));
+        Assert.Equal(0.5f, SonigonFmodHelper.GetParameterValue(layer, "ReflectionDistortion"));
+    }
+
+    [Fact]
+    public void WaterEmitterStartsAtTheNearestVolumePointAndFollowsTheListenerIntoTheWater()
+    {
+        Player player = LocalPlayer(Vector3.zero);
+        AudioVolumeManager water = MakeInactive<AudioVolumeManager>("Water");
+        water.audioVolumeEmitter = Make<AudioVolumeEmitter>("Water Emitter");
+        water.audioVolumeEmitter.emitterEvent = "event:/Ambience/Lake";
+        foreach (float x in new[] { 10f, -40f })
+        {
+            GameObject lake = new GameObject("Lake", typeof(BoxCollider), typeof(AudioVolume));
+            lake.transform.SetParent(water.transform);
+            lake.transform.position = new Vector3(x, 0f, 0f);
+        }
+        water.gameObject.SetActive(true);
+
+        Frames(1);
+        Assert.Equal(new[] { "event:/Ambience/Lake" }, Played());
+        Assert.Equal(new Vector3(9.5f, 0f, 0f), RuntimeManager.PlayedOneShots[0].Position);
+
+        player.transform.position = new Vector3(-39.8f, 0f, 0f);
+        Frames(40);
+        Assert.True(water.audioVolumeEmitter.transform.position == player.transform.position);
+        Assert.Single(Played());
+    }
+
+    [Fact]
+    public void HighWindFollowsTheHeightAboveGroundAndRisesInTallStructures()
+    {
+        GameState state = ClientGameHandler.CurrentGameState;
+        ClientGameHandler game = new ClientGameHandler(null);
+        game.ForceGameState(GameState.Started);
+        BoxCollider ground = Make<BoxCollider>("Ground");
+        ground.size = new Vector3(200f, 10f, 200f);
+        ground.gameObject.layer = 12;
+        BoxCollider tower = Make<BoxCollider>("Tower");
+        tower.isTrigger = true;
+        tower.size = new Vector3(10f, 100f, 10f);
+        SetField(tower.gameObject.AddComponent<SonigonTallStructure>(), "offsetToPlayerHeight", 10f);
+        Player player = LocalPlayer(new Vector3(30f, 40f, 0f));
+        player.gameObject.AddComponent<Swimming>().neverSwim = true;
+        player.Torso.gameObject.AddComponent<BoxCollider>();
+        Player2dSFX sfx = new GameObject("2D Sounds").AddComponent<Player2dSFX>();
+        sfx.transform.SetParent(player.transform);
+        SetField(sfx, "layer", (LayerMask)(1 << 12));
+
+        Frames(3);
+        EventInstance wind = Instances("{2b0f3076-abed-43e0-87e4-9838e548e380}").Last();
+        Assert.True(SonigonFmodHelper.IsEventInstancePlaying(wind));
+        Assert.Equal(35f, SonigonFmodHelper.GetParameterValue(wind, "PlayerPositionY"));
+
+        player.transform.position = new Vector3(0f, 40f, 0f);
+        Frames(3);
+        Assert.Equal(1f, SonigonFmodHelper.GetParameterValue(wind, "InTallStructure"));
+        Assert.Equal(45f, SonigonFmodHelper.GetParameterValue(wind, "PlayerPositionY"));
+
+        player.transform.position = new Vector3(30f, 40f, 0f);
+        Frames(3);
+        Assert.Equal(0f, SonigonFmodHelper.GetParameterValue(wind, "InTallStructure"));
+        Assert.Equal(35f, SonigonFmodHelper.GetParameterValue(wind, "PlayerPositionY"));
+
+        game.ForceGameState(state);
+        Frames(1);
+        Assert.Equal(0f, SonigonFmodHelper.GetParameterValue(wind, "PlayerPositionY"));
+    }
+
+    [Fact]
+    public void GModeKeyPlaysTheEquippedMusicKitAtThePlayersHipUntilToggledOff()
+    {
+        MusicKit funk = Make<MusicKit>("Funk");
+        funk.itemID = "Music:AudioTests";
+        funk.soundEvent = "event:/Music/AudioTestsFunk";
+        PlayFabManager.SetLocalPlayerTitleData(PlayfabKeys.EQUIPED_MUSIC_KEY, funk.itemID);
+        Make<HaxInput>();
+        Player player = LocalPlayer(new Vector3(3f, 1f, 2f), funk);
+        player.m_holding.soundEvent = "event:/Music/Holding";
+        Frames(1);
+        EventInstance music = Instances(funk.soundEvent).Single();
+        Assert.False(SonigonFmodHelper.IsEventInstancePlaying(music));
+
+        Input.SetKey(KeyCode.F, true);
+        Frames(2);
+        Input.SetKey(KeyCode.F, false);
+        Frames(2);
+        FMOD.ATTRIBUTES_3D at;
+        music.get3DAttributes(out at);
+        Assert.True(SonigonFmodHelper.IsEventInstancePlaying(music));
+        Assert.Equal(new Vector3(3f, 1f, 2f), new Vector3(at.position.x, at.position.y, at.position.z));
+
+        Input.SetKey(KeyCode.F, true);
+        Frames(2);
+        Assert.False(SonigonFmodHelper.IsEventInstancePlaying(music));
+        Object.Destroy(player.gameObject);
+        Frames(1);
+        Assert.False(music.isValid());
+    }
+
+    [Fact]
+    public void DeathSoundsFollowTheGameStateAndBossFightAndHitsPassTheHitmarkOn()
+    {
+        Player2dSFX sfx = MakeInactive<Player2dSFX>("2D Sounds");
+        sfx.death = "event:/Player/Death";
+        sfx.PlayerHit = "event:/Player/Hit";
+        sfx.hpToPitchCurve = AnimationCurve.Linear(0f, 2f, 100f, 1f);
+        float marked = 0f;
+        sfx.hitmarkAction += (position, damage, multiplier, target, healing, effect) => marked += damage;
+        GameState state = ClientGameHandler.CurrentGameState;
+        ClientGameHandler game = new ClientGameHandler(null);
+
+        sfx.Die();
+        game.ForceGameState(GameState.Started);
+        sfx.Die();
+        BossFightHandler.IN_BOSS_FIGHT = true;
+        sfx.Die();
+        BossFightHandler.IN_BOSS_FIGHT = false;
+        sfx.Die();
+        sfx.PlayHit(Vector3.one, 25f, 1f, null);
+        game.ForceGameState(state);
+
+        Assert.Equal(new[] { "event:/Player/Death", "{c0168803-8c5c-4b2e-a130-e1dd066e7819}", "event:/Player/Hit" }, Played());
+        Assert.Equal(25f, marked);
+    }
+
+    private static Rigidbody Foot(string name, Vector3 position, Action<Collision> touch)
+    {
+        GameObject foot = new GameObject(name, typeof(BoxCollider), typeof(Rigidbody), typeof(CollisionAction));
+        foot.transform.position = position;
+        foot.GetComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.2f);
+        foot.GetComponent<CollisionAction>().enterAction = touch;
+        return foot.GetComponent<Rigidbody>();
+    }
+
+    [Fact]
+    public void StepsAndLandingsTakeTheirMaterialFromWaterTerrainLayerOrSurfaceTag()
+    {
+        MapSettings map = MakeInactive<MapSettings>("Map");
+        map.waterHeight = -10f;
+        map.gameObject.SetActive(true);
+        TerrainData data = new TerrainData();
+        data.terrainLayers = new[] { new TerrainLayer { name = "Snow_Cliff" }, new TerrainLayer { name = "Grass" } };
+        Terrain terrain = Make<Terrain>("Terrain");
+        terrain.terrainData = data;
+        terrain.gameObject.AddComponent<TerrainCollider>().terrainData = data;
+        terrain.gameObject.AddComponent<SonigonTerrainToTextureName>();
+        terrain.gameObject.layer = 12;
+        BoxCollider roof = Make<BoxCollider>("Roof");
+        roof.transform.position = new Vector3(50f, 0f, 0f);
+        roof.gameObject.tag = "Metal_Thin";
+        Player player = LocalPlayer(new Vector3(5f, 2f, 5f));
+        SonigonPlayerSounds sonigon = new GameObject("Footsteps").AddComponent<SonigonPlayerSounds>();
+        sonigon.transform.SetParent(player.transform);
+        sonigon.soundStep = Emitter(sonigon, "event:/Player/Step");
+        sonigon.soundLand = Emitter(sonigon, "event:/Player/Land");
+        PlayerSounds sounds = player.gameObject.AddComponent<PlayerSounds>();
+        sounds.transformFootLeft = Foot("Left Foot", new Vector3(5f, 1.5f, 5f), sounds.Step).transform;
+        Foot("Right Foot", new Vector3(50f, 0.8f, 0f), sounds.Land);
+
+        Frames(20);
+        Assert.Equal(5f, SonigonFmodHelper.GetParameterValue(sonigon.soundStep, "MaterialTag"));
+        Assert.Equal(9f, SonigonFmodHelper.GetParameterValue(sonigon.soundLand, "MaterialTag"));
+        Assert.InRange(SonigonFmodHelper.GetParameterValue(sonigon.soundLand, "Intensity"), 0.1f, 0.3f);
+
+        TempWaterHeight flood = MakeInactive<TempWaterHeight>("Flood");
+        flood.transform.SetParent(map.transform);
+        flood.transform.position = new Vector3(0f, 100f, 0f);
+        flood.gameObject.SetActive(true);
+        Foot("Other Foot", new Vector3(50f, 0.8f, 0f), sounds.Step);
+        Frames(20);
+        Assert.Equal(4f, SonigonFmodHelper.GetParameterValue(sonigon.soundStep, "MaterialTag"));
+    }
+
+    private static BulletHitSfx Bullet(string name, float yaw)
+    {
+        BulletHitSfx bullet = MakeInactive<BulletHitSfx>(name);
+        foreach (FieldInfo field in typeof(BulletHitSfx).GetFields(BindingFlags.Instance | BindingFlags.Public))
+        {
+            field.SetValue(bullet, "event:/Bullet/" + field.Name);
+        }
+        bullet.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
+        MoveTransform move = bullet.gameObject.AddComponent<MoveTransform>();
+        move.startForce = new Vector3(0f, 0f, 100f);
+        move.gravity = 0f;
+        bullet.gameObject.AddComponent<BouncyRayCastTrail>().mask = ~0;
+        bullet.gameObject.SetActive(true);
+        return bullet;
+    }
+
+    [Fact]
+    public void BulletsSwooshPastTheLocalCameraAndSoundTheSurfaceTheyBounceOff()
+    {
+        LocalPlayer(new Vector3(0f, 0f, 50f));
+        BoxCollider wall = Make<BoxCollider>("Wall");
+        wall.transform.position = new Vector3(0f, 0f, -10f);
+        wall.gameObject.tag = "Wood";
+        Bullet("Toward", 0f);
+        BulletHitSfx away = Bullet("Away", 180f);
+
+        Frames(30);
+        Assert.Equal(new[] { "event:/Bullet/Wood", "event:/Bullet/Swosh" }, Played());
+        Assert.True(RuntimeManager.PlayedOneShots[0].Position == new Vector3(0f, 0f, -9.5f));
+        Assert.True(RuntimeManager.PlayedOneShots[1].Position == new Vector3(0f, 0f, 50f));
+
+        RuntimeManager.PlayedOneShots.Clear();
+        for (int id = 0; id < 8; id++)
+        {
+            away.PlaySound(id, Vector3.zero);
+        }
+        Assert.Equal(new[] { "Ground", "Stone", "Wood", "Metal", "Meat", "Water", "Asphalt" }.Select(n => "event:/Bullet/" + n), Played());
+    }
+
+    [Fact]
+    public void SpaceRebuildsTheCatchphraseButtonTreeAndShownWordsGiveTheWordKey()
+    {
+        CatchphraseCategoryData greet = ScriptableObject.CreateInstance<CatchphraseCategoryData>();
+        greet.categoryName = "Greet";
+        greet.words = new[] { "hello", "hi" };
+        CatchphraseCharacterData hero = ScriptableObject.CreateInstance<CatchphraseCharacterData>();
+        hero.characterName = "Hero";
+        hero.categoryDatas = new[] { greet };
+        CatchphraseSoundManager manager = Make<CatchphraseSoundManager>("Catchphrases");
+        manager.catchphraseBank = ScriptableObject.CreateInstance<CatchphraseBankData>();
+        manager.catchphraseBank.catchphraseCharacters = new[] { hero };
+        Button prefab = Make<Button>("Button");
+        new GameObject("Label", typeof(Text)).transform.SetParent(prefab.transform);
+        SetField(manager, "buttonPrefab", prefab.gameObject);
+
+        for (int press = 0; press < 2; press++)
+        {
+            Input.SetKey(KeyCode.Space, true);
+            Frames(1);
+            Input.SetKey(KeyCode.Space, false);
+            Frames(1);
+        }
+
+        Assert.Equal(1, manager.transform.childCount);
+        Transform word = manager.transform.Find("CharButton_Hero/CategoryButton_Hero-Greet/CategoryButton_Hero-Greet-hi");
+        Assert.Equal("hi", word.GetComponentInChildren<Text>().text);
+        Assert.Equal("Greet", word.parent.GetComponentInChildren<Text>().text);
+        manager.ShowWords("Hero", "Greet");
+        Assert.Equal("Hero-Greet-hello", manager.GetWordKey());
+        Assert.Throws<InvalidOperationException>(() => manager.ShowCategories("Villain"));
+    }
+
+    /// <summary>The live FMOD instances of an event, read from the stand-in's table.</summary>
+    private static List<EventInstance> Instances(string path)
+    {
+        IDictionary table = (IDictionary)typeof(RuntimeManager).Assembly.GetType("FMOD.StandIn.StudioState")
+            .GetField("s_instances", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        ConstructorInfo handle = typeof(EventInstance).GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic)[0];
+        return table.Keys.Cast<int>().Where(k => (string)table[k].GetType().GetField("Path").GetValue(table[k]) == path)
+            .Select(k => (EventInstance)handle.Invoke(new object[] { k })).ToList();
+    }
+
+    /// <summary>A local player as its prefab carries it: the parts that its components look up, and the music kits on offer.</summary>
+    private static Player LocalPlayer(Vector3 position, params MusicKit[] kits)
+    {
+        EquipableDatabase equipables = ScriptableObject.CreateInstance<EquipableDatabase>();
+        equipables.MusicKits = kits;
+        Resources.Register("EquipableDatabase", equipables);
+        GameObject root = new GameObject("Player");
+        root.SetActive(false);
+        root.transform.position = position;
+        foreach (Type component in new[] { typeof(HasControl), typeof(Player), typeof(Holding), typeof(PlayerDeath), typeof(Sitting), typeof(InputHandler) })
+        {
+            root.AddComponent(component);
+        }
+        foreach (Type part in new[] { typeof(Hip), typeof(Torso), typeof(Head), typeof(TABG.RotateByMouseInput), typeof(TABG.MouseYLook), typeof(HoldingBaseTransform), typeof(GrabbingBaseTransform), typeof(RotationTarget), typeof(HandLeft), typeof(HandRight) })
+        {
+            GameObject body = new GameObject(part.Name, part, typeof(Rigidbody));
+            body.GetComponent<Rigidbody>().isKinematic = true;
+            body.transform.SetParent(root.transform, false);
+        }
+        new GameObject("TabsUnit").transform.SetParent(root.transform, false);
+        GameObject cameraRig = new GameObject("Camera Rig");
+        cameraRig.transform.SetParent(root.transform, false);
+        new GameObject("Camera", typeof(Camera), typeof(PlayerCamera), typeof(StudioListener), typeof(UICharacterCamera)).transform.SetParent(cameraRig.transform, false);
+        cameraRig.AddComponent<CameraMovement>();
+        SetField(root.GetComponent<Player>(), "m_inventoryPrefab", new GameObject("Inventory"));
+        root.SetActive(true);
+        return root.GetComponent<Player>();
     }
 }
