@@ -1,8 +1,9 @@
 /*
- * Vertical mouse look for the player that has control: the pitch in degrees (positive looks up)
- * follows the mouse's Y axis, stays within the limits, and turns this transform around its local
- * x axis. Other code, such as camera recoil, may add to rotation. Remote players' pitch is set on
- * the transform by the network code instead.
+ * Vertical mouse look for the player that has control, while no interface has the focus: the pitch
+ * in degrees (positive looks down, as the transform's own x angle) follows the mouse's Y axis at the
+ * grenade wheel's sensitivity, stays within the limits, and turns this transform around its local x
+ * axis. Other code, such as camera recoil, may add to rotation. Remote players' pitch is set on the
+ * transform by the network code instead.
  */
 using UnityEngine;
 
@@ -25,13 +26,13 @@ namespace TABG
 
         void Update()
         {
-            if (hasControl != null && !hasControl.hasControl)
+            if ((hasControl != null && !hasControl.hasControl) || Player.IsInterface())
             {
                 return;
             }
-            rotation += Input.GetAxis("Mouse Y") * sensitivity;
+            rotation -= Input.GetAxis("Mouse Y") * sensitivity * GrenadeWheel.sensitivityMultiplier;
             rotation = Mathf.Clamp(rotation, minRotation, maxRotation);
-            transform.localRotation = Quaternion.Euler(-rotation, 0f, 0f);
+            transform.localRotation = Quaternion.Euler(rotation, 0f, 0f);
         }
     }
 }
