@@ -548,11 +548,17 @@ namespace UnityEngine.StandIn
                 }
             }
             PlayerPrefs.Save();
-            Reset();
+            Clear();
         }
 
         /// <summary>Destroys every object and clears the queues, leaving an empty world.</summary>
         public static void Reset()
+        {
+            Clear();
+            Time.Reset();
+        }
+
+        private static void Clear()
         {
             foreach (GameObject gameObject in LiveGameObjects())
             {

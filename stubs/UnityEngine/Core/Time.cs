@@ -71,6 +71,14 @@ namespace UnityEngine
             return true;
         }
 
+        internal static void Reset()
+        {
+            time = unscaledTime = fixedTime = s_levelLoadTime = 0f;
+            frameCount = s_fixedStepCount = 0;
+            s_timeScale = 1f;
+            fixedDeltaTime = 0.02f;
+        }
+
         internal static void LevelLoaded()
         {
             s_levelLoadTime = time;
