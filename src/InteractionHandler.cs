@@ -688,6 +688,24 @@ public class InteractionHandler : MonoBehaviour
 
 
 
+	/// <summary>
+	/// The pickups within maxDistance of the torso that can be picked up, for the inventory's
+	/// nearby list.
+	/// </summary>
+	public List<Pickup> GetNearbyPickups()
+	{
+		List<Pickup> pickups = new List<Pickup>();
+		foreach (Collider col in Physics.OverlapSphere(player.m_torso.transform.position, maxDistance))
+		{
+			Pickup pickup = col.GetComponentInParent<Pickup>();
+			if (pickup && pickup.canInteract && !pickups.Contains(pickup))
+			{
+				pickups.Add(pickup);
+			}
+		}
+		return pickups;
+	}
+
 	public static void RegisterInteractable(Interactable pickup)
 	{
 

@@ -576,7 +576,7 @@ public class Inventory
         this.player = player;
         WeaponSlot01 = new WeaponSlot(Pickup.EquipSlots.WeaponSlot01, this);
         WeaponSlot02 = new WeaponSlot(Pickup.EquipSlots.WeaponSlot02, this);
-        WeaponSlot03 = new WeaponSlot(Pickup.EquipSlots.BlessingSlot03, this);
+        WeaponSlot03 = new WeaponSlot(Pickup.EquipSlots.WeaponSlot03, this);
         WeaponSlot03.SetupOneHanded();
     }
 
@@ -1220,7 +1220,7 @@ public class Inventory
     /// </summary>
     public void DropItem(Stack stack)
     {
-        this.player.m_interactionHandler.Drop(stack.Pickup.m_itemIndex, stack.Quantity);
+        this.player.m_interactionHandler.Drop(stack.Pickup.m_itemIndex, stack.Quantity, false);
         if (player == Player.localPlayer)
         {
             InventoryUI.Redraw();

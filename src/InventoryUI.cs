@@ -143,7 +143,8 @@ public class InventoryUI : MonoBehaviour
         Player.usingInterface = v;
         Player.localPlayer.SetCameraBlur(v);
         // Closing drops the slot selection and stops the preview camera. Opening first purges
-        // picked-up items from the nearby list, then starts the camera.
+        // picked-up items from the nearby list and lists the loot around the player, then starts
+        // the camera.
         if (!v)
         {
             InventoryUI.UnselectSlot();
@@ -151,6 +152,7 @@ public class InventoryUI : MonoBehaviour
             return;
         }
         instance.inventoryUIManager.NearbyList.PurgePickedUp();
+        RepaintNearby(Player.localPlayer.m_interactionHandler.GetNearbyPickups());
         instance.rtCam.CameraOn();
     }
 

@@ -19,10 +19,7 @@ public class Pickup : MonoBehaviour
         WeaponSlot01,
         WeaponSlot02,
         WeaponSlot03,
-        ThrowableSlot,
-        BlessingSlot01,
-        BlessingSlot02,
-        BlessingSlot03
+        ThrowableSlot
     }
 
     /// <summary>
