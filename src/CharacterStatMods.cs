@@ -37,8 +37,6 @@ public class CharacterStatMods
 
     public float healingSpeedMultipier = 1f;
 
-    public float fireRateMultiplier = 1f;
-
     /// <summary>
     /// Extra fire rate for each point of missing health, e.g. 0.01 fires twice as fast at 0 health.
     /// </summary>
@@ -54,7 +52,7 @@ public class CharacterStatMods
 
     public float GetRateOfFire(float missingHealth)
     {
-        return fireRateMultiplier * (1f + fireRatePerMissingHealth * missingHealth);
+        return 1f + fireRatePerMissingHealth * missingHealth;
     }
 
     public static CharacterStatMods operator +(CharacterStatMods a, CharacterStatMods b)
@@ -76,7 +74,6 @@ public class CharacterStatMods
             magSizeMultiplier = a.magSizeMultiplier * b.magSizeMultiplier,
             healingMultipier = a.healingMultipier * b.healingMultipier,
             healingSpeedMultipier = a.healingSpeedMultipier * b.healingSpeedMultipier,
-            fireRateMultiplier = a.fireRateMultiplier * b.fireRateMultiplier,
             fireRatePerMissingHealth = a.fireRatePerMissingHealth + b.fireRatePerMissingHealth
         };
     }
@@ -100,7 +97,6 @@ public class CharacterStatMods
             magSizeMultiplier = a.magSizeMultiplier / b.magSizeMultiplier,
             healingMultipier = a.healingMultipier / b.healingMultipier,
             healingSpeedMultipier = a.healingSpeedMultipier / b.healingSpeedMultipier,
-            fireRateMultiplier = a.fireRateMultiplier / b.fireRateMultiplier,
             fireRatePerMissingHealth = a.fireRatePerMissingHealth - b.fireRatePerMissingHealth
         };
     }
