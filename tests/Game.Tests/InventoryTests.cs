@@ -32,7 +32,13 @@ public class InventoryTests : EngineTest
         LootDatabase database = ScriptableObject.CreateInstance<LootDatabase>();
         Set(database, "m_items", m_items);
         Resources.Register("LootDatabase", database);
-        Make<HaxInput>();
+        InScene<HaxInput>();
+    }
+
+    /// <summary>The scene's object of that class, made if the match scene does not carry it.</summary>
+    private static T InScene<T>() where T : Component
+    {
+        return Object.FindObjectOfType<T>() ?? Make<T>();
     }
 
     private static void Set(object target, string field, object value)
@@ -315,7 +321,7 @@ public class InventoryTests : EngineTest
         Pickup bandage = Item(3, "Bandage", Pickup.WeaponType.Instant);
         Pickup ammo = Item(7, "Ammo", Pickup.WeaponType.Ammo);
         Player player = LocalPlayer();
-        Make<InGameMenuTransitions>();
+        InScene<InGameMenuTransitions>();
         Frames(2);
         Pickup groundBandage = OnGround(bandage, new Vector3(1f, 0.2f, 0f), 3);
         OnGround(ammo, new Vector3(-1f, 0.2f, 0.5f), 20);
@@ -344,7 +350,7 @@ public class InventoryTests : EngineTest
         Pickup bandage = Item(3, "Bandage", Pickup.WeaponType.Instant);
         Pickup ammo = Item(7, "Ammo", Pickup.WeaponType.Ammo);
         Player player = LocalPlayer();
-        Make<InGameMenuTransitions>();
+        InScene<InGameMenuTransitions>();
         Frames(2);
         player.m_interactionHandler.PickUp(OnGround(bandage, Vector3.zero, 10));
         player.m_interactionHandler.PickUp(OnGround(ammo, Vector3.zero, 30));
@@ -374,7 +380,7 @@ public class InventoryTests : EngineTest
     {
         Pickup bandage = Item(3, "Bandage", Pickup.WeaponType.Instant);
         Player player = LocalPlayer();
-        Make<InGameMenuTransitions>();
+        InScene<InGameMenuTransitions>();
         Make<BoxCollider>("Ground").size = new Vector3(20f, 1f, 20f);
         Frames(2);
         player.m_interactionHandler.PickUp(OnGround(bandage, new Vector3(0f, 5f, 9f), 10));
@@ -426,6 +432,7 @@ public class InventoryTests : EngineTest
         Blessing_CharacterStats curse = Add<Blessing_CharacterStats>(name + "Curse", m_prefabs);
         curse.curseName = name;
         curse.stats = stats;
+        curse.statDescriptions = new[] { new CurseStatDescription { isPositive = true, amount = "+1", value = name } };
         Pickup blessing = Item(index, name, Pickup.WeaponType.Blessing);
         blessing.gameObject.AddComponent<BlessingPickup>().currentBlessing = curse;
         return blessing;
@@ -437,7 +444,7 @@ public class InventoryTests : EngineTest
         Pickup swift = Blessing(30, "Swift", new CharacterStatMods { movementSpeedAdd = 2f });
         Pickup healer = Blessing(31, "Healer", new CharacterStatMods { healingMultipier = 1.5f });
         Player player = LocalPlayer();
-        Make<InGameMenuTransitions>();
+        InScene<InGameMenuTransitions>();
         Frames(2);
         player.m_interactionHandler.PickUp(OnGround(swift, Vector3.zero));
         player.m_interactionHandler.PickUp(OnGround(healer, Vector3.zero));
@@ -453,6 +460,8 @@ public class InventoryTests : EngineTest
         Assert.Equal(3, RuntimeManager.PlayedOneShots.Count(o => o.Path == "{9ca114cc-6d2b-498d-bb6b-7f32e69693bb}"));
 
         Press(KeyCode.Tab);
+        Hover(Screen().BlessingsSlots[0]);
+        Assert.Contains(Object.FindObjectsOfType<TMPro.TextMeshProUGUI>(), t => t.text.EndsWith("+1    <color=white>Swift"));
         Drag(Screen().BlessingsSlots[0], Screen().ItemSlots.slots[1]);
         Frames(2);
 
@@ -501,7 +510,7 @@ public class InventoryTests : EngineTest
     {
         Pickup medkit = HealingItem(4, "Medkit", 100f, 1f);
         Player player = LocalPlayer();
-        Make<InGameMenuTransitions>();
+        InScene<InGameMenuTransitions>();
         Frames(2);
         player.m_interactionHandler.PickUp(OnGround(medkit, Vector3.zero, 1));
         player.m_playerDeath.health = 20f;
