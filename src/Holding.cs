@@ -119,7 +119,7 @@ public class Holding : MonoBehaviour
 
         // Grabbing ends once every hand that has a grip point on either held object is jointed, or
         // on transcend.
-        if ((rightHandJoint || !heldObject.rightHandPos) && (leftHandJoint || !heldObject.leftHandPos) && ((!heldObjectOffHand || rightHandJoint || !heldObjectOffHand.rightHandPos) && (leftHandJoint || !heldObjectOffHand.leftHandPos))
+        if ((rightHandJoint || !heldObject.rightHandPos) && (leftHandJoint || !heldObject.leftHandPos) && (!heldObjectOffHand || (rightHandJoint || !heldObjectOffHand.rightHandPos) && (leftHandJoint || !heldObjectOffHand.leftHandPos))
             || m_player.m_interactionHandler.hasTranscended)
         {
             if (isGrabbing)

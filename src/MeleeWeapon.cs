@@ -6,8 +6,9 @@ using UnityEngine;
 /// <summary>
 /// A punch or a melee weapon swing. Attack drives the body toward where its player looks for
 /// swingTime; bodies struck during the swing take damageOnHit and a push of forceOnHit, once per
-/// body a swing. A remote swing is only shown, since its owner's client deals the damage. The local
-/// player is struck only when allowHiLocalPlayer is set.
+/// body a swing. A swing in progress is restarted only by a forced attack. A remote swing is only
+/// shown, since its owner's client deals the damage. The local player is struck only when
+/// allowHiLocalPlayer is set.
 /// </summary>
 public class MeleeWeapon : MonoBehaviour
 {
@@ -18,8 +19,6 @@ public class MeleeWeapon : MonoBehaviour
 	public float swingForce = 1500f;
 
 	public float swingTime = 0.2f;
-
-	public float cooldown = 0.4f;
 
 	[HideInInspector]
 	public bool allowHiLocalPlayer;
@@ -38,8 +37,6 @@ public class MeleeWeapon : MonoBehaviour
 
 	private float swingCounter;
 
-	private float lastAttackTime = float.NegativeInfinity;
-
 	private List<Transform> hitRoots = new List<Transform>();
 
 	private void Awake()
@@ -50,13 +47,12 @@ public class MeleeWeapon : MonoBehaviour
 		this.effects = base.GetComponents<MeleeWeaponEffect>();
 	}
 
-	public void Attack(Action<ShootWrapper> networkShootAction = null, bool remote = false, bool ignoreCooldown = false)
+	public void Attack(Action<ShootWrapper> networkShootAction = null, bool remote = false, bool force = false)
 	{
-		if (!ignoreCooldown && Time.time < this.lastAttackTime + this.cooldown)
+		if (!force && this.swingCounter > 0f)
 		{
 			return;
 		}
-		this.lastAttackTime = Time.time;
 		this.player = this.holdable ? this.holdable.m_player : base.GetComponentInParent<Player>();
 		this.remote = remote;
 		this.swingCounter = this.swingTime;

@@ -5,9 +5,10 @@ using UnityEngine;
 
 /// <summary>
 /// Resolves a projectile's hits, handed over by RaycastTrail, RaycastAllTrail or BouncyRayCastTrail.
-/// A surface on the hit collider and then each ProjectileHitEffect may stop the hit; otherwise the
-/// hit is reported through hitAction, the hit objects are spawned, the owning client deals the damage
-/// and the projectile is removed.
+/// A surface on the hit collider may stop the hit; otherwise the projectile is placed at the hit
+/// point and each ProjectileHitEffect may stop it there. A hit that goes on is reported through
+/// hitAction, the hit objects are spawned, the owning client deals the damage and the projectile
+/// is removed.
 /// </summary>
 public class ProjectileHit : MonoBehaviour
 {
@@ -91,6 +92,7 @@ public class ProjectileHit : MonoBehaviour
 		{
 			return true;
 		}
+		base.transform.position = hit.point;
 		for (int i = 0; i < this.effects.Length; i++)
 		{
 			if (this.effects[i] && this.effects[i].Hit(hit, base.gameObject) == HitEffect.MustReturn)

@@ -516,6 +516,11 @@ public class WeaponHandler : MonoBehaviour
             }
             if ((bool)rightWeapon)
             {
+                if ((bool)rightWeapon.gun && rightWeapon.isADS != camMove.ADS)
+                {
+                    rightWeapon.gun.AimSFX(!camMove.ADS);
+                    (camMove.ADS ? rightWeapon.gun.startADSEvent : rightWeapon.gun.stopADSEvent).Invoke();
+                }
                 rightWeapon.isADS = camMove.ADS;
                 
                 // The camera mask follows only the right-hand weapon's ADS state. Without a right
