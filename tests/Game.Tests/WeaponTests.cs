@@ -7,6 +7,7 @@ using FMODUnity;
 using Landfall.Network;
 using Landfall.TABG.UI;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -22,7 +23,9 @@ public class WeaponTests : EngineTest, IDisposable
         Console.SetOut(m_log);
         TABGInput.PlayerActions.Instance = new TABGInput.PlayerActions();
         RuntimeManager.PlayedOneShots.Clear();
-        new GameObject("Input", typeof(HaxInput), typeof(ManagedUpdateHandler), typeof(ManagedFixedUpdateHandler));
+        SceneManager.SetBuildScenes(Program.Scenes.Select(s => s.Key), (Action<int>)Delegate.CreateDelegate(typeof(Action<int>), typeof(Program).GetMethod("BuildScene", BindingFlags.NonPublic | BindingFlags.Static)));
+        SceneManager.LoadNow(1, LoadSceneMode.Single);
+        new GameObject("Input", typeof(HaxInput));
         Resources.Register("EquipableDatabase", ScriptableObject.CreateInstance<EquipableDatabase>());
         LootDatabase loot = ScriptableObject.CreateInstance<LootDatabase>();
         SetField(loot, "m_items", m_loot);
@@ -540,6 +543,222 @@ public class WeaponTests : EngineTest, IDisposable
         Assert.True(them.Hip.transform.position.y > hipY + 0.1f);
         Assert.Equal(them.Hip.transform.position.y - hipY, stuck.transform.position.y - 1.2f, 3);
         Assert.NotNull(GameObject.Find("Balloon(Clone)"));
+        Assert.DoesNotContain("[Exception]", Log());
+    }
+
+    [Fact]
+    public void AThrownGrenadeFliesItsArcLandsAndExplodesWithFalloffDamageAndForce()
+    {
+        GameObject grenade = Prefab("Grenade", typeof(Pickup), typeof(Rigidbody), typeof(BoxCollider), typeof(Grenade), typeof(CountEvent), typeof(Explosion));
+        Pickup pickup = Item(5, grenade);
+        pickup.weaponType = Pickup.WeaponType.Grenade;
+        pickup.m_quanitity = 2;
+        grenade.GetComponent<BoxCollider>().size = new Vector3(0.1f, 0.1f, 0.1f);
+        CountEvent fuse = grenade.GetComponent<CountEvent>();
+        fuse.enabled = false;
+        fuse.playOnStart = true;
+        fuse.secondsToCount = 1.5f;
+        Explosion blast = grenade.GetComponent<Explosion>();
+        blast.damage = 50f;
+        blast.force = 100f;
+        BoxCollider floor = new GameObject("Floor").AddComponent<BoxCollider>();
+        floor.size = new Vector3(50f, 1f, 50f);
+        floor.transform.position = new Vector3(0f, -0.5f, 0f);
+        Player me = BuildPlayer("Me", true, Vector3.zero);
+        me.m_interactionHandler.m_throwingMask = LayerMask.GetMask("Default");
+        // The arm's joints, which the engine stand-in does not solve, keep the throwing hand in place.
+        me.m_rightHand.GetComponent<Rigidbody>().isKinematic = true;
+        me.m_inventory.PickupItem(pickup);
+        me.ThrowGrenadeAction += thrown => thrown.GetComponent<CountEvent>().countEvent.AddListener(thrown.GetComponent<Explosion>().Explode);
+        Frames(2);
+
+        Press(KeyCode.G);
+        Assert.NotNull(me.m_weaponHandler.m_throwingObjectPreview);
+        Frames(150);
+        Press(KeyCode.Mouse0);
+        Frames(40);
+        GameObject thrown = GameObject.Find("Grenade(Clone)");
+        Vector3 landed = thrown.transform.position;
+        Damagable near = Dummy(landed + new Vector3(1f, 0f, 0f));
+        Damagable far = Dummy(landed + new Vector3(-4f, 0f, 0f));
+        Damagable outside = Dummy(landed + new Vector3(0f, 0f, 6f));
+        Frames(50);
+
+        Assert.InRange(landed.z, 9f, 11f);
+        Assert.Equal(0f, landed.y, 3);
+        Assert.Equal(1, me.m_inventory.GrenadeSlots[0].Quantity);
+        Assert.Equal(100f - 50f * (5f - 1f) / 5f, near.CurrentHealth, 3);
+        Assert.Equal(100f - 50f * (5f - 4f) / 5f, far.CurrentHealth, 3);
+        Assert.Equal(100f, outside.CurrentHealth);
+        Vector3 pushNear = near.GetComponent<Rigidbody>().velocity;
+        Vector3 pushFar = far.GetComponent<Rigidbody>().velocity;
+        Assert.Equal(100f * 0.8f, pushNear.magnitude, 2);
+        Assert.Equal(100f * 0.2f, pushFar.magnitude, 2);
+        Assert.True(pushNear.x > 0f && pushFar.x < 0f);
+        Assert.DoesNotContain("[Exception]", Log());
+    }
+
+    private static Damagable Dummy(Vector3 position)
+    {
+        Damagable dummy = new GameObject("Dummy", typeof(Rigidbody), typeof(BoxCollider)).AddComponent<Damagable>();
+        dummy.isMainDamagableOnBody = true;
+        dummy.GetComponent<Rigidbody>().useGravity = false;
+        dummy.GetComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.2f);
+        dummy.transform.position = position;
+        return dummy;
+    }
+
+    [Fact]
+    public void TheGrenadeKeyCyclesFilledGrenadeSlotsAndHoldingItOpensTheWheelOfGrenadeTypes()
+    {
+        Pickup[] grenades = Enumerable.Range(5, 2).Select(i => Item(i, Prefab("Grenade " + i, typeof(Pickup)))).ToArray();
+        foreach (Pickup grenade in grenades)
+        {
+            grenade.weaponType = Pickup.WeaponType.Grenade;
+        }
+        Player me = BuildPlayer("Me", true, Vector3.zero);
+        me.m_inventory.GrenadeSlots[0] = new Inventory.Stack(grenades[0], 1);
+        me.m_inventory.GrenadeSlots[2] = new Inventory.Stack(grenades[1], 1);
+        me.m_inventory.PlaceItemIntoSlot(3, new Inventory.Stack(grenades[0], 2));
+        me.m_inventory.PlaceItemIntoSlot(4, new Inventory.Stack(grenades[1], 1));
+        GrenadeWheel wheel = new GameObject("Grenade Wheel", typeof(CanvasGroup)).AddComponent<GrenadeWheel>();
+        wheel.GetComponent<CanvasGroup>().alpha = 0f;
+        wheel.wheelParent = Child("Wheel", wheel.transform, Vector3.zero).transform;
+        wheel.shardPrefab = Prefab("Shard", typeof(UnityEngine.UI.Image));
+        Frames(2);
+        List<int> selected = new List<int>();
+
+        for (int i = 0; i < 3; i++)
+        {
+            Press(KeyCode.G);
+            selected.Add(me.m_inventory.CurrentlySelectedGrenadeSlot);
+        }
+        float tapped = wheel.GetComponent<CanvasGroup>().alpha;
+        Input.SetKey(KeyCode.G, true);
+        Frames(30);
+        float sensitivity = GrenadeWheel.sensitivityMultiplier;
+
+        Assert.Equal(new[] { 0, 2, 0 }, selected);
+        Assert.Equal(Pickup.EquipSlots.ThrowableSlot, me.m_weaponHandler.CurrentWeapon);
+        Assert.Equal(0f, tapped);
+        Assert.Equal(0f, sensitivity);
+        Assert.True(wheel.GetComponent<CanvasGroup>().alpha > 0.99f && wheel.GetComponent<CanvasGroup>().blocksRaycasts);
+        Assert.Equal(new[] { 0f, 180f }, wheel.wheelParent.GetComponentsInChildren<UnityEngine.UI.Image>().Select(s => Mathf.Round(s.transform.localEulerAngles.z)));
+        Assert.All(wheel.wheelParent.GetComponentsInChildren<UnityEngine.UI.Image>(), s => Assert.Equal(0.5f, s.fillAmount));
+        Input.SetKey(KeyCode.G, false);
+        Frames(30);
+        Assert.True(wheel.GetComponent<CanvasGroup>().alpha < 0.01f);
+        Assert.Equal(1f, GrenadeWheel.sensitivityMultiplier);
+        Assert.DoesNotContain("[Exception]", Log());
+    }
+
+    [Fact]
+    public void AlternateFireChargesWhileHeldCastsAndWaitsForItsCooldownAcrossRespawns()
+    {
+        Gun prefab = GunPrefab(1, Bullet());
+        prefab.GetComponent<Pickup>().itemName = "Staff";
+        prefab.gameObject.AddComponent<WeaponAltFire>().cooldown = 2f;
+        prefab.gameObject.AddComponent<ChargeUpEvent>().events = new[] { new ChargeUpEventInstance { eventToCall = new UnityEngine.Events.UnityEvent(), minCharge = 0.5f, callsPerCharge = 5f, interval = 0f } };
+        Player me = Armed(prefab, 30, out Player them);
+        them.transform.position += new Vector3(100f, 0f, 0f);
+        CastingTimer timer = Child("Casting Timer", me.transform, Vector3.zero, typeof(CastingTimer)).GetComponent<CastingTimer>();
+        timer.ring = timer.gameObject.AddComponent<UnityEngine.UI.Image>();
+        ShowParentCastingTimer cast = Child("Spell", me.transform, Vector3.zero, typeof(ShowParentCastingTimer)).GetComponent<ShowParentCastingTimer>();
+        cast.timers = new[] { new CastingTimerInstance { stopAttack = true, duration = 1f } };
+        int calls = 0;
+        Action wire = () =>
+        {
+            GameObject held = me.m_weaponHandler.rightWeapon.gameObject;
+            ChargeUpEvent charge = held.GetComponent<ChargeUpEvent>();
+            held.GetComponent<WeaponAltFire>().clickEvent.AddListener(charge.StartCharge);
+            held.GetComponent<WeaponAltFire>().clickEvent.AddListener(() => cast.ShowTimer(0));
+            held.GetComponent<WeaponAltFire>().releaseEvent.AddListener(charge.Release);
+            charge.events[0].eventToCall.AddListener(() => calls++);
+        };
+        wire();
+        Frames(1);
+
+        Input.SetKey(KeyCode.Mouse1, true);
+        Frames(30);
+        float ring = timer.ring.fillAmount;
+        Press(KeyCode.Mouse0);
+        Input.SetKey(KeyCode.Mouse1, false);
+        Frames(5);
+        int castCalls = calls;
+        Press(KeyCode.Alpha2);
+        Press(KeyCode.Alpha1);
+        wire();
+        Press(KeyCode.Mouse1, 30);
+        Frames(5);
+
+        Assert.InRange(ring, 0.55f, 0.65f);
+        Assert.Equal(30, me.m_weaponHandler.rightWeapon.gun.bullets);
+        Assert.Equal(1 + 3, castCalls);
+        Assert.Equal(castCalls, calls);
+        Assert.DoesNotContain("[Exception]", Log());
+    }
+
+    [Fact]
+    public void ProjectilesPierceWhenKeptSkipIgnoredRootsDealDamageOnlyWhenOwnedAndHealWithAHealingShare()
+    {
+        GameObject bullet = Bullet();
+        GameObject piercing = Prefab("Piercing", typeof(MoveTransform), typeof(RaycastAllTrail), typeof(ProjectileHit));
+        piercing.GetComponent<MoveTransform>().gravity = 0f;
+        piercing.GetComponent<ProjectileHit>().destroyOnHit = false;
+        Damagable[] row = Enumerable.Range(0, 8).Select(i => Dummy(new Vector3(i / 2 * 3f, 0f, 3f + i % 2 * 2f))).ToArray();
+        Player them = BuildPlayer("Them", false, new Vector3(12f, -1.5f, 3f));
+        Frames(2);
+        them.m_playerDeath.health = 50f;
+
+        Fire(bullet, Vector3.zero);
+        Fire(piercing, new Vector3(9f, 0f, 0f));
+        ProjectileHit ignoring = UnityEngine.Object.Instantiate(bullet, new Vector3(3f, 0f, 0f), Quaternion.identity).GetComponent<ProjectileHit>();
+        ignoring.AddIgnoredRoot(row[2].transform);
+        ProjectileHit remote = UnityEngine.Object.Instantiate(bullet, new Vector3(6f, 0f, 0f), Quaternion.identity).GetComponent<ProjectileHit>();
+        remote.SetOwnership(false);
+        ProjectileHit healing = UnityEngine.Object.Instantiate(bullet, new Vector3(12f, 0f, 0f), Quaternion.identity).GetComponent<ProjectileHit>();
+        healing.healingMultiplier = 0.5f;
+        Frames(3);
+
+        Assert.Equal(new[] { 75f, 100f, 100f, 75f, 100f, 100f, 75f, 75f }, row.Select(d => d.CurrentHealth));
+        Assert.Equal(50f + 25f * 0.5f, them.m_playerDeath.health, 3);
+        Assert.DoesNotContain("[Exception]", Log());
+    }
+
+    [Fact]
+    public void AMarkerCallsTheAirStrikeAVolleyLooseItsArrowsAndATaserBlastStunsTheBody()
+    {
+        new GameObject("Markers", typeof(MarkerHandler));
+        Player me = BuildPlayer("Me", true, Vector3.zero);
+        Player them = BuildPlayer("Them", false, new Vector3(20f, 0f, 0f));
+        PhysicsEffects stun = them.gameObject.AddComponent<PhysicsEffects>();
+        Child("Cooldowns", me.transform, Vector3.zero, typeof(BlessingCooldownHandler));
+        GameObject strike = Child("Air Strike", me.transform, Vector3.zero, typeof(Curse), typeof(PlayerPlaceMarkerEvent), typeof(ProjectileSyncWatcher), typeof(SpawnAirStrike));
+        Child("Spawner", strike.transform, Vector3.zero, typeof(SpawnObject)).GetComponent<SpawnObject>().objectToSpawn = Prefab("Strike");
+        VolleyGrenade volley = Prefab("Volley", typeof(VolleyGrenade)).GetComponent<VolleyGrenade>();
+        volley.move = volley.transform;
+        volley.scaler1 = Child("Scaler", volley.transform, Vector3.zero, typeof(PhysicsScaler)).GetComponent<PhysicsScaler>();
+        volley.arrowMoveCurve = AnimationCurve.Linear(0f, 0f, 0.1f, 1f);
+        GameObject arrow = Child("Arrow", volley.scaler1.transform, Vector3.zero, typeof(MoveTransform), typeof(RaycastTrail), typeof(ProjectileHit));
+        arrow.GetComponent<MoveTransform>().enabled = false;
+        arrow.GetComponent<RaycastTrail>().enabled = false;
+        Explosion taser = Prefab("Taser Grenade", typeof(Explosion), typeof(Taser)).GetComponent<Explosion>();
+        taser.auto = true;
+        taser.damage = 0f;
+        Frames(2);
+
+        MarkerHandler.Instance.PlaceMarkerAction(new Vector3(5f, 0f, 5f), Vector3.up);
+        MarkerHandler.Instance.PlaceMarkerAction(new Vector3(9f, 0f, 9f), Vector3.up);
+        Transform spawned = GameObject.Find("Strike(Clone)").transform;
+        MoveTransform flying = UnityEngine.Object.Instantiate(volley.gameObject, new Vector3(-20f, 0f, 0f), Quaternion.identity).GetComponentInChildren<MoveTransform>();
+        UnityEngine.Object.Instantiate(taser.gameObject, them.m_torso.transform.position + Vector3.right, Quaternion.identity);
+        Frames(200);
+
+        Assert.Equal(new Vector3(5f, 0f, 5f), spawned.position);
+        Assert.True(Vector3.Angle(spawned.forward, new Vector3(1f, 0f, 1f)) < 0.1f);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<GameObject>(), g => g.name == "Strike(Clone)");
+        Assert.True(flying.enabled && flying.transform.position.y > 100f);
+        Assert.True(them.GetComponent<RagdollHandler>().timeToFall > 0f);
         Assert.DoesNotContain("[Exception]", Log());
     }
 }
