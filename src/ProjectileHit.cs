@@ -8,7 +8,7 @@ using UnityEngine;
 /// A surface on the hit collider may stop the hit; otherwise the projectile is placed at the hit
 /// point and each ProjectileHitEffect may stop it there. A hit that goes on is reported through
 /// hitAction, the hit objects are spawned, the owning client deals the damage and the projectile
-/// is removed.
+/// is removed, unless destroyOnHit is cleared so that a RaycastAllTrail pierces on.
 /// </summary>
 public class ProjectileHit : MonoBehaviour
 {

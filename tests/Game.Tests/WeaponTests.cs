@@ -137,6 +137,7 @@ public class WeaponTests : EngineTest, IDisposable
             root.AddComponent(t);
         }
         root.AddComponent<Skydiving>().enabled = false;
+        // No ground or water here, and the stand-in solves no joints: the parts keep their pose.
         root.GetComponent<Swimming>().neverSwim = true;
         foreach (Rigidbody rig in root.GetComponentsInChildren<Rigidbody>())
         {
