@@ -40,10 +40,20 @@ public static class Program
             new[] { typeof(MenuClock) },
             new[] { typeof(MenuPostProcessing) },
             new[] { typeof(CameraIdleMovement) },
-            new[] { typeof(Landfall.TABG.UI.MainMenu.NotificationPopup), typeof(CanvasGroup) }),
+            new[] { typeof(Landfall.TABG.UI.MainMenu.NotificationPopup), typeof(CanvasGroup) },
+            new[] { typeof(GlobalCanvasSingleton), typeof(UIMessageBox) },
+            new[] { typeof(MessageOfTheDayHandler), typeof(TMPro.TextMeshProUGUI) },
+            new[] { typeof(ReloadScene) },
+            new[] { typeof(Landfall.Network.PhotonServerConnector) },
+            new[] { typeof(Landfall.TABG.UI.MainMenu.MainMenuManager) }),
         Scene("BattleRoyale",
             new[] { typeof(ManagedUpdateHandler) },
-            new[] { typeof(ManagedFixedUpdateHandler) }),
+            new[] { typeof(ManagedFixedUpdateHandler) },
+            new[] { typeof(GlobalCollisionChecker) },
+            new[] { typeof(GlobalBalance) },
+            new[] { typeof(GlobalAnimationObject) },
+            new[] { typeof(EventSystem) },
+            new[] { typeof(Landfall.Network.PhotonServerHandler) }),
         Scene("DevTest"),
         Scene("TABG_CS"),
         Scene("Deception_Network"),
@@ -51,6 +61,70 @@ public static class Program
             new[] { typeof(ManagedUpdateHandler) },
             new[] { typeof(ManagedFixedUpdateHandler) }),
     };
+
+    /// <summary>
+    /// Children that a placeholder carries, as the editor's control or the scene's object has them, found by the
+    /// code by name or by component: keyed by the placeholder's component type, or by "Class.field" of the field it fills.
+    /// </summary>
+    private static readonly Dictionary<string, (string Path, Type[] Components)[]> PlaceholderParts = new Dictionary<string, (string, Type[])[]>
+    {
+        { "TMP_Dropdown", new[] { ("Template", new[] { typeof(RectTransform) }), ("Template/Viewport/Content", new[] { typeof(RectTransform) }) } },
+        { "PhotonServerConnector.m_StartButton", new[] { ("ReadyImage", new[] { typeof(UnityEngine.UI.Image), typeof(CodeAnimationTABG) }) } },
+        { "WaitingForMatchmakingUIHandler", new[] { ("Holder/Text", new[] { typeof(TMPro.TextMeshProUGUI) }), ("Holder/Cancel", new[] { typeof(UnityEngine.UI.Button) }) } },
+    };
+
+    /// <summary>
+    /// The prefab assets that scenes' fields hold, by "Class.field", each as its parts: a path under the prefab's root
+    /// ("" for the root itself) and the components there. A prefab is kept out of the scene under an inactive holder, so
+    /// it is neither woken nor found, and Instantiate makes live copies of it.
+    /// </summary>
+    private static readonly Dictionary<string, (string Path, Type[] Components)[]> Prefabs = new Dictionary<string, (string, Type[])[]>
+    {
+        { "PhotonServerHandler.m_PlayerObject", PlayerPrefab() },
+        { "PhotonServerHandler.m_TheRing", new[] { ("", new[] { typeof(TheRing) }) } },
+        { "TABGChat.m_preChatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
+    };
+
+    /// <summary>The player: the body's parts, the look rotators with the camera, and the hands, holders and handlers that its code finds.</summary>
+    private static (string Path, Type[] Components)[] PlayerPrefab()
+    {
+        return new[]
+        {
+            ("", new[] { typeof(Player), typeof(Landfall.Network.NetworkPlayer), typeof(HasControl), typeof(InputHandler), typeof(StandingDataHandler),
+                typeof(AnimationHandler), typeof(MovementHandler), typeof(MovementDataHandler), typeof(InteractionHandler), typeof(PlayerDeath),
+                typeof(RagdollHandler), typeof(Sitting), typeof(Resurection), typeof(TABGChat), typeof(WeaponHandler), typeof(CharacterGearHandler),
+                typeof(Healing), typeof(Standing), typeof(Strength), typeof(Gravity), typeof(Swimming), typeof(CurseHandler), typeof(Skydiving),
+                typeof(Holding), typeof(RigidbodyHolder), typeof(AltarReviveHandler) }),
+            ("TabsUnit/Armature", new Type[0]),
+            ("Hip", new[] { typeof(Hip), typeof(Rigidbody), typeof(CapsuleCollider) }),
+            ("Hip/Torso", new[] { typeof(Torso), typeof(Rigidbody), typeof(CapsuleCollider) }),
+            ("Hip/Torso/Head", new[] { typeof(Head), typeof(Rigidbody), typeof(SphereCollider) }),
+            ("Hip/Torso/HandLeft", new[] { typeof(HandLeft), typeof(Rigidbody), typeof(MeleeWeapon) }),
+            ("Hip/Torso/HandRight", new[] { typeof(HandRight), typeof(Rigidbody), typeof(MeleeWeapon) }),
+            ("Hip/FootLeft", new[] { typeof(FootLeft), typeof(Rigidbody) }),
+            ("Hip/FootRight", new[] { typeof(FootRight), typeof(Rigidbody) }),
+            ("RotationX", new[] { typeof(TABG.RotateByMouseInput) }),
+            ("RotationX/RotationY", new[] { typeof(TABG.MouseYLook) }),
+            ("RotationX/RotationY/PlayerCamera", new[] { typeof(PlayerCamera), typeof(Camera), typeof(FMODUnity.StudioListener), typeof(CameraMovement),
+                typeof(UnityStandardAssets.ImageEffects.Blur) }),
+            ("RotationX/RotationY/HoldingBase", new[] { typeof(HoldingBaseTransform) }),
+            ("RotationX/RotationY/GrabbingBase", new[] { typeof(GrabbingBaseTransform) }),
+            ("RotationX/RotationY/RotationTarget", new[] { typeof(RotationTarget) }),
+            ("SpectateHaxRotator", new Type[0]),
+            ("CharacterCamera", new[] { typeof(UICharacterCamera), typeof(Camera) }),
+            ("ProgressBar", new[] { typeof(ProgressBar) }),
+            ("AltFire", new[] { typeof(PlayerAltFireHandler) }),
+            ("Sounds", new[] { typeof(Player2dSFX) }),
+            ("PlayerEffects", new[] { typeof(PlayerEffects) }),
+            ("Catchphrase", new[] { typeof(PlayCatchphrase), typeof(AudioSource) }),
+        };
+    }
+
+    /// <summary>Behaviours that a prefab holds disabled until the game turns them on.</summary>
+    private static readonly Type[] DisabledInPrefabs = { typeof(Skydiving) };
+
+    private static GameObject s_prefabHolder;
+    private static bool s_inPrefab;
 
     private static KeyValuePair<string, Type[][]> Scene(string name, params Type[][] roots)
     {
@@ -148,6 +222,14 @@ public static class Program
         DataAsset<FeaturedStoreDatabase>("FeaturedStoreDatabase");
         DataAsset<CatchPhraseBank>("CatchPhraseBankDatabase");
         DataAsset<MoneyCoinPackCatalog>("Money Coin Pack Catalog");
+        DataAsset<LootDatabase>("LootDatabase");
+        DataAsset<CurseDatabase>("CurseDatabase");
+        DataAsset<CarDatabase>("CarDatabase");
+        DataAsset<TABGMaterialDatabase>("TABGMaterialDatabase");
+        DataAsset<TABGLootPresetDatabase>("TABGLootPresetDatabase");
+        DataAsset<TABGColourDatabase>("TABGColourDatabase");
+        DataAsset<AprilGearList>("AprilGearList");
+        DataAsset<GearDatabase>("Gear Database");
     }
 
     private static T DataAsset<T>(string path) where T : ScriptableObject
@@ -167,6 +249,7 @@ public static class Program
             rootComponents.AddRange(components.Select(type => root.AddComponent(type)));
         }
         s_sceneRoots = rootComponents;
+        s_prefabHolder = null;
         foreach (Component component in rootComponents)
         {
             FillSerializedFields(component, component.transform, PlaceholderDepth);
@@ -192,7 +275,7 @@ public static class Program
             {
                 if ((UnityEngine.Object)value == null)
                 {
-                    field.SetValue(target, Placeholder(field.FieldType, field.Name, root, depth - 1));
+                    field.SetValue(target, Placeholder(field.FieldType, field.DeclaringType.Name + "." + field.Name, root, depth - 1));
                 }
             }
             else if (value != null && !(value is string) && !(value is IList) && !field.FieldType.IsValueType)
@@ -202,11 +285,12 @@ public static class Program
         }
     }
 
-    private static UnityEngine.Object Placeholder(Type type, string fieldName, Transform root, int depth)
+    private static UnityEngine.Object Placeholder(Type type, string fieldKey, Transform root, int depth)
     {
+        string fieldName = fieldKey.Substring(fieldKey.IndexOf('.') + 1);
         if (type == typeof(GameObject))
         {
-            return Child(fieldName, root);
+            return Prefabs.ContainsKey(fieldKey) ? Prefab(fieldKey, fieldName, depth) : Child(fieldName, root);
         }
         if (typeof(Component).IsAssignableFrom(type))
         {
@@ -215,12 +299,18 @@ public static class Program
             {
                 return inScene;
             }
-            if (type.IsAbstract)
+            if (type.IsAbstract || (s_inPrefab && type.Assembly == typeof(Program).Assembly))
             {
                 return null;
             }
             GameObject child = Child(fieldName, root);
             Component component = child.AddComponent(type);
+            AddParts(child.transform, PlaceholderParts, type.Name);
+            AddParts(child.transform, PlaceholderParts, fieldKey);
+            if (component is TMPro.TMP_Dropdown)
+            {
+                ((TMPro.TMP_Dropdown)component).template = (RectTransform)child.transform.Find("Template");
+            }
             if (component != null)
             {
                 FillSerializedFields(component, child.transform, depth);
@@ -244,6 +334,57 @@ public static class Program
             blank.name = fieldName;
         }
         return blank;
+    }
+
+    /// <summary>
+    /// Builds a prefab out of the scene. Its unassigned references to the game's components point at its own parts, else
+    /// stay null as references to objects handed over at run time do; other references get placeholders.
+    /// </summary>
+    private static GameObject Prefab(string key, string name, int depth)
+    {
+        if (s_prefabHolder == null)
+        {
+            s_prefabHolder = new GameObject("Prefabs");
+            s_prefabHolder.SetActive(false);
+        }
+        GameObject prefab = Child(name, s_prefabHolder.transform);
+        AddParts(prefab.transform, Prefabs, key);
+        foreach (Behaviour behaviour in prefab.GetComponentsInChildren<Behaviour>(true).Where(b => DisabledInPrefabs.Contains(b.GetType())))
+        {
+            behaviour.enabled = false;
+        }
+        List<Component> sceneRoots = s_sceneRoots;
+        bool inPrefab = s_inPrefab;
+        s_sceneRoots = prefab.GetComponentsInChildren<Component>(true).Where(c => !(c is Transform)).ToList();
+        s_inPrefab = true;
+        foreach (Component component in s_sceneRoots.ToList())
+        {
+            FillSerializedFields(component, component.transform, depth);
+        }
+        s_inPrefab = inPrefab;
+        s_sceneRoots = sceneRoots;
+        return prefab;
+    }
+
+    private static void AddParts(Transform placeholder, Dictionary<string, (string Path, Type[] Components)[]> table, string key)
+    {
+        (string Path, Type[] Components)[] parts;
+        if (!table.TryGetValue(key, out parts))
+        {
+            return;
+        }
+        foreach ((string path, Type[] components) in parts)
+        {
+            Transform part = placeholder;
+            foreach (string name in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
+            {
+                part = part.Find(name) ?? Child(name, part).transform;
+            }
+            foreach (Type type in components)
+            {
+                part.gameObject.AddComponent(type);
+            }
+        }
     }
 
     private static GameObject Child(string name, Transform parent)

@@ -107,15 +107,15 @@ namespace Landfall.Network
         [SerializeField] private BattlepassPreviewUI m_battlePassPreviewUI;
         [SerializeField] private BattlepassPreviewUI m_EndScreenbattlePassPreviewUI;
         [SerializeField] private ItemPopup m_ItemPopup;
-        private Button m_BrawlGameModeButton;
-        private Button m_BombGameModeButton;
-        private Button m_DeceptionGameModeButton;
+        [SerializeField] private Button m_BrawlGameModeButton;
+        [SerializeField] private Button m_BombGameModeButton;
+        [SerializeField] private Button m_DeceptionGameModeButton;
         
         public static PlayFab.DataModels.EntityKey EntityKey { get; private set; }
         
         public static PhotonLoadBalancingClient Client { get; private set; }
 
-        private WaitingForMatchmakingUIHandler m_MatchmakingUIHandler;
+        [SerializeField] private WaitingForMatchmakingUIHandler m_MatchmakingUIHandler;
         
         private string CurrentIP => GetRegionIP(m_currentRegion);
 
@@ -124,7 +124,7 @@ namespace Landfall.Network
         public GameMode CurrentGameMode => m_MatchmakingSettings.GameMode;
         private ExitGames.Client.Photon.LoadBalancing.TypedLobby m_TABG_TypedLobby = new ExitGames.Client.Photon.LoadBalancing.TypedLobby("tabgLobby", LobbyType.SqlLobby);
         public static MenuError MenuError { get; set; }
-        private PlayerVisibility m_VisiblePlayers;
+        [SerializeField] private PlayerVisibility m_VisiblePlayers;
         private static MatchmakingSettings m_MatchmakingSettings;
 
         private bool m_Inited;
@@ -508,6 +508,7 @@ namespace Landfall.Network
 
         private void InitReferences()
         {
+            m_TicketResponseCallback = Callback<GetAuthSessionTicketResponse_t>.Create(OnTicketResponse);
             LoginPlayfab();
             PlayFabManager.RemoveKeyAction(PlayfabKeys.IP_REFRESH, OnIPListRecieved);
             PlayFabManager.AddKeyAction(PlayfabKeys.IP_REFRESH, OnIPListRecieved);

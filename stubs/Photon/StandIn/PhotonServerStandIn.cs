@@ -7,8 +7,9 @@
 // matchmaking mode, room for the expected users; the "no match found" return code when no room fits),
 // leave room, and the hand-over from the master server to the game server, whose address is the
 // master server's host with port 5056. Rooms live while a client is in them. Each custom operation
-// (LoadBalancingPeer.OpCustom) is recorded in CustomOperations and answered with success. It sends no
-// match events of its own: a run hands a client an event with SendEvent.
+// (LoadBalancingPeer.OpCustom) is recorded in CustomOperations and answered with success. Of the
+// game's own protocol it answers the two requests that let a client into a match (MatchRequests.cs);
+// it sends no other match events of its own: a run hands a client an event with SendEvent.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,7 +18,7 @@ using ExitGames.Client.Photon.LoadBalancing;
 
 namespace ExitGames.Client.Photon.StandIn
 {
-    public static class PhotonServerStandIn
+    public static partial class PhotonServerStandIn
     {
         private const int GameServerPort = 5056;
         private const short OperationNotAllowedInCurrentState = -3;
@@ -125,6 +126,7 @@ namespace ExitGames.Client.Photon.StandIn
                 {
                     CustomOperations.Add((operationCode, copy));
                     Respond(connection, operationCode, ProtocolCodes.Ok, null, null, true);
+                    AnswerMatchRequest(connection, operationCode, copy);
                     return;
                 }
 
