@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text;
 using ExitGames.Client.Photon;
+using ExitGames.Client.Photon.StandIn;
 using Landfall.Network;
+using TABGPhoton.Common;
 using UnityEngine;
 using welverio;
 using Xunit;
@@ -114,5 +118,102 @@ public class NetworkTests : EngineTest
     {
         Assert.Equal(OperatingSystem.IsWindows(), dll_helper.is_windows());
         Assert.Equal(OperatingSystem.IsLinux(), dll_helper.is_linux());
+    }
+
+    /// <summary>Hands the client a server event whose payload the writer fills, then runs two frames.</summary>
+    private static void ServerSends(EventCode code, Action<BinaryWriter> write, params (byte Key, object Value)[] parameters)
+    {
+        MemoryStream payload = new MemoryStream();
+        using (BinaryWriter writer = new BinaryWriter(payload))
+        {
+            write(writer);
+        }
+        Dictionary<byte, object> eventParameters = parameters.ToDictionary(p => p.Key, p => p.Value);
+        eventParameters[(byte)ParameterCode.Data] = payload.ToArray();
+        PhotonServerStandIn.SendEvent((byte)code, eventParameters);
+        Frames(2);
+    }
+
+    private static void WriteText(BinaryWriter writer, string text)
+    {
+        byte[] bytes = Encoding.Unicode.GetBytes(text);
+        writer.Write((byte)bytes.Length);
+        writer.Write(bytes);
+    }
+
+    private static void WriteV3(BinaryWriter writer, Vector3 v)
+    {
+        writer.Write(v.x);
+        writer.Write(v.y);
+        writer.Write(v.z);
+    }
+
+    /// <summary>Another player joins the match: index, team, name, game id, no blessings, not skydiving.</summary>
+    private static TABGPlayerClient OtherPlayerJoins(byte index, byte team, string name)
+    {
+        ServerSends(EventCode.PLAYER_JOIN, w =>
+        {
+            w.Write(index);
+            w.Write(team);
+            w.Write(name);
+            w.Write("user-" + name);
+            w.Write(0);
+            w.Write(false);
+        });
+        return PhotonServerHandler.instance.GetPlayer(index);
+    }
+
+    [Fact]
+    public void PlayersJoinGetTheirAccountIdsAndLeaveTheMatch()
+    {
+        ProgramTests.StartAndEnterMatch();
+        PhotonServerHandler handler = PhotonServerHandler.instance;
+        Assert.Equal(1, handler.GetTeamsAlive());
+
+        TABGPlayerClient rival = OtherPlayerJoins(5, 3, "Rival");
+        Assert.Equal("Rival", rival.PlayerName);
+        Assert.Equal(2, handler.GetPlayersAlive());
+        Assert.Equal(2, handler.GetTeamsAlive());
+
+        ServerSends(EventCode.PLAYER_ACCOUNT_ID, w =>
+        {
+            w.Write((byte)1);
+            w.Write((byte)5);
+            w.Write(76561198000000005UL);
+            WriteText(w, "PF-RIVAL");
+        });
+        Assert.Equal("76561198000000005", rival.SteamID);
+        Assert.Equal("PF-RIVAL", rival.PlayFabID);
+
+        ServerSends(EventCode.PLAYER_LEAVE, w =>
+        {
+            w.Write((byte)5);
+            w.Write(true);
+        });
+        Assert.Null(handler.GetPlayer(5));
+        Assert.Equal(1, handler.GetTeamsAlive());
+        ProgramTests.LeaveRun();
+    }
+
+    [Fact]
+    public void MatchModeIsKeptForTheNextMenuAndGameModeButtonsPickTheMode()
+    {
+        Program.Start();
+        Frames(10);
+        PhotonServerConnector connector = PhotonServerConnector.Instance;
+        TMPro.TMP_Dropdown matchModes = GameObject.Find("m_MatchModeDropdown").GetComponent<TMPro.TMP_Dropdown>();
+        Assert.Equal(new[] { "SOLO", "SQUAD", "DUO" }, matchModes.options.Select(o => o.text));
+
+        matchModes.value = 2;
+        Program.Click("m_BombGameModeButton");
+        Assert.Equal(MatchMode.DUO, connector.CurrentMatchMode);
+        Assert.Equal(GameMode.Bomb, connector.CurrentGameMode);
+        Assert.Equal("DUO", PlayerPrefs.GetString(TABGKeys.MATCHMODE_KEY));
+
+        UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+        Frames(2);
+        Assert.Equal(MatchMode.DUO, PhotonServerConnector.Instance.CurrentMatchMode);
+        Assert.Equal(GameMode.BattleRoyale, PhotonServerConnector.Instance.CurrentGameMode);
+        ProgramTests.LeaveRun();
     }
 }

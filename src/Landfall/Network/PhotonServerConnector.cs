@@ -197,6 +197,8 @@ namespace Landfall.Network
             
             InitReferences();
             InitListeners();
+            InitMatchmodeDropDown();
+            LoadSavedMatchMode();
             
             // The Steam lobby is static and survives scene reloads. It is reattached to this new
             // connector instead of being created again.
