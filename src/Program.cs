@@ -46,20 +46,11 @@ public static class Program
             new[] { typeof(ReloadScene) },
             new[] { typeof(Landfall.Network.PhotonServerConnector) },
             new[] { typeof(Landfall.TABG.UI.MainMenu.MainMenuManager) }),
-        Scene("BattleRoyale",
-            new[] { typeof(ManagedUpdateHandler) },
-            new[] { typeof(ManagedFixedUpdateHandler) },
-            new[] { typeof(GlobalCollisionChecker) },
-            new[] { typeof(GlobalBalance) },
-            new[] { typeof(GlobalAnimationObject) },
-            new[] { typeof(EventSystem) },
-            new[] { typeof(Landfall.Network.PhotonServerHandler) }),
-        Scene("DevTest"),
-        Scene("TABG_CS"),
-        Scene("Deception_Network"),
-        Scene("Brawl",
-            new[] { typeof(ManagedUpdateHandler) },
-            new[] { typeof(ManagedFixedUpdateHandler) }),
+        Scene("BattleRoyale", MatchRoots()),
+        Scene("DevTest", MatchRoots()),
+        Scene("TABG_CS", MatchRoots()),
+        Scene("Deception_Network", MatchRoots()),
+        Scene("Brawl", MatchRoots()),
     };
 
     /// <summary>
@@ -70,6 +61,12 @@ public static class Program
     {
         { "TMP_Dropdown", new[] { ("Template", new[] { typeof(RectTransform) }), ("Template/Viewport/Content", new[] { typeof(RectTransform) }) } },
         { "PhotonServerConnector.m_StartButton", new[] { ("ReadyImage", new[] { typeof(UnityEngine.UI.Image), typeof(CodeAnimationTABG) }) } },
+        { "GameUIHandler.m_CountdownObject", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "GameUIHandler.m_CustomTextObject", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "GameUIHandler.m_PlayersAliveObject", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "GameUIHandler.m_SpectatorTextObject", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "GameUIHandler.m_EndGameObject", new[] { ("PlacementText", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "GameUIHandler.m_KillObject", new[] { ("PlayerName", new[] { typeof(TMPro.TextMeshProUGUI) }), ("TotalKills", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "WaitingForMatchmakingUIHandler", new[] { ("Holder/Text", new[] { typeof(TMPro.TextMeshProUGUI) }), ("Holder/Cancel", new[] { typeof(UnityEngine.UI.Button) }) } },
     };
 
@@ -81,7 +78,22 @@ public static class Program
     private static readonly Dictionary<string, (string Path, Type[] Components)[]> Prefabs = new Dictionary<string, (string, Type[])[]>
     {
         { "PhotonServerHandler.m_PlayerObject", PlayerPrefab() },
+        { "Player.m_inventoryPrefab", new[] { ("", new[] { typeof(InventoryUI), typeof(Landfall.Network.GameUIHandler) }), ("Map", new[] { typeof(Landfall.Network.MapHandler) }),
+            ("Map/Images", new[] { typeof(InactivePart) }), ("KillFeed", new[] { typeof(Landfall.Network.KillFeedUI) }),
+            ("WeaponHUD", new[] { typeof(Landfall.TABG.UI.WeaponHUD) }), ("GrenadeHUD", new[] { typeof(GrenadeSlotVisualiser) }), ("Inventory", new[] { typeof(Landfall.TABG.UI.InventoryUIManager) }),
+            ("Inventory/Tooltip", new[] { typeof(RectTransform), typeof(Landfall.TABG.UI.InventoryTooltip) }),
+            ("Inventory/Weapon1", new[] { typeof(Landfall.TABG.UI.WeaponSlot) }), ("Inventory/Weapon1/subSlot01", new[] { typeof(Landfall.TABG.UI.WeaponSubSlot) }),
+            ("Inventory/Weapon1/subSlot02", new[] { typeof(Landfall.TABG.UI.WeaponSubSlot) }), ("Inventory/Weapon2", new[] { typeof(Landfall.TABG.UI.WeaponSlot) }),
+            ("Inventory/Weapon2/subSlot01", new[] { typeof(Landfall.TABG.UI.WeaponSubSlot) }), ("Inventory/Weapon2/subSlot02", new[] { typeof(Landfall.TABG.UI.WeaponSubSlot) }),
+            ("Inventory/Offhand", new[] { typeof(Landfall.TABG.UI.OffhandWeaponSlot) }), ("Inventory/Backpack", new[] { typeof(Landfall.TABG.UI.ItemSlots) }),
+            ("Inventory/Blessing1", new[] { typeof(Landfall.TABG.UI.BlessingSlot) }), ("Inventory/Blessing2", new[] { typeof(Landfall.TABG.UI.BlessingSlot) }),
+            ("Inventory/Blessing3", new[] { typeof(Landfall.TABG.UI.BlessingSlot) }), ("Inventory/Grenades", new[] { typeof(Landfall.TABG.UI.GrenadeSlot) }),
+            ("Inventory/Drop", new[] { typeof(Landfall.TABG.UI.DropSlot), typeof(CanvasGroup) }), ("Inventory/Dragged", new[] { typeof(Landfall.TABG.UI.DraggedItem) }),
+            ("Inventory/Nearby", new[] { typeof(Landfall.TABG.UI.InventoryNearbyList) }),
+            ("Inventory/SlotFlash", new[] { typeof(Landfall.TABG.UI.InventorySlotVisualiser) }), ("Inventory/Curses", new[] { typeof(Landfall.TABG.UI.CurseUI) }) } },
+        { "PhotonServerHandler.m_Plane", new[] { ("", new[] { typeof(Dropper) }), ("Body/Seat", new[] { typeof(Seat) }), ("Body/Seat/Exit", new[] { typeof(SeatExit) }) } },
         { "PhotonServerHandler.m_TheRing", new[] { ("", new[] { typeof(TheRing) }) } },
+        { "ItemSlots.itemSlotPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.ItemSlot) }) } },
         { "TABGChat.m_preChatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
     };
 
@@ -103,13 +115,14 @@ public static class Program
             ("Hip/Torso/HandRight", new[] { typeof(HandRight), typeof(Rigidbody), typeof(MeleeWeapon) }),
             ("Hip/FootLeft", new[] { typeof(FootLeft), typeof(Rigidbody) }),
             ("Hip/FootRight", new[] { typeof(FootRight), typeof(Rigidbody) }),
-            ("RotationX", new[] { typeof(TABG.RotateByMouseInput) }),
-            ("RotationX/RotationY", new[] { typeof(TABG.MouseYLook) }),
-            ("RotationX/RotationY/PlayerCamera", new[] { typeof(PlayerCamera), typeof(Camera), typeof(FMODUnity.StudioListener), typeof(CameraMovement),
-                typeof(UnityStandardAssets.ImageEffects.Blur) }),
-            ("RotationX/RotationY/HoldingBase", new[] { typeof(HoldingBaseTransform) }),
-            ("RotationX/RotationY/GrabbingBase", new[] { typeof(GrabbingBaseTransform) }),
-            ("RotationX/RotationY/RotationTarget", new[] { typeof(RotationTarget) }),
+            ("CameraRig", new[] { typeof(CameraMovement) }),
+            ("CameraRig/RotationX", new[] { typeof(TABG.RotateByMouseInput) }),
+            ("CameraRig/RotationX/RotationY", new[] { typeof(TABG.MouseYLook) }),
+            ("CameraRig/RotationX/RotationY/PlayerCamera", new[] { typeof(PlayerCamera), typeof(Camera), typeof(FMODUnity.StudioListener),
+                typeof(UnityStandardAssets.ImageEffects.Blur), typeof(VisualEffects) }),
+            ("CameraRig/RotationX/RotationY/HoldingBase", new[] { typeof(HoldingBaseTransform) }),
+            ("CameraRig/RotationX/RotationY/GrabbingBase", new[] { typeof(GrabbingBaseTransform) }),
+            ("CameraRig/RotationX/RotationY/RotationTarget", new[] { typeof(RotationTarget) }),
             ("SpectateHaxRotator", new Type[0]),
             ("CharacterCamera", new[] { typeof(UICharacterCamera), typeof(Camera) }),
             ("ProgressBar", new[] { typeof(ProgressBar) }),
@@ -123,8 +136,29 @@ public static class Program
     /// <summary>Behaviours that a prefab holds disabled until the game turns them on.</summary>
     private static readonly Type[] DisabledInPrefabs = { typeof(Skydiving) };
 
+    /// <summary>Marks a part that the scene or prefab holds inactive (a closed screen), in place of a component.</summary>
+    private sealed class InactivePart
+    {
+    }
+
     private static GameObject s_prefabHolder;
     private static bool s_inPrefab;
+
+    /// <summary>The roots of a match: the server handler, the input and the managed-update roots that the player's body parts register with.</summary>
+    private static Type[][] MatchRoots()
+    {
+        return new[]
+        {
+            new[] { typeof(ManagedUpdateHandler) },
+            new[] { typeof(ManagedFixedUpdateHandler) },
+            new[] { typeof(GlobalCollisionChecker) },
+            new[] { typeof(GlobalBalance) },
+            new[] { typeof(GlobalAnimationObject) },
+            new[] { typeof(EventSystem) },
+            new[] { typeof(HaxInput) },
+            new[] { typeof(Landfall.Network.PhotonServerHandler) },
+        };
+    }
 
     private static KeyValuePair<string, Type[][]> Scene(string name, params Type[][] roots)
     {
@@ -278,6 +312,14 @@ public static class Program
                     field.SetValue(target, Placeholder(field.FieldType, field.DeclaringType.Name + "." + field.Name, root, depth - 1));
                 }
             }
+            else if (s_inPrefab && field.FieldType.IsArray && field.FieldType.GetElementType().Assembly == typeof(Program).Assembly
+                && ((Array)value).Length == 0)
+            {
+                Component[] parts = s_sceneRoots.Where(field.FieldType.GetElementType().IsInstanceOfType).ToArray();
+                Array array = Array.CreateInstance(field.FieldType.GetElementType(), parts.Length);
+                Array.Copy(parts, array, parts.Length);
+                field.SetValue(target, array);
+            }
             else if (value != null && !(value is string) && !(value is IList) && !field.FieldType.IsValueType)
             {
                 FillSerializedFields(value, root, depth - 1);
@@ -290,16 +332,26 @@ public static class Program
         string fieldName = fieldKey.Substring(fieldKey.IndexOf('.') + 1);
         if (type == typeof(GameObject))
         {
-            return Prefabs.ContainsKey(fieldKey) ? Prefab(fieldKey, fieldName, depth) : Child(fieldName, root);
+            if (Prefabs.ContainsKey(fieldKey))
+            {
+                return Prefab(fieldKey, fieldName);
+            }
+            GameObject placeholder = Child(fieldName, root);
+            AddParts(placeholder.transform, PlaceholderParts, fieldKey);
+            return placeholder;
         }
         if (typeof(Component).IsAssignableFrom(type))
         {
-            Component inScene = s_sceneRoots.FirstOrDefault(type.IsInstanceOfType);
+            bool gameType = type.Assembly == typeof(Program).Assembly;
+            Transform named = s_inPrefab ? root.Find(fieldName) : null;
+            Component inScene = (named != null ? named.GetComponent(type) : null)
+                ?? (s_inPrefab && gameType ? root.GetComponentInChildren(type, true) : null)
+                ?? s_sceneRoots.FirstOrDefault(type.IsInstanceOfType);
             if (inScene != null)
             {
                 return inScene;
             }
-            if (type.IsAbstract || (s_inPrefab && type.Assembly == typeof(Program).Assembly))
+            if (type.IsAbstract || (s_inPrefab && gameType))
             {
                 return null;
             }
@@ -337,10 +389,12 @@ public static class Program
     }
 
     /// <summary>
-    /// Builds a prefab out of the scene. Its unassigned references to the game's components point at its own parts, else
-    /// stay null as references to objects handed over at run time do; other references get placeholders.
+    /// Builds a prefab out of the scene, with its references filled from the prefab itself. Its unassigned references to
+    /// the game's components point at its own parts (the holder's child named as the field, else the holder's or the
+    /// prefab's first part of that type), else stay null as references to objects handed over at run time do, and its
+    /// empty arrays of them list its parts of that type; other references get placeholders.
     /// </summary>
-    private static GameObject Prefab(string key, string name, int depth)
+    private static GameObject Prefab(string key, string name)
     {
         if (s_prefabHolder == null)
         {
@@ -359,7 +413,7 @@ public static class Program
         s_inPrefab = true;
         foreach (Component component in s_sceneRoots.ToList())
         {
-            FillSerializedFields(component, component.transform, depth);
+            FillSerializedFields(component, component.transform, PlaceholderDepth);
         }
         s_inPrefab = inPrefab;
         s_sceneRoots = sceneRoots;
@@ -382,7 +436,14 @@ public static class Program
             }
             foreach (Type type in components)
             {
-                part.gameObject.AddComponent(type);
+                if (type == typeof(InactivePart))
+                {
+                    part.gameObject.SetActive(false);
+                }
+                else
+                {
+                    part.gameObject.AddComponent(type);
+                }
             }
         }
     }

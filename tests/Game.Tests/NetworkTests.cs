@@ -216,4 +216,102 @@ public class NetworkTests : EngineTest
         Assert.Equal(GameMode.BattleRoyale, PhotonServerConnector.Instance.CurrentGameMode);
         ProgramTests.LeaveRun();
     }
+
+    [Fact]
+    public void OtherPlayersAppearMoveTakeHealthAndLeaveTheChunk()
+    {
+        ProgramTests.StartAndEnterMatch();
+        byte local = PhotonServerHandler.instance.LocalPlayer.PlayerIndex;
+        TABGPlayerClient rival = OtherPlayerJoins(5, 3, "Rival");
+        Assert.Null(rival.PlayerObject);
+
+        MemoryStream update = new MemoryStream();
+        using (BinaryWriter w = new BinaryWriter(update))
+        {
+            w.Write((byte)1);
+            w.Write((byte)5);
+            w.Write((byte)(PacketContainerFlags.PlayerPosition | PacketContainerFlags.PlayerRotation | PacketContainerFlags.PlayerDirection));
+            w.Write((byte)DrivingState.None);
+            WriteV3(w, new Vector3(10f, 2f, 30f));
+            w.Write(15f);
+            w.Write(90f);
+            w.Write(true);
+            w.Write(new byte[] { 128, 128, 255 });
+            w.Write((byte)0);
+            w.Write((byte)0);
+        }
+        PhotonServerStandIn.SendEvent((byte)EventCode.PLAYER_UPDATE, new Dictionary<byte, object> { { 17, update.ToArray() }, { 255, 1f } });
+        Frames(2);
+        Assert.NotNull(rival.PlayerObject);
+        Assert.False(rival.PlayerObject.GetComponent<HasControl>().hasControl);
+        Assert.Equal(new Vector3(10f, 2f, 30f), rival.PlayerPosition);
+        Assert.Equal(new Vector2(15f, 90f), rival.PlayerRotation);
+        Assert.True(rival.IsADS);
+
+        ServerSends(EventCode.HEALTH_CHANGE, w =>
+        {
+            w.Write((byte)5);
+            w.Write(40f);
+        });
+        Assert.Equal(40f, rival.Health);
+
+        ServerSends(EventCode.PLAYER_LEFT_CHUNK, w => w.Write(new byte[] { 5, 1, local }));
+        Assert.True(rival.PlayerObject == null);
+        Assert.Same(rival, PhotonServerHandler.instance.GetPlayer(5));
+        ProgramTests.LeaveRun();
+    }
+
+    [Fact]
+    public void ThePlaneFliesTheJumpIsAskedForAndThePlayersDropAndLand()
+    {
+        ProgramTests.StartAndEnterMatch();
+        PhotonServerHandler handler = PhotonServerHandler.instance;
+        TABGPlayerClient local = handler.LocalPlayer;
+        TABGPlayerClient rival = OtherPlayerJoins(5, 3, "Rival");
+
+        ServerSends(EventCode.GAME_STATE_CHANGED, w =>
+        {
+            w.Write((byte)GameState.Flying);
+            WriteV3(w, new Vector3(-100f, 200f, 0f));
+            WriteV3(w, new Vector3(100f, 200f, 0f));
+            w.Write(0.5f);
+            w.Write((byte)0);
+        });
+        Assert.Equal(GameState.Started, ClientGameHandler.CurrentGameState);
+        Assert.Same(Dropper.Instance.PlayerSeat, local.PlayerObject.GetComponent<Sitting>().currentSeat);
+        Assert.True(local.PlayerObject.GetComponent<Skydiving>().isOnTruck);
+
+        Input.SetKey(KeyCode.E, true);
+        Frames(2);
+        Input.SetKey(KeyCode.E, false);
+        var drop = PhotonServerStandIn.CustomOperations.Last(o => o.Code == (byte)OperationCode.RouteToServer);
+        Assert.Equal((byte)TABG_SubOpCodes.RequestPlaneDrop, drop.Parameters[(byte)ParameterCode.SubOperation]);
+        Assert.Equal(local.PlayerIndex, ((byte[])drop.Parameters[(byte)ParameterCode.Data])[0]);
+
+        ServerSends(EventCode.AIRPLANE_DROP, w =>
+        {
+            w.Write(local.PlayerIndex);
+            WriteV3(w, new Vector3(0f, 195f, 0f));
+            WriteV3(w, Vector3.forward);
+        });
+        Assert.True(local.HasDropped);
+        Assert.True(local.PlayerObject.GetComponent<Skydiving>().enabled);
+        Assert.False(local.PlayerObject.GetComponent<Skydiving>().isOnTruck);
+
+        ServerSends(EventCode.AIRPLANE_DROP, w =>
+        {
+            w.Write((byte)5);
+            WriteV3(w, new Vector3(10f, 190f, 0f));
+            WriteV3(w, Vector3.forward);
+        });
+        Skydiving rivalSkydiving = rival.PlayerObject.GetComponent<Skydiving>();
+        Assert.True(rivalSkydiving.enabled);
+        ServerSends(EventCode.PLAYER_LAND, w =>
+        {
+            w.Write((byte)5);
+            WriteV3(w, new Vector3(12f, 3f, 4f));
+        });
+        Assert.False(rivalSkydiving.enabled);
+        ProgramTests.LeaveRun();
+    }
 }
