@@ -66,7 +66,9 @@ public static class Program
         { "GameUIHandler.m_PlayersAliveObject", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "GameUIHandler.m_SpectatorTextObject", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "GameUIHandler.m_EndGameObject", new[] { ("PlacementText", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
-        { "GameUIHandler.m_KillObject", new[] { ("PlayerName", new[] { typeof(TMPro.TextMeshProUGUI) }), ("TotalKills", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "GameUIHandler.m_KillObject", new[] { ("", new[] { typeof(KillFeedback), typeof(OneShotSFX) }), ("PlayerName", new[] { typeof(TMPro.TextMeshProUGUI) }),
+            ("TotalKills", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "KillFeedUI.sourceItem", new[] { ("", new[] { typeof(KillFeedItem), typeof(InactivePart) }) } },
         { "WaitingForMatchmakingUIHandler", new[] { ("Holder/Text", new[] { typeof(TMPro.TextMeshProUGUI) }), ("Holder/Cancel", new[] { typeof(UnityEngine.UI.Button) }) } },
     };
 
@@ -93,6 +95,7 @@ public static class Program
             ("Inventory/SlotFlash", new[] { typeof(Landfall.TABG.UI.InventorySlotVisualiser) }), ("Inventory/Curses", new[] { typeof(Landfall.TABG.UI.CurseUI) }) } },
         { "PhotonServerHandler.m_Plane", new[] { ("", new[] { typeof(Dropper) }), ("Body/Seat", new[] { typeof(Seat) }), ("Body/Seat/Exit", new[] { typeof(SeatExit) }) } },
         { "PhotonServerHandler.m_TheRing", new[] { ("", new[] { typeof(TheRing) }) } },
+        { "InventoryUI.lockedOutScreen", new[] { ("", new[] { typeof(Landfall.Network.UILockedOutScreen) }) } },
         { "ItemSlots.itemSlotPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.ItemSlot) }) } },
         { "TABGChat.m_preChatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
     };
@@ -106,7 +109,7 @@ public static class Program
                 typeof(AnimationHandler), typeof(MovementHandler), typeof(MovementDataHandler), typeof(InteractionHandler), typeof(PlayerDeath),
                 typeof(RagdollHandler), typeof(Sitting), typeof(Resurection), typeof(TABGChat), typeof(WeaponHandler), typeof(CharacterGearHandler),
                 typeof(Healing), typeof(Standing), typeof(Strength), typeof(Gravity), typeof(Swimming), typeof(CurseHandler), typeof(Skydiving),
-                typeof(Holding), typeof(RigidbodyHolder), typeof(AltarReviveHandler) }),
+                typeof(Holding), typeof(RigidbodyHolder), typeof(AltarReviveHandler), typeof(DamageEffects) }),
             ("TabsUnit/Armature", new Type[0]),
             ("Hip", new[] { typeof(Hip), typeof(Rigidbody), typeof(CapsuleCollider) }),
             ("Hip/Torso", new[] { typeof(Torso), typeof(Rigidbody), typeof(CapsuleCollider) }),
@@ -119,7 +122,7 @@ public static class Program
             ("CameraRig/RotationX", new[] { typeof(TABG.RotateByMouseInput) }),
             ("CameraRig/RotationX/RotationY", new[] { typeof(TABG.MouseYLook) }),
             ("CameraRig/RotationX/RotationY/PlayerCamera", new[] { typeof(PlayerCamera), typeof(Camera), typeof(FMODUnity.StudioListener),
-                typeof(UnityStandardAssets.ImageEffects.Blur), typeof(VisualEffects) }),
+                typeof(UnityStandardAssets.ImageEffects.Blur), typeof(VisualEffects), typeof(IgnoreLocalAxis), typeof(WobbleShake) }),
             ("CameraRig/RotationX/RotationY/HoldingBase", new[] { typeof(HoldingBaseTransform) }),
             ("CameraRig/RotationX/RotationY/GrabbingBase", new[] { typeof(GrabbingBaseTransform) }),
             ("CameraRig/RotationX/RotationY/RotationTarget", new[] { typeof(RotationTarget) }),
@@ -338,6 +341,10 @@ public static class Program
             }
             GameObject placeholder = Child(fieldName, root);
             AddParts(placeholder.transform, PlaceholderParts, fieldKey);
+            foreach (Component part in placeholder.GetComponentsInChildren<Component>(true).Where(c => !(c is Transform)))
+            {
+                FillSerializedFields(part, part.transform, depth);
+            }
             return placeholder;
         }
         if (typeof(Component).IsAssignableFrom(type))

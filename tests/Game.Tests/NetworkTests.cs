@@ -314,4 +314,97 @@ public class NetworkTests : EngineTest
         Assert.False(rivalSkydiving.enabled);
         ProgramTests.LeaveRun();
     }
+
+    [Fact]
+    public void TheRingTakesTheServersTargetMovesWhenToldAndReportsTheLocalPlayerOutside()
+    {
+        ProgramTests.StartAndEnterMatch();
+        TheRing ring = TheRing.Instance;
+        Assert.NotNull(ring);
+
+        ServerSends(EventCode.RING_UPDATE, w =>
+        {
+            w.Write((byte)1);
+            w.Write((byte)2);
+            WriteV3(w, new Vector3(300f, 0f, 400f));
+            w.Write(50f);
+        });
+        Assert.Equal(new Vector3(300f, 0f, 400f), ring.currentWhiteRingPosition);
+        Assert.Equal(50f, ring.currentWhiteSize);
+        Assert.Equal(2, ring.currentRingID);
+        Assert.Equal(Vector3.zero, ring.currentBluePosition);
+
+        ServerSends(EventCode.RING_UPDATE, w => w.Write((byte)2));
+        Assert.Equal(new Vector3(300f, 0f, 400f), ring.currentBluePosition);
+        Assert.Equal(50f, ring.currentBlueSize);
+
+        ring.KillPlayersOutside();
+        Frames(1);
+        var report = PhotonServerStandIn.CustomOperations.Last(o => o.Code == 212);
+        Assert.Equal((byte)180, report.Parameters[19]);
+        Assert.Equal(new[] { PhotonServerHandler.instance.LocalPlayer.PlayerIndex }, report.Parameters[18]);
+        ProgramTests.LeaveRun();
+    }
+
+    private static void PlayerDies(byte index, byte killer, string name)
+    {
+        ServerSends(EventCode.PLAYER_DEAD, w =>
+        {
+            w.Write(index);
+            w.Write(killer);
+            w.Write(byte.MaxValue);
+            WriteText(w, name);
+            w.Write(7);
+            w.Write(false);
+        });
+    }
+
+    [Fact]
+    public void KillsEliminateTeamsAndTheLocalTeamGetsItsPlacementAndLeaves()
+    {
+        ProgramTests.StartAndEnterMatch();
+        PhotonServerHandler handler = PhotonServerHandler.instance;
+        TABGPlayerClient local = handler.LocalPlayer;
+        TABGPlayerClient rival = OtherPlayerJoins(5, 3, "Rival");
+
+        PlayerDies(5, local.PlayerIndex, "Rival");
+        Assert.True(rival.IsDead);
+        Assert.Equal(1, local.NumberOfKills);
+        Assert.Equal(1, handler.GetPlayersAlive());
+        Assert.Equal("YOU KILLED Rival", InventoryUI.instance.GetComponentInChildren<KillFeedback>().youKilledText.text);
+
+        ServerSends(EventCode.TEAM_DEAD, w => w.Write(new byte[] { 3, 2, 0 }));
+        Assert.Equal(1, handler.GetTeamsAlive());
+        Assert.False(handler.GameEnded);
+
+        ServerSends(EventCode.TEAM_DEAD, w => w.Write(new byte[] { local.GroupIndex, 2, 0 }));
+        Assert.True(handler.GameEnded);
+        Assert.True(handler.DidSelfLeave);
+        Assert.True(UILockedOutScreen.IS_ACTIVE);
+        Assert.NotNull(PhotonServerConnector.Client.CurrentRoom);
+        Frames(110);
+        Assert.Null(PhotonServerConnector.Client.CurrentRoom);
+        ProgramTests.LeaveRun();
+    }
+
+    [Fact]
+    public void ServerRestartBringsTheDeadBackAtTheStartWithNoKills()
+    {
+        ProgramTests.StartAndEnterMatch();
+        PhotonServerHandler handler = PhotonServerHandler.instance;
+        TABGPlayerClient local = handler.LocalPlayer;
+        TABGPlayerClient rival = OtherPlayerJoins(5, 3, "Rival");
+        PlayerDies(5, local.PlayerIndex, "Rival");
+        GameObject before = local.PlayerObject;
+
+        ServerSends(EventCode.START_COUNTDOWN, w => { });
+        Assert.Equal(2, handler.GetPlayersAlive());
+        Assert.Equal(0, local.NumberOfKills);
+        Assert.Equal(100f, rival.Health);
+        Assert.Equal(new Vector3(212f, 150f, -45f), rival.PlayerObject.transform.position);
+        Assert.True(before == null);
+        Assert.Same(local.PlayerObject, Player.localPlayer.gameObject);
+        Assert.True(TheRing.Instance == null);
+        ProgramTests.LeaveRun();
+    }
 }
