@@ -42,7 +42,7 @@ public static class Program
             new[] { typeof(CameraIdleMovement) },
             new[] { typeof(Landfall.TABG.UI.MainMenu.NotificationPopup), typeof(CanvasGroup) },
             new[] { typeof(GlobalCanvasSingleton), typeof(UIMessageBox) },
-            new[] { typeof(MessageOfTheDayHandler), typeof(TMPro.TextMeshProUGUI) },
+            new[] { typeof(MessageOfTheDayHandler) },
             new[] { typeof(ReloadScene) },
             new[] { typeof(Landfall.Network.PhotonServerConnector) },
             new[] { typeof(Landfall.TABG.UI.MainMenu.MainMenuManager) }),
@@ -54,8 +54,9 @@ public static class Program
     };
 
     /// <summary>
-    /// Children that a placeholder carries, as the editor's control or the scene's object has them, found by the
-    /// code by name or by component: keyed by the placeholder's component type, or by "Class.field" of the field it fills.
+    /// Children that a root or a placeholder carries, as the editor's control or the scene's object has them, found by
+    /// the code by name or by component: keyed by the root's or placeholder's component type, or by "Class.field" of the
+    /// field it fills.
     /// </summary>
     private static readonly Dictionary<string, (string Path, Type[] Components)[]> PlaceholderParts = new Dictionary<string, (string, Type[])[]>
     {
@@ -68,6 +69,7 @@ public static class Program
         { "GameUIHandler.m_EndGameObject", new[] { ("PlacementText", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "GameUIHandler.m_KillObject", new[] { ("", new[] { typeof(KillFeedback), typeof(OneShotSFX) }), ("PlayerName", new[] { typeof(TMPro.TextMeshProUGUI) }),
             ("TotalKills", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "MessageOfTheDayHandler", new[] { ("Text", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "KillFeedUI.sourceItem", new[] { ("", new[] { typeof(KillFeedItem), typeof(InactivePart) }) } },
         { "WaitingForMatchmakingUIHandler", new[] { ("Holder/Text", new[] { typeof(TMPro.TextMeshProUGUI) }), ("Holder/Cancel", new[] { typeof(UnityEngine.UI.Button) }) } },
     };
@@ -92,7 +94,8 @@ public static class Program
             ("Inventory/Blessing3", new[] { typeof(Landfall.TABG.UI.BlessingSlot) }), ("Inventory/Grenades", new[] { typeof(Landfall.TABG.UI.GrenadeSlot) }),
             ("Inventory/Drop", new[] { typeof(Landfall.TABG.UI.DropSlot), typeof(CanvasGroup) }), ("Inventory/Dragged", new[] { typeof(Landfall.TABG.UI.DraggedItem) }),
             ("Inventory/Nearby", new[] { typeof(Landfall.TABG.UI.InventoryNearbyList) }),
-            ("Inventory/SlotFlash", new[] { typeof(Landfall.TABG.UI.InventorySlotVisualiser) }), ("Inventory/Curses", new[] { typeof(Landfall.TABG.UI.CurseUI) }) } },
+            ("Inventory/SlotFlash", new[] { typeof(Landfall.TABG.UI.InventorySlotVisualiser) }), ("Inventory/Curses", new[] { typeof(Landfall.TABG.UI.CurseUI) }),
+            ("Chat", new[] { typeof(PhysicsScaler) }), ("Chat/Input", new[] { typeof(TABGInputTag), typeof(TMPro.TMP_InputField) }) } },
         { "PhotonServerHandler.m_Plane", new[] { ("", new[] { typeof(Dropper) }), ("Body/Seat", new[] { typeof(Seat) }), ("Body/Seat/Exit", new[] { typeof(SeatExit) }) } },
         { "PhotonServerHandler.m_TheRing", new[] { ("", new[] { typeof(TheRing) }) } },
         { "InventoryUI.lockedOutScreen", new[] { ("", new[] { typeof(Landfall.Network.UILockedOutScreen) }) } },
@@ -280,14 +283,17 @@ public static class Program
     private static void BuildScene(int index)
     {
         List<Component> rootComponents = new List<Component>();
+        List<Component> parts = new List<Component>();
         foreach (Type[] components in Scenes[index].Value)
         {
             GameObject root = new GameObject(components[0].Name);
             rootComponents.AddRange(components.Select(type => root.AddComponent(type)));
+            AddParts(root.transform, PlaceholderParts, components[0].Name);
+            parts.AddRange(root.GetComponentsInChildren<Component>(true).Where(c => !(c is Transform) && c.transform != root.transform));
         }
         s_sceneRoots = rootComponents;
         s_prefabHolder = null;
-        foreach (Component component in rootComponents)
+        foreach (Component component in rootComponents.Concat(parts))
         {
             FillSerializedFields(component, component.transform, PlaceholderDepth);
         }

@@ -163,6 +163,28 @@ public class NetworkTests : EngineTest
         return PhotonServerHandler.instance.GetPlayer(index);
     }
 
+    /// <summary>A PLAYER_UPDATE for one player on foot: position, look (15, 90), aiming down sights, standing.</summary>
+    private static void PlayerMovesTo(byte index, Vector3 position)
+    {
+        MemoryStream update = new MemoryStream();
+        using (BinaryWriter w = new BinaryWriter(update))
+        {
+            w.Write((byte)1);
+            w.Write(index);
+            w.Write((byte)(PacketContainerFlags.PlayerPosition | PacketContainerFlags.PlayerRotation | PacketContainerFlags.PlayerDirection));
+            w.Write((byte)DrivingState.None);
+            WriteV3(w, position);
+            w.Write(15f);
+            w.Write(90f);
+            w.Write(true);
+            w.Write(new byte[] { 128, 128, 255 });
+            w.Write((byte)0);
+            w.Write((byte)0);
+        }
+        PhotonServerStandIn.SendEvent((byte)EventCode.PLAYER_UPDATE, new Dictionary<byte, object> { { 17, update.ToArray() }, { 255, Time.time } });
+        Frames(2);
+    }
+
     [Fact]
     public void PlayersJoinGetTheirAccountIdsAndLeaveTheMatch()
     {
@@ -225,23 +247,7 @@ public class NetworkTests : EngineTest
         TABGPlayerClient rival = OtherPlayerJoins(5, 3, "Rival");
         Assert.Null(rival.PlayerObject);
 
-        MemoryStream update = new MemoryStream();
-        using (BinaryWriter w = new BinaryWriter(update))
-        {
-            w.Write((byte)1);
-            w.Write((byte)5);
-            w.Write((byte)(PacketContainerFlags.PlayerPosition | PacketContainerFlags.PlayerRotation | PacketContainerFlags.PlayerDirection));
-            w.Write((byte)DrivingState.None);
-            WriteV3(w, new Vector3(10f, 2f, 30f));
-            w.Write(15f);
-            w.Write(90f);
-            w.Write(true);
-            w.Write(new byte[] { 128, 128, 255 });
-            w.Write((byte)0);
-            w.Write((byte)0);
-        }
-        PhotonServerStandIn.SendEvent((byte)EventCode.PLAYER_UPDATE, new Dictionary<byte, object> { { 17, update.ToArray() }, { 255, 1f } });
-        Frames(2);
+        PlayerMovesTo(5, new Vector3(10f, 2f, 30f));
         Assert.NotNull(rival.PlayerObject);
         Assert.False(rival.PlayerObject.GetComponent<HasControl>().hasControl);
         Assert.Equal(new Vector3(10f, 2f, 30f), rival.PlayerPosition);
@@ -405,6 +411,73 @@ public class NetworkTests : EngineTest
         Assert.True(before == null);
         Assert.Same(local.PlayerObject, Player.localPlayer.gameObject);
         Assert.True(TheRing.Instance == null);
+        ProgramTests.LeaveRun();
+    }
+
+    [Fact]
+    public void ChatGoesOutThroughTheServerAndTeammatesMessagesShowOverTheirHeads()
+    {
+        ProgramTests.StartAndEnterMatch();
+        PhotonServerHandler handler = PhotonServerHandler.instance;
+        TABGPlayerClient mate = OtherPlayerJoins(6, handler.LocalPlayer.GroupIndex, "Mate");
+        PlayerMovesTo(6, new Vector3(3f, 0f, 3f));
+
+        Input.SetKey(KeyCode.Return, true);
+        Frames(1);
+        Input.SetKey(KeyCode.Return, false);
+        Frames(1);
+        InventoryUI.instance.GetComponentInChildren<TMPro.TMP_InputField>().text = "hello";
+        Input.SetKey(KeyCode.Return, true);
+        Frames(1);
+        Input.SetKey(KeyCode.Return, false);
+        Frames(1);
+        var sent = PhotonServerStandIn.CustomOperations.Last(o => o.Code == (byte)OperationCode.RpcSendMessageToOthers
+            && (byte)o.Parameters[(byte)ServerParameter.SubOperationCode] == (byte)RpcCode.SendChatMessage);
+        byte[] data = (byte[])sent.Parameters[(byte)ServerParameter.Data];
+        Assert.Equal(handler.LocalPlayer.PlayerIndex, data[0]);
+        Assert.Equal("hello", Encoding.Unicode.GetString(data, 2, data[1]));
+
+        string heard = null;
+        handler.AddOnChatMessagerecievedAction((player, text) => heard = player.PlayerName + ": " + text);
+        ServerSends(EventCode.SEND_CHAT_MESSAGE, w =>
+        {
+            w.Write((byte)6);
+            WriteText(w, "gg");
+        });
+        Assert.Equal("Mate: gg", heard);
+        Assert.Equal("gg", mate.PlayerObject.GetComponentInChildren<TMPro.TextMeshPro>().text);
+        ProgramTests.LeaveRun();
+    }
+
+    [Fact]
+    public void AntiCheatDataIsRelayedBothWaysAndAKickShowsItsReasonInsteadOfTheDisconnectError()
+    {
+        ProgramTests.StartAndEnterMatch();
+        PhotonServerHandler handler = PhotonServerHandler.instance;
+
+        string log = CaptureLog(() => ServerSends(EventCode.PLAYER_AC, w =>
+        {
+            w.Write((ushort)3);
+            w.Write(new byte[] { 9, 8, 7 });
+        }));
+        Assert.Contains("new byte[] { 9, 8, 7, }", log);
+
+        handler.ClientSendACDataChannelRequest(new byte[] { 1, 2 });
+        Frames(1);
+        var relayed = PhotonServerStandIn.CustomOperations.Last(o => o.Code == (byte)OperationCode.RouteToServer);
+        Assert.Equal((byte)TABG_SubOpCodes.DataRequest, relayed.Parameters[(byte)ParameterCode.SubOperation]);
+        Assert.Equal(new byte[] { 2, 0, 0, 0, 1, 2 }, relayed.Parameters[(byte)ParameterCode.Data]);
+
+        PhotonServerStandIn.SendEvent((byte)EventCode.THROW_KICK, new Dictionary<byte, object> { { 9, (byte)KickMessage.Kick_Ban }, { 12, (byte)0 } });
+        Frames(2);
+        UIMessageBox box = GlobalCanvasSingleton.Instance.UIMessageBox;
+        Assert.Equal(ErrorMessages.KICK_BAN, box.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
+
+        PhotonServerConnector.Client.Disconnect();
+        Frames(3);
+        Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+        box.Close();
+        Assert.False(box.transform.Find("m_Holder").gameObject.activeSelf);
         ProgramTests.LeaveRun();
     }
 }
