@@ -112,15 +112,15 @@ public static class Program
                 typeof(AnimationHandler), typeof(MovementHandler), typeof(MovementDataHandler), typeof(InteractionHandler), typeof(PlayerDeath),
                 typeof(RagdollHandler), typeof(Sitting), typeof(Resurection), typeof(TABGChat), typeof(WeaponHandler), typeof(CharacterGearHandler),
                 typeof(Healing), typeof(Standing), typeof(Strength), typeof(Gravity), typeof(Swimming), typeof(CurseHandler), typeof(Skydiving),
-                typeof(Holding), typeof(RigidbodyHolder), typeof(AltarReviveHandler), typeof(DamageEffects) }),
+                typeof(Holding), typeof(RigidbodyHolder), typeof(AltarReviveHandler), typeof(DamageEffects), typeof(StepHandler) }),
             ("TabsUnit/Armature", new Type[0]),
-            ("Hip", new[] { typeof(Hip), typeof(Rigidbody), typeof(CapsuleCollider) }),
-            ("Hip/Torso", new[] { typeof(Torso), typeof(Rigidbody), typeof(CapsuleCollider) }),
-            ("Hip/Torso/Head", new[] { typeof(Head), typeof(Rigidbody), typeof(SphereCollider) }),
-            ("Hip/Torso/HandLeft", new[] { typeof(HandLeft), typeof(Rigidbody), typeof(MeleeWeapon) }),
-            ("Hip/Torso/HandRight", new[] { typeof(HandRight), typeof(Rigidbody), typeof(MeleeWeapon) }),
-            ("Hip/FootLeft", new[] { typeof(FootLeft), typeof(Rigidbody) }),
-            ("Hip/FootRight", new[] { typeof(FootRight), typeof(Rigidbody) }),
+            ("Hip", new[] { typeof(Hip), typeof(Rigidbody), typeof(CapsuleCollider), typeof(Balance), typeof(AnimationObject), typeof(CollisionChecker) }),
+            ("Hip/Torso", new[] { typeof(Torso), typeof(Rigidbody), typeof(CapsuleCollider), typeof(Balance), typeof(AnimationObject) }),
+            ("Hip/Torso/Head", new[] { typeof(Head), typeof(Rigidbody), typeof(SphereCollider), typeof(Balance) }),
+            ("Hip/Torso/HandLeft", new[] { typeof(HandLeft), typeof(Rigidbody), typeof(MeleeWeapon), typeof(AnimationObject) }),
+            ("Hip/Torso/HandRight", new[] { typeof(HandRight), typeof(Rigidbody), typeof(MeleeWeapon), typeof(AnimationObject) }),
+            ("Hip/FootLeft", new[] { typeof(FootLeft), typeof(Rigidbody), typeof(AnimationObject), typeof(CollisionChecker) }),
+            ("Hip/FootRight", new[] { typeof(FootRight), typeof(Rigidbody), typeof(AnimationObject), typeof(CollisionChecker) }),
             ("CameraRig", new[] { typeof(CameraMovement) }),
             ("CameraRig/RotationX", new[] { typeof(TABG.RotateByMouseInput) }),
             ("CameraRig/RotationX/RotationY", new[] { typeof(TABG.MouseYLook) }),
@@ -322,7 +322,7 @@ public static class Program
                 }
             }
             else if (s_inPrefab && field.FieldType.IsArray && field.FieldType.GetElementType().Assembly == typeof(Program).Assembly
-                && ((Array)value).Length == 0)
+                && typeof(Component).IsAssignableFrom(field.FieldType.GetElementType()) && ((Array)value).Length == 0)
             {
                 Component[] parts = s_sceneRoots.Where(field.FieldType.GetElementType().IsInstanceOfType).ToArray();
                 Array array = Array.CreateInstance(field.FieldType.GetElementType(), parts.Length);
