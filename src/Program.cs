@@ -7,6 +7,8 @@
  * The loop ends on Application.Quit, on `quit` or at the end of the input. No scene files exist:
  * each unassigned serialized reference of an engine-object type on a scene's objects points at the
  * scene's root object of that class if there is one, else gets a blank placeholder, as missing art does.
+ * Roots and placeholders carry the children that the code finds on them, and the prefabs that the code
+ * instantiates are built from their parts, out of the scene.
  */
 using System;
 using System.Collections;

@@ -164,7 +164,7 @@ public class NetworkTests : EngineTest
     }
 
     /// <summary>A PLAYER_UPDATE for one player on foot: position, look (15, 90), aiming down sights, standing.</summary>
-    private static void PlayerMovesTo(byte index, Vector3 position)
+    private static void PlayerMovesTo(byte index, Vector3 position, float timestamp = -1f)
     {
         MemoryStream update = new MemoryStream();
         using (BinaryWriter w = new BinaryWriter(update))
@@ -181,7 +181,7 @@ public class NetworkTests : EngineTest
             w.Write((byte)0);
             w.Write((byte)0);
         }
-        PhotonServerStandIn.SendEvent((byte)EventCode.PLAYER_UPDATE, new Dictionary<byte, object> { { 17, update.ToArray() }, { 255, Time.time } });
+        PhotonServerStandIn.SendEvent((byte)EventCode.PLAYER_UPDATE, new Dictionary<byte, object> { { 17, update.ToArray() }, { 255, timestamp < 0f ? Time.time : timestamp } });
         Frames(2);
     }
 
@@ -478,6 +478,47 @@ public class NetworkTests : EngineTest
         Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
         box.Close();
         Assert.False(box.transform.Find("m_Holder").gameObject.activeSelf);
+        ProgramTests.LeaveRun();
+    }
+
+    [Fact]
+    public void StaleUpdatesEventsForOthersAndChangesToTheDeadOrTheLocalPlayerAreIgnored()
+    {
+        ProgramTests.StartAndEnterMatch();
+        PhotonServerHandler handler = PhotonServerHandler.instance;
+        TABGPlayerClient rival = OtherPlayerJoins(5, 3, "Rival");
+
+        PlayerMovesTo(5, new Vector3(1f, 0f, 1f), 10f);
+        PlayerMovesTo(5, new Vector3(9f, 0f, 9f), 9f);
+        Assert.Equal(new Vector3(1f, 0f, 1f), rival.PlayerPosition);
+
+        ServerSends(EventCode.PLAYER_JOIN, w =>
+        {
+            w.Write((byte)7);
+            w.Write((byte)4);
+            w.Write("Ghost");
+            w.Write("user-Ghost");
+            w.Write(0);
+            w.Write(false);
+        }, (14, "someone-else"));
+        Assert.Null(handler.GetPlayer(7));
+
+        ServerSends(EventCode.PLAYER_LEAVE, w =>
+        {
+            w.Write(handler.LocalPlayer.PlayerIndex);
+            w.Write(true);
+        });
+        Assert.Same(handler.LocalPlayer, handler.GetPlayer(handler.LocalPlayer.PlayerIndex));
+
+        PlayerDies(5, byte.MaxValue, "Rival");
+        ServerSends(EventCode.HEALTH_CHANGE, w =>
+        {
+            w.Write((byte)5);
+            w.Write(80f);
+        });
+        Assert.True(rival.IsDead);
+        Assert.NotEqual(80f, rival.Health);
+        Assert.Equal(0, handler.LocalPlayer.NumberOfKills);
         ProgramTests.LeaveRun();
     }
 }
