@@ -7,6 +7,8 @@
  * The loop ends on Application.Quit, on `quit` or at the end of the input. No scene files exist:
  * each unassigned serialized reference of an engine-object type on a scene's objects points at the
  * scene's root object of that class if there is one, else gets a blank placeholder, as missing art does.
+ * Roots and placeholders carry the children that the code finds on them, and the prefabs that the code
+ * instantiates are built from their parts, out of the scene.
  */
 using System;
 using System.Collections;
@@ -40,17 +42,131 @@ public static class Program
             new[] { typeof(MenuClock) },
             new[] { typeof(MenuPostProcessing) },
             new[] { typeof(CameraIdleMovement) },
-            new[] { typeof(Landfall.TABG.UI.MainMenu.NotificationPopup), typeof(CanvasGroup) }),
-        Scene("BattleRoyale",
-            new[] { typeof(ManagedUpdateHandler) },
-            new[] { typeof(ManagedFixedUpdateHandler) }),
-        Scene("DevTest"),
-        Scene("TABG_CS"),
-        Scene("Deception_Network"),
-        Scene("Brawl",
-            new[] { typeof(ManagedUpdateHandler) },
-            new[] { typeof(ManagedFixedUpdateHandler) }),
+            new[] { typeof(Landfall.TABG.UI.MainMenu.NotificationPopup), typeof(CanvasGroup) },
+            new[] { typeof(GlobalCanvasSingleton), typeof(UIMessageBox) },
+            new[] { typeof(MessageOfTheDayHandler) },
+            new[] { typeof(ReloadScene) },
+            new[] { typeof(Landfall.Network.PhotonServerConnector) },
+            new[] { typeof(Landfall.TABG.UI.MainMenu.MainMenuManager) }),
+        Scene("BattleRoyale", MatchRoots()),
+        Scene("DevTest", MatchRoots()),
+        Scene("TABG_CS", MatchRoots()),
+        Scene("Deception_Network", MatchRoots()),
+        Scene("Brawl", MatchRoots()),
     };
+
+    /// <summary>
+    /// Children that a root or a placeholder carries, as the editor's control or the scene's object has them, found by
+    /// the code by name or by component: keyed by the root's or placeholder's component type, or by "Class.field" of the
+    /// field it fills.
+    /// </summary>
+    private static readonly Dictionary<string, (string Path, Type[] Components)[]> PlaceholderParts = new Dictionary<string, (string, Type[])[]>
+    {
+        { "TMP_Dropdown", new[] { ("Template", new[] { typeof(RectTransform) }), ("Template/Viewport/Content", new[] { typeof(RectTransform) }) } },
+        { "PhotonServerConnector.m_StartButton", new[] { ("ReadyImage", new[] { typeof(UnityEngine.UI.Image), typeof(CodeAnimationTABG) }) } },
+        { "GameUIHandler.m_CountdownObject", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "GameUIHandler.m_CustomTextObject", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "GameUIHandler.m_PlayersAliveObject", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "GameUIHandler.m_SpectatorTextObject", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "GameUIHandler.m_EndGameObject", new[] { ("PlacementText", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "GameUIHandler.m_KillObject", new[] { ("", new[] { typeof(KillFeedback), typeof(OneShotSFX) }), ("PlayerName", new[] { typeof(TMPro.TextMeshProUGUI) }),
+            ("TotalKills", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "MessageOfTheDayHandler", new[] { ("Text", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "KillFeedUI.sourceItem", new[] { ("", new[] { typeof(KillFeedItem), typeof(InactivePart) }) } },
+        { "WaitingForMatchmakingUIHandler", new[] { ("Holder/Text", new[] { typeof(TMPro.TextMeshProUGUI) }), ("Holder/Cancel", new[] { typeof(UnityEngine.UI.Button) }) } },
+    };
+
+    /// <summary>
+    /// The prefab assets that scenes' fields hold, by "Class.field", each as its parts: a path under the prefab's root
+    /// ("" for the root itself) and the components there. A prefab is kept out of the scene under an inactive holder, so
+    /// it is neither woken nor found, and Instantiate makes live copies of it.
+    /// </summary>
+    private static readonly Dictionary<string, (string Path, Type[] Components)[]> Prefabs = new Dictionary<string, (string, Type[])[]>
+    {
+        { "PhotonServerHandler.m_PlayerObject", PlayerPrefab() },
+        { "Player.m_inventoryPrefab", new[] { ("", new[] { typeof(InventoryUI), typeof(Landfall.Network.GameUIHandler) }), ("Map", new[] { typeof(Landfall.Network.MapHandler) }),
+            ("Map/Images", new[] { typeof(InactivePart) }), ("KillFeed", new[] { typeof(Landfall.Network.KillFeedUI) }),
+            ("WeaponHUD", new[] { typeof(Landfall.TABG.UI.WeaponHUD) }), ("GrenadeHUD", new[] { typeof(GrenadeSlotVisualiser) }), ("Inventory", new[] { typeof(Landfall.TABG.UI.InventoryUIManager) }),
+            ("Inventory/Tooltip", new[] { typeof(RectTransform), typeof(Landfall.TABG.UI.InventoryTooltip) }),
+            ("Inventory/Weapon1", new[] { typeof(Landfall.TABG.UI.WeaponSlot) }), ("Inventory/Weapon1/subSlot01", new[] { typeof(Landfall.TABG.UI.WeaponSubSlot) }),
+            ("Inventory/Weapon1/subSlot02", new[] { typeof(Landfall.TABG.UI.WeaponSubSlot) }), ("Inventory/Weapon2", new[] { typeof(Landfall.TABG.UI.WeaponSlot) }),
+            ("Inventory/Weapon2/subSlot01", new[] { typeof(Landfall.TABG.UI.WeaponSubSlot) }), ("Inventory/Weapon2/subSlot02", new[] { typeof(Landfall.TABG.UI.WeaponSubSlot) }),
+            ("Inventory/Offhand", new[] { typeof(Landfall.TABG.UI.OffhandWeaponSlot) }), ("Inventory/Backpack", new[] { typeof(Landfall.TABG.UI.ItemSlots) }),
+            ("Inventory/Blessing1", new[] { typeof(Landfall.TABG.UI.BlessingSlot) }), ("Inventory/Blessing2", new[] { typeof(Landfall.TABG.UI.BlessingSlot) }),
+            ("Inventory/Blessing3", new[] { typeof(Landfall.TABG.UI.BlessingSlot) }), ("Inventory/Grenades", new[] { typeof(Landfall.TABG.UI.GrenadeSlot) }),
+            ("Inventory/Drop", new[] { typeof(Landfall.TABG.UI.DropSlot), typeof(CanvasGroup) }), ("Inventory/Dragged", new[] { typeof(Landfall.TABG.UI.DraggedItem) }),
+            ("Inventory/Nearby", new[] { typeof(Landfall.TABG.UI.InventoryNearbyList) }),
+            ("Inventory/SlotFlash", new[] { typeof(Landfall.TABG.UI.InventorySlotVisualiser) }), ("Inventory/Curses", new[] { typeof(Landfall.TABG.UI.CurseUI) }),
+            ("Chat", new[] { typeof(PhysicsScaler) }), ("Chat/Input", new[] { typeof(TABGInputTag), typeof(TMPro.TMP_InputField) }) } },
+        { "PhotonServerHandler.m_Plane", new[] { ("", new[] { typeof(Dropper) }), ("Body/Seat", new[] { typeof(Seat) }), ("Body/Seat/Exit", new[] { typeof(SeatExit) }) } },
+        { "PhotonServerHandler.m_TheRing", new[] { ("", new[] { typeof(TheRing) }) } },
+        { "InventoryUI.lockedOutScreen", new[] { ("", new[] { typeof(Landfall.Network.UILockedOutScreen) }) } },
+        { "ItemSlots.itemSlotPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.ItemSlot) }) } },
+        { "TABGChat.m_preChatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
+    };
+
+    /// <summary>The player: the body's parts, the look rotators with the camera, and the hands, holders and handlers that its code finds.</summary>
+    private static (string Path, Type[] Components)[] PlayerPrefab()
+    {
+        return new[]
+        {
+            ("", new[] { typeof(Player), typeof(Landfall.Network.NetworkPlayer), typeof(HasControl), typeof(InputHandler), typeof(StandingDataHandler),
+                typeof(AnimationHandler), typeof(MovementHandler), typeof(MovementDataHandler), typeof(InteractionHandler), typeof(PlayerDeath),
+                typeof(RagdollHandler), typeof(Sitting), typeof(Resurection), typeof(TABGChat), typeof(WeaponHandler), typeof(CharacterGearHandler),
+                typeof(Healing), typeof(Standing), typeof(Strength), typeof(Gravity), typeof(Swimming), typeof(CurseHandler), typeof(Skydiving),
+                typeof(Holding), typeof(RigidbodyHolder), typeof(AltarReviveHandler), typeof(DamageEffects), typeof(StepHandler) }),
+            ("TabsUnit/Armature", new Type[0]),
+            ("Hip", new[] { typeof(Hip), typeof(Rigidbody), typeof(CapsuleCollider), typeof(Balance), typeof(AnimationObject), typeof(CollisionChecker) }),
+            ("Hip/Torso", new[] { typeof(Torso), typeof(Rigidbody), typeof(CapsuleCollider), typeof(Balance), typeof(AnimationObject) }),
+            ("Hip/Torso/Head", new[] { typeof(Head), typeof(Rigidbody), typeof(SphereCollider), typeof(Balance) }),
+            ("Hip/Torso/HandLeft", new[] { typeof(HandLeft), typeof(Rigidbody), typeof(MeleeWeapon), typeof(AnimationObject) }),
+            ("Hip/Torso/HandRight", new[] { typeof(HandRight), typeof(Rigidbody), typeof(MeleeWeapon), typeof(AnimationObject) }),
+            ("Hip/FootLeft", new[] { typeof(FootLeft), typeof(Rigidbody), typeof(AnimationObject), typeof(CollisionChecker) }),
+            ("Hip/FootRight", new[] { typeof(FootRight), typeof(Rigidbody), typeof(AnimationObject), typeof(CollisionChecker) }),
+            ("CameraRig", new[] { typeof(CameraMovement) }),
+            ("CameraRig/RotationX", new[] { typeof(TABG.RotateByMouseInput) }),
+            ("CameraRig/RotationX/RotationY", new[] { typeof(TABG.MouseYLook) }),
+            ("CameraRig/RotationX/RotationY/PlayerCamera", new[] { typeof(PlayerCamera), typeof(Camera), typeof(FMODUnity.StudioListener),
+                typeof(UnityStandardAssets.ImageEffects.Blur), typeof(VisualEffects), typeof(IgnoreLocalAxis), typeof(WobbleShake) }),
+            ("CameraRig/RotationX/RotationY/HoldingBase", new[] { typeof(HoldingBaseTransform) }),
+            ("CameraRig/RotationX/RotationY/GrabbingBase", new[] { typeof(GrabbingBaseTransform) }),
+            ("CameraRig/RotationX/RotationY/RotationTarget", new[] { typeof(RotationTarget) }),
+            ("SpectateHaxRotator", new Type[0]),
+            ("CharacterCamera", new[] { typeof(UICharacterCamera), typeof(Camera) }),
+            ("ProgressBar", new[] { typeof(ProgressBar) }),
+            ("AltFire", new[] { typeof(PlayerAltFireHandler) }),
+            ("Sounds", new[] { typeof(Player2dSFX) }),
+            ("PlayerEffects", new[] { typeof(PlayerEffects) }),
+            ("Catchphrase", new[] { typeof(PlayCatchphrase), typeof(AudioSource) }),
+        };
+    }
+
+    /// <summary>Behaviours that a prefab holds disabled until the game turns them on.</summary>
+    private static readonly Type[] DisabledInPrefabs = { typeof(Skydiving) };
+
+    /// <summary>Marks a part that the scene or prefab holds inactive (a closed screen), in place of a component.</summary>
+    private sealed class InactivePart
+    {
+    }
+
+    private static GameObject s_prefabHolder;
+    private static bool s_inPrefab;
+
+    /// <summary>The roots of a match: the server handler, the input and the managed-update roots that the player's body parts register with.</summary>
+    private static Type[][] MatchRoots()
+    {
+        return new[]
+        {
+            new[] { typeof(ManagedUpdateHandler) },
+            new[] { typeof(ManagedFixedUpdateHandler) },
+            new[] { typeof(GlobalCollisionChecker) },
+            new[] { typeof(GlobalBalance) },
+            new[] { typeof(GlobalAnimationObject) },
+            new[] { typeof(EventSystem) },
+            new[] { typeof(HaxInput) },
+            new[] { typeof(Landfall.Network.PhotonServerHandler) },
+        };
+    }
 
     private static KeyValuePair<string, Type[][]> Scene(string name, params Type[][] roots)
     {
@@ -148,6 +264,14 @@ public static class Program
         DataAsset<FeaturedStoreDatabase>("FeaturedStoreDatabase");
         DataAsset<CatchPhraseBank>("CatchPhraseBankDatabase");
         DataAsset<MoneyCoinPackCatalog>("Money Coin Pack Catalog");
+        DataAsset<LootDatabase>("LootDatabase");
+        DataAsset<CurseDatabase>("CurseDatabase");
+        DataAsset<CarDatabase>("CarDatabase");
+        DataAsset<TABGMaterialDatabase>("TABGMaterialDatabase");
+        DataAsset<TABGLootPresetDatabase>("TABGLootPresetDatabase");
+        DataAsset<TABGColourDatabase>("TABGColourDatabase");
+        DataAsset<AprilGearList>("AprilGearList");
+        DataAsset<GearDatabase>("Gear Database");
     }
 
     private static T DataAsset<T>(string path) where T : ScriptableObject
@@ -161,13 +285,17 @@ public static class Program
     private static void BuildScene(int index)
     {
         List<Component> rootComponents = new List<Component>();
+        List<Component> parts = new List<Component>();
         foreach (Type[] components in Scenes[index].Value)
         {
             GameObject root = new GameObject(components[0].Name);
             rootComponents.AddRange(components.Select(type => root.AddComponent(type)));
+            AddParts(root.transform, PlaceholderParts, components[0].Name);
+            parts.AddRange(root.GetComponentsInChildren<Component>(true).Where(c => !(c is Transform) && c.transform != root.transform));
         }
         s_sceneRoots = rootComponents;
-        foreach (Component component in rootComponents)
+        s_prefabHolder = null;
+        foreach (Component component in rootComponents.Concat(parts))
         {
             FillSerializedFields(component, component.transform, PlaceholderDepth);
         }
@@ -192,8 +320,16 @@ public static class Program
             {
                 if ((UnityEngine.Object)value == null)
                 {
-                    field.SetValue(target, Placeholder(field.FieldType, field.Name, root, depth - 1));
+                    field.SetValue(target, Placeholder(field.FieldType, field.DeclaringType.Name + "." + field.Name, root, depth - 1));
                 }
+            }
+            else if (s_inPrefab && field.FieldType.IsArray && field.FieldType.GetElementType().Assembly == typeof(Program).Assembly
+                && typeof(Component).IsAssignableFrom(field.FieldType.GetElementType()) && ((Array)value).Length == 0)
+            {
+                Component[] parts = s_sceneRoots.Where(field.FieldType.GetElementType().IsInstanceOfType).ToArray();
+                Array array = Array.CreateInstance(field.FieldType.GetElementType(), parts.Length);
+                Array.Copy(parts, array, parts.Length);
+                field.SetValue(target, array);
             }
             else if (value != null && !(value is string) && !(value is IList) && !field.FieldType.IsValueType)
             {
@@ -202,25 +338,46 @@ public static class Program
         }
     }
 
-    private static UnityEngine.Object Placeholder(Type type, string fieldName, Transform root, int depth)
+    private static UnityEngine.Object Placeholder(Type type, string fieldKey, Transform root, int depth)
     {
+        string fieldName = fieldKey.Substring(fieldKey.IndexOf('.') + 1);
         if (type == typeof(GameObject))
         {
-            return Child(fieldName, root);
+            if (Prefabs.ContainsKey(fieldKey))
+            {
+                return Prefab(fieldKey, fieldName);
+            }
+            GameObject placeholder = Child(fieldName, root);
+            AddParts(placeholder.transform, PlaceholderParts, fieldKey);
+            foreach (Component part in placeholder.GetComponentsInChildren<Component>(true).Where(c => !(c is Transform)))
+            {
+                FillSerializedFields(part, part.transform, depth);
+            }
+            return placeholder;
         }
         if (typeof(Component).IsAssignableFrom(type))
         {
-            Component inScene = s_sceneRoots.FirstOrDefault(type.IsInstanceOfType);
+            bool gameType = type.Assembly == typeof(Program).Assembly;
+            Transform named = s_inPrefab ? root.Find(fieldName) : null;
+            Component inScene = (named != null ? named.GetComponent(type) : null)
+                ?? (s_inPrefab && gameType ? root.GetComponentInChildren(type, true) : null)
+                ?? s_sceneRoots.FirstOrDefault(type.IsInstanceOfType);
             if (inScene != null)
             {
                 return inScene;
             }
-            if (type.IsAbstract)
+            if (type.IsAbstract || (s_inPrefab && gameType))
             {
                 return null;
             }
             GameObject child = Child(fieldName, root);
             Component component = child.AddComponent(type);
+            AddParts(child.transform, PlaceholderParts, type.Name);
+            AddParts(child.transform, PlaceholderParts, fieldKey);
+            if (component is TMPro.TMP_Dropdown)
+            {
+                ((TMPro.TMP_Dropdown)component).template = (RectTransform)child.transform.Find("Template");
+            }
             if (component != null)
             {
                 FillSerializedFields(component, child.transform, depth);
@@ -244,6 +401,66 @@ public static class Program
             blank.name = fieldName;
         }
         return blank;
+    }
+
+    /// <summary>
+    /// Builds a prefab out of the scene, with its references filled from the prefab itself. Its unassigned references to
+    /// the game's components point at its own parts (the holder's child named as the field, else the holder's or the
+    /// prefab's first part of that type), else stay null as references to objects handed over at run time do, and its
+    /// empty arrays of them list its parts of that type; other references get placeholders.
+    /// </summary>
+    private static GameObject Prefab(string key, string name)
+    {
+        if (s_prefabHolder == null)
+        {
+            s_prefabHolder = new GameObject("Prefabs");
+            s_prefabHolder.SetActive(false);
+        }
+        GameObject prefab = Child(name, s_prefabHolder.transform);
+        AddParts(prefab.transform, Prefabs, key);
+        foreach (Behaviour behaviour in prefab.GetComponentsInChildren<Behaviour>(true).Where(b => DisabledInPrefabs.Contains(b.GetType())))
+        {
+            behaviour.enabled = false;
+        }
+        List<Component> sceneRoots = s_sceneRoots;
+        bool inPrefab = s_inPrefab;
+        s_sceneRoots = prefab.GetComponentsInChildren<Component>(true).Where(c => !(c is Transform)).ToList();
+        s_inPrefab = true;
+        foreach (Component component in s_sceneRoots.ToList())
+        {
+            FillSerializedFields(component, component.transform, PlaceholderDepth);
+        }
+        s_inPrefab = inPrefab;
+        s_sceneRoots = sceneRoots;
+        return prefab;
+    }
+
+    private static void AddParts(Transform placeholder, Dictionary<string, (string Path, Type[] Components)[]> table, string key)
+    {
+        (string Path, Type[] Components)[] parts;
+        if (!table.TryGetValue(key, out parts))
+        {
+            return;
+        }
+        foreach ((string path, Type[] components) in parts)
+        {
+            Transform part = placeholder;
+            foreach (string name in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
+            {
+                part = part.Find(name) ?? Child(name, part).transform;
+            }
+            foreach (Type type in components)
+            {
+                if (type == typeof(InactivePart))
+                {
+                    part.gameObject.SetActive(false);
+                }
+                else
+                {
+                    part.gameObject.AddComponent(type);
+                }
+            }
+        }
     }
 
     private static GameObject Child(string name, Transform parent)
