@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -13,6 +15,20 @@ public abstract class EngineTest : IDisposable
     {
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N")));
         Engine.Reset();
+        ResetGameStatics();
+    }
+
+    /// <summary>
+    /// Puts back the game's statics that a fresh start has and that Engine.Reset cannot know of: no network match until
+    /// the menu's connector wakes, and no global instance told yet that the application quits.
+    /// </summary>
+    private static void ResetGameStatics()
+    {
+        Landfall.Network.PhotonServerConnector.SetNetworkMatch(false);
+        foreach (Type type in typeof(Player).Assembly.GetTypes().Where(t => t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(GlobalInstance<>)))
+        {
+            type.BaseType.GetField("applicationIsQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        }
     }
 
     public void Dispose()
@@ -23,6 +39,18 @@ public abstract class EngineTest : IDisposable
     protected static T Make<T>(string name = null) where T : Component
     {
         return new GameObject(name ?? typeof(T).Name).AddComponent<T>();
+    }
+
+    /// <summary>
+    /// The roots of the start's match scene that an offline match has: all but the server handler, which takes over the
+    /// room that the menu joined.
+    /// </summary>
+    protected static void OfflineMatchRoots()
+    {
+        foreach (Type[] components in Program.Scenes[1].Value.Where(root => root[0] != typeof(Landfall.Network.PhotonServerHandler)))
+        {
+            new GameObject(components[0].Name, components);
+        }
     }
 
     protected static void Frames(int count)

@@ -7,7 +7,6 @@ using Landfall.TABG.UI;
 using TABG;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
@@ -23,8 +22,7 @@ public class InventoryTests : EngineTest
 
     public InventoryTests()
     {
-        Program.Start();
-        SceneManager.LoadNow(1, LoadSceneMode.Single);
+        OfflineMatchRoots();
         RuntimeManager.PlayedOneShots.Clear();
         Player.usingInterface = false;
         m_prefabs = new GameObject("Prefabs").transform;

@@ -57,7 +57,6 @@ public class ProgramTests : EngineTest
     /// </summary>
     internal static void StartAndEnterMatch()
     {
-        var w = new System.IO.StreamWriter("/tmp/dbg.txt"); w.AutoFlush = true; System.Console.SetOut(w);
         Assert.True(SteamManager.Initialized);
         PhotonServerConnector.GoOffline();
         Program.Start();

@@ -7,7 +7,6 @@ using FMODUnity;
 using Landfall.Network;
 using Landfall.TABG.UI;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -23,9 +22,7 @@ public class WeaponTests : EngineTest, IDisposable
         Console.SetOut(m_log);
         TABGInput.PlayerActions.Instance = new TABGInput.PlayerActions();
         RuntimeManager.PlayedOneShots.Clear();
-        SceneManager.SetBuildScenes(Program.Scenes.Select(s => s.Key), (Action<int>)Delegate.CreateDelegate(typeof(Action<int>), typeof(Program).GetMethod("BuildScene", BindingFlags.NonPublic | BindingFlags.Static)));
-        SceneManager.LoadNow(1, LoadSceneMode.Single);
-        new GameObject("Input", typeof(HaxInput));
+        OfflineMatchRoots();
         Resources.Register("EquipableDatabase", ScriptableObject.CreateInstance<EquipableDatabase>());
         LootDatabase loot = ScriptableObject.CreateInstance<LootDatabase>();
         SetField(loot, "m_items", m_loot);

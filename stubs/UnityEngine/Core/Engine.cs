@@ -551,10 +551,11 @@ namespace UnityEngine.StandIn
             Clear();
         }
 
-        /// <summary>Destroys every object and clears the queues, leaving an empty world.</summary>
+        /// <summary>Destroys every object and clears the queues, leaving an empty world with no scene loaded.</summary>
         public static void Reset()
         {
             Clear();
+            SceneManager.Reset();
             Time.Reset();
         }
 

@@ -206,6 +206,15 @@ namespace UnityEngine.SceneManagement
             }
         }
 
+        /// <summary>Forgets the loaded scenes and the pending loads, as a fresh start has none; the build's scene table stays.</summary>
+        internal static void Reset()
+        {
+            s_loaded.Clear();
+            s_pending.Clear();
+            s_pendingOperations.Clear();
+            s_activeHandle = s_nextHandle;
+        }
+
         internal static void LoadPending()
         {
             while (s_pending.Count > 0)
