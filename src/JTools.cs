@@ -1,22 +1,10 @@
-using UnityEngine;
-
 /// <summary>
-/// Chat commands: a chat message starting with '/' is a command, its first word naming it.
+/// Chat commands: TABGChat hands it every message before filtering and sends the message on
+/// whatever it does. The game defines no command, so it acts on none.
 /// </summary>
 public static class JTools
 {
-    /// <summary>
-    /// Returns whether the text is a command. The game defines no command, so every command is
-    /// reported as unknown.
-    /// </summary>
-    public static bool HandleCommand(string text)
+    public static void HandleCommand(string text)
     {
-        if (!text.StartsWith("/"))
-        {
-            return false;
-        }
-        string command = text.Substring(1).Split(' ')[0];
-        Debug.Log("Unknown chat command: " + command);
-        return true;
     }
 }

@@ -12,6 +12,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -848,6 +849,234 @@ public class MenuTests : EngineTest
         Assert.Equal(20f, map.localScale.x, 1);
     }
 
+    // The message box, menu doors, gravestone and options (notes-1 job 2, notes-4 jobs 12, 13, 14).
+
+    [Fact]
+    public void MessageBoxShowsQueuedMessagesOneAtATimeAndRunsEachCloseAction()
+    {
+        GameObject canvas = new GameObject("Global Canvas");
+        canvas.SetActive(false);
+        UIMessageBox box = Filled(Add<UIMessageBox>("Message Box", canvas.transform));
+        GlobalCanvasSingleton global = canvas.AddComponent<GlobalCanvasSingleton>();
+        canvas.SetActive(true);
+        TextMeshProUGUI text = GetField<TextMeshProUGUI>(box, "m_MessageText");
+        GameObject holder = GetField<GameObject>(box, "m_Holder");
+        List<string> closed = new List<string>();
+
+        Singleton<GlobalCanvasSingleton>.Instance.UIMessageBox.QueueMessage("Kicked", () => closed.Add("Kicked"));
+        global.UIMessageBox.QueueMessage("Servers busy");
+        Assert.Equal("Kicked", text.text);
+        Program.Click("m_CloseButton");
+        Assert.Equal("Servers busy", text.text);
+        Assert.True(holder.activeSelf);
+        Program.Click("m_CloseButton");
+
+        Assert.False(holder.activeSelf);
+        Assert.Equal(new[] { "Kicked" }, closed);
+    }
+
+    [Fact]
+    public void MenuAfterADeathStartsBehindClosedDoorsThatOpenAfterTheDelay()
+    {
+        Make<CursorManager>();
+        MenuCamSequence intro = Make<MenuCamSequence>("Intro");
+        intro.enabled = false;
+        Add<InputEvent>("UI", intro.transform).gameObject.AddComponent<EnableUIAfterTime>();
+        MainMenuLockedOut doors = Make<MainMenuLockedOut>("Doors");
+        doors.m_introEffect = intro;
+        GameObject prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        doors.m_prefWinDoors = new GameObject("Win Doors");
+        doors.m_prefDeathDoors = new GameObject("Death Doors", typeof(RectTransform), typeof(PhysicsLerpToLocalScale));
+        doors.m_prefDeathDoors.GetComponent<PhysicsLerpToLocalScale>().enabled = false;
+        doors.m_prefDeathDoors.transform.SetParent(prefabs.transform);
+        LockedOutScreen.m_startMenuWithClosedDeathDoors = true;
+
+        Frames(1);
+        PhysicsLerpToLocalScale opening = doors.GetComponentInChildren<PhysicsLerpToLocalScale>(true);
+        Assert.False(Cursor.visible);
+        Assert.False(LockedOutScreen.m_startMenuWithClosedDeathDoors);
+        Assert.Equal(2f, intro.introCounter);
+        Assert.False(opening.enabled);
+
+        Frames(105);
+        Assert.True(opening.enabled);
+        Assert.True(Cursor.visible);
+    }
+
+    [Fact]
+    public void GravestoneTextIsKeptFromItsFieldAndRestoredNextTime()
+    {
+        Func<string, MenuGraveStoneHandler> gravestone = text =>
+        {
+            GameObject stone = new GameObject("Gravestone");
+            stone.SetActive(false);
+            MenuGraveStoneHandler handler = stone.AddComponent<MenuGraveStoneHandler>();
+            handler.inputField = stone.AddComponent<TMP_InputField>();
+            handler.inputField.text = text;
+            handler.nameText = Add<TextMeshProUGUI>("Name", stone.transform);
+            stone.SetActive(true);
+            return handler;
+        };
+        MenuGraveStoneHandler first = gravestone("Here lies a noob");
+        Frames(1);
+        Assert.Equal("Here lies a noob", PhotonServerConnector.GraveStoneText);
+
+        first.inputField.text = "gg";
+        MenuGraveStoneHandler next = gravestone("");
+        Frames(1);
+
+        Assert.Equal("gg", next.inputField.text);
+    }
+
+    [Fact]
+    public void OptionsStepThroughTheirValuesAndApplyTheChosenScreen()
+    {
+        GameObject page = new GameObject("Options");
+        page.SetActive(false);
+        OptionsButton screen = Option<OptionsScreen>(page, "Screen");
+        screen.valueNames = new[] { "WINDOWED", "FULLSCREEN" };
+        screen.specificDefault = 1;
+        OptionsButton resolution = Option<OptionsResolution>(page, "Resolution");
+        OptionsButton display = Option<OptionsDisplay>(page, "Display");
+        OptionsApplyScreen apply = page.AddComponent<OptionsApplyScreen>();
+        SetField(apply, "m_screen", screen.GetComponent<OptionsScreen>());
+        SetField(apply, "m_resolution", resolution.GetComponent<OptionsResolution>());
+        SetField(apply, "m_display", display.GetComponent<OptionsDisplay>());
+        page.SetActive(true);
+        Frames(1);
+        Assert.Equal("1920x1080", resolution.valueText.text);
+        Assert.False(display.gameObject.activeSelf);
+
+        Program.Click("Resolution");
+        Program.Click("Resolution");
+        Program.Click("Screen");
+        apply.ApplySettings();
+
+        Assert.Equal("1600x900", resolution.valueText.text);
+        Assert.Equal("WINDOWED", screen.valueText.text);
+        Assert.Equal(new[] { 1600, 900 }, new[] { Screen.width, Screen.height });
+        Assert.False(Screen.fullScreen);
+        Assert.Equal(0, PlayerPrefs.GetInt("UnitySelectMonitor", -1));
+        Screen.SetResolution(1920, 1080, true, 60);
+    }
+
+    // In-match menus, leaving and the result screen (notes-2 job 24, notes-4 job 11).
+
+    [Fact]
+    public void EscapeInAMatchOpensTheEscapeMenuWithWobblingButtonsAndClosesIt()
+    {
+        GameObject menu = new GameObject("In-Game Menu");
+        menu.SetActive(false);
+        menu.AddComponent<MenuTransitions>().mainState = MenuState.TABGMenuState.Game;
+        menu.AddComponent<InGameMenuTransitions>();
+        GenericTransistion escape = menu.AddComponent<GenericTransistion>();
+        escape.menuState = MenuState.TABGMenuState.Escape;
+        escape.obj = new GameObject("Escape Menu");
+        Add<Button>("Resume", escape.obj.transform).gameObject.AddComponent<HoverEvent_WobbleButton>();
+        menu.SetActive(true);
+        Frames(1);
+        Assert.False(escape.obj.activeSelf);
+
+        Press(KeyCode.Escape);
+        Assert.True(escape.obj.activeSelf);
+        GameObject resume = escape.obj.transform.GetChild(0).gameObject;
+        ExecuteEvents.Execute(resume, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
+        Frames(60);
+        Assert.Equal(1.1f, resume.transform.localScale.x, 2);
+        Program.Click("Resume");
+        Frames(1);
+        Assert.True(resume.transform.localScale.x < 1.09f);
+
+        Press(KeyCode.Escape);
+        Assert.False(escape.obj.activeSelf);
+        Assert.Equal(MenuState.TABGMenuState.Game, MenuState.CurrentMenuState);
+    }
+
+    [Fact]
+    public void QuitButtonOutsideANetworkMatchLoadsTheMainMenu()
+    {
+        Program.Start();
+        SceneManager.LoadNow(1, LoadSceneMode.Single);
+
+        Make<QuitButton>().GoToMenuScene();
+        Frames(1);
+
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void ComingBackWithAResultOpensTheResultScreenWithItsGroupedTimeline()
+    {
+        Resources.Register("LootDatabase", ScriptableObject.CreateInstance<LootDatabase>());
+        ResultsStats.Reset();
+        ResultsStats.GameStarted(12);
+        foreach (float since in new[] { 60f, 15f, 45f })
+        {
+            ResultsStats.timeStarted -= since;
+            ResultsStats.KillInformation other = new ResultsStats.KillInformation(since.ToString(), "7656", new int[0], 0);
+            if (since == 45f)
+            {
+                ResultsStats.AddDeath(other);
+            }
+            else
+            {
+                ResultsStats.AddKill(other);
+            }
+        }
+        ResultsStats.GameEnded(3);
+        GameObject prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        ResultsScreenTimelineEventUI marker = new GameObject("Event", typeof(RectTransform)).AddComponent<ResultsScreenTimelineEventUI>();
+        marker.transform.SetParent(prefabs.transform);
+        marker.iconPrefab = Add<Image>("Icon", prefabs.transform).gameObject.AddComponent<ReslutScreenTimelineEventIconUI>().gameObject;
+        marker.iconParent = marker.transform;
+        marker.Images = new[] { marker.gameObject.AddComponent<Image>() };
+        marker.EventColor = new Dictionary<ReslutsScreenTimeline.TimelineEvent.EventType, Color> { { ReslutsScreenTimeline.TimelineEvent.EventType.Kill, Color.green }, { ReslutsScreenTimeline.TimelineEvent.EventType.Death, Color.red } };
+        marker.EventSprite = marker.EventColor.ToDictionary(e => e.Key, e => NewSprite(e.Key.ToString()));
+        GameObject results = new GameObject("Results");
+        results.SetActive(false);
+        ResultScreen screen = results.AddComponent<ResultScreen>();
+        screen.m_header = Add<TextMeshProUGUI>("Header", results.transform);
+        screen.m_teamPlacementText = Add<TextMeshProUGUI>("Placement", results.transform);
+        screen.m_timeline = Add<ReslutsScreenTimeline>("Timeline", results.transform);
+        screen.m_timeline.eventsParent = (RectTransform)new GameObject("Events", typeof(RectTransform)).transform;
+        screen.m_timeline.eventsParent.sizeDelta = new Vector2(800f, 20f);
+        screen.m_timeline.eventPrefab = marker.gameObject;
+        Engine.BeginBuild();
+        MenuCamSequence menu = Make<MenuCamSequence>("Menu");
+        menu.logo = menu.background = menu.gameObject.AddComponent<MeshRenderer>();
+        menu.logo.sharedMaterial = new Material((Shader)null);
+        Filled(menu);
+        Add<MenuTransitions>("Transitions", menu.transform).gameObject.AddComponent<TransistionResultScreen>().obj = results;
+        Engine.EndBuild();
+
+        Frames(1);
+
+        Assert.Equal(ResultsStats.Result.None, ResultsStats.reslut);
+        Assert.Equal(new[] { "YOU DEAD", "#3/12" }, new[] { screen.m_header.text, screen.m_teamPlacementText.text });
+        ResultsScreenTimelineEventUI[] markers = screen.m_timeline.eventsParent.GetComponentsInChildren<ResultsScreenTimelineEventUI>();
+        Assert.Equal(new[] { 400f, 800f }, markers.Select(m => m.GetComponent<RectTransform>().anchoredPosition.x));
+        Assert.Equal(new[] { 2, 1 }, markers.Select(m => m.GetComponentsInChildren<ReslutScreenTimelineEventIconUI>().Length));
+        Assert.Equal(Color.red, markers[1].GetComponentInChildren<Image>().color);
+    }
+
+    private static OptionsButton Option<T>(GameObject page, string name) where T : Component
+    {
+        OptionsButton button = Add<OptionsButton>(name, page.transform);
+        button.valueText = button.gameObject.AddComponent<TextMeshProUGUI>();
+        button.gameObject.AddComponent<T>();
+        return button;
+    }
+
+    private static void Press(KeyCode key)
+    {
+        Input.SetKey(key, true);
+        Frames(1);
+        Input.SetKey(key, false);
+        Frames(1);
+    }
+
     private static void Drag(int from, int frames)
     {
         for (int i = from + 1; i <= from + frames; i++)
@@ -948,6 +1177,18 @@ public class MenuTests : EngineTest
         Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
         sprite.name = name;
         return sprite;
+    }
+
+    /// <summary>Gives the unassigned references of the object's components placeholders, as the start does for a scene's objects.</summary>
+    private static T Filled<T>(T component) where T : Component
+    {
+        typeof(Program).GetField("s_sceneRoots", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new List<Component>());
+        MethodInfo fill = typeof(Program).GetMethod("FillSerializedFields", BindingFlags.NonPublic | BindingFlags.Static);
+        foreach (Component part in component.GetComponentsInChildren<Component>(true))
+        {
+            fill.Invoke(null, new object[] { part, part.transform, 3 });
+        }
+        return component;
     }
 
     private static void SetField(object target, string name, object value)

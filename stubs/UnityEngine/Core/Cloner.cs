@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): Instantiate's copy. A GameObject is copied with its
-// children and components; serialized fields are copied as the engine's serializer copies them, and
-// references to objects inside the copied hierarchy are pointed at their copies.
+// children and components; serialized fields are copied as the engine's serializer copies them (and,
+// on Odin's serialized types, the dictionaries that Odin serializes), and references to objects
+// inside the copied hierarchy are pointed at their copies.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -58,6 +59,11 @@ namespace UnityEngine.StandIn
             if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), false))
             {
                 return false;
+            }
+            if (field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(Dictionary<,>))
+            {
+                return typeof(Sirenix.OdinInspector.SerializedMonoBehaviour).IsAssignableFrom(field.DeclaringType)
+                    || typeof(Sirenix.OdinInspector.SerializedScriptableObject).IsAssignableFrom(field.DeclaringType);
             }
             return IsSerializableType(field.FieldType);
         }
@@ -170,6 +176,16 @@ namespace UnityEngine.StandIn
                     list.Add(CopyValue(item, map, depth + 1));
                 }
                 return list;
+            }
+            IDictionary dictionary = value as IDictionary;
+            if (dictionary != null)
+            {
+                IDictionary copied = (IDictionary)Activator.CreateInstance(type);
+                foreach (DictionaryEntry entry in dictionary)
+                {
+                    copied.Add(CopyValue(entry.Key, map, depth + 1), CopyValue(entry.Value, map, depth + 1));
+                }
+                return copied;
             }
             if (typeof(Delegate).IsAssignableFrom(type) || !(type.IsDefined(typeof(SerializableAttribute), false) || type.Assembly == s_engineAssembly))
             {
