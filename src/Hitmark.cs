@@ -104,13 +104,13 @@ public class Hitmark : MonoBehaviour
             xScale = 0.4f;
         }
         t.transform.localScale = Vector3.one * yScale;
-        Image[] images = t.GetComponentsInChildren<Image>();
+        Image[] images = t.GetComponentsInChildren<Image>(true);
         for (int j = 0; j < images.Length; j++)
         {
             images[j].color = color;
             images[j].transform.localScale = new Vector3(1, xScale, 1);
         }
-        TextMeshPro parentTxt = t.GetComponentInChildren<TextMeshPro>();
+        TextMeshPro parentTxt = t.GetComponentInChildren<TextMeshPro>(true);
         if (parentTxt)
         {
             parentTxt.color = color;

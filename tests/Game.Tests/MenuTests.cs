@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using FMOD.Studio;
+using FMODUnity;
 using Landfall.Network;
 using Landfall.TABG;
 using Landfall.TABG.UI;
@@ -1059,6 +1060,335 @@ public class MenuTests : EngineTest
         Assert.Equal(new[] { 400f, 800f }, markers.Select(m => m.GetComponent<RectTransform>().anchoredPosition.x));
         Assert.Equal(new[] { 2, 1 }, markers.Select(m => m.GetComponentsInChildren<ReslutScreenTimelineEventIconUI>().Length));
         Assert.Equal(Color.red, markers[1].GetComponentInChildren<Image>().color);
+    }
+
+    // The HUD (notes-2 jobs 14, 16, 17; notes-4 job 16).
+
+    [Fact]
+    public void HudFollowsTheLocalPlayersHealthAndDrawsOneEntryPerFilledWeaponSlot()
+    {
+        Transform screen = HudScreen();
+        HealthBarHandler health = Add<HealthBarHandler>("Health", screen);
+        SetField(health, "m_IsMainHealth", true);
+        Player player = LocalPlayer(screen.gameObject);
+        HealthBarHandler hp = InventoryUI.instance.GetComponentInChildren<HealthBarHandler>();
+        Frames(60);
+        Assert.Equal(1f, hp.bar.fillAmount, 2);
+
+        player.m_playerDeath.AssignNewHealth(60f, true);
+        Frames(60);
+        Assert.Equal("60 / 100", hp.healthText.text);
+        Assert.Equal(0.6f, hp.bar.fillAmount, 1);
+        Pickup[] guns = new[] { "Rifle", "Pistol", "Revolver" }.Select(n => new GameObject(n).AddComponent<Pickup>()).ToArray();
+        foreach (Pickup gun in guns)
+        {
+            gun.icon = NewSprite(gun.name);
+            gun.OneHanded = gun.name != "Rifle";
+        }
+        player.m_inventory.GetWeaponSlot(Pickup.EquipSlots.WeaponSlot02).Slot01.WeaponInSlot = guns[0];
+        Inventory.WeaponSlot third = player.m_inventory.GetWeaponSlot(Pickup.EquipSlots.WeaponSlot03);
+        third.Slot01.WeaponInSlot = guns[1];
+        third.Slot02.WeaponInSlot = guns[2];
+        InventoryUI.Redraw();
+
+        WeaponHUDObject[] strip = InventoryUI.instance.GetComponentsInChildren<WeaponHUDObject>();
+        Assert.Equal(2, strip.Length);
+        Assert.Same(guns[0].icon, strip[0].BigWeaponIcon.sprite);
+        Assert.Equal(new[] { guns[1].icon, guns[2].icon }, new[] { strip[1].SmallWeaponIcon01.sprite, strip[1].SmallWeaponIcon02.sprite });
+        Assert.Equal(0.25f, strip[1].SmallWeaponIcon02.color.a);
+    }
+
+    [Fact]
+    public void HitMarkerShowsOverTheHitInTheHeadshotColourThenHides()
+    {
+        Player player = LocalPlayer(HudScreen().gameObject);
+        Player2dSFX sounds = Add<Player2dSFX>("Sounds", player.m_playerCamera.transform);
+        Hitmark hitmarks = Add<Hitmark>("Hitmarks", player.transform);
+        hitmarks.hsColor = Color.red;
+        RectTransform mark = (RectTransform)new GameObject("Mark", typeof(RectTransform), typeof(Animator), typeof(Image)).transform;
+        Add<TextMeshProUGUI>("Damage", mark);
+        mark.gameObject.SetActive(false);
+        hitmarks.markObject = new[] { new HitmarkInstance { trans = mark } };
+        Frames(2);
+        Vector3 hit = new Vector3(1f, 2f, 10f);
+
+        sounds.PlayHit(hit, 30f, 2f, null);
+        Frames(1);
+
+        Assert.True(mark.gameObject.activeSelf);
+        Assert.Equal(Color.red, mark.GetComponent<Image>().color);
+        Assert.Equal(1.5f, mark.localScale.x);
+        Assert.Equal(player.m_playerCamera.GetComponent<Camera>().WorldToScreenPoint(hit), mark.position);
+        Frames(5);
+        Assert.False(mark.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void KillFeedAddsARowForAKnownKillerAndVictimAndTheKillTextCountsUp()
+    {
+        Resources.Register("TABGColourDatabase", ScriptableObject.CreateInstance<TABGColourDatabase>());
+        Resources.Register("LootDatabase", ScriptableObject.CreateInstance<LootDatabase>());
+        KillFeedUI feed = Make<KillFeedUI>("Kill Feed");
+        feed.deadSprite = NewSprite("dead");
+        KillFeedItem template = Add<KillFeedItem>("Row", Add<Transform>("Rows", feed.transform));
+        Transform panel = new GameObject("Panel").transform;
+        panel.SetParent(template.transform);
+        template.text1 = Add<TextMeshProUGUI>("Killer", panel);
+        template.text2 = Add<TextMeshProUGUI>("Victim", panel);
+        template.iconImage = Add<Image>("Icon", panel);
+        feed.sourceItem = template.gameObject;
+        template.gameObject.SetActive(false);
+        TABGPlayerClient killer = new TABGPlayerClient(new string('K', 40), 1, 0, false, 2);
+        TABGPlayerClient victim = new TABGPlayerClient("Victim", 2, 1, false, 3);
+
+        feed.AddFeedObject(killer, victim, 7);
+        feed.AddFeedObject(killer, null, 7);
+
+        KillFeedItem row = feed.GetComponentsInChildren<KillFeedItem>().Single();
+        Assert.Equal(new[] { new string('K', 32), "Victim" }, new[] { row.text1.text, row.text2.text });
+        Assert.Equal(TABGColourDatabase.Instance.GetColourByIndex(3), row.text2.color);
+        Assert.Same(feed.deadSprite, row.iconImage.sprite);
+        Assert.Same(feed.transform, row.text1.transform.parent.parent);
+
+        KillFeedback kills = Add<OneShotSFX>("Kill Text", null).gameObject.AddComponent<KillFeedback>();
+        kills.youKilledText = Add<TextMeshProUGUI>("You Killed", kills.transform);
+        kills.totalKillText = Add<TextMeshProUGUI>("Total", kills.transform);
+        kills.sound1 = "event:/UI/Kill";
+        kills.sound2 = "event:/UI/KillCount";
+        Frames(1);
+        RuntimeManager.PlayedOneShots.Clear();
+        kills.AddRekt("YOU KILLED VICTIM", 3);
+        Assert.Equal("TOTAL KILLS 2", kills.totalKillText.text);
+        Frames(15);
+        Assert.Equal("TOTAL KILLS  3", kills.totalKillText.text);
+        Assert.Equal(new[] { "event:/UI/Kill", "event:/UI/KillCount" }, RuntimeManager.PlayedOneShots.Select(s => s.Path));
+    }
+
+    [Fact]
+    public void ScoreboardTeamBoxListsItsPlayersByKillsTintsTheLocalRowAndDropsSpareRows()
+    {
+        Resources.Register("TABGColourDatabase", ScriptableObject.CreateInstance<TABGColourDatabase>());
+        GameObject cell = new GameObject("Player Row", typeof(Image));
+        cell.SetActive(false);
+        Filled(cell.AddComponent<PlayerStandingScoreboardHandler>());
+        TeamStandingScoreboardUIHandler box = Make<TeamStandingScoreboardUIHandler>("Team Box");
+        SetField(box, "m_PlayerCell", cell);
+        Filled(box);
+        TABGPlayerClient me = new TABGPlayerClient("Me", 1, 4, false, 0);
+        TABGPlayerClient mate = new TABGPlayerClient("Mate", 2, 4, false, 1);
+        mate.AddKill();
+        TeamWrapper team = new TeamWrapper(4);
+        team.AddPlayerToTeam(me);
+        team.AddPlayerToTeam(mate);
+        team.AddKill();
+
+        box.Populate(team, 0, me);
+
+        PlayerStandingScoreboardHandler[] rows = box.GetComponentsInChildren<PlayerStandingScoreboardHandler>();
+        Assert.Equal(new[] { "Mate", "Me" }, rows.Select(r => GetField<TextMeshProUGUI>(r, "m_PlayerNameText").text));
+        Assert.Equal("KILLS: 1               DEATHS: 0", GetField<TextMeshProUGUI>(rows[0], "m_PlayerStatsText").text);
+        Assert.Equal(0.698f, rows[1].GetComponent<Image>().color.g, 3);
+        Assert.NotEqual(rows[1].GetComponent<Image>().color, rows[0].GetComponent<Image>().color);
+        Assert.Equal("KILLS: 1", GetField<TextMeshProUGUI>(box, "m_KillsPerTeamText").text);
+
+        team.RemovePlayerFromTeam(mate);
+        box.Populate(team, 0, me);
+        Frames(1);
+        Assert.Single(box.GetComponentsInChildren<PlayerStandingScoreboardHandler>());
+    }
+
+    // Chat and the talking rock (notes-5 job 11).
+
+    [Fact]
+    public void ChatOpensOnReturnAndSendsTheTextWithoutTagsToTheHeadPopup()
+    {
+        Transform screen = HudScreen();
+        Make<EventSystem>();
+        Transform input = Add<TABGInputTag>("Chat", screen).transform;
+        input.gameObject.AddComponent<PhysicsScaler>();
+        Add<TMP_InputField>("Field", input);
+        Player player = LocalPlayer(screen.gameObject);
+        TABGChat chat = player.gameObject.AddComponent<TABGChat>();
+        chat.m_preChatPopup = ChatPopupPrefab();
+        List<string> heard = new List<string>();
+        chat.AddOnChatListener(heard.Add);
+        Frames(1);
+
+        Press(KeyCode.Return);
+        Assert.True(TABGChat.inChat);
+        InventoryUI.instance.GetComponentInChildren<TMP_InputField>().text = "hi <b>all";
+        Press(KeyCode.Return);
+        Frames(10);
+
+        TABGChatPopup popup = player.GetComponentInChildren<TABGChatPopup>();
+        Assert.False(TABGChat.inChat);
+        Assert.Equal(new[] { "hi b>all" }, heard);
+        Assert.Equal("hi b>all", popup.GetComponentInChildren<TextMeshPro>().text);
+        Assert.Equal(player.m_head.transform.position + Vector3.up, popup.transform.position);
+        Frames(400);
+        Assert.False(popup.transform.GetChild(0).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TalkingRockCarriesItsParrotAndPopsItsMessageAfterFiveSeconds()
+    {
+        Make<ManagedUpdateHandler>();
+        DatabaseEntry parrot = Make<DatabaseEntry>("Parrot");
+        parrot.itemID = "Parrot:Red";
+        EquipableDatabase database = ScriptableObject.CreateInstance<EquipableDatabase>();
+        database.Parrots = new[] { parrot };
+        Resources.Register("EquipableDatabase", database);
+        GameObject rockObject = new GameObject("Rock");
+        rockObject.SetActive(false);
+        GameObject dust = Add<ParticleSystem>("Dust", rockObject.transform).gameObject;
+        dust.SetActive(false);
+        TalkingRock rock = rockObject.AddComponent<TalkingRock>();
+        rock.m_chatPopup = ChatPopupPrefab();
+        rockObject.SetActive(true);
+
+        rock.Init("gg", "Parrot:Red");
+        Assert.NotNull(rock.transform.Find("Parrot(Clone)"));
+        Frames(240);
+        Assert.Null(Object.FindObjectOfType<TABGChatPopup>());
+        Frames(20);
+
+        TABGChatPopup popup = Object.FindObjectOfType<TABGChatPopup>();
+        Assert.Equal("gg", popup.GetComponentInChildren<TextMeshPro>().text);
+        Assert.Equal(rock.transform.position + Vector3.up * 0.75f, popup.transform.position);
+        Assert.True(dust.activeSelf);
+        Frames(260);
+        Assert.True(rock == null);
+    }
+
+    private static GameObject ChatPopupPrefab()
+    {
+        GameObject prefabs = new GameObject("Popup Prefabs");
+        prefabs.SetActive(false);
+        PhysicsScaler scaler = Add<PhysicsScaler>("Chat Popup", prefabs.transform);
+        scaler.spring = 100f;
+        GameObject popup = scaler.gameObject;
+        Add<TextMeshPro>("Bubble", popup.transform);
+        popup.AddComponent<FollowTransform>();
+        popup.AddComponent<TABGChatPopup>();
+        return popup;
+    }
+
+    // The map, markers, pings and the compass bar (notes-2 job 23, notes-4 job 25).
+
+    [Fact]
+    public void MapClickPlacesAMarkerOnTheMapAndCompassAndALookedAtPingExpires()
+    {
+        Transform screen = HudScreen();
+        MapHandler map = Add<MapHandler>("Map", screen);
+        Transform images = new GameObject("Images").transform;
+        images.SetParent(map.transform);
+        images.gameObject.SetActive(false);
+        map.markerBalls = new[] { Add<Image>("Marker Ball", map.transform).transform };
+        map.playerBalls = new[] { Add<Image>("Player Ball", images).transform };
+        AngleBarHandler compass = Add<AngleBarHandler>("Compass", screen);
+        compass.markerIcons = new[] { (RectTransform)new GameObject("Icon", typeof(RectTransform), typeof(Image)).transform };
+        compass.markerIcons[0].SetParent(compass.transform);
+        SetField(screen.GetComponent<InventoryUI>(), "angleBarHandler", compass);
+        MarkerHandler markers = Make<MarkerHandler>("Markers");
+        markers.markers = new[] { WorldMarker("Marker") };
+        markers.m_PingMarkers = new[] { WorldMarker("Ping") };
+        markers.gameObject.AddComponent<MarkerRaycaster>().mask = ~0;
+        Player player = LocalPlayer(screen.gameObject);
+        Make<BoxCollider>("Wall").transform.position = new Vector3(0f, 1.7f, 10f);
+        Frames(2);
+
+        Press(KeyCode.M);
+        Assert.True(MapHandler.isMiniMap);
+        Program.Execute("mouse 50 20");
+        Press(KeyCode.Mouse0);
+        Press(KeyCode.M);
+        Frames(1);
+
+        Marker placed = markers.GetLocalMarker();
+        Assert.False(MapHandler.isMiniMap);
+        Assert.Equal(new Vector3(50f, 120f, 20f), placed.position);
+        Assert.Equal(placed.position, placed.markerObject.position);
+        Assert.Equal(new Vector3(50f, 20f, 0f), InventoryUI.instance.GetComponentInChildren<MapHandler>().markerBalls[0].localPosition);
+        RectTransform icon = InventoryUI.AngleBarHandler.markerIcons[0];
+        Assert.True(icon.gameObject.activeSelf);
+        Assert.Equal(Mathf.Atan2(50f, 20f) * Mathf.Rad2Deg / 180f * 600f, icon.anchoredPosition.x, 1);
+
+        Press(KeyCode.Mouse2);
+        Assert.True(markers.m_PingMarkers[0].active);
+        Assert.Equal(new Vector3(0f, 1.7f, 9.45f), markers.m_PingMarkers[0].position);
+        Frames(260);
+        Assert.False(markers.m_PingMarkers[0].active);
+        Assert.True(placed.active);
+    }
+
+    /// <summary>A world marker as the match scene holds it: its visuals, springy scale and name label.</summary>
+    private static Marker WorldMarker(string name)
+    {
+        Transform marker = new GameObject(name).transform;
+        MarkerVisuals visuals = Add<MarkerVisuals>("Visuals", marker);
+        visuals.gameObject.AddComponent<ScaleShake>();
+        visuals.gameObject.AddComponent<TextMeshPro>();
+        return new Marker { markerObject = marker, markerVis = visuals };
+    }
+
+    /// <summary>In the match scene, the inventory screen prefab that the local player spawns, with the parts that InventoryUI redraws.</summary>
+    private static Transform HudScreen()
+    {
+        Program.Start();
+        SceneManager.LoadNow(1, LoadSceneMode.Single);
+        GameObject prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        Transform screen = Add<InventoryUI>("Inventory UI", prefabs.transform).transform;
+        screen.gameObject.AddComponent<GameUIHandler>();
+        WeaponHUD weapons = Add<WeaponHUD>("Weapons", screen);
+        weapons.weaponObjectPrefab = Add<WeaponHUDObject>("Weapon", prefabs.transform).gameObject;
+        SetField(screen.GetComponent<GameUIHandler>(), "weaponHUD", weapons);
+        InventoryUIManager manager = Add<InventoryUIManager>("Manager", screen);
+        manager.BlessingsSlots = Enumerable.Range(0, 3).Select(i => Add<BlessingSlot>("Blessing", manager.transform)).ToArray();
+        manager.ItemSlots = Add<ItemSlots>("Items", manager.transform);
+        manager.ItemSlots.itemSlotPrefab = Add<ItemSlot>("Item", prefabs.transform).gameObject;
+        manager.DropSlot = Add<CanvasGroup>("Drop", manager.transform).gameObject.AddComponent<DropSlot>();
+        SetField(screen.GetComponent<InventoryUI>(), "inventoryUIManager", manager);
+        GameObject character = new GameObject("RT", typeof(RectTransform), typeof(RawImage), typeof(InvetoryCharacterRT));
+        character.transform.SetParent(screen);
+        SetField(screen.GetComponent<InventoryUI>(), "characterRT", character.GetComponent<InvetoryCharacterRT>());
+        return screen;
+    }
+
+    /// <summary>The local player in its plainest form: its parts, look rig, health and weapon handling; it spawns the given screen, whose references are filled as the start fills a scene's.</summary>
+    private static Player LocalPlayer(GameObject screen)
+    {
+        TABGInput.PlayerActions.Instance = new TABGInput.PlayerActions();
+        Make<HaxInput>();
+        Make<ManagedUpdateHandler>();
+        Resources.Register("LootDatabase", ScriptableObject.CreateInstance<LootDatabase>());
+        Resources.Register("EquipableDatabase", ScriptableObject.CreateInstance<EquipableDatabase>());
+        foreach (Transform part in screen.transform.parent)
+        {
+            Filled(part);
+        }
+        Engine.BeginBuild();
+        Transform root = new GameObject("Player").transform;
+        root.gameObject.AddComponent<HasControl>().hasControl = true;
+        foreach (Type part in new[] { typeof(Hip), typeof(Torso), typeof(Head), typeof(HandRight), typeof(HandLeft) })
+        {
+            Transform body = new GameObject(part.Name, part, typeof(Rigidbody), typeof(MeleeWeapon)).transform;
+            body.GetComponent<Rigidbody>().isKinematic = true;
+            body.SetParent(root);
+            body.localPosition = new Vector3(0f, part == typeof(Hip) ? 1f : 1.5f, 0f);
+        }
+        new GameObject("TabsUnit").transform.SetParent(root);
+        Transform pitch = Add<TABG.MouseYLook>("Pitch", Add<TABG.RotateByMouseInput>("Yaw", root).transform).transform;
+        pitch.parent.localPosition = new Vector3(0f, 1.7f, 0f);
+        Add<PlayerCamera>("Camera", Add<CameraMovement>("Rig", pitch).transform).gameObject.AddComponent<Camera>().gameObject.AddComponent<StudioListener>();
+        Add<Camera>("UI Camera", root).gameObject.AddComponent<UICharacterCamera>();
+        SetField(root.gameObject.AddComponent<Player>(), "m_inventoryPrefab", screen);
+        foreach (Type handler in new[] { typeof(PlayerDeath), typeof(CurseHandler), typeof(WeaponHandler), typeof(InteractionHandler), typeof(Healing), typeof(Resurection), typeof(AltarReviveHandler), typeof(DefuseBombBehaviour) })
+        {
+            root.gameObject.AddComponent(handler);
+        }
+        Engine.EndBuild();
+        return root.GetComponent<Player>();
     }
 
     private static OptionsButton Option<T>(GameObject page, string name) where T : Component

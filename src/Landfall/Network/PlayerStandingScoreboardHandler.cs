@@ -15,7 +15,7 @@ namespace Landfall.Network
     public class PlayerStandingScoreboardHandler : MonoBehaviour
     {
         private const string BLANK_SPACE = "               ";
-        private string m_LocalColorHEX = "B2B2B2FF";
+        private string m_LocalColorHEX = "#B2B2B2FF";
 
         [SerializeField]
         private TextMeshProUGUI m_PlayerNameText;
