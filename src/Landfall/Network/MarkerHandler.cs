@@ -233,6 +233,9 @@ namespace Landfall.Network
             SyncObjects();
             m_PingMarkers[index].markerObject.GetComponentInChildren<MarkerVisuals>().PlaceMarker();
 
+            m_PingMarkers[index].markerVis.StopAllCoroutines();
+            m_PingMarkers[index].markerVis.StartCoroutine(RemoveMarker(index, 5f));
+
             OnAddedPing(pos, false);
         }
 
@@ -249,11 +252,6 @@ namespace Landfall.Network
             markers[index].markerVis = markers[index].markerObject.GetComponentInChildren<MarkerVisuals>();
             SyncObjects();
             markers[index].markerObject.GetComponentInChildren<MarkerVisuals>().PlaceMarker();
-
-            markers[index].markerVis.StopAllCoroutines();
-
-            // This timer clears the ping slot at the same index, not the marker itself.
-            markers[index].markerVis.StartCoroutine(RemoveMarker(index, 5f));
 
             OnAddedMarker(pos, false);
         }
