@@ -47,8 +47,7 @@ public class BuyBattlePassUIHandler : MonoBehaviour
         // items check has finished.
         PlayFabManager.CheckBattlepassPremiumItems(() =>
         {
-            PlayFabManager.GetPlayerInventory(null);
-            BattlepassUI.OnBoughtBattlepass();
+            PlayFabManager.GetPlayerInventory(BattlepassUI.OnBoughtBattlepass);
         });
     }
 }

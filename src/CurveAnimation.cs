@@ -34,13 +34,6 @@ public class CurveAnimation : MonoBehaviour
 
     public CurveAnimationUse currentState = CurveAnimationUse.None;
 
-    private Vector3 m_StartValue;
-
-    private void Awake()
-    {
-        m_StartValue = GetValue();
-    }
-
     public void PlayIn()
     {
         Play(CurveAnimationUse.In);
@@ -62,12 +55,11 @@ public class CurveAnimation : MonoBehaviour
     }
 
     /// <summary>
-    /// Puts the object back to the value it started with and clears currentState.
+    /// Stops any animation and clears currentState.
     /// </summary>
     public void ResetAnimationState()
     {
         Stop();
-        SetValue(m_StartValue);
         currentState = CurveAnimationUse.None;
     }
 
