@@ -21,7 +21,7 @@ using Object = UnityEngine.Object;
 using StoreItem = Landfall.TABG.UI.StoreItem;
 
 /// <summary>The online services: sign-in, cosmetics, the store, the battle pass, leaderboards, stocks, reports and the Steam party.</summary>
-public class OnlineServicesTests : EngineTest
+public class OnlineServicesTests : EngineTest, IDisposable
 {
     private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
 
@@ -39,6 +39,15 @@ public class OnlineServicesTests : EngineTest
         PlayFabStockMarketManager.StocksInPossession.Clear();
         PhotonServerConnector.CACHED_BATTLE_PASS_STATS = null;
         PhotonServerConnector.RetrieveStats = false;
+    }
+
+    /// <summary>Ends the run as a run ends: the party is left and the menu's network state, client and paid purchases go with it.</summary>
+    void IDisposable.Dispose()
+    {
+        PhotonServerConnector.GoOffline();
+        typeof(PhotonServerConnector).GetProperty("Client").SetValue(null, null);
+        PlayFabStandIn.Reset();
+        Dispose();
     }
 
     // Sign in (notes-4 job 1).
