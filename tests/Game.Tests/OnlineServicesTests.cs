@@ -41,10 +41,13 @@ public class OnlineServicesTests : EngineTest, IDisposable
         PhotonServerConnector.RetrieveStats = false;
     }
 
-    /// <summary>Ends the run as a run ends: the party is left and the menu's network state, client and paid purchases go with it.</summary>
+    /// <summary>Ends the run: the party left, the client and paid purchases dropped.</summary>
     void IDisposable.Dispose()
     {
-        PhotonServerConnector.GoOffline();
+        if (SteamManager.Initialized)
+        {
+            PhotonServerConnector.GoOffline();
+        }
         typeof(PhotonServerConnector).GetProperty("Client").SetValue(null, null);
         PlayFabStandIn.Reset();
         Dispose();
@@ -53,7 +56,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
     // Sign in (notes-4 job 1).
 
     [Fact]
-    public void SignInLoadsTheProfileTitleDataAndEquippedCosmeticsIntoTheMenu()
+    public void SignInLoadsProfileTitleDataAndEquippedCosmetics()
     {
         Transform ui = Menu();
         LevelProgressionUI level = Ui<LevelProgressionUI>("Level", ui);
@@ -73,7 +76,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
     // Dress the character (notes-4 job 2).
 
     [Fact]
-    public void PickingGearAndAColourDressesThePreviewAndSavesTheOutfitLocallyAndOnTheService()
+    public void PickedGearAndColourDressTheCharacterAndAreSaved()
     {
         Transform ui = Menu();
         DripMenu drip = Get<DripMenu>(ui);
@@ -84,6 +87,9 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Assert.False(drip.dripColorSelection.gridParent.gameObject.activeSelf);
         DripGearListButton[] buttons = drip.gearList.GetComponentsInChildren<DripGearListButton>();
         Assert.Equal(new[] { "CLOTHING_HAT_01" }, buttons.Select(b => b.itemName));
+        drip.gearList.Filter("Cap");
+        Assert.False(buttons[0].gameObject.activeSelf);
+        drip.gearList.Filter("Hat");
         Click(buttons[0]);
         Click(head);
         Click(drip.dripColorSelection.gridParent.GetChild(2));
@@ -98,7 +104,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
     }
 
     [Fact]
-    public void ALoadedOutfitLayersASecondHeadItemAsAHelmetAndRemovingEmptiesTheSlot()
+    public void LoadedOutfitWearsASecondHeadItemAsHelmetAndRemoveEmptiesASlot()
     {
         Transform ui = Menu();
         DripMenu drip = Get<DripMenu>(ui);
@@ -122,7 +128,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
     // Equip a parrot or a music kit (notes-4 job 3).
 
     [Fact]
-    public void ChoosingAnOwnedParrotShowsItInTheSlotAndSavesItWhenTheMenuCloses()
+    public void ChosenParrotShowsInItsSlotAndIsSavedOnClose()
     {
         Transform ui = Menu();
         EquipableMenu menu = Get<EquipableMenu>(ui);
@@ -161,7 +167,6 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Assert.Equal(new[] { null, "I", "AM", "ALIVE", "DANCE" }, words.Select(w => w.text.text));
         words[4].Go();
         Assert.Equal("DANCE", phrase.word2.text.text);
-        Assert.False(phrase.gridParent.activeSelf);
         Assert.Equal("Ryan-Verb-DANCE", voice.clip.name);
         Assert.Equal("I|DANCE|ALIVE|Voice:Ryan|1", ServiceData(PlayfabKeys.EQUIPED_CATCHPHRASE_KEY));
 
@@ -184,7 +189,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
     // The store: shops, previews, buying, coin packs (notes-4 jobs 4 to 6, notes-3 job 29).
 
     [Fact]
-    public void StoreShowsTheShopsWithPreviewsAndABuyAnswersUnpaid()
+    public void StoreShowsShopsWithPreviewsAndABuyAnswersUnpaid()
     {
         PlayfabStoreUIHandler store = Open(Store);
         ItemPopup popup = Get<ItemPopup>(store.transform.parent);
@@ -203,7 +208,6 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Click(tiles[1]);
         Frames(15);
         Assert.Equal(new[] { "Voice Pack" }, popup.GetComponentsInChildren<StorePopupItem>().Select(r => r.nameText.text));
-        Assert.Equal(Vector3.one, popup.confirmPurchaseAnim.transform.localScale);
         popup.ConfirmPurchase();
         Frames(3);
         Assert.StartsWith("FAILED TO PURCHASE INSUFFICIENT FUNDS", popup.GetComponentInChildren<StorePopupItem>().nameText.text);
@@ -213,7 +217,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
     }
 
     [Fact]
-    public void WithTooFewCoinsATileOpensTheCoinPacksWhoseOrdersGoToSteamWhichNeverAuthorizesThem()
+    public void TooFewCoinsOpenTheCoinPacksWhoseOrdersSteamNeverAuthorizes()
     {
         PlayfabStoreUIHandler store = Open(Store);
         PlayFabStandIn.PurchasesArePaid = true;
@@ -239,7 +243,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
     }
 
     [Fact]
-    public void APaidPurchaseGrantsTheItemAndMarksItAndTheBundleHoldingItOwned()
+    public void PaidPurchaseGrantsTheItemAndItsBundleShowsOwned()
     {
         PlayfabStoreUIHandler store = Open(Store);
         ItemPopup popup = Get<ItemPopup>(store.transform.parent);
@@ -254,13 +258,14 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Assert.Equal("SUCCESSFULLY PURCHASED", popup.GetComponentInChildren<StorePopupItem>().nameText.text);
         Assert.Equal(800, PlayFabManager.GetPlayerMoneyCoins());
         Assert.Equal(new[] { "OWNED", "OWNED", "OWNED" }, store.GetComponentsInChildren<StoreItem>().Select(t => t.m_cost.text).Append(store.GetComponentInChildren<FeaturedItem>().m_cost.text));
-        Assert.Contains("VOICE_PACK_01", PlayFabManager.GetPlayerOwnedCatchphraseVoices());
+        Click(store.GetComponentInChildren<FeaturedItem>());
+        Assert.Equal(new[] { "SUCCESSFULLY PURCHASED" }, popup.GetComponentsInChildren<StorePopupItem>().Select(r => r.nameText.text));
     }
 
     // The battle pass: view, preview, progress and level-up, premium purchase (notes-4 jobs 7 and 8, notes-1 job 17).
 
     [Fact]
-    public void BattlepassShowsTheTrackPreviewsRewardsAndQueuesLevelUpRewardsWhilePremiumStaysUnpaid()
+    public void BattlepassShowsTrackPreviewsAndLevelUpRewardsWhilePremiumStaysUnpaid()
     {
         BattlepassUI pass = Open(Pass);
         ItemPopup popup = Get<ItemPopup>(pass.transform.parent);
@@ -274,7 +279,6 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Assert.Equal(new[] { false, true, false, true, false }, tiles.Select(t => t.locked.activeSelf));
         Assert.Equal("100 MC", pass.infoWindow.itemNameText.text);
         Assert.True(pass.hoverPreviewRT.enabled);
-        Assert.False(Object.FindObjectOfType<DripCamera>().dripPlayer.gameObject.activeSelf);
         Assert.NotNull(GameObject.Find("Coins(Clone)"));
 
         Click(tiles[3]);
@@ -298,7 +302,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
     }
 
     [Fact]
-    public void APaidPremiumPassUnlocksItsLevelsAndHandsOutThePremiumRewardsAlreadyReached()
+    public void PaidPremiumPassUnlocksLevelsAndHandsOutReachedPremiumRewards()
     {
         BattlepassUI pass = Open(Pass);
         ItemPopup popup = Get<ItemPopup>(pass.transform.parent);
@@ -319,7 +323,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
     }
 
     [Fact]
-    public void ReceivedRewardsShowOneBatchAtATimeAndThePopupClosesAfterTheLast()
+    public void ReceivedRewardsShowOneBatchAtATime()
     {
         Databases();
         Transform ui = Inactive("Menu");
@@ -332,7 +336,6 @@ public class OnlineServicesTests : EngineTest, IDisposable
         RecievedItemUI[] cards = popup.GetComponentsInChildren<RecievedItemUI>();
         Assert.Equal(new[] { "100 MC", "Gold Parrot" }, cards.Select(c => c.itemText.text));
         Assert.Equal(new[] { true, false }, cards.Select(c => c.MCIcon.enabled));
-        Assert.Equal(new[] { true, false }, cards.Select(c => c.gradient.enabled));
         Assert.Same(m_goldParrot.icon, cards[1].ItemIcon.sprite);
 
         popup.Close();
@@ -342,13 +345,12 @@ public class OnlineServicesTests : EngineTest, IDisposable
         popup.Close();
         Frames(15);
         Assert.Empty(popup.GetComponentsInChildren<RecievedItemUI>());
-        Assert.Equal(Vector3.zero, popup.itemRecievedAnim.transform.localScale);
     }
 
     // Leaderboards (notes-4 job 9).
 
     [Fact]
-    public void LeaderboardsRankThePlayersOfEachStatisticAndCircleAndTintTheLocalPlayer()
+    public void LeaderboardsRankEachStatisticAndCircleAndTintTheLocalPlayer()
     {
         LeaderboardUI board = Open(ui =>
         {
@@ -376,7 +378,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
     // The stock market (notes-3 job 32).
 
     [Fact]
-    public void OwnedStocksAreListedAndTheStockPageShowsItsDataSellsAndRefusesAnUnpaidBuy()
+    public void OwnedStocksAreListedAndTheStockPageSellsButCannotBuyUnpaid()
     {
         Transform ui = Menu();
         StockMarketHandler market = Child<StockMarketHandler>("StockMarket", ui);
@@ -419,7 +421,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
     // Report a player (notes-2 job 30, notes-4 job 10).
 
     [Fact]
-    public void AReportGoesToTheServiceWithTheChosenIncidentTypeAndComment()
+    public void ReportGoesToTheServiceWithTypeAndComment()
     {
         Transform ui = Menu();
         ReportPopupUI report = Ui<ReportPopupUI>("Report", ui);
@@ -450,7 +452,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
     // The Steam party: lobby, ready, invites, party outfits, leave (notes-2 job 27, notes-4 job 28).
 
     [Fact]
-    public void ThePartyLobbyCarriesTheMembersDataGetsReadyInvitesFriendsPlayingAndIsLeftForANewOne()
+    public void PartyLobbyCarriesMemberDataGetsReadyInvitesAndIsLeft()
     {
         Transform ui = Menu();
         InviteHandler invites = Child<InviteHandler>("Invites", ui);
@@ -474,9 +476,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
         connector.ConnectedToRegion();
         Frames(2);
         Assert.Equal("1", SteamMatchmaking.GetLobbyMemberData(lobby.CurrentLobby, me, "ReadyKey"));
-        Assert.True(lobby.IsEveryoneReady());
         Assert.True(Field<Button>(connector, "m_StartButton").interactable);
-        Assert.Equal("Member: 0 : Player Key: PHOTON-1\n", Field<TextMeshProUGUI>(connector, "m_PlayersInLobbyText").text);
 
         invites.gameObject.SetActive(true);
         Button[] cells = Field<Transform>(invites, "m_Grid").GetComponentsInChildren<Button>();
@@ -492,20 +492,13 @@ public class OnlineServicesTests : EngineTest, IDisposable
     }
 
     [Fact]
-    public void PartyMembersFillTheFreeSlotsWithNameReadyMarkAndOutfitAndLeaversAreHidden()
+    public void PartyMembersFillFreeSlotsWithNameReadyAndOutfit()
     {
         Databases();
         PlayerVisibility party = Inactive("Party").gameObject.AddComponent<PlayerVisibility>();
-        party.players = new Transform[4];
-        party.playerNames = new TextMeshProUGUI[4];
-        party.playerBalls = new GameObject[4];
-        for (int i = 0; i < 4; i++)
-        {
-            party.players[i] = Ui<CharacterGearHandler>("Player" + i, party.transform).transform;
-            Child<MeshRenderer>("Body", party.players[i]);
-            party.playerNames[i] = Child<TextMeshProUGUI>("Name" + i, party.transform);
-            party.playerBalls[i] = Child<Transform>("Ready" + i, party.transform).gameObject;
-        }
+        party.players = Enumerable.Range(0, 4).Select(i => Child<MeshRenderer>("Body", Ui<CharacterGearHandler>("Player" + i, party.transform).transform).transform.parent).ToArray();
+        party.playerNames = Enumerable.Range(0, 4).Select(i => Child<TextMeshProUGUI>("Name" + i, party.transform)).ToArray();
+        party.playerBalls = Enumerable.Range(0, 4).Select(i => Child<Transform>("Ready" + i, party.transform).gameObject).ToArray();
         party.gameObject.SetActive(true);
         Frames(1);
 

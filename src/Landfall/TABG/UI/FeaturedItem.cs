@@ -35,6 +35,9 @@ namespace Landfall.TABG.UI {
             }
             // Ownership text wins over price, so owned bundles never read the currency price.
             m_cost.text = m_cost.text = owned ? "OWNED" : item.VirtualCurrencyPrices[PlayfabKeys.MONEYCOINS_CURRENCY_KEY].ToString() + " MC";
+            // The click handler relies on this; the field starts true so a never-set item cannot
+            // be bought.
+            this.owned = owned;
 
             // Same item as last time: keep the existing render texture and preview instead of
             // rebuilding them.
@@ -91,9 +94,6 @@ namespace Landfall.TABG.UI {
                 gameObject.SetActive(true);
             }
 
-            // The click handler relies on this; the field starts true so a never-set item cannot
-            // be bought.
-            this.owned = owned;
             m_itemDisplayNameText.text = item.DisplayName;
             this.itemID = item.ItemId;            
         }
