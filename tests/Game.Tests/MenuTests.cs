@@ -997,8 +997,8 @@ public class MenuTests : EngineTest
     [Fact]
     public void QuitButtonOutsideANetworkMatchLoadsTheMainMenu()
     {
-        Program.Start();
-        SceneManager.LoadNow(1, LoadSceneMode.Single);
+        SceneManager.SetBuildScenes(Program.Scenes.Select(s => s.Key), (Action<int>)Delegate.CreateDelegate(typeof(Action<int>), typeof(Program).GetMethod("BuildScene", BindingFlags.NonPublic | BindingFlags.Static)));
+        OfflineMatchRoots();
 
         Make<QuitButton>().GoToMenuScene();
         Frames(1);
@@ -1331,11 +1331,10 @@ public class MenuTests : EngineTest
         return new Marker { markerObject = marker, markerVis = visuals };
     }
 
-    /// <summary>In the match scene, the inventory screen prefab that the local player spawns, with the parts that InventoryUI redraws.</summary>
+    /// <summary>In an offline match, the inventory screen prefab that the local player spawns, with the parts that InventoryUI redraws.</summary>
     private static Transform HudScreen()
     {
-        Program.Start();
-        SceneManager.LoadNow(1, LoadSceneMode.Single);
+        OfflineMatchRoots();
         GameObject prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
         Transform screen = Add<InventoryUI>("Inventory UI", prefabs.transform).transform;
@@ -1359,8 +1358,6 @@ public class MenuTests : EngineTest
     private static Player LocalPlayer(GameObject screen)
     {
         TABGInput.PlayerActions.Instance = new TABGInput.PlayerActions();
-        Make<HaxInput>();
-        Make<ManagedUpdateHandler>();
         Resources.Register("LootDatabase", ScriptableObject.CreateInstance<LootDatabase>());
         Resources.Register("EquipableDatabase", ScriptableObject.CreateInstance<EquipableDatabase>());
         foreach (Transform part in screen.transform.parent)
@@ -1512,12 +1509,14 @@ public class MenuTests : EngineTest
     /// <summary>Gives the unassigned references of the object's components placeholders, as the start does for a scene's objects.</summary>
     private static T Filled<T>(T component) where T : Component
     {
-        typeof(Program).GetField("s_sceneRoots", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new List<Component>());
+        FieldInfo roots = typeof(Program).GetField("s_sceneRoots", BindingFlags.NonPublic | BindingFlags.Static);
+        roots.SetValue(null, new List<Component>());
         MethodInfo fill = typeof(Program).GetMethod("FillSerializedFields", BindingFlags.NonPublic | BindingFlags.Static);
         foreach (Component part in component.GetComponentsInChildren<Component>(true))
         {
             fill.Invoke(null, new object[] { part, part.transform, 3 });
         }
+        roots.SetValue(null, null);
         return component;
     }
 

@@ -155,6 +155,8 @@ namespace UnityEngine
             s_down.Clear();
             s_up.Clear();
             s_axes.Clear();
+            s_mousePosition = Vector3.zero;
+            s_lastMousePosition = Vector3.zero;
             s_mouseDelta = Vector3.zero;
             s_scroll = Vector2.zero;
             s_frameScroll = Vector2.zero;
