@@ -22,18 +22,18 @@ public class Blessing_AddObjectToBullet : MonoBehaviour
 
 	private void OnEnable()
 	{
-		player.SpawnProjectileAction += AddObject;
+		player.SpawnProjectileAction += Shoot;
 	}
 
 	private void OnDisable()
 	{
 		if ((bool)player)
 		{
-			player.SpawnProjectileAction -= AddObject;
+			player.SpawnProjectileAction -= Shoot;
 		}
 	}
 
-	private void AddObject(ProjectileHit bullet, Gun gun)
+	private void Shoot(ProjectileHit bullet, Gun gun)
 	{
 		if (leftRightAllowed == LeftRight.Right && (bool)wh.rightWeapon && gun.gameObject != wh.rightWeapon.gameObject)
 		{
@@ -43,6 +43,11 @@ public class Blessing_AddObjectToBullet : MonoBehaviour
 		{
 			return;
 		}
+		AddObject(bullet);
+	}
+
+	protected virtual void AddObject(ProjectileHit bullet)
+	{
 		Instantiate(objectToAdd, bullet.transform.position, bullet.transform.rotation, bullet.transform);
 	}
 }

@@ -115,9 +115,7 @@ public class BossControllerActionPhase : MonoBehaviour
 			}
 			if (conditions[i].conditionType == PhaseCondition.ConditionType.HealthAtOrBelow)
 			{
-				// Compared directly against a 0 to 1 fraction, so health must be on the same scale
-				// for this to work.
-				if (bossController.bossUnit.m_playerDeath.health <= conditions[i].healthPercentage)
+				if (bossController.bossUnit.m_playerDeath.health / 100f <= conditions[i].healthPercentage)
 				{
 					flag2 = true;
 				}

@@ -53,7 +53,7 @@ public class DefuseBombBehaviour : MonoBehaviour
 			{
 
 				float timeElapsed = Time.time - m_StartTime;
-				Progress = m_BombDefuseTimer / timeElapsed;
+				Progress = timeElapsed / m_BombDefuseTimer;
 
 				if (Time.time >= m_CompletionTime)
 				{

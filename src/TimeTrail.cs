@@ -46,8 +46,7 @@ public class TimeTrail : MonoBehaviour
 		{
 			PlayerPrefs.SetFloat("Best", 999f);
 		}
-		// An unset Best reads as 0, so no run can beat it until it is reset.
-		best.text = "BEST: " + PlayerPrefs.GetFloat("Best");
+		best.text = "BEST: " + PlayerPrefs.GetFloat("Best", 999f);
 		text.text = counter.ToString("f2");
 	}
 
@@ -65,7 +64,7 @@ public class TimeTrail : MonoBehaviour
 	private void Finish()
 	{
 		done = true;
-		if (counter < PlayerPrefs.GetFloat("Best"))
+		if (counter < PlayerPrefs.GetFloat("Best", 999f))
 		{
 			PlayerPrefs.SetFloat("Best", counter);
 		}

@@ -1,16 +1,39 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using Landfall.Network;
+using Landfall.TABG.UI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 
-/// <summary>Game-mode score, timer and hooks, brawl scenes, blessing effects and their HUD bars, special rounds and boss adds.</summary>
-public class GameModeTests : EngineTest
+/// <summary>
+/// Game-mode score, timer and hooks, the altar and blessings in play, bomb mode and its shop, brawl arenas and loot,
+/// special rounds, the boss fight and the training range.
+/// </summary>
+public class GameModeTests : EngineTest, IDisposable
 {
+    private GameObject m_prefabs;
+
+    private readonly Dictionary<int, PickupDataEntry> m_loot = new Dictionary<int, PickupDataEntry>();
+
+    /// <summary>Closes the menus and ends the boss fight that a test left open: their flags are the game's statics.</summary>
+    public new void Dispose()
+    {
+        BlessingsMenu.IsOpen = false;
+        CA_BuyMenu.IsOpen = false;
+        BossFightHandler.IN_BOSS_FIGHT = false;
+        base.Dispose();
+    }
+
     // Team score, rounds and timer (notes-1 job 10).
 
     [Fact]
@@ -333,6 +356,568 @@ public class GameModeTests : EngineTest
         }
     }
 
+    // The altar, blessings in play and spell drops (notes-1 jobs 4 to 6, notes-5 job 29).
+
+    [Fact]
+    public void AltarOpensTheMenuWithThreeRolledBlessingsAndAChosenBlessingLeadsToTheSlots()
+    {
+        Match();
+        Curse swift = Blessing<Curse>("Swiftness", Curse.Rarity.Rare);
+        swift.statDescriptions = new[] { new CurseStatDescription { isPositive = true, amount = "+20%", value = "SPEED" } };
+        Database(new Curse[0], new[] { swift });
+        PhotonServerHandler.SOUL_ITEM_INDEX = 0;
+        Pickup soul = Item(0, "Soul", Pickup.WeaponType.Instant);
+        Player me = BuildPlayer("Player", true, root =>
+        {
+            root.gameObject.AddComponent<NetworkPlayer>();
+            BlessingsMenu blessings = Child("Altar Menu", root, typeof(BlessingsMenu)).GetComponent<BlessingsMenu>();
+            Transform panel = Child("Panel", blessings.transform).transform;
+            blessings.menuObject = Child("Menu", panel);
+            blessings.blessingsObject = Child("Blessings", panel);
+            blessings.gridObject = Grid("Rolled", blessings.blessingsObject.transform);
+            blessings.slotsObject = Child("Slots", panel);
+            blessings.slotsGrid = Grid("Slot", blessings.slotsObject.transform);
+            blessings.reviveObject = Child("Revive", panel, typeof(RessurcetPlayerMenuUI));
+            blessings.cleanseObject = Child("Cleanse", panel, typeof(CleansingMenuUI));
+            blessings.reviveObject.SetActive(false);
+            blessings.cleanseObject.SetActive(false);
+            Fill(blessings.gameObject);
+            Field<Button>(blessings, "m_BlessButton").onClick.AddListener(blessings.GoToBlessings);
+        });
+        new GameObject("Altar", typeof(BoxCollider), typeof(Altar)).transform.position = new Vector3(0f, 1.8f, 2f);
+        Frames(2);
+        Assert.Equal("YOU NEED SOULS TO USE THIS ALTAR!", me.m_interactionHandler.m_promptText);
+
+        me.m_inventory.PickupItem(Object.Instantiate(soul));
+        me.curseHandler.ApplyCurse(Blessing<Curse>("Old", Curse.Rarity.Common), false, false);
+        Press(KeyCode.E);
+        BlessingsMenu menu = me.BlessingMenu;
+        Assert.True(BlessingsMenu.IsOpen);
+        Assert.True(menu.menuObject.activeInHierarchy);
+        Assert.Equal(new[] { swift, swift, swift }, menu.randomRolledBlessings);
+        Assert.True(Field<Button>(menu, "m_BlessButton").interactable);
+        Assert.False(Field<Button>(menu, "m_CleanseButton").interactable);
+
+        Program.Click("m_BlessButton");
+        Transform cell = menu.gridObject.transform.GetChild(1);
+        Assert.Equal("Swiftness", cell.Find("BlessingName").GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal("Rare", cell.Find("Rarity").GetComponent<TextMeshProUGUI>().text);
+        Frames(1);
+        ExecuteEvents.Execute(cell.gameObject, new PointerEventData(null), ExecuteEvents.pointerEnterHandler);
+        Assert.Equal("Swiftness", menu.blessingStatsHover.blessingName.text);
+        Program.Click(cell.name);
+        Assert.False(menu.blessingStatsHover.gameObject.activeSelf);
+        Assert.True(menu.slotsObject.activeInHierarchy);
+        Assert.Equal("Old", menu.slotsGrid.transform.GetChild(0).Find("BlessingName").GetComponent<TextMeshProUGUI>().text);
+    }
+
+    [Fact]
+    public void AnEquippedStatBlessingChangesTheStatsShowsItsHaloAndItsTimedStatsRunOut()
+    {
+        Match();
+        Player me = BuildPlayer("Player", true, root =>
+        {
+            GloriaHandler glorias = Child("Glorias", root, typeof(GloriaHandler)).GetComponent<GloriaHandler>();
+            glorias.blessings = Enumerable.Range(0, 3).Select(i => new BlessingVisualizerInstance
+            {
+                root = Child("Halo", glorias.transform),
+                discs = new[] { Child("Disc", glorias.transform, typeof(Shapes.Disc)).GetComponent<Shapes.Disc>() },
+            }).ToArray();
+            glorias.blessings[1].discs[0].Radius = 0.8f;
+            glorias.blessings[1].root.SetActive(false);
+        });
+        InventoryUI.instance.BlessingColorLookup.Epic = Color.magenta;
+        Pickup nothing = Item(20, "Blessing of Nothing", Pickup.WeaponType.Blessing, typeof(BlessingPickup));
+        nothing.GetComponent<BlessingPickup>().currentBlessing = Blessing<Curse>("Nothing", Curse.Rarity.Common);
+        Pickup pickup = Item(21, "Blessing of Toughness", Pickup.WeaponType.Blessing, typeof(BlessingPickup));
+        Blessing_CharacterStats tough = Blessing<Blessing_CharacterStats>("Toughness", Curse.Rarity.Epic);
+        pickup.GetComponent<BlessingPickup>().currentBlessing = tough;
+        tough.stats = new CharacterStatMods { healthMultiplier = 2f, movementSpeedAdd = 1f };
+        Blessing_TemporaryStats rush = Child("Rush", tough.transform, typeof(Blessing_TemporaryStats)).GetComponent<Blessing_TemporaryStats>();
+        rush.tmpStats = new CharacterStatMods { speedMultiplier = 1.5f, healthAdd = 1f };
+        rush.duration = 0.5f;
+        Frames(2);
+
+        me.m_inventory.PickupItem(Object.Instantiate(nothing));
+        me.m_inventory.PickupItem(Object.Instantiate(pickup));
+        Frames(1);
+        Assert.Equal(2f, me.stats.Health());
+        Assert.Equal(0.5f, me.stats.selfKnockbackMultiplier);
+        BlessingVisualizerInstance halo = me.GetComponentInChildren<GloriaHandler>().blessings[1];
+        Assert.True(halo.root.activeSelf);
+        Assert.Equal(Color.magenta, halo.discs[0].Color);
+        Assert.True(halo.discs[0].Radius < 0.8f);
+        Frames(30);
+        Assert.Equal(0.8f, halo.discs[0].Radius);
+
+        me.GetComponentInChildren<Blessing_TemporaryStats>().AddStats();
+        Assert.Equal(1.5f, me.stats.speedMultiplier);
+        Assert.Equal(3f, me.stats.Health());
+        Frames(30);
+        Assert.Equal(1f, me.stats.speedMultiplier);
+        Assert.Equal(2f, me.stats.Health());
+
+        me.GetComponentInChildren<Blessing_TemporaryStats>().AddStats();
+        me.m_inventory.BlessingSlots[1] = null;
+        me.m_inventory.UpdateBlessings();
+        Frames(1);
+        Assert.Equal(1f, me.stats.Health());
+        Assert.Equal(1f, me.stats.speedMultiplier);
+        Assert.Equal(0f, me.stats.movementSpeedAdd);
+    }
+
+    [Fact]
+    public void DamageDealtWithTheChaseBlessingAddsSpeedForAWhileWithItsBarAndChaseSound()
+    {
+        Match();
+        Player me = BuildPlayer("Player", true, root =>
+        {
+            GameObject bar = Child("Buff", Child("Buffs", root).transform);
+            foreach (Type part in new[] { typeof(Image), typeof(Image), typeof(Image), typeof(TextMeshProUGUI), typeof(TextMeshProUGUI) })
+            {
+                Child(part.Name, bar.transform, part);
+            }
+            bar.SetActive(false);
+            Child("Buff Stack", root, typeof(BuffStackHandler)).GetComponent<BuffStackHandler>().defaultBuff = bar;
+        });
+        Curse chase = Blessing<Curse>("Chase", Curse.Rarity.Legendary);
+        Blessing_TemporaryStatsPerDMG perHit = chase.gameObject.AddComponent<Blessing_TemporaryStatsPerDMG>();
+        perHit.movementSpeedPerDMG = 0.01f;
+        perHit.duration = 0.5f;
+        me.curseHandler.ApplyCurse(chase, false, false);
+        FMODUnity.RuntimeManager.PlayedOneShots.Clear();
+        Frames(2);
+
+        me.m_player2dSFX.PlayHit(Vector3.forward, 20f, 1f, null);
+        Frames(10);
+        me.m_player2dSFX.PlayHit(Vector3.forward, 10f, 1f, null);
+        Frames(1);
+        Assert.Equal(0.3f, me.stats.movementSpeedAdd, 4);
+        BuffStackHandler bars = me.GetComponentInChildren<BuffStackHandler>();
+        Assert.Equal(new[] { "20%", "10%" }, bars.buffs.Where(b => b.currentUIObject.activeSelf).Select(b => b.buffAmountText.text).OrderByDescending(t => t));
+        Assert.Contains(FMODUnity.RuntimeManager.PlayedOneShots, o => o.Path == "{af2b4588-aafe-431b-83c0-49d9c61f2c87}");
+        Frames(20);
+        Assert.Equal(0.1f, me.stats.movementSpeedAdd, 4);
+        Assert.DoesNotContain(FMODUnity.RuntimeManager.PlayedOneShots, o => o.Path == "{1fe7caab-22db-412e-88ff-e46bdff3b72f}");
+        Frames(8);
+        Assert.Equal(0f, me.stats.movementSpeedAdd, 4);
+        Assert.Contains(FMODUnity.RuntimeManager.PlayedOneShots, o => o.Path == "{1fe7caab-22db-412e-88ff-e46bdff3b72f}");
+        Assert.DoesNotContain(bars.buffs, b => b.currentUIObject.activeSelf);
+    }
+
+    [Fact]
+    public void TriggeredBlessingsOfOneTypeShareOneCooldown()
+    {
+        Match();
+        Engine.BeginBuild();
+        new GameObject("Markers", typeof(MarkerHandler)).GetComponent<MarkerHandler>().enabled = false;
+        Engine.EndBuild();
+        Player me = BuildPlayer("Player", true, root => Child("Cooldowns", root, typeof(BlessingCooldownHandler)));
+        List<string> fired = new List<string>();
+        foreach (string name in new[] { "Eagle", "Hawk" })
+        {
+            PlayerPlaceMarkerEvent trigger = Blessing<Curse>(name, Curse.Rarity.Rare).gameObject.AddComponent<PlayerPlaceMarkerEvent>();
+            trigger.moveObjectToMarker = Child("Strike", trigger.transform).transform;
+            me.curseHandler.ApplyCurse(trigger.GetComponent<Curse>(), false, false);
+            me.GetComponentsInChildren<PlayerPlaceMarkerEvent>().Last().placeMarkerEvent.AddListener(() => fired.Add(name));
+        }
+        Frames(2);
+
+        MarkerHandler.Instance.PlaceMarkerAction(new Vector3(5f, 0f, 5f), Vector3.up);
+        MarkerHandler.Instance.PlaceMarkerAction(new Vector3(6f, 0f, 5f), Vector3.up);
+        Assert.Equal(new[] { "Eagle" }, fired);
+        Assert.Equal(new Vector3(5f, 0f, 5f), me.GetComponentInChildren<PlayerPlaceMarkerEvent>().moveObjectToMarker.position);
+        Frames(16);
+        MarkerHandler.Instance.PlaceMarkerAction(new Vector3(7f, 0f, 5f), Vector3.up);
+        Assert.Equal(new[] { "Eagle", "Eagle" }, fired);
+    }
+
+    [Fact]
+    public void BulletBlessingsRideOnTheHandsShotsAndSpawnWhereTheyHit()
+    {
+        Match();
+        Player me = BuildPlayer("Player", true);
+        Curse spark = Blessing<Curse>("Spark", Curse.Rarity.Epic);
+        spark.gameObject.AddComponent<Blessing_AddObjectToBullet>().objectToAdd = new GameObject("Glow");
+        Blessing_AddObjectToBulletHit hit = spark.gameObject.AddComponent<Blessing_AddObjectToBulletHit>();
+        hit.objectToAdd = new GameObject("Crater");
+        hit.leftRightAllowed = LeftRight.Left;
+        me.curseHandler.ApplyCurse(spark, false, false);
+        Frames(2);
+        ProjectileHit bullet = new GameObject("Bullet", typeof(ProjectileHit)).GetComponent<ProjectileHit>();
+        bullet.transform.position = new Vector3(0f, 1f, 3f);
+        Gun gun = Child("Gun", m_prefabs.transform, typeof(Gun)).GetComponent<Gun>();
+
+        me.SpawnProjectileAction(bullet, gun);
+        Assert.Equal("Glow(Clone)", bullet.transform.GetChild(0).name);
+        Assert.Equal(new Vector3(0f, 1f, 3f), bullet.transform.GetChild(0).position);
+        bullet.hitAction(new RaycastHit { point = new Vector3(0f, 1f, 9f), normal = Vector3.back });
+        GameObject crater = GameObject.Find("Crater(Clone)");
+        Assert.Equal(new Vector3(0f, 1f, 9f), crater.transform.position);
+        Assert.Equal(Vector3.back, crater.transform.forward);
+
+        me.m_weaponHandler.leftWeapon = Child("Pistol", m_prefabs.transform, typeof(Weapon)).GetComponent<Weapon>();
+        ProjectileHit second = new GameObject("Bullet", typeof(ProjectileHit)).GetComponent<ProjectileHit>();
+        me.SpawnProjectileAction(second, gun);
+        Assert.Equal(1, second.transform.childCount);
+        Assert.Null(second.hitAction);
+    }
+
+    [Fact]
+    public void CharacterNumbersTurnMissingHealthIntoSpeedHealthAndRegenerationAndFireOnThresholds()
+    {
+        Match();
+        List<string> fired = new List<string>();
+        Player me = BuildPlayer("Player", true, root =>
+        {
+            GameObject rage = Child("Rage", root, typeof(CharacterNumber), typeof(CharacterNumberMoveSpeed), typeof(CharacterNumberMaxHp), typeof(CharacterNumberEvent));
+            rage.GetComponent<CharacterNumber>().numberOperations = new[] { new CharacterNumberInstance { numberSource = CharacterNumberInstance.NumberSource.MissingHp, numberMultiplier = 0.01f } };
+            CharacterNumberEvent low = rage.GetComponent<CharacterNumberEvent>();
+            low.condition = CharacterNumberEvent.Condition.MoreThan;
+            low.number = 0.3f;
+            low.correctEvent.AddListener(() => fired.Add("low"));
+            low.falseEvent.AddListener(() => fired.Add("fine"));
+            GameObject regeneration = Child("Regeneration", root, typeof(CharacterNumber), typeof(CharacterNumberHealthReg));
+            regeneration.GetComponent<CharacterNumber>().numberOperations = new[] { new CharacterNumberInstance { constant = 20f } };
+            regeneration.GetComponent<CharacterNumberHealthReg>().interval = 0.5f;
+        });
+        Frames(2);
+
+        me.m_playerDeath.TakeDamage(Vector3.up * 80f, Vector3.zero);
+        Frames(2);
+        Assert.Equal(0.52f, me.stats.movementSpeedAdd, 2);
+        Assert.Equal(0.52f, me.stats.healthAdd, 2);
+        Frames(30);
+        Assert.Equal(new[] { "low" }, fired);
+        Assert.Equal(48f + 20f / 1.52f, me.m_playerDeath.health, 1);
+        Frames(100);
+        Assert.Equal(new[] { "low", "fine" }, fired);
+        Assert.Equal((100f - me.m_playerDeath.health) * 0.01f, me.stats.movementSpeedAdd, 3);
+    }
+
+    [Fact]
+    public void ASpellDropShowsTheEffectOfItsRarity()
+    {
+        WorldDrop drop = Make<WorldDrop>();
+        List<string> shown = new List<string>();
+        drop.rareEvent.AddListener(() => shown.Add("rare"));
+        drop.epicEvent.AddListener(() => shown.Add("epic"));
+        drop.legendaryEvent.AddListener(() => shown.Add("legendary"));
+
+        foreach (Curse.Rarity rarity in new[] { Curse.Rarity.Common, Curse.Rarity.Epic, Curse.Rarity.Legendary, Curse.Rarity.Rare })
+        {
+            drop.Init(rarity);
+        }
+        Assert.Equal(new[] { "epic", "legendary", "rare" }, shown);
+    }
+
+    // Bomb mode: plant, defuse, money and the buy menu (notes-1 jobs 8, 9 and 11).
+
+    [Fact]
+    public void BombSitePromptsForTheBombAndADefuseFillsTheBarUntilItIsDone()
+    {
+        Match();
+        PhotonServerHandler.BOMB_ITEM_INDEX = 0;
+        Pickup bomb = Item(0, "Bomb", Pickup.WeaponType.Instant);
+        Player me = BuildPlayer("Player", true);
+        BombSiteInteractable site = new GameObject("Site", typeof(BoxCollider), typeof(BombSiteInteractable)).GetComponent<BombSiteInteractable>();
+        site.transform.position = new Vector3(0f, 1.8f, 2f);
+        int used = 0;
+        site.onInteract.AddListener(() => used++);
+        Frames(2);
+        Assert.Equal("Where is the bomb?", me.m_interactionHandler.m_promptText);
+        Press(KeyCode.E);
+        Assert.Equal(1, used);
+        me.m_inventory.PickupItem(Object.Instantiate(bomb));
+        Frames(1);
+        Assert.Equal("PRESS [ E ] TO PLANT BOMB", me.m_interactionHandler.m_promptText);
+
+        Object.Destroy(site.gameObject);
+        Transform planted = new GameObject("Planted Bomb").transform;
+        planted.position = new Vector3(0.3f, 1f, 1f);
+        me.GetComponent<DefuseBombBehaviour>().NetworkStartDefusing(planted, 1f);
+        ProgressBar bar = InventoryUI.instance.GetComponentInChildren<ProgressBar>();
+        Frames(10);
+        Assert.Equal("DEFUSING THE BOMB", bar.text.text);
+        Assert.InRange(bar.bar.fillAmount, 0.05f, 0.5f);
+        Frames(20);
+        Assert.InRange(bar.bar.fillAmount, 0.5f, 1f);
+        Frames(25);
+        Assert.False(me.GetComponent<DefuseBombBehaviour>().isDefusing);
+        Assert.False(bar.isProgressing);
+    }
+
+    [Fact]
+    public void TheBKeyOpensTheShopWhoseRowsBuyWithTheModesMoneyOffline()
+    {
+        Match();
+        CA_BuyMenu.IsOpen = false;
+        Pickup bandage = Item(40, "Bandage", Pickup.WeaponType.Instant);
+        Player me = BuildPlayer("Player", true);
+        Engine.BeginBuild();
+        new GameObject("Money", typeof(GM_Money)).GetComponent<GM_Money>().EditorMoney = 500;
+        TextMeshProUGUI moneyText = new GameObject("MoneyText", typeof(TextMeshProUGUI), typeof(GM_MoneyText)).GetComponent<TextMeshProUGUI>();
+        CA_BuyMenu menu = new GameObject("Buy Menu", typeof(CA_BuyMenu)).GetComponent<CA_BuyMenu>();
+        GameObject shop = Child("Shop", Child("Canvas", menu.transform).transform);
+        shop.SetActive(false);
+        CA_ShopGunRow rows = Child("Rows", shop.transform, typeof(CA_ShopGunRow)).GetComponent<CA_ShopGunRow>();
+        rows.categoryItem = Child("Category", m_prefabs.transform, typeof(Image));
+        Child("Text", rows.categoryItem.transform, typeof(TextMeshProUGUI));
+        rows.itemItem = Child("Row", m_prefabs.transform, typeof(Image), typeof(Button), typeof(CA_ItemButton));
+        foreach (string part in new[] { "Name", "Icon", "Cost" })
+        {
+            Child(part, rows.itemItem.transform, part == "Icon" ? typeof(Image) : typeof(TextMeshProUGUI));
+        }
+        rows.shopItems = new[]
+        {
+            new CA_ShopItem { itemType = CA_ShopItem.ItemType.Category, categoryName = "HEALING", categoryColor = Color.red },
+            new CA_ShopItem { item = bandage.gameObject, cost = 300 },
+        };
+        Engine.EndBuild();
+        Frames(2);
+        Assert.Equal("$500", moneyText.text);
+
+        Press(KeyCode.B);
+        Assert.True(shop.activeSelf);
+        Assert.Equal("HEALING", rows.transform.GetChild(0).GetComponentInChildren<TextMeshProUGUI>().text);
+        Transform row = rows.transform.GetChild(1);
+        Assert.Equal("BANDAGE", row.Find("Name").GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal("$300", row.Find("Cost").GetComponent<TextMeshProUGUI>().text);
+        Assert.False(row.Find("Icon").GetComponent<Image>().enabled);
+        row.GetComponent<Button>().onClick.AddListener(row.GetComponent<CA_ItemButton>().Buy);
+        Program.Click(row.name);
+        Program.Click(row.name);
+        Assert.Equal("$200", moneyText.text);
+        Assert.Equal(1, me.m_inventory.GetPickupTypeCountInInventory(40));
+
+        Press(KeyCode.M);
+        Assert.False(shop.activeSelf);
+        Press(KeyCode.M);
+        Assert.False(shop.activeSelf);
+    }
+
+    [Fact]
+    public void ALocallySpawnedPlayerGetsTheModesStartingItems()
+    {
+        Match();
+        Pickup ammo = Item(50, "Ammo", Pickup.WeaponType.Ammo);
+        Make<GM_SpawnPlayerAction>();
+        Make<GM_PlayerSpawnWithItems>().items = new[] { new Loot { loot = ammo.gameObject, quanitity = 40 } };
+        Frames(1);
+
+        BuildPlayer("Teammate", false);
+        Player me = BuildPlayer("Player", true);
+        Frames(2);
+
+        Assert.Equal(40, me.m_inventory.GetPickupTypeCountInInventory(50));
+    }
+
+    // Brawl loot (notes-1 job 12).
+
+    [Fact]
+    public void BrawlLootFillsEachTierOfTheActiveHouseAndGivesItsCopiesTheSameLoot()
+    {
+        Random.InitState(5);
+        BrawlLootSelector selector = Make<BrawlLootSelector>();
+        Transform houses = new GameObject("Houses").transform;
+        foreach (string house in new[] { "Team", "Mirror" })
+        {
+            Transform root = Child(house, houses).transform;
+            foreach (string tier in new[] { "High", "Low", "Other" })
+            {
+                Transform group = Child(tier, root).transform;
+                Child("Spot", group, typeof(LootTAG));
+                Child("Spot", group, typeof(LootTAG));
+            }
+        }
+        selector.teamLootParent = houses.GetChild(0);
+        selector.soloLootParent = Child("Solo", houses).transform;
+        selector.soloLootParent.gameObject.SetActive(false);
+        LootPreset keep = Preset("Keep");
+        foreach (LootTAG tag in houses.GetComponentsInChildren<LootTAG>().Where(t => t.transform.parent.name == "Other"))
+        {
+            tag.lootPreset = keep;
+        }
+        selector.lootPresets = new[]
+        {
+            new BrawlLootPreset { highLoots = Preset("Shotgun", "Sniper", "Rifle"), lowLoots = Preset("Pistol", "Knife"), redoChance = 1f },
+            new BrawlLootPreset { highLoots = Preset("Minigun", "Cannon", "Laser"), lowLoots = Preset("Bow", "Sling") },
+        };
+
+        selector.Init();
+
+        LootTAG[][] tags = new[] { 0, 1 }.Select(h => houses.GetChild(h).GetComponentsInChildren<LootTAG>()).ToArray();
+        string[] loot = tags[0].Select(t => t.GetLoot()[0].loot.name).ToArray();
+        Assert.All(loot.Take(2), n => Assert.Contains(n, new[] { "Minigun", "Cannon", "Laser" }));
+        Assert.All(loot.Skip(2).Take(2), n => Assert.Contains(n, new[] { "Bow", "Sling" }));
+        Assert.Equal(new[] { "Keep", "Keep" }, loot.Skip(4));
+        Assert.Equal(loot, tags[1].Select(t => t.GetLoot()[0].loot.name));
+    }
+
+    // The boss fight (notes-1 job 7).
+
+    [Fact]
+    public void TheBossFightPutsThePlayerInTheArenaAgainstAScaledBossThatChasesAndDiesToItsEvent()
+    {
+        Match();
+        Player fallen = BuildPlayer("Player", true);
+        Frames(2);
+        Engine.BeginBuild();
+        TheRing ring = new GameObject("Ring", typeof(TheRing)).GetComponent<TheRing>();
+        Fill(ring.gameObject);
+        ring.currentWhiteRingPosition = new Vector3(300f, 0f, 200f);
+        BossParent boss = new GameObject("Boss", typeof(BossParent)).GetComponent<BossParent>();
+        GameObject arena = Child("Arena", boss.transform);
+        BossFightHandler fight = Child("Fight", arena.transform, typeof(BossFightHandler)).GetComponent<BossFightHandler>();
+        Set(fight, "m_BossPlayer", BuildPlayer("Arena Player", true, null, m_prefabs.transform).gameObject);
+        fight.timerObj = Child("Timer", m_prefabs.transform, typeof(DeathTimer));
+        Fill(fight.timerObj);
+        fight.timerObj.GetComponent<DeathTimer>().timer = 1f;
+        fight.challengeObject = Child("Challenge", arena.transform);
+        fight.challengeObject.SetActive(false);
+        BossController controller = Boss(fight.challengeObject);
+        controller.scaleMultiplier = 2f;
+        controller.healthBar = Child("Health Bar", m_prefabs.transform, typeof(HealthBar)).GetComponent<HealthBar>();
+        controller.healthBar.fill = Child("Fill", controller.healthBar.transform).transform;
+        Child("Spawn", fight.challengeObject.transform, typeof(BossControllerSpawn)).transform.position = new Vector3(0f, 0f, 10f);
+        BossControllerActionPhase phase = Child("Phase", fight.challengeObject.transform, typeof(BossControllerActionPhase)).GetComponent<BossControllerActionPhase>();
+        BossControllerAction_Combination chase = Child("Chase", phase.transform, typeof(BossControllerAction_Combination)).GetComponent<BossControllerAction_Combination>();
+        chase.completionTime = 100f;
+        chase.actions = new[] { new BossControllerAction_CombinationInstance { actionType = BossControllerAction_CombinationInstance.ActionType.GoToPlayer } };
+        Engine.EndBuild();
+        Frames(1);
+
+        Object.Destroy(fallen.gameObject);
+        boss.EnableBoss();
+        Frames(3);
+
+        Assert.True(BossFightHandler.IN_BOSS_FIGHT);
+        Assert.Equal("Arena Player(Clone)", Player.localPlayer.name);
+        Assert.Equal(new Vector3(300f, 0f, 200f), arena.transform.position);
+        Assert.Equal(18, ring.gameObject.layer);
+        Player brute = Object.FindObjectsOfType<Player>().Single(p => p.name == "Brute(Clone)");
+        Assert.Equal(2f, brute.transform.localScale.x);
+        Assert.Equal(10f, brute.stats.Health());
+        Assert.True(Vector3.Angle(brute.input.inputMovementDirection, Player.localPlayer.m_torso.transform.position - brute.m_torso.transform.position) < 5f);
+        HealthBar bar = Object.FindObjectOfType<HealthBar>();
+        Assert.Equal(brute.m_head.transform.position.y + 3f * bar.transform.localScale.x, bar.transform.position.y, 3);
+        int bossDied = 0;
+        Object.FindObjectsOfType<BossController>().Single(c => c.bossUnit).deathEvent.AddListener(() => bossDied++);
+
+        brute.m_playerDeath.TakeDamage(Vector3.up * 1000f, Vector3.zero);
+        Frames(2);
+        Assert.Equal(0.35f, bar.fill.localScale.x, 2);
+        brute.m_playerDeath.TakeDamage(Vector3.up * 1000f, Vector3.zero);
+        Frames(3);
+        Assert.Equal(1, bossDied);
+        Assert.False(bar.gameObject.activeSelf);
+
+        Frames(100);
+        Assert.Equal("TIMES UP", Object.FindObjectOfType<DeathTimer>().text.text);
+        Assert.Equal(100f - 10f * 0.65f, Player.localPlayer.m_playerDeath.health, 3);
+    }
+
+    [Fact]
+    public void ABossPhaseRepeatsItsActionsUntilTheBossHealthFallsToItsShareAndItsAddsStartAtTheirPoints()
+    {
+        Match();
+        BuildPlayer("Player", true);
+        BossController controller = Boss(new GameObject("Boss"));
+        BossControllerActionPhase phase = Child("Phase", controller.transform, typeof(BossControllerActionPhase)).GetComponent<BossControllerActionPhase>();
+        phase.conditions = new[] { new PhaseCondition { conditionType = PhaseCondition.ConditionType.HealthAtOrBelow, healthPercentage = 0.5f } };
+        phase.groupInteraction = BossControllerActionPhase.MultipleConditionInteraction.Or;
+        BossControllerAction_Combination roar = Child("Roar", phase.transform, typeof(BossControllerAction_Combination)).GetComponent<BossControllerAction_Combination>();
+        int roars = 0;
+        roar.actions = new[] { new BossControllerAction_CombinationInstance { actionType = BossControllerAction_CombinationInstance.ActionType.UnityEvent, unityEvent = Event(() => roars++) } };
+        Frames(1);
+
+        controller.StartBoss(new Vector3(0f, 0f, 10f), Vector3.back);
+        Frames(10);
+        Assert.InRange(roars, 5, 10);
+        controller.bossUnit.m_playerDeath.TakeDamage(Vector3.up * 1000f, Vector3.zero);
+        Frames(4);
+        int afterHit = roars;
+        Frames(10);
+        Assert.Equal(afterHit, roars);
+
+        SpawnBossAds adds = Make<SpawnBossAds>();
+        adds.bossController = controller;
+        Child("Left", adds.transform, typeof(ShootPosition)).transform.position = new Vector3(-5f, 0f, 0f);
+        Child("Right", adds.transform, typeof(ShootPosition)).transform.position = new Vector3(5f, 0f, 0f);
+        adds.Go();
+        Frames(3);
+        Assert.Equal(new[] { -5f, 5f }, Object.FindObjectsOfType<BossController>().Where(c => c != controller).Select(c => c.bossUnit.transform.position.x).OrderBy(x => x));
+    }
+
+    // The training range (notes-5 job 31).
+
+    [Fact]
+    public void TheCannonPlaysItsIntroThenLaunchesThreeDummiesAlongItsBarrel()
+    {
+        Match();
+        BuildPlayer("Player", true);
+        Engine.BeginBuild();
+        TargetLauncher cannon = new GameObject("Cannon", typeof(AddScreenShake), typeof(TargetLauncher)).GetComponent<TargetLauncher>();
+        ParticleSystem[] smoke = new[] { "Smoke", "Flash" }.Select(n => Child(n, cannon.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>()).ToArray();
+        Animator anim = Child("Barrel", cannon.transform, typeof(Animator)).GetComponent<Animator>();
+        Transform muzzle = Child("Muzzle", anim.transform, typeof(ShootPosition)).transform;
+        muzzle.position = new Vector3(0f, 2f, 10f);
+        muzzle.rotation = Quaternion.LookRotation(Vector3.right);
+        cannon.dummy = Child("Dummy", m_prefabs.transform, typeof(Rigidbody));
+        Child("Arm", cannon.dummy.transform, typeof(Rigidbody));
+        foreach (Rigidbody part in cannon.dummy.GetComponentsInChildren<Rigidbody>(true))
+        {
+            part.useGravity = false;
+        }
+        Engine.EndBuild();
+        Frames(1);
+
+        cannon.StartShooting();
+        cannon.StartShooting();
+        Assert.Equal("CannonBoop1", PlayedState(anim));
+        Assert.True(smoke[0].isPlaying);
+        Frames(30);
+        Assert.True(smoke[1].isPlaying);
+        Assert.Empty(Dummies());
+        Frames(60);
+        Assert.Single(Dummies());
+        Frames(80);
+        Rigidbody[] launched = Dummies().SelectMany(d => d.GetComponentsInChildren<Rigidbody>()).ToArray();
+        Assert.Equal(6, launched.Length);
+        Assert.All(launched, r => Assert.True((r.velocity - new Vector3(25f, 5f, 0f)).magnitude <= 3.5f, r.velocity.ToString()));
+    }
+
+    [Fact]
+    public void TheTimeTrialTimesKillingEveryDummyCountsKillsAndKeepsTheBestTime()
+    {
+        Match();
+        BuildPlayer("Player", true);
+        Engine.BeginBuild();
+        TimeTrail trial = new GameObject("Trial", typeof(TimeTrail), typeof(ShowKill)).GetComponent<TimeTrail>();
+        Child("Time", trial.transform, typeof(TextMeshProUGUI));
+        trial.best = Child("Best", trial.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+        trial.populateArrayFromTransform = new GameObject("Targets").transform;
+        Damagable[] targets = Enumerable.Range(0, 2).Select(i => Child("Target", trial.populateArrayFromTransform, typeof(Damagable)).GetComponent<Damagable>()).ToArray();
+        foreach (Damagable target in targets)
+        {
+            target.health = 10f;
+            target.outOfLiveEvent.AddListener(trial.GetComponent<ShowKill>().GetKill);
+        }
+        Engine.EndBuild();
+        Frames(25);
+        Assert.Equal("BEST: 999", trial.best.text);
+
+        targets[0].TakeDamage(Vector3.up * 20f, Vector3.zero);
+        targets[0].TakeDamage(Vector3.up * 20f, Vector3.zero);
+        Assert.Equal("YOU KILLED A TARGET DUMMY", InventoryUI.KillFeedback.youKilledText.text);
+        Frames(25);
+        targets[1].TakeDamage(Vector3.up * 20f, Vector3.zero);
+        Frames(25);
+        Assert.Equal(2, ShowKill.TotalKills);
+        Assert.Equal("1.00", trial.text.text);
+        Assert.Equal(1f, PlayerPrefs.GetFloat("Best"), 3);
+    }
+
     private static GameObject[] Spawned()
     {
         return Object.FindObjectsOfType<GameObject>().Where(g => g.name == "Add(Clone)").ToArray();
@@ -369,5 +954,190 @@ public class GameModeTests : EngineTest
         Dictionary<int, string> played = (Dictionary<int, string>)typeof(Animator).GetField("m_playedStates", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(animator);
         string state;
         return played.TryGetValue(0, out state) ? state : null;
+    }
+
+    /// <summary>An offline match: the match scene with the input, an empty loot database and an inactive holder of prefabs.</summary>
+    private void Match()
+    {
+        TABGInput.PlayerActions.Instance = new TABGInput.PlayerActions();
+        PhotonServerConnector.SetNetworkMatch(false);
+        BossFightHandler.IN_BOSS_FIGHT = false;
+        SceneManager.SetBuildScenes(Program.Scenes.Select(s => s.Key), (Action<int>)Delegate.CreateDelegate(typeof(Action<int>), typeof(Program).GetMethod("BuildScene", BindingFlags.NonPublic | BindingFlags.Static)));
+        SceneManager.LoadNow(1, LoadSceneMode.Single);
+        if (Object.FindObjectOfType<HaxInput>() == null)
+        {
+            new GameObject("Input", typeof(HaxInput));
+        }
+        LootDatabase loot = ScriptableObject.CreateInstance<LootDatabase>();
+        Set(loot, "m_items", m_loot);
+        Resources.Register("LootDatabase", loot);
+        Resources.Register("EquipableDatabase", ScriptableObject.CreateInstance<EquipableDatabase>());
+        m_prefabs = new GameObject("Prefabs");
+        m_prefabs.SetActive(false);
+    }
+
+    private static GameObject Child(string name, Transform parent, params Type[] components)
+    {
+        GameObject child = new GameObject(name);
+        child.transform.SetParent(parent, false);
+        foreach (Type component in components)
+        {
+            child.AddComponent(component);
+        }
+        return child;
+    }
+
+    private static T Field<T>(object target, string name)
+    {
+        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+    }
+
+    private static void Set(object target, string name, object value)
+    {
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    /// <summary>Gives the unassigned references of the object's parts placeholders, as the start does in a scene.</summary>
+    private static void Fill(GameObject target)
+    {
+        typeof(Program).GetField("s_sceneRoots", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new List<Component>());
+        MethodInfo fill = typeof(Program).GetMethod("FillSerializedFields", BindingFlags.NonPublic | BindingFlags.Static);
+        foreach (Component component in target.GetComponentsInChildren<Component>(true).ToList())
+        {
+            fill.Invoke(null, new object[] { component, component.transform, 3 });
+        }
+    }
+
+    /// <summary>A loot database item: a prefab with its Pickup, registered under its index.</summary>
+    private Pickup Item(int index, string name, Pickup.WeaponType type, params Type[] components)
+    {
+        Pickup item = Child(name, m_prefabs.transform, components.Concat(new[] { typeof(BoxCollider), typeof(Rigidbody), typeof(Pickup) }).ToArray()).GetComponent<Pickup>();
+        item.m_itemIndex = index;
+        item.itemName = name;
+        item.weaponType = type;
+        m_loot[index] = new PickupDataEntry { prefab = item.gameObject };
+        return item;
+    }
+
+    private T Blessing<T>(string name, Curse.Rarity rarity) where T : Curse
+    {
+        T curse = Child(name, m_prefabs.transform, typeof(T)).GetComponent<T>();
+        curse.curseName = name;
+        curse.rarity = rarity;
+        return curse;
+    }
+
+    private static void Database(Curse[] curses, Curse[] blessings)
+    {
+        CurseDatabase database = ScriptableObject.CreateInstance<CurseDatabase>();
+        Set(database, "m_curses", curses.Select(c => new CurseDatabase.CurseDataEntry { curse = c }).ToArray());
+        Set(database, "m_blessings", blessings.Select(c => new CurseDatabase.CurseDataEntry { curse = c }).ToArray());
+        Resources.Register("CurseDatabase", database);
+    }
+
+    /// <summary>An altar menu grid: cells with the rarity frame, the texts and the button that the menu fills.</summary>
+    private static GameObject Grid(string name, Transform parent)
+    {
+        GameObject grid = Child(name, parent);
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject cell = Child(name + "Cell" + i, grid.transform, typeof(Image), typeof(BlessingButton));
+            Child("BGRID", Child("Ball", cell.transform).transform, typeof(Image));
+            Child("Rarity", cell.transform, typeof(TextMeshProUGUI));
+            Child("BlessingName", cell.transform, typeof(TextMeshProUGUI));
+        }
+        return grid;
+    }
+
+    private static LootPreset Preset(params string[] names)
+    {
+        LootPreset preset = ScriptableObject.CreateInstance<LootPreset>();
+        preset.loot = names.Select(n => new LootDropWrapper { m_loot = new[] { new Loot { loot = new GameObject(n), quanitity = 1 } } }).ToList();
+        return preset;
+    }
+
+    /// <summary>A boss controller on the object, with a boss body prefab and ten times the health.</summary>
+    private BossController Boss(GameObject holder)
+    {
+        BossController controller = holder.AddComponent<BossController>();
+        controller.playerPrefab = BuildPlayer("Brute", false, null, m_prefabs.transform);
+        controller.stats = new CharacterStatMods { healthMultiplier = 10f };
+        return controller;
+    }
+
+    private static GameObject[] Dummies()
+    {
+        return Object.FindObjectsOfType<GameObject>().Where(g => g.name == "Dummy(Clone)").ToArray();
+    }
+
+    private static void Press(KeyCode key)
+    {
+        Input.SetKey(key, true);
+        Frames(1);
+        Input.SetKey(key, false);
+        Frames(1);
+    }
+
+    /// <summary>
+    /// A player as its prefab carries it: body parts, the look rig with the camera, the handlers of a match and, for the
+    /// local player, the inventory screen it brings; parts adds what a test's prefab holds besides. Built under a parent
+    /// that is inactive, it is a prefab that Instantiate copies.
+    /// </summary>
+    private Player BuildPlayer(string name, bool local, Action<Transform> parts = null, Transform parent = null)
+    {
+        Engine.BeginBuild();
+        GameObject root = Child(name, parent, typeof(HasControl));
+        root.GetComponent<HasControl>().hasControl = local;
+        Transform r = root.transform;
+        Child("Hip", r, typeof(Hip), typeof(Rigidbody), typeof(BoxCollider)).transform.localPosition = new Vector3(0f, 1f, 0f);
+        Child("Torso", r, typeof(Torso), typeof(Rigidbody), typeof(BoxCollider)).transform.localPosition = new Vector3(0f, 1.4f, 0f);
+        GameObject head = Child("Head", r, typeof(Head), typeof(Rigidbody), typeof(SphereCollider));
+        head.transform.localPosition = new Vector3(0f, 1.8f, 0f);
+        Child("Eye", Child("Eyes", head.transform, typeof(Eyes)).transform, typeof(MeshRenderer));
+        Child("HandRight", r, typeof(HandRight), typeof(Rigidbody), typeof(PID), typeof(MeleeWeapon)).transform.localPosition = new Vector3(0.3f, 1.4f, 0.3f);
+        Child("HandLeft", r, typeof(HandLeft), typeof(Rigidbody), typeof(PID), typeof(MeleeWeapon)).transform.localPosition = new Vector3(-0.3f, 1.4f, 0.3f);
+        Child("TabsUnit", Child("Model", Child("Body", r).transform).transform, typeof(SkinnedMeshRenderer));
+        GameObject yaw = Child("Yaw", r, typeof(TABG.RotateByMouseInput), typeof(HoldingBaseTransform), typeof(GrabbingBaseTransform), typeof(RotationTarget));
+        yaw.transform.localPosition = new Vector3(0f, 1.8f, 0f);
+        GameObject pitch = Child("Pitch", yaw.transform, typeof(TABG.MouseYLook), typeof(CameraMovement));
+        Child("Camera", pitch.transform, typeof(Camera), typeof(PlayerCamera), typeof(FMODUnity.StudioListener), typeof(WobbleShake), typeof(IgnoreLocalAxis));
+        Child("UICamera", r, typeof(Camera), typeof(UICharacterCamera));
+        Child("SFX", r, typeof(Player2dSFX), typeof(PlayerAltFireHandler), typeof(PlayerEffects));
+        foreach (Type t in new[] { typeof(Player), typeof(CurseHandler), typeof(Sitting), typeof(Swimming), typeof(PlayerDeath), typeof(RagdollHandler), typeof(Strength),
+            typeof(StandingDataHandler), typeof(AnimationHandler), typeof(MovementDataHandler), typeof(RigidbodyHolder), typeof(Holding), typeof(WeaponHandler),
+            typeof(InteractionHandler), typeof(InputHandler), typeof(CharacterGearHandler), typeof(Healing), typeof(Resurection), typeof(ReachOutBehaviour),
+            typeof(AltarReviveHandler), typeof(DefuseBombBehaviour), typeof(RigidbodyToggler), typeof(DamageEffects) })
+        {
+            root.AddComponent(t);
+        }
+        root.AddComponent<Skydiving>().enabled = false;
+        root.GetComponent<Swimming>().neverSwim = true;
+        Set(root.GetComponent<InteractionHandler>(), "m_Camera", root.GetComponentInChildren<Camera>(true));
+        foreach (Rigidbody rig in root.GetComponentsInChildren<Rigidbody>(true))
+        {
+            rig.isKinematic = true;
+        }
+        parts?.Invoke(r);
+        if (local)
+        {
+            GameObject ui = Child("Inventory UI", m_prefabs.transform, typeof(InventoryUI), typeof(GameUIHandler));
+            Child("ProgressBar", ui.transform, typeof(ProgressBar));
+            Child("KillFeedback", ui.transform, typeof(KillFeedback), typeof(OneShotSFX));
+            Set(ui.GetComponent<InventoryUI>(), "characterRT", Child("RT", ui.transform, typeof(RectTransform), typeof(RawImage), typeof(InvetoryCharacterRT)).GetComponent<InvetoryCharacterRT>());
+            InventoryUIManager manager = Child("Manager", ui.transform, typeof(InventoryUIManager)).GetComponent<InventoryUIManager>();
+            Set(ui.GetComponent<InventoryUI>(), "inventoryUIManager", manager);
+            manager.BlessingsSlots = Enumerable.Range(0, 3).Select(i => Child("Blessing", manager.transform, typeof(BlessingSlot)).GetComponent<BlessingSlot>()).ToArray();
+            manager.DropSlot = Child("Drop", manager.transform, typeof(CanvasGroup), typeof(DropSlot)).GetComponent<DropSlot>();
+            manager.ItemSlots = Child("Items", manager.transform, typeof(ItemSlots)).GetComponent<ItemSlots>();
+            manager.ItemSlots.itemSlotPrefab = Child("Item", m_prefabs.transform, typeof(Landfall.TABG.UI.ItemSlot));
+            manager.inventorySlotVisualizer = Child("Flash", manager.transform, typeof(InventorySlotVisualiser)).GetComponent<InventorySlotVisualiser>();
+            manager.inventorySlotVisualizer.slots = Enumerable.Range(0, 16).Select(i => Child("Slot", manager.inventorySlotVisualizer.transform, typeof(Image)).GetComponent<Image>()).ToArray();
+            manager.inventorySlotVisualizer.pickupCurve = AnimationCurve.Linear(0f, 0f, 0.1f, 1f);
+            Fill(ui);
+            Fill(manager.ItemSlots.itemSlotPrefab);
+            Set(root.GetComponent<Player>(), "m_inventoryPrefab", ui);
+        }
+        Engine.EndBuild();
+        return root.GetComponent<Player>();
     }
 }
