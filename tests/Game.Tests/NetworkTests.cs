@@ -521,4 +521,680 @@ public class NetworkTests : EngineTest
         Assert.Equal(0, handler.LocalPlayer.NumberOfKills);
         ProgramTests.LeaveRun();
     }
+
+    private static int InitRequests()
+    {
+        return PhotonServerStandIn.CustomOperations.Count(o => o.Code == (byte)EventCode.Init);
+    }
+
+    /// <summary>Runs frames until the client sends its next init request, at most the given number.</summary>
+    private static void UntilNextInitRequest(int frames)
+    {
+        int sent = InitRequests();
+        for (int i = 0; i < frames && InitRequests() == sent; i++)
+        {
+            Frames(1);
+        }
+    }
+
+    /// <summary>The rejoin flag and the squad fill of the last init request, read past the fields before them.</summary>
+    private static (bool Rejoining, bool FillSquad) LastInitRequest()
+    {
+        byte[] data = (byte[])PhotonServerStandIn.CustomOperations.Last(o => o.Code == (byte)EventCode.Init).Parameters[(byte)ParameterKey.Data];
+        using (BinaryReader r = new BinaryReader(new MemoryStream(data)))
+        {
+            r.ReadString();
+            r.ReadString();
+            r.ReadString();
+            r.ReadUInt64();
+            r.ReadBoolean();
+            r.ReadByte();
+            r.ReadBytes(r.ReadInt32() * sizeof(int));
+            r.ReadString();
+            bool rejoining = r.ReadBoolean();
+            r.ReadString();
+            r.ReadInt32();
+            return (rejoining, r.ReadBoolean());
+        }
+    }
+
+    private static string MessageBoxText()
+    {
+        return GlobalCanvasSingleton.Instance.UIMessageBox.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text;
+    }
+
+    /// <summary>The menu as StartAndEnterMatch readies it: the Steam ticket fetched and the region connected.</summary>
+    private static void MenuConnected()
+    {
+        PhotonServerConnector.GoOffline();
+        Program.Start();
+        Frames(10);
+        PhotonServerConnector.Instance.RequestSteamTicket(ticket => { }, out uint handle);
+        Frames(1);
+        PhotonServerConnector.Instance.TryConnect("EU");
+        Frames(10);
+    }
+
+    [Fact]
+    public void AnUnansweredOrRejectedInitRequestIsRetriedInANewRoomUntilTheTenthTryGivesUp()
+    {
+        PhotonServerStandIn.AnswersInitRequests = false;
+        try
+        {
+            MenuConnected();
+            PhotonServerConnector connector = PhotonServerConnector.Instance;
+            int before = InitRequests();
+            Program.Click("m_StartButton");
+            UntilNextInitRequest(20);
+            string firstRoom = PhotonServerConnector.Client.CurrentRoom.Name;
+
+            UntilNextInitRequest(35 * 50 - 5);
+            Assert.Equal(firstRoom, PhotonServerConnector.Client.CurrentRoom.Name);
+            UntilNextInitRequest(100);
+            Assert.NotEqual(firstRoom, PhotonServerConnector.Client.CurrentRoom.Name);
+
+            for (int tries = 2; tries <= 10; tries++)
+            {
+                PhotonServerStandIn.SendEvent((byte)EventCode.HANDSHAKE_INIT, new Dictionary<byte, object>
+                {
+                    { (byte)ParameterKey.UserID, PhotonServerConnector.Client.UserId },
+                    { (byte)ParameterKey.Data, new byte[] { (byte)ServerResponse.Rejected, (byte)ServerResponse.SquadDontFit, 40, 4, 2 } }
+                });
+                UntilNextInitRequest(200);
+            }
+            Assert.Equal(10, InitRequests() - before);
+            Assert.Equal(ErrorMessages.MATCHMAKING_FAILED, MessageBoxText());
+
+            Program.Click("m_CloseButton");
+            Frames(2);
+            Assert.NotSame(connector, PhotonServerConnector.Instance);
+        }
+        finally
+        {
+            PhotonServerStandIn.AnswersInitRequests = true;
+        }
+        ProgramTests.LeaveRun();
+    }
+
+    /// <summary>Runs frames while another player's client, which the frame loop does not know, is serviced after each.</summary>
+    private static void Frames(int count, ExitGames.Client.Photon.LoadBalancing.LoadBalancingClient other)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            Frames(1);
+            other.Service();
+        }
+    }
+
+    [Fact]
+    public void AfterADisconnectTheMenuRejoinsTheLastRoomAndSaysSoWhenTheRoomIsGone()
+    {
+        ProgramTests.StartAndEnterMatch();
+        string room = PhotonServerConnector.Client.CurrentRoom.Name;
+        var other = new ExitGames.Client.Photon.LoadBalancing.LoadBalancingClient(ConnectionProtocol.Udp);
+        other.Connect(PhotonServerConnector.Client.MasterServerAddress, "app", "version", null);
+        Frames(5, other);
+        other.OpJoinRoom(room);
+        Frames(8, other);
+
+        PhotonServerConnector.Client.Disconnect();
+        Frames(3, other);
+        Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+        Assert.Contains(room, MessageBoxText());
+        Program.Click("m_CloseButton");
+        PhotonServerConnector.Instance.TryConnect("EU");
+        Frames(40, other);
+        Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal(room, PhotonServerConnector.Client.CurrentRoom.Name);
+        Assert.True(LastInitRequest().Rejoining);
+        Assert.NotNull(PhotonServerHandler.instance.LocalPlayer.PlayerObject);
+
+        other.Disconnect();
+        PhotonServerConnector.Client.Disconnect();
+        Frames(3, other);
+        PhotonServerConnector.Instance.TryConnect("EU");
+        Frames(40, other);
+        Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+        Assert.StartsWith(ErrorMessages.DISCONNECTED_BY_SERVER, MessageBoxText());
+        Program.Click("m_CloseButton");
+        Assert.Equal(ErrorMessages.REJOIN_FAILED, MessageBoxText());
+        ProgramTests.LeaveRun();
+    }
+
+    [Fact]
+    public void TheSavedRegionIsConnectedWhenTheListArrivesAPickedOneIsSavedAndTheSquadFillGoesWithTheInitRequest()
+    {
+        PlayerPrefs.SetString(TABGKeys.REGION_KEY, "AS");
+        PlayerPrefs.SetInt(TABGKeys.AUTO_REGION_KEY, 1);
+        PhotonServerConnector.GoOffline();
+        Program.Start();
+        Frames(10);
+        TMPro.TMP_Dropdown regions = GameObject.Find("m_RegionDropdown").GetComponent<TMPro.TMP_Dropdown>();
+        if (regions.options.Count == 0)
+        {
+            PhotonServerConnector.Instance.RequestSteamTicket(ticket => { }, out uint handle);
+            Frames(1);
+            PlayFabManager.InvokeKeyAction(PlayfabKeys.IP_REFRESH);
+        }
+        Frames(10);
+        PhotonServerConnector connector = PhotonServerConnector.Instance;
+        Assert.Equal(new[] { "US_WEST", "US_EAST", "EU", "AS", "Test" }, regions.options.Select(o => o.text));
+        Assert.Equal(3, regions.value);
+        Assert.Equal("AS", connector.CurrentRegion);
+        Assert.Equal("CONNECTED TO REGION", GameObject.Find("m_NumberOfPlayersOnRegionText").GetComponent<TMPro.TextMeshProUGUI>().text);
+
+        PhotonLoadBalancingClient before = PhotonServerConnector.Client;
+        regions.value = 2;
+        Assert.Equal("EU", connector.CurrentRegion);
+        Assert.Equal("EU", PlayerPrefs.GetString(TABGKeys.REGION_KEY));
+        Assert.NotSame(before, PhotonServerConnector.Client);
+        Frames(10);
+
+        GameObject.Find("m_FillUpSquadToggle").GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+        Program.Click("m_StartButton");
+        Frames(5);
+        Assert.True(LastInitRequest().FillSquad);
+        Assert.False(LastInitRequest().Rejoining);
+        ProgramTests.LeaveRun();
+    }
+
+    /// <summary>
+    /// Finds a match as StartAndEnterMatch does, but the test answers for the server: it accepts the init request (index 0,
+    /// group 0), lets the match scene load, readies what the scene's assets hold, then hands over the world state, with the
+    /// local player standing at the spawn and the cars that the writer lists.
+    /// </summary>
+    private static void EnterMatchAnswering(Vector3 spawn, Action ready, Action<BinaryWriter> cars)
+    {
+        PhotonServerStandIn.AnswersInitRequests = false;
+        try
+        {
+            MenuConnected();
+            Program.Click("m_StartButton");
+            UntilNextInitRequest(20);
+        }
+        finally
+        {
+            PhotonServerStandIn.AnswersInitRequests = true;
+        }
+        string user = PhotonServerConnector.Client.UserId;
+        ServerSends(EventCode.HANDSHAKE_INIT, w =>
+        {
+            w.Write((byte)ServerResponse.Accepted);
+            w.Write((byte)0);
+            w.Write((byte)0);
+            w.Write(user);
+            w.Write(user);
+        }, (14, user));
+        Frames(3);
+        ready();
+        ServerSends(EventCode.PLAYER_JOIN, w =>
+        {
+            w.Write((byte)0);
+            w.Write((byte)0);
+            w.Write(PhotonServerConnector.PlayerName);
+            w.Write(user);
+            w.Write(false);
+            WriteV3(w, spawn);
+            w.Write(0f);
+            w.Write(false);
+            w.Write(false);
+            w.Write(100f);
+            w.Write(false);
+            w.Write((byte)0);
+            w.Write(0);
+            cars(w);
+            w.Write(0.5f);
+            w.Write(0f);
+            w.Write(0f);
+            w.Write((byte)0);
+            w.Write(1);
+            w.Write((ushort)0);
+            w.Write((byte)GameState.WaitingForPlayers);
+        }, (14, user));
+    }
+
+    private static GameObject Part(GameObject parent, string name, params Type[] components)
+    {
+        GameObject part = new GameObject(name);
+        part.transform.SetParent(parent.transform, false);
+        foreach (Type component in components)
+        {
+            part.AddComponent(component);
+        }
+        return part;
+    }
+
+    /// <summary>
+    /// A car asset as the car database lists it: a body with its damage part (kept up, with no ground under it), a driver
+    /// seat and a passenger seat. It is left active, as the game reads the seats off the asset with GetComponentsInChildren,
+    /// which passes over inactive objects.
+    /// </summary>
+    private static GameObject CarPrefab()
+    {
+        GameObject car = new GameObject("Car", typeof(GenericInputHandler));
+        car.SetActive(false);
+        GameObject body = Part(car, "Body", typeof(Rigidbody), typeof(BoxCollider), typeof(Damagable));
+        body.GetComponent<Rigidbody>().useGravity = false;
+        car.AddComponent<Car>().mainRig = body.GetComponent<Rigidbody>();
+        foreach (string seatName in new[] { "DriverSeat", "PassengerSeat" })
+        {
+            Seat seat = Part(body, seatName, typeof(BoxCollider), typeof(Seat)).GetComponent<Seat>();
+            seat.exit = Part(seat.gameObject, "Exit", typeof(SeatExit)).GetComponent<SeatExit>();
+            seat.inputHandler = seatName == "DriverSeat" ? car.GetComponent<GenericInputHandler>() : null;
+        }
+        car.SetActive(true);
+        return car;
+    }
+
+    /// <summary>One car in the world state: type 0, the index, the network indices of its two seats and its body part at full health.</summary>
+    private static void WriteCar(BinaryWriter w, int index)
+    {
+        w.Write(1);
+        w.Write(0);
+        w.Write(index);
+        w.Write(2);
+        w.Write(0);
+        w.Write(1);
+        w.Write((byte)1);
+        w.Write((byte)0);
+        w.Write(100f);
+        w.Write("Body");
+    }
+
+    private static int CarPoseUpdates()
+    {
+        return PhotonServerStandIn.CustomOperations.Count(o => o.Code == (byte)OperationCode.RpcSendMessageToOthers
+            && (byte)o.Parameters[(byte)ServerParameter.SubOperationCode] == (byte)RpcCode.ReceiveCarUpdateTemp);
+    }
+
+    [Fact]
+    public void ChunkEntryBringsPlayersAndCarsThatTakeDamageSeatDriversAndLeaveTheCarsPoseToItsLastDriver()
+    {
+        EnterMatchAnswering(new Vector3(0f, 150f, 0f),
+            () => typeof(CarDatabase).GetField("m_Cars", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(CarDatabase.Instance, new List<GameObject> { CarPrefab() }),
+            w => WriteCar(w, 7));
+        PhotonServerHandler handler = PhotonServerHandler.instance;
+        TABGPlayerClient local = handler.LocalPlayer;
+        TABGPlayerClient mate = OtherPlayerJoins(5, local.GroupIndex, "Mate");
+
+        ServerSends(EventCode.CHUNK_ENTRY, w =>
+        {
+            w.Write(local.PlayerIndex);
+            w.Write((byte)1);
+            w.Write((ushort)0);
+            w.Write((ushort)1);
+            w.Write((byte)5);
+            w.Write((byte)0);
+            w.Write(int.MaxValue);
+            w.Write(60f);
+            w.Write(false);
+            w.Write(false);
+            w.Write(0);
+            w.Write((byte)0);
+            w.Write((byte)0);
+            w.Write(7);
+            w.Write(100f);
+            WriteV3(w, new Vector3(20f, 150f, 0f));
+            w.Write((byte)7);
+            w.Write(new byte[] { byte.MaxValue, byte.MaxValue });
+        });
+        Assert.NotNull(mate.PlayerObject);
+        Assert.Equal(60f, mate.Health);
+        Car car = UnityEngine.Object.FindObjectsOfType<Car>().Single(c => c.name == "Car(Clone)");
+        Assert.Equal(new Vector3(20f, 150f, 0f), car.mainRig.position);
+        Assert.True(car.isFrozen);
+
+        ServerSends(EventCode.CAR_DAMAGE, w =>
+        {
+            w.Write((byte)0);
+            w.Write(7);
+            w.Write(40f);
+        });
+        Assert.Equal(40f, car.GetComponentInChildren<Damagable>().CurrentHealth);
+
+        ServerSends(EventCode.SEAT_ACCEPTED, w =>
+        {
+            w.Write(local.PlayerIndex);
+            w.Write(7);
+            w.Write(0);
+            w.Write((byte)SeatAction.GetIn);
+            WriteV3(w, new Vector3(20f, 150f, 0f));
+            w.Write((byte)7);
+        });
+        Assert.True(local.IsDriving);
+        Assert.False(car.isFrozen);
+        Assert.False(car.mainRig.isKinematic);
+        Assert.True(local.PlayerObject.GetComponent<Sitting>().isSeated);
+
+        ServerSends(EventCode.SEAT_ACCEPTED, w =>
+        {
+            w.Write(local.PlayerIndex);
+            w.Write(7);
+            w.Write(0);
+            w.Write((byte)SeatAction.GetOut);
+        });
+        Assert.Null(local.CurrentCar);
+        Assert.False(local.PlayerObject.GetComponent<Sitting>().isSeated);
+        int sent = CarPoseUpdates();
+        Frames(50);
+        Assert.InRange(CarPoseUpdates() - sent, 8, 10);
+        Frames(200);
+        sent = CarPoseUpdates();
+        Frames(50);
+        Assert.Equal(sent, CarPoseUpdates());
+        Assert.True(car.mainRig.isKinematic);
+
+        TABGPlayerClient driver = OtherPlayerJoins(6, local.GroupIndex, "Driver");
+        ServerSends(EventCode.PLAYER_ENTERED_CHUNK, w =>
+        {
+            w.Write((byte)6);
+            w.Write((byte)0);
+            w.Write(int.MaxValue);
+            w.Write(90f);
+            w.Write(false);
+            w.Write(false);
+            w.Write(0);
+            w.Write((byte)0);
+            w.Write((byte)0);
+            w.Write(-1);
+            w.Write(-1);
+            w.Write(-1);
+            w.Write((byte)DrivingState.Driving);
+            w.Write(7);
+            w.Write(new byte[] { 6, 5 });
+        });
+        Assert.Equal(90f, driver.Health);
+        Assert.True(driver.IsDriving);
+        Assert.Equal(7, driver.CurrentCar.CarIndex);
+        Assert.False(mate.IsDriving);
+        Assert.Same(driver.CurrentCar, mate.CurrentCar);
+        Assert.Equal("PassengerSeat", mate.PlayerObject.GetComponent<Sitting>().currentSeat.name);
+        ProgramTests.LeaveRun();
+    }
+
+    /// <summary>A rifle and its bullet as the loot database lists them, under item index 1.</summary>
+    private static void RifleInLootDatabase()
+    {
+        GameObject prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        GameObject bullet = Part(prefabs, "Bullet", typeof(MoveTransform), typeof(RaycastTrail), typeof(ProjectileHit), typeof(SpawnerHolder));
+        bullet.GetComponent<MoveTransform>().gravity = 0f;
+        GameObject rifle = Part(prefabs, "Rifle", typeof(Pickup), typeof(Rigidbody), typeof(BoxCollider), typeof(DragHandler), typeof(HoldableObject), typeof(PID), typeof(Recoil), typeof(Gun), typeof(Weapon));
+        Part(rifle, "Muzzle", typeof(ShootPosition));
+        Part(rifle, "Grip", typeof(RightHandPos));
+        rifle.GetComponent<Gun>().projectile = bullet;
+        typeof(LootDatabase).GetField("m_items", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .SetValue(LootDatabase.Instance, new Dictionary<int, PickupDataEntry> { { 1, new PickupDataEntry { prefab = rifle } } });
+        LootDatabase.Instance.Init();
+    }
+
+    [Fact]
+    public void AnotherPlayersWeaponShotHitsAndEffectsFromTheServerPlayOnTheirBody()
+    {
+        ProgramTests.StartAndEnterMatch();
+        PlayerPrefabParts();
+        RifleInLootDatabase();
+        TABGPlayerClient local = PhotonServerHandler.instance.LocalPlayer;
+        TABGPlayerClient mate = OtherPlayerJoins(5, local.GroupIndex, "Mate");
+        PlayerMovesTo(5, new Vector3(0f, 150f, 10f));
+
+        ServerSends(EventCode.PLAYER_CHANGED_WEAPON, w =>
+        {
+            w.Write((byte)5);
+            w.Write((byte)Pickup.EquipSlots.WeaponSlot01);
+            w.Write((short)1);
+            w.Write(new byte[8]);
+            w.Write((byte)0);
+            w.Write((short)-1);
+        });
+        Assert.Equal("Rifle(Clone)", mate.PlayerObject.GetComponent<WeaponHandler>().rightWeapon.name);
+        Frames(5);
+        ServerSends(EventCode.START_FIRE, w =>
+        {
+            w.Write((byte)5);
+            w.Write((byte)(FiringMode.Semi | FiringMode.ContainsDirection));
+            w.Write(0);
+            WriteV3(w, new Vector3(1f, 151f, 12f));
+            w.Write((byte)7);
+        });
+        Transform bullet = GameObject.Find("Bullet(Clone)").transform;
+        Assert.Equal(1f, bullet.position.x, 3);
+        Assert.True(bullet.position.z > 12f);
+
+        PlayerDeath body = mate.PlayerObject.GetComponent<PlayerDeath>();
+        ServerSends(EventCode.PLAYER_DAMAGE, w =>
+        {
+            w.Write((byte)5);
+            w.Write(local.PlayerIndex);
+            w.Write(55f);
+            w.Write((byte)0);
+            w.Write(new byte[] { 0, 0, 127 });
+        });
+        Assert.Equal(55f, mate.Health);
+        Assert.Equal(55f, body.health);
+        ServerSends(EventCode.PLAYER_DAMAGE, w =>
+        {
+            w.Write((byte)5);
+            w.Write(local.PlayerIndex);
+            w.Write(30f);
+            w.Write((byte)0);
+            w.Write(new byte[] { 0, 0, 127 });
+        }, (15, PhotonServerConnector.Client.UserId));
+        Assert.Equal(30f, mate.Health);
+        Assert.Equal(55f, body.health);
+        ServerSends(EventCode.PLAYER_DAMAGE, w =>
+        {
+            w.Write((byte)5);
+            w.Write(local.PlayerIndex);
+            w.Write(0f);
+            w.Write((byte)0);
+            w.Write(new byte[] { 0, 0, 127 });
+        });
+        Assert.True(mate.IsDowned);
+        Assert.Equal("YOU DOWNED Mate", InventoryUI.instance.GetComponentInChildren<KillFeedback>().youKilledText.text);
+
+        Skydiving skydiving = mate.PlayerObject.GetComponent<Skydiving>();
+        Assert.False(skydiving.enabled);
+        ServerSends(EventCode.APPLY_EFFECT, w =>
+        {
+            w.Write((byte)5);
+            w.Write((byte)WeaponEffect.Skydiving);
+            w.Write(0f);
+        });
+        Assert.True(skydiving.enabled);
+        ProgramTests.LeaveRun();
+    }
+
+    private static void Press(KeyCode key)
+    {
+        Input.SetKey(key, true);
+        Frames(1);
+        Input.SetKey(key, false);
+        Frames(1);
+    }
+
+    private static CatchPhraseVoice Voice(string itemId)
+    {
+        CatchPhraseVoice voice = ScriptableObject.CreateInstance<CatchPhraseVoice>();
+        voice.ItemID = itemId;
+        foreach (string word in new[] { "I", "AM", "ALIVE" })
+        {
+            voice.AllWords[word] = new AudioClip { name = word };
+        }
+        return voice;
+    }
+
+    [Fact]
+    public void ThrownMessagesCatchphrasesAndPingRepliesGoThroughTheServer()
+    {
+        ProgramTests.StartAndEnterMatch();
+        PhotonServerHandler handler = PhotonServerHandler.instance;
+        TABGPlayerClient mate = OtherPlayerJoins(5, handler.LocalPlayer.GroupIndex, "Mate");
+        PlayerMovesTo(5, new Vector3(3f, 150f, 3f));
+
+        Press(KeyCode.Return);
+        InventoryUI.instance.GetComponentInChildren<TMPro.TMP_InputField>().text = "hi";
+        Press(KeyCode.Mouse0);
+        var thrown = PhotonServerStandIn.CustomOperations.Last(o => o.Code == (byte)OperationCode.RouteToServer);
+        Assert.Equal((byte)TABG_SubOpCodes.RequestThrowTalkingRock, thrown.Parameters[(byte)ParameterCode.SubOperation]);
+        Assert.Equal(new byte[] { handler.LocalPlayer.PlayerIndex, 4, (byte)'h', 0, (byte)'i', 0 }, thrown.Parameters[(byte)ParameterCode.Data]);
+
+        DatabaseEntry parrot = Make<DatabaseEntry>("Parrot");
+        parrot.itemID = PlayfabKeys.STANDARD_PARROT;
+        Resources.Load<EquipableDatabase>("EquipableDatabase").Parrots = new[] { parrot };
+        TABGChat chat = mate.PlayerObject.GetComponent<TABGChat>();
+        GameObject prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        chat.m_rock = Part(prefabs, "Rock", typeof(TalkingRock));
+        chat.m_rock.GetComponent<TalkingRock>().m_chatPopup = chat.m_preChatPopup;
+        Part(chat.m_rock, "Dust", typeof(ParticleSystem)).SetActive(false);
+        ServerSends(EventCode.THROW_CHAT_MESSAGE, w =>
+        {
+            w.Write((byte)5);
+            WriteV3(w, new Vector3(3f, 151f, 3f));
+            w.Write(0f);
+            w.Write(90f);
+            WriteText(w, "hi");
+        });
+        Frames(10);
+        GameObject rock = GameObject.Find("Rock(Clone)");
+        Assert.NotNull(rock.transform.Find("Parrot(Clone)"));
+        Frames(260);
+        Assert.Equal("hi", rock.GetComponent<TalkingRock>().m_chatPopup.GetComponentInChildren<TMPro.TextMeshPro>().text);
+
+        CatchPhraseBank.Instance.voices = new[] { Voice(CatchPhraseBank.currentVoiceID), Voice(mate.catchphraseVoice) };
+        Press(KeyCode.C);
+        var said = PhotonServerStandIn.CustomOperations.Last(o => o.Code == (byte)OperationCode.RpcSendMessageToOthers);
+        Assert.Equal((byte)RpcCode.SendMessageToOthers, said.Parameters[(byte)ServerParameter.SubOperationCode]);
+        ServerSends(EventCode.CATCH_PHRASE, w => w.Write((byte)5));
+        AudioSource mouth = mate.PlayerObject.GetComponentInChildren<PlayCatchphrase>().GetComponent<AudioSource>();
+        Assert.Equal("I", mouth.clip.name);
+        Frames(30);
+        Assert.Equal("AM", mouth.clip.name);
+
+        PingHandler.AddPingMessage(77);
+        Frames(3);
+        string log = CaptureLog(() =>
+        {
+            PhotonServerStandIn.SendEvent((byte)EventCode.PING_RECIEVED, new Dictionary<byte, object> { { 18, BitConverter.GetBytes(77) } });
+            Frames(2);
+        });
+        string reply = log.Split('\n').First(line => line.StartsWith("Ping: "));
+        Assert.InRange(float.Parse(reply.Substring(6, reply.Length - 9)), 79.9f, 80.1f);
+        ProgramTests.LeaveRun();
+    }
+
+    /// <summary>
+    /// Parts of the player prefab that these jobs reach, which the start's player prefab lacks: the eyes that blink at each
+    /// hit, the palms that the hands hold a weapon by, the hand's reach of a reviver and the slow that an effect puts on the
+    /// player.
+    /// </summary>
+    private static void PlayerPrefabParts()
+    {
+        GameObject player = (GameObject)typeof(PhotonServerHandler).GetField("m_PlayerObject", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(PhotonServerHandler.instance);
+        Part(player.transform.Find("Hip/Torso/Head").gameObject, "Eyes", typeof(Eyes));
+        Part(player.transform.Find("Hip/Torso/HandLeft").gameObject, "Palm", typeof(BoxCollider));
+        Part(player.transform.Find("Hip/Torso/HandRight").gameObject, "Palm", typeof(BoxCollider));
+        player.AddComponent<ReachOutBehaviour>();
+        player.transform.Find("PlayerEffects").gameObject.AddComponent<PlayerMovementSlowHandler>();
+    }
+
+    private static void PlayerDowned(byte index)
+    {
+        ServerSends(EventCode.PLAYER_DAMAGE, w =>
+        {
+            w.Write(index);
+            w.Write((byte)9);
+            w.Write(0f);
+            w.Write((byte)0);
+            w.Write(new byte[] { 0, 0, 127 });
+        });
+    }
+
+    private static byte[] LastReviveState()
+    {
+        return (byte[])PhotonServerStandIn.CustomOperations.Last(o => o.Code == (byte)OperationCode.RpcSendMessageToOthers
+            && (byte)o.Parameters[(byte)ServerParameter.SubOperationCode] == (byte)RpcCode.SendRevivingState).Parameters[(byte)ServerParameter.Data];
+    }
+
+    [Fact]
+    public void TheLocalPlayerRevivesADownedTeammateAndIsRevivedThroughTheServer()
+    {
+        EnterMatchAnswering(new Vector3(0f, 150f, 0f), PlayerPrefabParts, w => w.Write(0));
+        TABGPlayerClient local = PhotonServerHandler.instance.LocalPlayer;
+        TABGPlayerClient mate = OtherPlayerJoins(5, local.GroupIndex, "Mate");
+        PlayerMovesTo(5, new Vector3(0f, 150f, 2f));
+        PlayerDowned(5);
+        Assert.True(mate.IsDowned);
+        PlayerDeath mateBody = mate.PlayerObject.GetComponent<PlayerDeath>();
+        Assert.True(mateBody.isDown);
+
+        Press(KeyCode.E);
+        Assert.Equal(new byte[] { (byte)ReviveState.Start, local.PlayerIndex, local.GroupIndex, 5 }, LastReviveState());
+        ServerSends(EventCode.REVIVE_START, w => w.Write(new byte[] { (byte)ReviveState.Start, 5, local.PlayerIndex, 90 }));
+        Frames(30);
+        Assert.Equal(new byte[] { (byte)ReviveState.Finished, local.PlayerIndex, local.GroupIndex, 5 }, LastReviveState());
+        ServerSends(EventCode.REVIVE_START, w => w.Write(new byte[] { (byte)ReviveState.Finished, 5, local.PlayerIndex }));
+        Assert.False(mate.IsDowned);
+        Assert.False(mateBody.isDown);
+
+        PlayerDowned(local.PlayerIndex);
+        PlayerDeath body = local.PlayerObject.GetComponent<PlayerDeath>();
+        Assert.True(body.isDown);
+        ServerSends(EventCode.REVIVE_START, w => w.Write(new byte[] { (byte)ReviveState.Start, local.PlayerIndex, 5, 20 }));
+        Frames(10);
+        Assert.InRange(body.health, 23f, 27f);
+        ServerSends(EventCode.REVIVE_START, w => w.Write(new byte[] { (byte)ReviveState.Finished, local.PlayerIndex, 5 }));
+        Assert.False(body.isDown);
+        Assert.False(local.IsDowned);
+        ProgramTests.LeaveRun();
+    }
+
+    [Fact]
+    public void TheLocalPlayerTakesTheEffectsThatTheServerRelaysAndReportsItsLanding()
+    {
+        EnterMatchAnswering(new Vector3(0f, 150f, 0f), PlayerPrefabParts, w => w.Write(0));
+        TABGPlayerClient local = PhotonServerHandler.instance.LocalPlayer;
+        Player body = local.PlayerObject.GetComponent<Player>();
+
+        AddPlayerEffect slow = Make<AddPlayerEffect>("Slowing Spell");
+        slow.effectType = PlayerEffectType.MovementSlow;
+        slow.amount = 0.5f;
+        slow.duration = 1f;
+        slow.DoEffect(body.transform, 1f);
+        Frames(1);
+        Assert.Equal(1f, body.stats.speedMultiplier);
+        var sent = PhotonServerStandIn.CustomOperations.Last(o => o.Code == (byte)OperationCode.RpcSendMessageToOthers);
+        Assert.Equal((byte)RpcCode.ProcEffect, sent.Parameters[(byte)ServerParameter.SubOperationCode]);
+        PhotonServerStandIn.SendEvent((byte)EventCode.APPLY_EFFECT, new Dictionary<byte, object> { { 17, sent.Parameters[(byte)ServerParameter.Data] } });
+        Frames(2);
+        Assert.Equal(0.4f, body.stats.speedMultiplier, 3);
+        Frames(55);
+        Assert.Equal(1f, body.stats.speedMultiplier);
+
+        ServerSends(EventCode.GAME_STATE_CHANGED, w =>
+        {
+            w.Write((byte)GameState.Flying);
+            WriteV3(w, new Vector3(-100f, 115f, 0f));
+            WriteV3(w, new Vector3(100f, 115f, 0f));
+            w.Write(0.5f);
+            w.Write((byte)0);
+        });
+        ServerSends(EventCode.AIRPLANE_DROP, w =>
+        {
+            w.Write(local.PlayerIndex);
+            WriteV3(w, new Vector3(0f, 115f, 0f));
+            WriteV3(w, Vector3.forward);
+        });
+        Skydiving skydiving = body.GetComponent<Skydiving>();
+        Assert.True(skydiving.enabled);
+        Frames(150);
+        Assert.False(skydiving.enabled);
+        var landed = PhotonServerStandIn.CustomOperations.Last(o => o.Code == (byte)OperationCode.RouteToServer);
+        Assert.Equal((byte)TABG_SubOpCodes.RequestSkydiveLand, landed.Parameters[(byte)ParameterCode.SubOperation]);
+        byte[] at = (byte[])landed.Parameters[(byte)ParameterCode.Data];
+        Assert.Equal(local.PlayerIndex, at[0]);
+        Assert.InRange(BitConverter.ToSingle(at, 5), 100f, 110f);
+        ProgramTests.LeaveRun();
+    }
 }

@@ -1,11 +1,13 @@
 namespace Landfall.Network
 {
     /// <summary>
-    /// Tells the server whether a misc effect carries two floats or a vector.
+    /// Tells whether a misc effect carries two floats or a vector. It takes the place of the
+    /// WeaponEffect byte that ClientDoEffect sends under the same code, so each value is the
+    /// WeaponEffect that the receiver of the relayed effect reads: Misc or PlayerEffectVector3.
     /// </summary>
     public enum EffectType : byte
     {
-        Num,
-        Vector3
+        Num = WeaponEffect.Misc,
+        Vector3 = WeaponEffect.PlayerEffectVector3
     }
 }

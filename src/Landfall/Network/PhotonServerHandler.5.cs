@@ -458,7 +458,7 @@ namespace Landfall.Network
 					}
 
 					TABGClientSeat seat = car.GetSeat(i);
-					player.UpdateDrivingState(seat.DriverSeat, car);
+					otherPlayer.UpdateDrivingState(seat.DriverSeat, car);
 					Seat vehicleSeat = seat.SeatReference;
 					otherPlayer.NetworkPlayerHandler.Sit(vehicleSeat, SeatAction.GetIn,
 						car.CarReference.mainRig.position, car.CarReference.mainRig.rotation);

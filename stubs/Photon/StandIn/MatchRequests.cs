@@ -4,8 +4,9 @@
 // the HANDSHAKE_INIT event that accepts the player (the room's next free player index, and the group
 // of a player from the same Steam lobby or else the next free group), and the world-state request
 // with the PLAYER_JOIN event that holds the joiner's own world state in its plainest form (a spawn
-// point, no other players, loot or cars, waiting for players). The stand-in cannot see the game's
-// enums, so the numbers are kept here, each named after the game's value it is.
+// point, no other players, loot or cars, waiting for players). A run may hold the init answers
+// (AnswersInitRequests) and hand the client the server's answers itself. The stand-in cannot see the
+// game's enums, so the numbers are kept here, each named after the game's value it is.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -53,6 +54,12 @@ namespace ExitGames.Client.Photon.StandIn
 
         private static readonly Dictionary<Connection, MatchPlayer> s_matchPlayers = new Dictionary<Connection, MatchPlayer>();
 
+        /// <summary>
+        /// While false, init requests go unanswered, as by a game server that is busy: a run then
+        /// hands the client the server's answer with SendEvent, or none.
+        /// </summary>
+        public static bool AnswersInitRequests = true;
+
         private static void AnswerMatchRequest(Connection connection, byte operationCode, Dictionary<byte, object> parameters)
         {
             if (connection.Room == null)
@@ -62,6 +69,10 @@ namespace ExitGames.Client.Photon.StandIn
             object subCode = GetParameter(parameters, SubCodeKey);
             if (operationCode == InitRequest && subCode is byte && (byte)subCode == InitOperation)
             {
+                if (!AnswersInitRequests)
+                {
+                    return;
+                }
                 AcceptPlayer(connection, GetParameter(parameters, DataKey) as byte[]);
             }
             else if (operationCode == WorldStateRequest && subCode is byte && (byte)subCode == WorldStateSubCode)
