@@ -69,6 +69,9 @@ public class GM_PointCounter : MonoBehaviour
 
     public void SetPoints(bool[] newBlue, bool[] newRed)
     {
+        bluePoints = newBlue;
+        redPoints = newRed;
+        WasUpdates();
     }
 
     /// <summary>

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Landfall.Network;
+using ExitGames.Client.Photon.StandIn;
 using Landfall.TABG.UI;
+using TABGPhoton.Common;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -25,12 +27,18 @@ public class GameModeTests : EngineTest, IDisposable
 
     private readonly Dictionary<int, PickupDataEntry> m_loot = new Dictionary<int, PickupDataEntry>();
 
-    /// <summary>Closes the menus and ends the boss fight that a test left open: their flags are the game's statics.</summary>
+    private bool m_online;
+
+    /// <summary>Closes the menus and ends the boss fight that a test left open (their flags are the game's statics) and leaves an online run.</summary>
     public new void Dispose()
     {
         BlessingsMenu.IsOpen = false;
         CA_BuyMenu.IsOpen = false;
         BossFightHandler.IN_BOSS_FIGHT = false;
+        if (m_online)
+        {
+            ProgramTests.LeaveRun();
+        }
         base.Dispose();
     }
 
@@ -370,19 +378,8 @@ public class GameModeTests : EngineTest, IDisposable
         Player me = BuildPlayer("Player", true, root =>
         {
             root.gameObject.AddComponent<NetworkPlayer>();
-            BlessingsMenu blessings = Child("Altar Menu", root, typeof(BlessingsMenu)).GetComponent<BlessingsMenu>();
-            Transform panel = Child("Panel", blessings.transform).transform;
-            blessings.menuObject = Child("Menu", panel);
-            blessings.blessingsObject = Child("Blessings", panel);
-            blessings.gridObject = Grid("Rolled", blessings.blessingsObject.transform);
-            blessings.slotsObject = Child("Slots", panel);
-            blessings.slotsGrid = Grid("Slot", blessings.slotsObject.transform);
-            blessings.reviveObject = Child("Revive", panel, typeof(RessurcetPlayerMenuUI));
-            blessings.cleanseObject = Child("Cleanse", panel, typeof(CleansingMenuUI));
-            blessings.reviveObject.SetActive(false);
-            blessings.cleanseObject.SetActive(false);
-            Fill(blessings.gameObject);
-            Field<Button>(blessings, "m_BlessButton").onClick.AddListener(blessings.GoToBlessings);
+            AltarMenu(root);
+            Wire(root.GetComponentInChildren<BlessingsMenu>());
         });
         new GameObject("Altar", typeof(BoxCollider), typeof(Altar)).transform.position = new Vector3(0f, 1.8f, 2f);
         Frames(2);
@@ -766,15 +763,8 @@ public class GameModeTests : EngineTest, IDisposable
         TheRing ring = new GameObject("Ring", typeof(TheRing)).GetComponent<TheRing>();
         Fill(ring.gameObject);
         ring.currentWhiteRingPosition = new Vector3(300f, 0f, 200f);
-        BossParent boss = new GameObject("Boss", typeof(BossParent)).GetComponent<BossParent>();
-        GameObject arena = Child("Arena", boss.transform);
-        BossFightHandler fight = Child("Fight", arena.transform, typeof(BossFightHandler)).GetComponent<BossFightHandler>();
-        Set(fight, "m_BossPlayer", BuildPlayer("Arena Player", true, null, m_prefabs.transform).gameObject);
-        fight.timerObj = Child("Timer", m_prefabs.transform, typeof(DeathTimer));
-        Fill(fight.timerObj);
-        fight.timerObj.GetComponent<DeathTimer>().timer = 1f;
-        fight.challengeObject = Child("Challenge", arena.transform);
-        fight.challengeObject.SetActive(false);
+        BossFightHandler fight = Arena();
+        GameObject arena = fight.transform.parent.gameObject;
         BossController controller = Boss(fight.challengeObject);
         controller.scaleMultiplier = 2f;
         controller.healthBar = Child("Health Bar", m_prefabs.transform, typeof(HealthBar)).GetComponent<HealthBar>();
@@ -788,7 +778,7 @@ public class GameModeTests : EngineTest, IDisposable
         Frames(1);
 
         Object.Destroy(fallen.gameObject);
-        boss.EnableBoss();
+        arena.GetComponentInParent<BossParent>().EnableBoss();
         Frames(3);
 
         Assert.True(BossFightHandler.IN_BOSS_FIGHT);
@@ -918,6 +908,315 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.Equal(1f, PlayerPrefs.GetFloat("Best"), 3);
     }
 
+    // The modes' server paths in a running match that the start joins from the menu (notes-3 jobs 16, 17 and 23).
+
+    [Fact]
+    public void AnOnlineAltarSpendsSoulsOnRequestsToSummonABlessingCleanseACurseAndReviveATeammate()
+    {
+        Curse swift = null, old = null;
+        TABGPlayerClient local = Online(AltarMenu, setup: () =>
+        {
+            swift = Blessing<Curse>("Swiftness", Curse.Rarity.Rare);
+            old = Blessing<Curse>("Old", Curse.Rarity.Common);
+            Database(new[] { Blessing<Curse>("Rot", Curse.Rarity.Common), old }, new[] { swift });
+        });
+        Player me = Player.localPlayer;
+        Wire(me.BlessingMenu);
+        Pickup souls = Object.Instantiate(Item(0, "Soul", Pickup.WeaponType.Instant));
+        souls.m_quanitity = 5;
+        me.m_inventory.PickupItem(souls);
+        me.curseHandler.ApplyCurse(old, false, true);
+        Join(6, local.GroupIndex, "Mate");
+        Dies(6);
+        new GameObject("Altar", typeof(BoxCollider), typeof(Altar)).transform.position = me.GetComponentInChildren<Camera>().transform.TransformPoint(0f, 0f, 2f);
+        Frames(2);
+        Assert.Equal("PRESS [ E ] TO SUMMON BACK YOUR FRIENDS", me.m_interactionHandler.m_promptText);
+
+        Press(KeyCode.E);
+        Program.Click("m_BlessButton");
+        Frames(1);
+        Program.Click("RolledCell1");
+        Frames(1);
+        Program.Click("SlotCell2");
+        Assert.Equal(new byte[] { local.PlayerIndex, 2, 0 }, Sent(OperationCode.RpcSendMessageToOthers, (byte)RpcCode.RequestChangeBlessing));
+        Press(KeyCode.E);
+        Program.Click("m_CleanseButton");
+        Program.Click("Cell(Clone)");
+        Assert.Equal(new byte[] { local.PlayerIndex, 1 }, Sent(OperationCode.RpcSendMessageToOthers, (byte)RpcCode.RequestWithToSoulExchange));
+        Assert.Equal(1, me.m_inventory.GetCountOfSoulsInInventory());
+        Press(KeyCode.E);
+        Program.Click("m_ReviveButton");
+        Assert.Equal("Mate", GameObject.Find("Cell(Clone)").GetComponentInChildren<TextMeshProUGUI>().text);
+        Program.Click("Cell(Clone)");
+        Assert.Equal(new byte[] { 0, 0, 0, 0, 6 }, Sent(OperationCode.RpcSendMessageToOthers, (byte)RpcCode.RequestResurrection));
+        Assert.Equal(0, me.m_inventory.GetCountOfSoulsInInventory());
+        Assert.False(BlessingsMenu.IsOpen);
+    }
+
+    [Fact]
+    public void TheServersSoulDropBlessingCleansingAndSpellDropReachTheMatch()
+    {
+        Curse old = null;
+        TABGPlayerClient local = Online(setup: () =>
+        {
+            old = Blessing<Curse>("Old", Curse.Rarity.Common);
+            Database(new[] { Blessing<Curse>("Rot", Curse.Rarity.Common), old }, new Curse[0]);
+        });
+        Player me = Player.localPlayer;
+        Item(0, "Soul", Pickup.WeaponType.Instant);
+        Item(21, "Blessing of Toughness", Pickup.WeaponType.Blessing, typeof(BlessingPickup)).GetComponent<BlessingPickup>().currentBlessing = Blessing<Curse>("Toughness", Curse.Rarity.Epic);
+        Item(30, "Bandage", Pickup.WeaponType.Instant);
+
+        Send(EventCode.SOUL_DROP, w =>
+        {
+            w.Write((byte)6);
+            V3(w, new Vector3(4f, 1f, 4f));
+            w.Write(77);
+        });
+        Assert.Equal(0, Object.FindObjectsOfType<Pickup>().Single(p => p.NetworkIndex == 77).m_itemIndex);
+
+        Send(EventCode.BLESSING, w =>
+        {
+            w.Write(local.PlayerIndex);
+            w.Write(21);
+            w.Write(-1);
+            w.Write(-1);
+        });
+        Assert.Equal(new[] { 21, -1, -1 }, local.GetBlessings());
+        Assert.Equal("Toughness", me.curseHandler.currentBlessings[0].curseName);
+
+        me.curseHandler.ApplyCurse(old, false, true);
+        local.AddCurse(1);
+        Send(EventCode.CURSE_CLEANSED, w => w.Write(new byte[] { local.PlayerIndex, 1 }));
+        Assert.Empty(local.GetCurses());
+        Assert.Empty(me.curseHandler.currentCurses);
+
+        WorldDrop spell = Field<GameObject>(PhotonServerHandler.instance, "m_SpellDrop").AddComponent<WorldDrop>();
+        spell.rareSpawns = Child("Rare", spell.transform);
+        Child("Spot", spell.rareSpawns.transform).transform.localPosition = Vector3.up;
+        Send(EventCode.SPELL_SPAWNED, w =>
+        {
+            w.Write(5);
+            V3(w, new Vector3(10f, 0f, 10f));
+            w.Write((byte)Curse.Rarity.Epic);
+        });
+        WorldDrop drop = Object.FindObjectsOfType<WorldDrop>().Single(d => d.NetworkIndex == 5);
+        Assert.Equal(new Vector3(10f, 0f, 10f), drop.transform.position);
+        int opened = 0;
+        drop.openEvent.AddListener(() => opened++);
+        Send(EventCode.SPELL_PICKED, w =>
+        {
+            w.Write(5);
+            w.Write((byte)1);
+            w.Write(30);
+            w.Write(88);
+            w.Write(2);
+        });
+        Assert.Equal(1, opened);
+        Pickup bandage = Object.FindObjectsOfType<Pickup>().Single(p => p.NetworkIndex == 88);
+        Assert.Equal(30, bandage.m_itemIndex);
+        Assert.Equal(2, bandage.m_quanitity);
+        Assert.Equal(new Vector3(10f, 1f, 10f), bandage.transform.position);
+    }
+
+    [Fact]
+    public void BombModeSendsThePlantDefuseAndItsStopAndPlaysOutTheServersPlantDefuseAndRoundEnd()
+    {
+        TABGPlayerClient local = Online(p => p.gameObject.AddComponent<ReachOutBehaviour>(), "m_BombGameModeButton");
+        Assert.Equal(GameMode.Bomb, PhotonServerHandler.instance.CurrentGameMode);
+        Player me = Player.localPlayer;
+        Transform eye = me.GetComponentInChildren<Camera>().transform;
+        GM_Timer timer = Make<GM_Timer>();
+        int lost = 0;
+        Make<GM_LoseRound>().unityEvent.AddListener(() => lost++);
+        GameObject planted = Field<GameObject>(PhotonServerHandler.instance, "m_BombPlantedDrop");
+        planted.AddComponent<BoxCollider>();
+        planted.AddComponent<BombDefuseInteractable>();
+        planted.transform.position = Vector3.down * 1000f;
+        me.m_inventory.PickupItem(Object.Instantiate(Item(0, "Bomb", Pickup.WeaponType.Instant)));
+        GameObject site = new GameObject("Site", typeof(BoxCollider), typeof(BombSiteInteractable));
+        site.transform.position = eye.TransformPoint(0f, 0f, 2f);
+        Frames(2);
+
+        Press(KeyCode.E);
+        byte[] plant = Sent(OperationCode.RouteToServer, (byte)TABG_SubOpCodes.PlantBomb);
+        Assert.Equal(12, plant.Length);
+        Object.Destroy(site);
+        Vector3 spot = eye.TransformPoint(0f, 0f, 1.5f);
+        Send(EventCode.BOMB_PLANTED, w =>
+        {
+            w.Write(local.PlayerIndex);
+            V3(w, spot);
+            w.Write(40f);
+        });
+        GameObject bomb = Object.FindObjectsOfType<BombDefuseInteractable>().Single(b => b.gameObject != planted).gameObject;
+        Assert.Equal(spot, bomb.transform.position);
+        Assert.Equal(40f, timer.currentTimer, 0);
+        Press(KeyCode.E);
+        Assert.Empty(Sent(OperationCode.RouteToServer, (byte)TABG_SubOpCodes.StartDefuse));
+
+        Send(EventCode.BOMB_START_DEFUSE, w =>
+        {
+            w.Write(local.PlayerIndex);
+            w.Write(5f);
+        });
+        DefuseBombBehaviour defuse = me.GetComponent<DefuseBombBehaviour>();
+        Assert.True(defuse.isDefusing);
+        Frames(10);
+        Assert.DoesNotContain(PhotonServerStandIn.CustomOperations, o => (byte)o.Parameters[19] == (byte)TABG_SubOpCodes.StopDefuse);
+        me.MovePlayer(Vector3.back * 10f, true);
+        Assert.Empty(Sent(OperationCode.RouteToServer, (byte)TABG_SubOpCodes.StopDefuse));
+        Send(EventCode.BOMB_STOP_DEFUSE, w => w.Write(local.PlayerIndex));
+        Assert.False(defuse.isDefusing);
+
+        Send(EventCode.GAME_STATE_CHANGED, w => w.Write(new byte[] { (byte)GameState.RoundOver, (byte)(local.GroupIndex + 1), (byte)RoundOverCause.BombExploded }));
+        Frames(1);
+        Assert.True(bomb == null);
+        Assert.Equal(spot, GameObject.Find("m_BombExplosion(Clone)").transform.position);
+        Assert.Equal(0f, timer.currentTimer);
+        Assert.Equal(1, lost);
+    }
+
+    [Fact]
+    public void BombModeTakesItsMoneyAndScoresFromTheServerWhichSellsTheShopsGuns()
+    {
+        TABGPlayerClient local = Online(modeButton: "m_BombGameModeButton");
+        Pickup ammo = Item(51, "Ammo", Pickup.WeaponType.Ammo);
+        Pickup rifle = Item(50, "Rifle", Pickup.WeaponType.Weapon, typeof(DragHandler), typeof(HoldableObject), typeof(PID), typeof(Recoil), typeof(Gun), typeof(Weapon));
+        rifle.GetComponent<Gun>().m_ammoType = ammo.gameObject;
+        Child("Muzzle", rifle.transform, typeof(ShootPosition));
+        Child("Grip", rifle.transform, typeof(RightHandPos));
+        Make<GM_Money>().EditorMoney = 500;
+        TextMeshProUGUI money = new GameObject("Money", typeof(TextMeshProUGUI), typeof(GM_MoneyText)).GetComponent<TextMeshProUGUI>();
+        GM_PointCounter points = Make<GM_PointCounter>();
+        points.redPointCounterTexts.Add(Add<TextMeshProUGUI>("Red", points.transform));
+        Frames(1);
+        Assert.Equal("$0", money.text);
+
+        Send(EventCode.MONEY_CHANGED, w =>
+        {
+            w.Write((byte)2);
+            w.Write((byte)(local.PlayerIndex + 1));
+            w.Write(999);
+            w.Write(local.PlayerIndex);
+            w.Write(800);
+        });
+        Assert.Equal("$800", money.text);
+        CA_ItemButton row = Make<CA_ItemButton>();
+        row.item = new CA_ShopItem { item = rifle.gameObject, cost = 300, ammo = 60, attachments = new GameObject[0] };
+        row.Buy();
+        byte[] buy = Sent(OperationCode.RouteToServer, (byte)TABG_SubOpCodes.BuyWeapon);
+        Assert.Equal(new[] { 300f, 50f, 51f, 60f, 0f }, Enumerable.Range(0, 5).Select(i => i == 0 ? BitConverter.ToSingle(buy, 0) : BitConverter.ToInt32(buy, i * 4)));
+        Assert.Equal("$800", money.text);
+
+        Send(EventCode.PLAYER_GUN_PURCHASE, w =>
+        {
+            w.Write(local.PlayerIndex);
+            w.Write(300f);
+            w.Write(new[] { 50, 51, 60, 0 }.SelectMany(BitConverter.GetBytes).ToArray());
+        });
+        Frames(2);
+        Assert.Equal(50, Player.localPlayer.m_inventory.WeaponSlot01.Slot01.WeaponInSlot.m_itemIndex);
+        Assert.Equal(60, Player.localPlayer.m_inventory.GetPickupTypeCountInInventory(51));
+
+        Send(EventCode.SCORES, w => w.Write(new byte[] { 2, 1, 1, 3, 1, 0, 1 }));
+        Assert.Equal(new[] { true }, points.bluePoints);
+        Assert.Equal("2", points.redPointCounterTexts[0].text);
+    }
+
+    [Fact]
+    public void BrawlOpensOnlyTheLocalTeamsDoorsAndItsEndShowsTheWinnersOnThePodiumThenTheMenu()
+    {
+        TABGPlayerClient local = Online(modeButton: "m_BrawlGameModeButton");
+        Assert.Equal("Brawl", SceneManager.GetActiveScene().name);
+        Join(6, local.GroupIndex, "Mate");
+        Join(7, (byte)(local.GroupIndex + 1), "Rival");
+        Engine.BeginBuild();
+        Transform[] doors = new[] { local.GroupIndex, local.GroupIndex + 1 }.Select(team =>
+        {
+            GameObject house = new GameObject("House", typeof(BrawlSpawnHouseTag));
+            Set(house.GetComponent<BrawlSpawnHouseTag>(), "m_TeamID", team);
+            CodeAnimationTABG door = Child("Door", house.transform, typeof(MapDoorTAG), typeof(CodeAnimationTABG)).GetComponent<CodeAnimationTABG>();
+            door.playOnAwake = false;
+            door.animationType = CodeAnimationTABG.AnimationType.Position;
+            door.curve = AnimationCurve.Linear(0f, 0f, 1f, 3f);
+            door.useX = door.useZ = false;
+            return door.transform;
+        }).ToArray();
+        BattleCameraTAG battleCamera = new GameObject("Battle Camera", typeof(BattleCameraTAG)).GetComponent<BattleCameraTAG>();
+        Camera view = Child("Camera", battleCamera.transform, typeof(Camera)).GetComponent<Camera>();
+        Transform podiumView = Child("Podium View", battleCamera.transform).transform;
+        podiumView.position = new Vector3(50f, 5f, 0f);
+        Set(battleCamera, "m_PodiumPosition", podiumView);
+        ScorePodiumHandler podium = new GameObject("Podium", typeof(ScorePodiumHandler)).GetComponent<ScorePodiumHandler>();
+        Set(podium, "m_PlayerNames", Enumerable.Range(0, 3).Select(i => Child("Name", podium.transform, typeof(TextMeshPro)).GetComponent<TextMeshPro>()).ToArray());
+        Engine.EndBuild();
+        float scoreboard = 0f;
+        PhotonServerHandler.instance.AddShowScoreBoardAction(seconds => scoreboard = seconds);
+
+        Send(EventCode.GAME_STATE_CHANGED, w => w.Write((byte)GameState.OpenDoors));
+        Frames(60);
+        Assert.Equal(new[] { 3f, 0f }, doors.Select(d => d.localPosition.y));
+        Assert.Equal(GameState.Started, ClientGameHandler.CurrentGameState);
+
+        Send(EventCode.GAME_STATE_CHANGED, w => w.Write(new byte[] { (byte)GameState.Ended, local.GroupIndex }));
+        Assert.True(PhotonServerHandler.instance.GameEnded);
+        Assert.Equal("# 1", InventoryUI.instance.GetComponentsInChildren<TextMeshProUGUI>().Single(t => t.name == "PlacementText").text);
+        Frames(500);
+        Assert.False(view.gameObject.activeSelf);
+        Frames(10);
+        Assert.True(Player.localPlayer == null);
+        Assert.True(view.gameObject.activeSelf);
+        Assert.Equal(5f, scoreboard);
+        Assert.Equal(new[] { local.PlayerName, "Mate" }, podium.GetComponentsInChildren<TextMeshPro>().Select(t => t.text));
+        Frames(250);
+        Assert.Equal(podiumView.position, view.transform.position);
+        Assert.Equal(5, SceneManager.GetActiveScene().buildIndex);
+        Frames(250);
+        Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+    }
+
+    [Fact]
+    public void TheServerSendsTheDeadLocalPlayerToTheBossFightWhoseResultGoesBackAndItsRespawnReturnsThePlayer()
+    {
+        TABGPlayerClient local = Online();
+        Engine.BeginBuild();
+        BossFightHandler fight = Arena();
+        Engine.EndBuild();
+        Frames(1);
+
+        Dies(local.PlayerIndex, byte.MaxValue - 1);
+        Frames(280);
+        Assert.False(BossFightHandler.IN_BOSS_FIGHT);
+        Frames(30);
+        Assert.True(BossFightHandler.IN_BOSS_FIGHT);
+        Assert.False(PhotonServerConnector.IsNetworkMatch);
+        Assert.True(local.PlayerObject == null);
+        Assert.Equal("Arena Player(Clone)", Player.localPlayer.name);
+
+        Player.localPlayer.m_playerDeath.TakeDamage(Vector3.up * 1000f, Vector3.zero);
+        Frames(60);
+        Player.localPlayer.m_playerDeath.TakeDamage(Vector3.up * 1000f, Vector3.zero);
+        Frames(300);
+        Assert.True(PhotonServerConnector.IsNetworkMatch);
+        Assert.Equal(new byte[] { 1, 0 }, Sent(OperationCode.RpcSendMessageToOthers, (byte)RpcCode.SendBossResult));
+
+        Send(EventCode.RESPAWN_FROM_BOSS, w =>
+        {
+            w.Write(new byte[] { 1, local.PlayerIndex, local.GroupIndex });
+            w.Write(100f);
+            V3(w, new Vector3(1f, 2f, 3f));
+            w.Write(0f);
+            w.Write(byte.MaxValue);
+        });
+        Assert.False(BossFightHandler.IN_BOSS_FIGHT);
+        Assert.Same(local.PlayerObject, Player.localPlayer.gameObject);
+        Assert.Equal(fight.GetCurrentPlayerPosition(), local.PlayerObject.transform.position);
+        Assert.False(local.IsDead);
+        Frames(150);
+        Assert.True(local.PlayerObject.GetComponent<Skydiving>().enabled);
+    }
+
     private static GameObject[] Spawned()
     {
         return Object.FindObjectsOfType<GameObject>().Where(g => g.name == "Add(Clone)").ToArray();
@@ -956,24 +1255,155 @@ public class GameModeTests : EngineTest, IDisposable
         return played.TryGetValue(0, out state) ? state : null;
     }
 
-    /// <summary>An offline match: the match scene with the input, an empty loot database and an inactive holder of prefabs.</summary>
+    /// <summary>An offline match: the match scene's offline roots, an empty loot database and an inactive holder of prefabs.</summary>
     private void Match()
     {
         TABGInput.PlayerActions.Instance = new TABGInput.PlayerActions();
         PhotonServerConnector.SetNetworkMatch(false);
         BossFightHandler.IN_BOSS_FIGHT = false;
-        SceneManager.SetBuildScenes(Program.Scenes.Select(s => s.Key), (Action<int>)Delegate.CreateDelegate(typeof(Action<int>), typeof(Program).GetMethod("BuildScene", BindingFlags.NonPublic | BindingFlags.Static)));
-        SceneManager.LoadNow(1, LoadSceneMode.Single);
-        if (Object.FindObjectOfType<HaxInput>() == null)
-        {
-            new GameObject("Input", typeof(HaxInput));
-        }
+        OfflineMatchRoots();
         LootDatabase loot = ScriptableObject.CreateInstance<LootDatabase>();
         Set(loot, "m_items", m_loot);
         Resources.Register("LootDatabase", loot);
         Resources.Register("EquipableDatabase", ScriptableObject.CreateInstance<EquipableDatabase>());
         m_prefabs = new GameObject("Prefabs");
         m_prefabs.SetActive(false);
+    }
+
+    /// <summary>
+    /// Starts as a run does (ProgramTests.StartAndEnterMatch) and enters a match from the menu: battle royale from the
+    /// start control, or the mode of a game-mode button with the search started as the matchmaking bot starts it. The
+    /// loot database and the prefab holder are the test's, kept across the load; setup runs before the menu wakes (the
+    /// test's curse database), prefab adds to the match's player prefab what the test's prefab carries before the local
+    /// player spawns, whose parts keep their pose as no ground holds them here. The inventory gets the slot images and
+    /// curve of its slot flash, its weapon strip's entry and its angle bar, as its prefab holds them. The run is left
+    /// when the test ends.
+    /// </summary>
+    private TABGPlayerClient Online(Action<Transform> prefab = null, string modeButton = null, Action setup = null)
+    {
+        m_online = true;
+        PhotonServerConnector.GoOffline();
+        Program.Start();
+        m_prefabs = new GameObject("Prefabs");
+        m_prefabs.SetActive(false);
+        Object.DontDestroyOnLoad(m_prefabs);
+        LootDatabase loot = ScriptableObject.CreateInstance<LootDatabase>();
+        Set(loot, "m_items", m_loot);
+        Resources.Register("LootDatabase", loot);
+        setup?.Invoke();
+        Frames(10);
+        PhotonServerConnector.Instance.RequestSteamTicket(ticket => { }, out uint handle);
+        Frames(1);
+        PhotonServerConnector.Instance.TryConnect("EU");
+        Frames(10);
+        Program.Click(modeButton ?? "m_StartButton");
+        if (modeButton != null)
+        {
+            PhotonServerConnector.Instance.StartGame();
+        }
+        for (int i = 0; i < 30 && SceneManager.GetActiveScene().buildIndex == 0; i++)
+        {
+            Frames(1);
+        }
+        foreach (Rigidbody part in PhotonServerHandler.instance.PlayerObject.GetComponentsInChildren<Rigidbody>(true))
+        {
+            part.isKinematic = true;
+        }
+        prefab?.Invoke(PhotonServerHandler.instance.PlayerObject.transform);
+        Frames(30);
+        InventorySlotVisualiser flash = InventoryUI.instance.GetComponentInChildren<InventorySlotVisualiser>(true);
+        flash.slots = Enumerable.Range(0, 16).Select(i => Child("Slot", flash.transform, typeof(Image)).GetComponent<Image>()).ToArray();
+        flash.pickupCurve = AnimationCurve.Linear(0f, 0f, 0.1f, 1f);
+        WeaponHUD strip = InventoryUI.instance.GetComponentInChildren<WeaponHUD>(true);
+        strip.weaponObjectPrefab = Child("Strip Entry", m_prefabs.transform, typeof(WeaponHUDObject));
+        Fill(strip.weaponObjectPrefab);
+        Set(InventoryUI.instance, "angleBarHandler", Child("Angle Bar", InventoryUI.instance.transform, typeof(AngleBarHandler)).GetComponent<AngleBarHandler>());
+        return PhotonServerHandler.instance.LocalPlayer;
+    }
+
+    /// <summary>The server sends the event with the payload that write fills; two frames run.</summary>
+    private static void Send(EventCode code, Action<System.IO.BinaryWriter> write)
+    {
+        System.IO.MemoryStream payload = new System.IO.MemoryStream();
+        using (System.IO.BinaryWriter writer = new System.IO.BinaryWriter(payload))
+        {
+            write(writer);
+        }
+        PhotonServerStandIn.SendEvent((byte)code, new Dictionary<byte, object> { { 17, payload.ToArray() } });
+        Frames(2);
+    }
+
+    private static void V3(System.IO.BinaryWriter writer, Vector3 v)
+    {
+        writer.Write(v.x);
+        writer.Write(v.y);
+        writer.Write(v.z);
+    }
+
+    /// <summary>The payload of the client's last request of the operation and sub-operation, once the frames have sent it.</summary>
+    private static byte[] Sent(OperationCode operation, byte sub)
+    {
+        Frames(2);
+        var request = PhotonServerStandIn.CustomOperations.Last(o => o.Code == (byte)operation && (byte)o.Parameters[19] == sub);
+        return (byte[])request.Parameters[operation == OperationCode.RouteToServer ? (byte)17 : (byte)18];
+    }
+
+    /// <summary>Another player joins the match: index, team, name, game id, no blessings, not skydiving.</summary>
+    private static void Join(byte index, byte team, string name)
+    {
+        Send(EventCode.PLAYER_JOIN, w =>
+        {
+            w.Write(index);
+            w.Write(team);
+            w.Write(name);
+            w.Write("user-" + name);
+            w.Write(0);
+            w.Write(false);
+        });
+    }
+
+    /// <summary>The player dies to no one, with no follow-up view for the local player unless spectate says one.</summary>
+    private static void Dies(byte index, byte spectate = byte.MaxValue)
+    {
+        Send(EventCode.PLAYER_DEAD, w =>
+        {
+            w.Write(new byte[] { index, byte.MaxValue, spectate, 0 });
+            w.Write(0);
+            w.Write(false);
+        });
+    }
+
+    /// <summary>
+    /// The altar menu that the player carries: the panels, the rolled-blessing and slot grids, the cleanse and revive
+    /// lists with their cell.
+    /// </summary>
+    private void AltarMenu(Transform root)
+    {
+        BlessingsMenu blessings = Child("Altar Menu", root, typeof(BlessingsMenu)).GetComponent<BlessingsMenu>();
+        Transform panel = Child("Panel", blessings.transform).transform;
+        blessings.menuObject = Child("Menu", panel);
+        blessings.blessingsObject = Child("Blessings", panel);
+        blessings.gridObject = Grid("Rolled", blessings.blessingsObject.transform);
+        blessings.slotsObject = Child("Slots", panel);
+        blessings.slotsGrid = Grid("Slot", blessings.slotsObject.transform);
+        blessings.reviveObject = Child("Revive", panel, typeof(RessurcetPlayerMenuUI));
+        blessings.cleanseObject = Child("Cleanse", panel, typeof(CleansingMenuUI));
+        GameObject cell = Child("Cell", m_prefabs.transform, typeof(Button));
+        Child("Text", cell.transform, typeof(TextMeshProUGUI));
+        foreach (GameObject list in new[] { blessings.reviveObject, blessings.cleanseObject })
+        {
+            Set(list.GetComponent<MonoBehaviour>(), "m_cell", cell);
+            list.SetActive(false);
+        }
+        Fill(blessings.gameObject);
+    }
+
+    /// <summary>The altar menu's buttons wired as its prefab wires them.</summary>
+    private static void Wire(BlessingsMenu blessings)
+    {
+        Field<Button>(blessings, "m_BlessButton").onClick.AddListener(blessings.GoToBlessings);
+        Field<Button>(blessings, "m_CleanseButton").onClick.AddListener(blessings.GoToCleanse);
+        Field<Button>(blessings, "m_ReviveButton").onClick.AddListener(blessings.GoToRevive);
     }
 
     private static GameObject Child(string name, Transform parent, params Type[] components)
@@ -1015,7 +1445,7 @@ public class GameModeTests : EngineTest, IDisposable
         item.m_itemIndex = index;
         item.itemName = name;
         item.weaponType = type;
-        m_loot[index] = new PickupDataEntry { prefab = item.gameObject };
+        m_loot[index] = new PickupDataEntry { prefab = item.gameObject, pickup = item };
         return item;
     }
 
@@ -1054,6 +1484,22 @@ public class GameModeTests : EngineTest, IDisposable
         LootPreset preset = ScriptableObject.CreateInstance<LootPreset>();
         preset.loot = names.Select(n => new LootDropWrapper { m_loot = new[] { new Loot { loot = new GameObject(n), quanitity = 1 } } }).ToList();
         return preset;
+    }
+
+    /// <summary>The boss arena, hidden under its parent: the fight with the arena player's prefab, a one-second timer and a hidden challenge.</summary>
+    private BossFightHandler Arena()
+    {
+        BossParent boss = new GameObject("Boss", typeof(BossParent)).GetComponent<BossParent>();
+        GameObject arena = Child("Arena", boss.transform);
+        arena.SetActive(false);
+        BossFightHandler fight = Child("Fight", arena.transform, typeof(BossFightHandler)).GetComponent<BossFightHandler>();
+        Set(fight, "m_BossPlayer", BuildPlayer("Arena Player", true, null, m_prefabs.transform).gameObject);
+        fight.timerObj = Child("Timer", m_prefabs.transform, typeof(DeathTimer));
+        Fill(fight.timerObj);
+        fight.timerObj.GetComponent<DeathTimer>().timer = 1f;
+        fight.challengeObject = Child("Challenge", arena.transform);
+        fight.challengeObject.SetActive(false);
+        return fight;
     }
 
     /// <summary>A boss controller on the object, with a boss body prefab and ten times the health.</summary>
@@ -1100,7 +1546,7 @@ public class GameModeTests : EngineTest, IDisposable
         GameObject yaw = Child("Yaw", r, typeof(TABG.RotateByMouseInput), typeof(HoldingBaseTransform), typeof(GrabbingBaseTransform), typeof(RotationTarget));
         yaw.transform.localPosition = new Vector3(0f, 1.8f, 0f);
         GameObject pitch = Child("Pitch", yaw.transform, typeof(TABG.MouseYLook), typeof(CameraMovement));
-        Child("Camera", pitch.transform, typeof(Camera), typeof(PlayerCamera), typeof(FMODUnity.StudioListener), typeof(WobbleShake), typeof(IgnoreLocalAxis));
+        Child("Camera", pitch.transform, typeof(Camera), typeof(PlayerCamera), typeof(FMODUnity.StudioListener), typeof(WobbleShake), typeof(IgnoreLocalAxis), typeof(UnityStandardAssets.ImageEffects.Blur));
         Child("UICamera", r, typeof(Camera), typeof(UICharacterCamera));
         Child("SFX", r, typeof(Player2dSFX), typeof(PlayerAltFireHandler), typeof(PlayerEffects));
         foreach (Type t in new[] { typeof(Player), typeof(CurseHandler), typeof(Sitting), typeof(Swimming), typeof(PlayerDeath), typeof(RagdollHandler), typeof(Strength),
