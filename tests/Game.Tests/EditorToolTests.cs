@@ -4,7 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Galvovel.Cron;
+using Landfall.Network;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 using ZenvaTro;
@@ -341,34 +343,10 @@ public class EditorToolTests : EngineCoreTest
     }
 
     [Fact]
-    public void ServerCheckerBotBuildsItsScoreboardAndFilesEachJoinTimeUnderItsRegionAndMode()
+    public void ServerCheckerBotFindsTheMenusStartControlAndBuildsItsScoreboard()
     {
-        MenuCamSequence menu = Make<MenuCamSequence>("Menu");
-        menu.enabled = false;
-        MenuCamSequence.instance = menu;
-        Transform path = menu.transform;
-        foreach (string step in "MainMenuCam/UICAM/Canvas/MainScreen/LowerLeftButtons/Ready".Split('/'))
-        {
-            path = Child(path, step).transform;
-        }
-        UnityEngine.UI.Button ready = path.gameObject.AddComponent<UnityEngine.UI.Button>();
-        GameObject bot = new GameObject("Server Checker Bot");
-        bot.SetActive(false);
-        SCB_Populator board = Child(bot.transform, "Board").AddComponent<SCB_Populator>();
-        GameObject region = Child(board.transform, "Region");
-        region.SetActive(false);
-        Label(region.transform, "Name");
-        GameObject mode = Child(region.transform, "Mode");
-        mode.SetActive(false);
-        mode.AddComponent<SCB_Mode>().mehColor = Color.yellow;
-        Label(mode.transform, "Name");
-        Label(Child(mode.transform, "Grid").transform, "Tile").AddComponent<UnityEngine.UI.Image>();
-        board.baseRegion = region.AddComponent<SCB_Region>();
-        board.baseRegion.modeBase = mode;
-        ServerCheckerBot checker = bot.AddComponent<ServerCheckerBot>();
-        checker.regions = new[] { "eu", "us" };
-        checker.modes = new[] { "SOLO", "DUO", "SQUAD" };
-        bot.SetActive(true);
+        UnityEngine.UI.Button ready = Child(MenuButtons(), "Ready").AddComponent<UnityEngine.UI.Button>();
+        ServerCheckerBot checker = Bot(new[] { "eu", "us" }, out SCB_Populator board);
 
         Frames(1);
 
@@ -376,11 +354,62 @@ public class EditorToolTests : EngineCoreTest
         Assert.Equal(new[] { "Region", "Region(Clone)", "Region(Clone)" }, Enumerable.Range(0, 3).Select(i => board.transform.GetChild(i).name));
         Transform us = board.transform.GetChild(2);
         Assert.Equal(new[] { "us", "Solo", "Duo", "Squad" }, us.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Where(t => t.name == "Name").Select(t => t.text));
-        // A check ends with this call once JoinedRoom has ended its wait; the check itself needs the menu's network start.
-        Press(board, "EnterData", 1, 2, true, 12.4f);
-        Transform tile = us.GetChild(4).Find("Grid").GetChild(1);
-        Assert.Equal("12s", tile.GetComponent<TMPro.TextMeshProUGUI>().text);
-        Assert.Equal(Color.yellow, tile.GetComponent<UnityEngine.UI.Image>().color);
+    }
+
+    /// <summary>
+    /// The bot's check in a run: each menu that loads has the connector's start control as the menu camera's "Ready",
+    /// off until the connector connects. After the reload the region is connected as the party's region choice does (the
+    /// region list comes once a process, with the title data).
+    /// </summary>
+    [Fact]
+    public void ServerCheckerBotSetsRegionAndModeReloadsTheMenuStartsTheSearchAndFilesTheTimeToJoin()
+    {
+        Assert.True(SteamManager.Initialized);
+        PhotonServerConnector.GoOffline();
+        Program.Start();
+        Frames(10);
+        PhotonServerConnector.Instance.RequestSteamTicket(ticket => { }, out uint handle);
+        Frames(1);
+        PhotonServerConnector.Instance.TryConnect("EU");
+        Frames(10);
+        UnityEngine.UI.Button ready = null;
+        UnityEngine.Events.UnityAction<Scene, LoadSceneMode> menuCamera = (scene, mode) =>
+        {
+            ready = (UnityEngine.UI.Button)FieldOf(typeof(PhotonServerConnector), "m_StartButton").GetValue(PhotonServerConnector.Instance);
+            ready.name = "Ready";
+            ready.interactable = false;
+            ready.transform.SetParent(MenuButtons(), false);
+        };
+        menuCamera(SceneManager.GetActiveScene(), LoadSceneMode.Single);
+        SceneManager.sceneLoaded += menuCamera;
+        try
+        {
+            ServerCheckerBot checker = Bot(new[] { "US", "EU" }, out SCB_Populator board);
+            checker.currentRegion = 1;
+            checker.currentMode = 1;
+            PhotonServerConnector before = PhotonServerConnector.Instance;
+            for (int i = 0; i < 10 && PhotonServerConnector.Instance == before; i++)
+            {
+                Frames(1);
+            }
+            Frames(2);
+            Assert.Equal(MatchMode.DUO, PhotonServerConnector.Instance.CurrentMatchMode);
+            PhotonServerConnector.Instance.TryConnect("EU");
+            for (int i = 0; i < 60 && checker.currentMode == 1; i++)
+            {
+                Frames(1);
+            }
+            Assert.Same(ready, checker.playButton);
+            Assert.Equal((byte)MatchMode.DUO, PhotonServerConnector.Client.CurrentRoom.CustomProperties[TABGKeys.MATCHMODE_KEY]);
+            Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+            Transform tile = board.transform.GetChild(2).GetChild(3).Find("Grid").GetChild(0);
+            Assert.Equal("0s", tile.GetComponent<TMPro.TextMeshProUGUI>().text);
+        }
+        finally
+        {
+            SceneManager.sceneLoaded -= menuCamera;
+            ProgramTests.LeaveRun();
+        }
     }
 
     // Generate icons and map images in the editor (notes-5 job 23).
@@ -602,6 +631,43 @@ public class EditorToolTests : EngineCoreTest
 
         Rigidbody body = new GameObject("Body").AddComponent<Rigidbody>();
         Assert.Equal(new[] { 0.15f, 0.5f, 1f }, new[] { 0.8f, 4f, 20f }.Select(d => { body.drag = d; return (float)Press(typeof(PhysicsFunctions), "DragMultiplier", body); }));
+    }
+
+    /// <summary>The menu camera with the holder of its start control "Ready", where the matchmaking bot looks for it.</summary>
+    private static Transform MenuButtons()
+    {
+        MenuCamSequence menu = Make<MenuCamSequence>("Menu");
+        menu.enabled = false;
+        MenuCamSequence.instance = menu;
+        Transform path = menu.transform;
+        foreach (string step in "MainMenuCam/UICAM/Canvas/MainScreen/LowerLeftButtons".Split('/'))
+        {
+            path = Child(path, step).transform;
+        }
+        return path;
+    }
+
+    /// <summary>The matchmaking bot with its scoreboard (a region row template holding a mode row template), checking the regions in solo, duo and squad.</summary>
+    private static ServerCheckerBot Bot(string[] regions, out SCB_Populator board)
+    {
+        GameObject bot = new GameObject("Server Checker Bot");
+        bot.SetActive(false);
+        board = Child(bot.transform, "Board").AddComponent<SCB_Populator>();
+        GameObject region = Child(board.transform, "Region");
+        region.SetActive(false);
+        Label(region.transform, "Name");
+        GameObject mode = Child(region.transform, "Mode");
+        mode.SetActive(false);
+        mode.AddComponent<SCB_Mode>().mehColor = Color.yellow;
+        Label(mode.transform, "Name");
+        Label(Child(mode.transform, "Grid").transform, "Tile").AddComponent<UnityEngine.UI.Image>();
+        board.baseRegion = region.AddComponent<SCB_Region>();
+        board.baseRegion.modeBase = mode;
+        ServerCheckerBot checker = bot.AddComponent<ServerCheckerBot>();
+        checker.regions = regions;
+        checker.modes = new[] { "SOLO", "DUO", "SQUAD" };
+        bot.SetActive(true);
+        return checker;
     }
 
     /// <summary>Calls a tool's method by name at any access level, as its inspector button or editor script does; its exceptions reach the test.</summary>

@@ -1040,7 +1040,7 @@ public class GameModeTests : EngineTest, IDisposable
 
         Press(KeyCode.E);
         byte[] plant = Sent(OperationCode.RouteToServer, (byte)TABG_SubOpCodes.PlantBomb);
-        Assert.Equal(12, plant.Length);
+        Assert.Equal(new[] { local.PlayerPosition.x, local.PlayerPosition.y, local.PlayerPosition.z }, Enumerable.Range(0, 3).Select(i => BitConverter.ToSingle(plant, i * 4)));
         Object.Destroy(site);
         Vector3 spot = eye.TransformPoint(0f, 0f, 1.5f);
         Send(EventCode.BOMB_PLANTED, w =>

@@ -9,6 +9,7 @@ using Landfall.Network;
 using Landfall.TABG;
 using Landfall.TABG.UI;
 using Landfall.TABG.UI.MainMenu;
+using TABGPhoton.Common;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -1195,6 +1196,111 @@ public class MenuTests : EngineTest
         box.Populate(team, 0, me);
         Frames(1);
         Assert.Single(box.GetComponentsInChildren<PlayerStandingScoreboardHandler>());
+    }
+
+    [Fact]
+    public void InAMatchTheNameTagsPortraitsAndTheScoreboardOnQFollowTheServersPlayers()
+    {
+        ProgramTests.StartAndEnterMatch();
+        TABGPlayerClient local = PhotonServerHandler.instance.LocalPlayer;
+        GameObject prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        Engine.BeginBuild();
+        TeamMateNames names = Make<TeamMateNames>("Names");
+        names.namesParent = names.transform;
+        names.playerNamePrefab = Filled(Add<TeamMateNameUI>("Tag", prefabs.transform)).gameObject;
+        TeamPortraitsHandler portraits = Make<TeamPortraitsHandler>("Portraits");
+        Add<RectTransform>("List", portraits.transform);
+        portraits.m_ShowFriendly = true;
+        HealthBarHandler portrait = Add<HealthBarHandler>("Portrait", prefabs.transform);
+        Add<TextMeshProUGUI>("Name", portrait.transform);
+        portraits.portraitPrefab = Filled(portrait).gameObject;
+        Add<RectTransform>("Death", portraits.portraitPrefab.transform).gameObject.SetActive(false);
+        GameObject box = new GameObject("Team Box", typeof(Image));
+        box.transform.SetParent(prefabs.transform);
+        GameObject row = Add<Image>("Player Row", box.transform).gameObject;
+        row.SetActive(false);
+        Filled(row.AddComponent<PlayerStandingScoreboardHandler>());
+        SetField(Filled(box.AddComponent<TeamStandingScoreboardUIHandler>()), "m_PlayerCell", row);
+        ScoreboardUIHandler board = Make<ScoreboardUIHandler>("Scoreboard");
+        SetField(board, "m_TeamBoxCell", box);
+        SetField(board, "m_BoxGridObject", Add<VerticalLayoutGroup>("Grid", board.transform).transform);
+        SetField(board, "m_FriendlyColor", Color.green);
+        Filled(board);
+        Engine.EndBuild();
+
+        foreach ((byte index, byte team, string name, float x) in new[] { ((byte)6, local.GroupIndex, "Mate", 1f), ((byte)7, (byte)(local.GroupIndex + 1), "Rival", -1f) })
+        {
+            Send(EventCode.PLAYER_JOIN, w =>
+            {
+                w.Write(index);
+                w.Write(team);
+                w.Write(name);
+                w.Write("user-" + name);
+                w.Write(0);
+                w.Write(false);
+            });
+            MovesTo(index, new Vector3(x, 0f, 5f));
+        }
+        Assert.Equal(new[] { "Mate", "Rival" }, names.GetComponentsInChildren<TeamMateNameUI>().Select(t => t.playerNameUI.text).OrderBy(n => n));
+        Assert.Equal(new[] { local.PlayerName, "Mate" }, portraits.GetComponentsInChildren<TextMeshProUGUI>().Where(t => t.name == "Name").Select(t => t.text));
+
+        Send(EventCode.HEALTH_CHANGE, w =>
+        {
+            w.Write((byte)6);
+            w.Write(40f);
+        });
+        Assert.Equal(40f, portraits.GetComponentsInChildren<HealthBarHandler>()[1].hpToDistplay);
+        Send(EventCode.PLAYER_DEAD, w =>
+        {
+            w.Write(new byte[] { 6, byte.MaxValue, byte.MaxValue, 0 });
+            w.Write(0);
+            w.Write(false);
+        });
+        Assert.Equal(new[] { "Rival" }, names.GetComponentsInChildren<TeamMateNameUI>().Select(t => t.playerNameUI.text));
+        Assert.True(portraits.transform.GetChild(0).GetChild(1).Find("Death").gameObject.activeSelf);
+
+        Input.SetKey(KeyCode.Q, true);
+        Frames(2);
+        Assert.True(GetField<GameObject>(board, "m_ScoreBoardObject").activeSelf);
+        TeamStandingScoreboardUIHandler[] teams = board.GetComponentsInChildren<TeamStandingScoreboardUIHandler>();
+        Assert.Equal(2, teams.Length);
+        Assert.Single(teams, t => t.GetComponent<Image>().color == Color.green);
+        Input.SetKey(KeyCode.Q, false);
+        Frames(1);
+        Assert.False(GetField<GameObject>(board, "m_ScoreBoardObject").activeSelf);
+        ProgramTests.LeaveRun();
+    }
+
+    /// <summary>The server sends the event with the payload that write fills; two frames run.</summary>
+    private static void Send(EventCode code, Action<System.IO.BinaryWriter> write)
+    {
+        System.IO.MemoryStream payload = new System.IO.MemoryStream();
+        using (System.IO.BinaryWriter writer = new System.IO.BinaryWriter(payload))
+        {
+            write(writer);
+        }
+        ExitGames.Client.Photon.StandIn.PhotonServerStandIn.SendEvent((byte)code, new Dictionary<byte, object> { { 17, payload.ToArray() } });
+        Frames(2);
+    }
+
+    /// <summary>A PLAYER_UPDATE for one player on foot at the position, looking ahead, standing.</summary>
+    private static void MovesTo(byte index, Vector3 position)
+    {
+        System.IO.MemoryStream update = new System.IO.MemoryStream();
+        using (System.IO.BinaryWriter w = new System.IO.BinaryWriter(update))
+        {
+            w.Write(new byte[] { 1, index, (byte)(PacketContainerFlags.PlayerPosition | PacketContainerFlags.PlayerRotation | PacketContainerFlags.PlayerDirection), (byte)DrivingState.None });
+            w.Write(position.x);
+            w.Write(position.y);
+            w.Write(position.z);
+            w.Write(0f);
+            w.Write(0f);
+            w.Write(false);
+            w.Write(new byte[] { 128, 128, 255, 0, 0 });
+        }
+        ExitGames.Client.Photon.StandIn.PhotonServerStandIn.SendEvent((byte)EventCode.PLAYER_UPDATE, new Dictionary<byte, object> { { 17, update.ToArray() }, { 255, Time.time } });
+        Frames(2);
     }
 
     // Chat and the talking rock (notes-5 job 11).
