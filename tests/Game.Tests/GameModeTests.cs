@@ -1271,17 +1271,18 @@ public class GameModeTests : EngineTest, IDisposable
     }
 
     /// <summary>
-    /// Starts as a run does (ProgramTests.StartAndEnterMatch) and enters a match from the menu: battle royale from the
-    /// start control, or the mode of a game-mode button with the search started as the matchmaking bot starts it. The
-    /// loot database and the prefab holder are the test's, kept across the load; setup runs before the menu wakes (the
-    /// test's curse database), prefab adds to the match's player prefab what the test's prefab carries before the local
-    /// player spawns, whose parts keep their pose as no ground holds them here. The inventory gets the slot images and
-    /// curve of its slot flash, its weapon strip's entry and its angle bar, as its prefab holds them. The run is left
-    /// when the test ends.
+    /// Starts as a run does (ProgramTests.StartAndEnterMatch, Steam started for the party) and enters a match from the
+    /// menu: battle royale from the start control, or the mode of a game-mode button with the search started as the
+    /// matchmaking bot starts it. The loot database and the prefab holder are the test's, kept across the load; setup
+    /// runs before the menu wakes (the test's curse database), prefab adds to the match's player prefab what the test's
+    /// prefab carries before the local player spawns, whose parts keep their pose as no ground holds them here. The
+    /// inventory gets the slot images and curve of its slot flash, its weapon strip's entry and its angle bar, as its
+    /// prefab holds them. The run is left when the test ends.
     /// </summary>
     private TABGPlayerClient Online(Action<Transform> prefab = null, string modeButton = null, Action setup = null)
     {
         m_online = true;
+        Assert.True(SteamManager.Initialized);
         PhotonServerConnector.GoOffline();
         Program.Start();
         m_prefabs = new GameObject("Prefabs");
