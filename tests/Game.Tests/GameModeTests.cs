@@ -908,7 +908,7 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.Equal(1f, PlayerPrefs.GetFloat("Best"), 3);
     }
 
-    // The modes' server paths in a running match that the start joins from the menu (notes-3 jobs 16, 17 and 23).
+    // The modes' server paths in a running match that the start joins from the menu (notes-1 jobs 4, 7 to 9 and 12, notes-3 jobs 16 and 23).
 
     [Fact]
     public void AnOnlineAltarSpendsSoulsOnRequestsToSummonABlessingCleanseACurseAndReviveATeammate()
