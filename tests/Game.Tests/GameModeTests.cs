@@ -1063,7 +1063,7 @@ public class GameModeTests : EngineTest, IDisposable
         DefuseBombBehaviour defuse = me.GetComponent<DefuseBombBehaviour>();
         Assert.True(defuse.isDefusing);
         Frames(10);
-        Assert.DoesNotContain(PhotonServerStandIn.CustomOperations, o => (byte)o.Parameters[19] == (byte)TABG_SubOpCodes.StopDefuse);
+        Assert.DoesNotContain(PhotonServerStandIn.CustomOperations, o => o.Code == (byte)OperationCode.RouteToServer && (byte)o.Parameters[19] == (byte)TABG_SubOpCodes.StopDefuse);
         me.MovePlayer(Vector3.back * 10f, true);
         Assert.Empty(Sent(OperationCode.RouteToServer, (byte)TABG_SubOpCodes.StopDefuse));
         Send(EventCode.BOMB_STOP_DEFUSE, w => w.Write(local.PlayerIndex));
