@@ -21,7 +21,7 @@ public abstract class EngineTest : IDisposable
     /// <summary>
     /// Puts back the game's statics that a fresh start has and that Engine.Reset cannot know of: no scene table until the
     /// start sets one, no network match until the menu's connector wakes, no chat, map, interface, boss fight or lockout
-    /// screen open, the menu in its main state, the grenade wheel's full look speed, and no global instance told yet
+    /// screen open, the menu in its main state and its clock at 0, the grenade wheel's full look speed, and no global instance told yet
     /// that the application quits.
     /// </summary>
     private static void ResetGameStatics()
@@ -35,6 +35,7 @@ public abstract class EngineTest : IDisposable
         Landfall.Network.UILockedOutScreen.IS_ACTIVE = false;
         MenuState.CurrentMenuState = MenuState.TABGMenuState.Main;
         GrenadeWheel.sensitivityMultiplier = 1f;
+        MenuClock.CurrentTime = 0f;
         foreach (Type type in typeof(Player).Assembly.GetTypes().Where(t => t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(GlobalInstance<>)))
         {
             type.BaseType.GetField("applicationIsQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
