@@ -45,14 +45,19 @@ public static class Program
             new[] { typeof(Landfall.TABG.UI.MainMenu.NotificationPopup), typeof(CanvasGroup) },
             new[] { typeof(GlobalCanvasSingleton), typeof(UIMessageBox) },
             new[] { typeof(MessageOfTheDayHandler) },
+            new[] { typeof(MenuGraveStoneHandler) },
+            new[] { typeof(NotificationHandler) },
+            new[] { typeof(LevelProgressionUI) },
+            new[] { typeof(SetMC) },
+            new[] { typeof(CharacterGearHandler) },
             new[] { typeof(ReloadScene) },
             new[] { typeof(Landfall.Network.PhotonServerConnector) },
             new[] { typeof(Landfall.TABG.UI.MainMenu.MainMenuManager) }),
-        Scene("BattleRoyale", MatchRoots()),
+        Scene("BattleRoyale", MatchRoots(new[] { typeof(GlobalTextureSystem), typeof(OceanShoreSystem), typeof(TerrainColorSystem) }, new[] { typeof(DepthCacheMover) })),
         Scene("DevTest", MatchRoots()),
-        Scene("TABG_CS", MatchRoots()),
+        Scene("TABG_CS", MatchRoots(new[] { typeof(GM_Timer), typeof(GM_Money), typeof(GM_PointCounter) })),
         Scene("Deception_Network", MatchRoots()),
-        Scene("Brawl", MatchRoots()),
+        Scene("Brawl", MatchRoots(new[] { typeof(BattleCameraTAG) }, new[] { typeof(ScorePodiumHandler) })),
     };
 
     /// <summary>
@@ -72,6 +77,13 @@ public static class Program
         { "GameUIHandler.m_KillObject", new[] { ("", new[] { typeof(KillFeedback), typeof(OneShotSFX) }), ("PlayerName", new[] { typeof(TMPro.TextMeshProUGUI) }),
             ("TotalKills", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "MessageOfTheDayHandler", new[] { ("Text", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "ScoreboardUIHandler.m_BoxGridObject", new[] { ("", new[] { typeof(UnityEngine.UI.VerticalLayoutGroup) }) } },
+        { "BattleCameraTAG", new[] { ("Camera", new[] { typeof(Camera) }) } },
+        { "SetMC", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "MapHandler.playerBalls", new[] { ("", new[] { typeof(UnityEngine.UI.Image) }) } },
+        { "MapHandler.markerBalls", new[] { ("", new[] { typeof(UnityEngine.UI.Image) }) } },
+        { "Marker.markerObject", new[] { ("", new[] { typeof(MarkerVisuals), typeof(ScaleShake), typeof(TMPro.TextMeshPro) }) } },
+        { "InventoryUI.inventoryObject", new[] { ("", new[] { typeof(InactivePart) }) } },
         { "KillFeedUI.sourceItem", new[] { ("", new[] { typeof(KillFeedItem), typeof(InactivePart) }) } },
         { "WaitingForMatchmakingUIHandler", new[] { ("Holder/Text", new[] { typeof(TMPro.TextMeshProUGUI) }), ("Holder/Cancel", new[] { typeof(UnityEngine.UI.Button) }) } },
     };
@@ -85,7 +97,7 @@ public static class Program
     {
         { "PhotonServerHandler.m_PlayerObject", PlayerPrefab() },
         { "Player.m_inventoryPrefab", new[] { ("", new[] { typeof(InventoryUI), typeof(Landfall.Network.GameUIHandler) }), ("Map", new[] { typeof(Landfall.Network.MapHandler) }),
-            ("Map/Images", new[] { typeof(InactivePart) }), ("KillFeed", new[] { typeof(Landfall.Network.KillFeedUI) }),
+            ("Map/Images", new[] { typeof(InactivePart) }), ("AngleBar", new[] { typeof(AngleBarHandler) }), ("KillFeed", new[] { typeof(Landfall.Network.KillFeedUI) }),
             ("WeaponHUD", new[] { typeof(Landfall.TABG.UI.WeaponHUD) }), ("GrenadeHUD", new[] { typeof(GrenadeSlotVisualiser) }), ("Inventory", new[] { typeof(Landfall.TABG.UI.InventoryUIManager) }),
             ("Inventory/Tooltip", new[] { typeof(RectTransform), typeof(Landfall.TABG.UI.InventoryTooltip) }),
             ("Inventory/Weapon1", new[] { typeof(Landfall.TABG.UI.WeaponSlot) }), ("Inventory/Weapon1/subSlot01", new[] { typeof(Landfall.TABG.UI.WeaponSubSlot) }),
@@ -101,6 +113,8 @@ public static class Program
         { "PhotonServerHandler.m_Plane", new[] { ("", new[] { typeof(Dropper) }), ("Body/Seat", new[] { typeof(Seat) }), ("Body/Seat/Exit", new[] { typeof(SeatExit) }) } },
         { "PhotonServerHandler.m_TheRing", new[] { ("", new[] { typeof(TheRing) }) } },
         { "InventoryUI.lockedOutScreen", new[] { ("", new[] { typeof(Landfall.Network.UILockedOutScreen) }) } },
+        { "ScoreboardUIHandler.m_TeamBoxCell", new[] { ("", new[] { typeof(Landfall.Network.TeamStandingScoreboardUIHandler), typeof(UnityEngine.UI.Image) }) } },
+        { "TeamStandingScoreboardUIHandler.m_PlayerCell", new[] { ("", new[] { typeof(Landfall.Network.PlayerStandingScoreboardHandler), typeof(UnityEngine.UI.Image) }) } },
         { "ItemSlots.itemSlotPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.ItemSlot) }) } },
         { "TABGChat.m_preChatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
     };
@@ -114,7 +128,7 @@ public static class Program
                 typeof(AnimationHandler), typeof(MovementHandler), typeof(MovementDataHandler), typeof(InteractionHandler), typeof(PlayerDeath),
                 typeof(RagdollHandler), typeof(Sitting), typeof(Resurection), typeof(TABGChat), typeof(WeaponHandler), typeof(CharacterGearHandler),
                 typeof(Healing), typeof(Standing), typeof(Strength), typeof(Gravity), typeof(Swimming), typeof(CurseHandler), typeof(Skydiving),
-                typeof(Holding), typeof(RigidbodyHolder), typeof(AltarReviveHandler), typeof(DamageEffects), typeof(StepHandler) }),
+                typeof(Holding), typeof(RigidbodyHolder), typeof(AltarReviveHandler), typeof(DamageEffects), typeof(StepHandler), typeof(PlayerMaterialSwapper) }),
             ("TabsUnit/Armature", new Type[0]),
             ("Hip", new[] { typeof(Hip), typeof(Rigidbody), typeof(CapsuleCollider), typeof(Balance), typeof(AnimationObject), typeof(CollisionChecker) }),
             ("Hip/Torso", new[] { typeof(Torso), typeof(Rigidbody), typeof(CapsuleCollider), typeof(Balance), typeof(AnimationObject) }),
@@ -141,6 +155,18 @@ public static class Program
         };
     }
 
+    /// <summary>Arrays that the code indexes by slot (a party's or a team's four places), by the class that holds them: their length, each entry a placeholder.</summary>
+    private static readonly Dictionary<string, int> Slots = new Dictionary<string, int>
+    {
+        { "PlayerVisibility", 4 }, { "MapHandler", 4 }, { "MarkerHandler", 4 },
+    };
+
+    /// <summary>Values that the scenes' objects hold in place of their defaults, by "Class.field": a match's menu rests on the game page.</summary>
+    private static readonly Dictionary<string, object> Values = new Dictionary<string, object>
+    {
+        { "MenuTransitions.mainState", MenuState.TABGMenuState.Game },
+    };
+
     /// <summary>Behaviours that a prefab holds disabled until the game turns them on.</summary>
     private static readonly Type[] DisabledInPrefabs = { typeof(Skydiving) };
 
@@ -152,8 +178,11 @@ public static class Program
     private static GameObject s_prefabHolder;
     private static bool s_inPrefab;
 
-    /// <summary>The roots of a match: the server handler, the input and the managed-update roots that the player's body parts register with.</summary>
-    private static Type[][] MatchRoots()
+    /// <summary>
+    /// The roots of a match: the managed-update roots that the player's body parts register with, the input, the in-match
+    /// menu, the map's markers, the server handler with the scoreboard, and the roots of the scene's own mode or map.
+    /// </summary>
+    private static Type[][] MatchRoots(params Type[][] sceneRoots)
     {
         return new[]
         {
@@ -164,8 +193,10 @@ public static class Program
             new[] { typeof(GlobalAnimationObject) },
             new[] { typeof(EventSystem) },
             new[] { typeof(HaxInput) },
-            new[] { typeof(Landfall.Network.PhotonServerHandler) },
-        };
+            new[] { typeof(MenuTransitions), typeof(InGameMenuTransitions) },
+            new[] { typeof(Landfall.Network.MarkerHandler), typeof(MarkerRaycaster) },
+            new[] { typeof(Landfall.Network.PhotonServerHandler), typeof(Landfall.Network.ScoreboardUIHandler) },
+        }.Concat(sceneRoots).ToArray();
     }
 
     private static KeyValuePair<string, Type[][]> Scene(string name, params Type[][] roots)
@@ -262,14 +293,19 @@ public static class Program
         DataAsset<Landfall.TABG.ClientInformation>("ClientInformation");
         DataAsset<EquipableDatabase>("EquipableDatabase");
         DataAsset<FeaturedStoreDatabase>("FeaturedStoreDatabase");
-        DataAsset<CatchPhraseBank>("CatchPhraseBankDatabase");
+        CatchPhraseBank phrases = DataAsset<CatchPhraseBank>("CatchPhraseBankDatabase");
+        phrases.blank = new AudioClip { name = "blank" };
+        phrases.voices = new[] { ScriptableObject.CreateInstance<CatchPhraseVoice>() };
+        phrases.voices[0].ItemID = CatchPhraseBank.currentVoiceID;
+        DataAsset<ItemSetDatabase>("ItemSetDatabase");
         DataAsset<MoneyCoinPackCatalog>("Money Coin Pack Catalog");
         DataAsset<LootDatabase>("LootDatabase");
         DataAsset<CurseDatabase>("CurseDatabase");
         DataAsset<CarDatabase>("CarDatabase");
-        DataAsset<TABGMaterialDatabase>("TABGMaterialDatabase");
         DataAsset<TABGLootPresetDatabase>("TABGLootPresetDatabase");
-        DataAsset<TABGColourDatabase>("TABGColourDatabase");
+        Color[] colours = DataAsset<TABGColourDatabase>("TABGColourDatabase").colours;
+        typeof(TABGMaterialDatabase).GetField("m_DeceptionMaterials", BindingFlags.NonPublic | BindingFlags.Instance)
+            .SetValue(DataAsset<TABGMaterialDatabase>("TABGMaterialDatabase"), colours.Select(c => (Material)BlankAsset(typeof(Material))).ToArray());
         DataAsset<AprilGearList>("AprilGearList");
         DataAsset<GearDatabase>("Gear Database");
     }
@@ -316,14 +352,38 @@ public static class Program
                 continue;
             }
             object value = field.GetValue(target);
-            if (typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType))
+            string key = field.DeclaringType.Name + "." + field.Name;
+            if (Values.TryGetValue(key, out object setting))
+            {
+                field.SetValue(target, setting);
+            }
+            else if (typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType))
             {
                 if ((UnityEngine.Object)value == null)
                 {
-                    field.SetValue(target, Placeholder(field.FieldType, field.DeclaringType.Name + "." + field.Name, root, depth - 1));
+                    field.SetValue(target, Placeholder(field.FieldType, key, root, depth - 1));
                 }
             }
-            else if (s_inPrefab && field.FieldType.IsArray && field.FieldType.GetElementType().Assembly == typeof(Program).Assembly
+            else if (field.FieldType.IsArray && ((Array)value).Length == 0 && Slots.TryGetValue(target.GetType().Name, out int slots))
+            {
+                Type element = field.FieldType.GetElementType();
+                Array array = Array.CreateInstance(element, slots);
+                for (int i = 0; i < slots; i++)
+                {
+                    object entry = typeof(UnityEngine.Object).IsAssignableFrom(element) ? Placeholder(element, key, root, depth - 1) : Activator.CreateInstance(element);
+                    array.SetValue(entry, i);
+                    if (!(entry is UnityEngine.Object))
+                    {
+                        FillSerializedFields(entry, root, depth - 1);
+                    }
+                    else if (((UnityEngine.Object)entry).name == field.Name)
+                    {
+                        ((UnityEngine.Object)entry).name += i;
+                    }
+                }
+                field.SetValue(target, array);
+            }
+            else if (field.FieldType.IsArray && field.FieldType.GetElementType().Assembly == typeof(Program).Assembly
                 && typeof(Component).IsAssignableFrom(field.FieldType.GetElementType()) && ((Array)value).Length == 0)
             {
                 Component[] parts = s_sceneRoots.Where(field.FieldType.GetElementType().IsInstanceOfType).ToArray();
@@ -360,7 +420,7 @@ public static class Program
             bool gameType = type.Assembly == typeof(Program).Assembly;
             Transform named = s_inPrefab ? root.Find(fieldName) : null;
             Component inScene = (named != null ? named.GetComponent(type) : null)
-                ?? (s_inPrefab && gameType ? root.GetComponentInChildren(type, true) : null)
+                ?? (gameType ? (s_inPrefab ? root.GetComponentInChildren(type, true) : root.GetComponentInParent(type)) : null)
                 ?? s_sceneRoots.FirstOrDefault(type.IsInstanceOfType);
             if (inScene != null)
             {
@@ -374,6 +434,7 @@ public static class Program
             Component component = child.AddComponent(type);
             AddParts(child.transform, PlaceholderParts, type.Name);
             AddParts(child.transform, PlaceholderParts, fieldKey);
+            component = child.GetComponent(type);
             if (component is TMPro.TMP_Dropdown)
             {
                 ((TMPro.TMP_Dropdown)component).template = (RectTransform)child.transform.Find("Template");

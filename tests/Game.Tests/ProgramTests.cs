@@ -4,6 +4,8 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
+using ExitGames.Client.Photon.StandIn;
+using TABGPhoton.Common;
 using Xunit;
 
 public class ProgramTests : EngineTest
@@ -36,6 +38,16 @@ public class ProgramTests : EngineTest
     }
 
     [Fact]
+    public void TheMenusPartyViewStartsWithTheOtherThreeSlotsHidden()
+    {
+        Program.Start();
+        Program.Execute("wait 1");
+
+        PlayerVisibility party = Object.FindObjectOfType<PlayerVisibility>();
+        Assert.Equal(new[] { true, false, false, false }, party.playerBalls.Select(ball => ball.activeSelf));
+    }
+
+    [Fact]
     public void ClickingStartFindsAMatchLoadsTheMatchAndSpawnsTheLocalPlayer()
     {
         StartAndEnterMatch();
@@ -49,6 +61,83 @@ public class ProgramTests : EngineTest
         LeaveRun();
     }
 
+    [Fact]
+    public void TheMatchsKeysOpenTheInventoryTheEscapePageTheMapWithItsMarkerAndTheScoreboard()
+    {
+        StartAndEnterMatch();
+        Assert.Equal(MenuState.TABGMenuState.Game, MenuState.CurrentMenuState);
+
+        Press("Tab");
+        Assert.True(InventoryUI.instance.inventoryObject.activeSelf);
+        Press("Tab");
+        Assert.False(InventoryUI.instance.inventoryObject.activeSelf);
+        Press("Escape");
+        Assert.Equal(MenuState.TABGMenuState.Escape, MenuState.CurrentMenuState);
+        Press("Escape");
+        Assert.Equal(MenuState.TABGMenuState.Game, MenuState.CurrentMenuState);
+
+        Press("M");
+        Assert.True(MapHandler.isMiniMap);
+        Program.Execute("mouse 500 300");
+        Press("Mouse0");
+        Marker marker = MarkerHandler.Instance.GetLocalMarker();
+        Assert.True(marker.active);
+        Assert.Equal(new Vector3(500f, 120f, 300f), marker.position);
+        Assert.Same(marker, MarkerHandler.Instance.markers[PhotonServerHandler.instance.LocalPlayer.PlayerTeamIndex]);
+
+        Transform scoreboard = PhotonServerHandler.instance.transform;
+        Program.Execute("key Q down");
+        Program.Execute("wait 2");
+        Assert.True(scoreboard.Find("m_ScoreBoardObject").gameObject.activeSelf);
+        Assert.Equal(1, scoreboard.Find("m_BoxGridObject").childCount);
+        Program.Execute("key Q up");
+        Program.Execute("wait 1");
+        Assert.False(scoreboard.Find("m_ScoreBoardObject").gameObject.activeSelf);
+        LeaveRun();
+    }
+
+    [Fact]
+    public void ModesMatchesRunOnTheirScenesRootsFromBombRoundsToTheBrawlCeremony()
+    {
+        StartAndEnterMatchOfMode("m_DeceptionGameModeButton");
+        Assert.Equal("Deception_Network", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, PhotonServerHandler.instance.GetPlayersAlive());
+        LeaveRun();
+
+        StartAndEnterMatchOfMode("m_BombGameModeButton");
+        Assert.Equal("TABG_CS", SceneManager.GetActiveScene().name);
+        GameStateChanges(GameState.Started, 90, 0, 0, 0);
+        Assert.Equal("01:30", GM_Timer.instance.displayTime);
+        GameStateChanges(GameState.RoundOver, 0, 0);
+        Assert.Equal("00:00", GM_Timer.instance.displayTime);
+        LeaveRun();
+
+        StartAndEnterMatchOfMode("m_BrawlGameModeButton");
+        Assert.Equal("Brawl", SceneManager.GetActiveScene().name);
+        GameStateChanges(GameState.Ended, PhotonServerHandler.instance.LocalPlayer.GroupIndex);
+        Program.Execute("wait 510");
+        Assert.True(Player.localPlayer == null);
+        Assert.True(Object.FindObjectOfType<BattleCameraTAG>().GetComponentInChildren<Camera>().gameObject.activeSelf);
+        Assert.True(PhotonServerHandler.instance.transform.Find("m_ScoreBoardObject").gameObject.activeSelf);
+        Program.Execute("wait 520");
+        Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+        LeaveRun();
+    }
+
+    private static void GameStateChanges(GameState state, params byte[] data)
+    {
+        PhotonServerStandIn.SendEvent((byte)EventCode.GAME_STATE_CHANGED, new System.Collections.Generic.Dictionary<byte, object> { { 17, new[] { (byte)state }.Concat(data).ToArray() } });
+        Program.Execute("wait 2");
+    }
+
+    private static void Press(string key)
+    {
+        Program.Execute("key " + key + " down");
+        Program.Execute("wait 1");
+        Program.Execute("key " + key + " up");
+        Program.Execute("wait 1");
+    }
+
     /// <summary>
     /// Starts as a fresh run does and enters the match from the menu. What a run keeps for the whole process is made ready
     /// first: the party of an earlier run is left (with Steam started for it) and the Steam ticket is fetched (a connector
@@ -56,6 +145,11 @@ public class ProgramTests : EngineTest
     /// region list comes once a process, with the title data), the menu's start control is clicked and the match entered.
     /// </summary>
     internal static void StartAndEnterMatch()
+    {
+        StartAndEnterMatch(() => Program.Execute("click m_StartButton"));
+    }
+
+    private static void StartAndEnterMatch(System.Action start)
     {
         Assert.True(SteamManager.Initialized);
         PhotonServerConnector.GoOffline();
@@ -65,8 +159,18 @@ public class ProgramTests : EngineTest
         Program.Execute("wait 1");
         PhotonServerConnector.Instance.TryConnect("EU");
         Program.Execute("wait 10");
-        Program.Execute("click m_StartButton");
+        start();
         Program.Execute("wait 30");
+    }
+
+    /// <summary>Enters the match of the mode that the menu's mode control picks, as the connector's StartGame searches for it.</summary>
+    private static void StartAndEnterMatchOfMode(string modeControl)
+    {
+        StartAndEnterMatch(() =>
+        {
+            Program.Click(modeControl);
+            PhotonServerConnector.Instance.StartGame();
+        });
     }
 
     /// <summary>Ends the run: the party lobby is left and the engine quits, which disconnects the client.</summary>
