@@ -155,12 +155,6 @@ public static class Program
         };
     }
 
-    /// <summary>Arrays that the code indexes by slot (a party's or a team's four places), by the class that holds them: their length, each entry a placeholder.</summary>
-    private static readonly Dictionary<string, int> Slots = new Dictionary<string, int>
-    {
-        { "PlayerVisibility", 4 }, { "MapHandler", 4 }, { "MarkerHandler", 4 },
-    };
-
     /// <summary>Values that the scenes' objects hold in place of their defaults, by "Class.field": a match's menu rests on the game page.</summary>
     private static readonly Dictionary<string, object> Values = new Dictionary<string, object>
     {
@@ -364,26 +358,7 @@ public static class Program
                     field.SetValue(target, Placeholder(field.FieldType, key, root, depth - 1));
                 }
             }
-            else if (field.FieldType.IsArray && ((Array)value).Length == 0 && Slots.TryGetValue(target.GetType().Name, out int slots))
-            {
-                Type element = field.FieldType.GetElementType();
-                Array array = Array.CreateInstance(element, slots);
-                for (int i = 0; i < slots; i++)
-                {
-                    object entry = typeof(UnityEngine.Object).IsAssignableFrom(element) ? Placeholder(element, key, root, depth - 1) : Activator.CreateInstance(element);
-                    array.SetValue(entry, i);
-                    if (!(entry is UnityEngine.Object))
-                    {
-                        FillSerializedFields(entry, root, depth - 1);
-                    }
-                    else if (((UnityEngine.Object)entry).name == field.Name)
-                    {
-                        ((UnityEngine.Object)entry).name += i;
-                    }
-                }
-                field.SetValue(target, array);
-            }
-            else if (field.FieldType.IsArray && field.FieldType.GetElementType().Assembly == typeof(Program).Assembly
+            else if (s_inPrefab && field.FieldType.IsArray && field.FieldType.GetElementType().Assembly == typeof(Program).Assembly
                 && typeof(Component).IsAssignableFrom(field.FieldType.GetElementType()) && ((Array)value).Length == 0)
             {
                 Component[] parts = s_sceneRoots.Where(field.FieldType.GetElementType().IsInstanceOfType).ToArray();

@@ -1143,12 +1143,12 @@ public class GameModeTests : EngineTest, IDisposable
             door.useX = door.useZ = false;
             return door.transform;
         }).ToArray();
-        BattleCameraTAG battleCamera = new GameObject("Battle Camera", typeof(BattleCameraTAG)).GetComponent<BattleCameraTAG>();
-        Camera view = Child("Camera", battleCamera.transform, typeof(Camera)).GetComponent<Camera>();
+        BattleCameraTAG battleCamera = Object.FindObjectOfType<BattleCameraTAG>();
+        Camera view = battleCamera.GetComponentInChildren<Camera>(true);
         Transform podiumView = Child("Podium View", battleCamera.transform).transform;
         podiumView.position = new Vector3(50f, 5f, 0f);
         Set(battleCamera, "m_PodiumPosition", podiumView);
-        ScorePodiumHandler podium = new GameObject("Podium", typeof(ScorePodiumHandler)).GetComponent<ScorePodiumHandler>();
+        ScorePodiumHandler podium = Object.FindObjectOfType<ScorePodiumHandler>();
         Set(podium, "m_PlayerNames", Enumerable.Range(0, 3).Select(i => Child("Name", podium.transform, typeof(TextMeshPro)).GetComponent<TextMeshPro>()).ToArray());
         Engine.EndBuild();
         float scoreboard = 0f;

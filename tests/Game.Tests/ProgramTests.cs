@@ -38,16 +38,6 @@ public class ProgramTests : EngineTest
     }
 
     [Fact]
-    public void TheMenusPartyViewStartsWithTheOtherThreeSlotsHidden()
-    {
-        Program.Start();
-        Program.Execute("wait 1");
-
-        PlayerVisibility party = Object.FindObjectOfType<PlayerVisibility>();
-        Assert.Equal(new[] { true, false, false, false }, party.playerBalls.Select(ball => ball.activeSelf));
-    }
-
-    [Fact]
     public void ClickingStartFindsAMatchLoadsTheMatchAndSpawnsTheLocalPlayer()
     {
         StartAndEnterMatch();
@@ -62,7 +52,7 @@ public class ProgramTests : EngineTest
     }
 
     [Fact]
-    public void TheMatchsKeysOpenTheInventoryTheEscapePageTheMapWithItsMarkerAndTheScoreboard()
+    public void TheMatchsKeysOpenTheInventoryTheEscapePageTheMapAndTheScoreboard()
     {
         StartAndEnterMatch();
         Assert.Equal(MenuState.TABGMenuState.Game, MenuState.CurrentMenuState);
@@ -78,12 +68,7 @@ public class ProgramTests : EngineTest
 
         Press("M");
         Assert.True(MapHandler.isMiniMap);
-        Program.Execute("mouse 500 300");
-        Press("Mouse0");
-        Marker marker = MarkerHandler.Instance.GetLocalMarker();
-        Assert.True(marker.active);
-        Assert.Equal(new Vector3(500f, 120f, 300f), marker.position);
-        Assert.Same(marker, MarkerHandler.Instance.markers[PhotonServerHandler.instance.LocalPlayer.PlayerTeamIndex]);
+        Press("M");
 
         Transform scoreboard = PhotonServerHandler.instance.transform;
         Program.Execute("key Q down");
