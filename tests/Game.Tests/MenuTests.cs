@@ -1428,7 +1428,7 @@ public class MenuTests : EngineTest
     }
 
     /// <summary>A world marker as the match scene holds it: its visuals, springy scale and name label.</summary>
-    private static Marker WorldMarker(string name)
+    internal static Marker WorldMarker(string name)
     {
         Transform marker = new GameObject(name).transform;
         MarkerVisuals visuals = Add<MarkerVisuals>("Visuals", marker);

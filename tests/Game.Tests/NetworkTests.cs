@@ -415,6 +415,45 @@ public class NetworkTests : EngineTest
     }
 
     [Fact]
+    public void TeammatesMarkersStayAndTheirPingsFadeWhileOtherTeamsAreIgnored()
+    {
+        ProgramTests.StartAndEnterMatch();
+        PhotonServerHandler handler = PhotonServerHandler.instance;
+        MarkerHandler markers = MarkerHandler.Instance;
+        markers.markers = Enumerable.Range(0, 4).Select(i => MenuTests.WorldMarker("Marker")).ToArray();
+        markers.m_PingMarkers = Enumerable.Range(0, 4).Select(i => MenuTests.WorldMarker("Ping")).ToArray();
+        MapHandler map = InventoryUI.instance.GetComponentInChildren<MapHandler>(true);
+        map.markerBalls = Enumerable.Range(0, 4).Select(i => Make<UnityEngine.UI.Image>("Marker Ball").transform).ToArray();
+        TABGPlayerClient mate = OtherPlayerJoins(6, handler.LocalPlayer.GroupIndex, "Mate");
+        OtherPlayerJoins(5, 3, "Rival");
+        void Sends(byte player, MarkerActionType action, MarkerType type, Vector3 position) => ServerSends(EventCode.MARKER_RECIEVED, w =>
+        {
+            w.Write(player);
+            w.Write((byte)action);
+            WriteV3(w, position);
+            WriteV3(w, Vector3.up);
+            w.Write((byte)type);
+        });
+
+        Sends(5, MarkerActionType.Add, MarkerType.Marker, new Vector3(9f, 0f, 9f));
+        Assert.DoesNotContain(markers.markers, m => m.active);
+        Sends(6, MarkerActionType.Add, MarkerType.Marker, new Vector3(4f, 0f, 8f));
+        Sends(6, MarkerActionType.Add, MarkerType.Ping, new Vector3(2f, 1f, 3f));
+        Marker placed = markers.markers[mate.PlayerTeamIndex];
+        Assert.True(placed.active);
+        Assert.Equal(new Vector3(4f, 0f, 8f), placed.markerObject.position);
+        Assert.Equal("Mate", placed.markerObject.GetComponentInChildren<TMPro.TextMeshPro>().text);
+        Assert.True(markers.m_PingMarkers[mate.PlayerTeamIndex].active);
+
+        Frames(260);
+        Assert.False(markers.m_PingMarkers[mate.PlayerTeamIndex].active);
+        Assert.True(markers.markers[mate.PlayerTeamIndex].active);
+        Sends(6, MarkerActionType.Remove, MarkerType.Marker, Vector3.zero);
+        Assert.False(markers.markers[mate.PlayerTeamIndex].active);
+        ProgramTests.LeaveRun();
+    }
+
+    [Fact]
     public void ChatGoesOutThroughTheServerAndTeammatesMessagesShowOverTheirHeads()
     {
         ProgramTests.StartAndEnterMatch();

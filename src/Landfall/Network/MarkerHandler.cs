@@ -191,7 +191,7 @@ namespace Landfall.Network
         }
         /// <summary>
         /// Uses real time, so the delay is not affected by Time.timeScale. This clears the ping
-        /// slot only, even when it is started from AddNetworkMarker.
+        /// slot only.
         /// </summary>
         public IEnumerator RemoveMarker(byte index, float delay)
         {
@@ -216,8 +216,7 @@ namespace Landfall.Network
         }
 
         /// <summary>
-        /// No removal timer is started here, so a teammate's ping stays until that slot is
-        /// overwritten or cleared.
+        /// Like a local ping, a teammate's ping is cleared after 5 seconds.
         /// </summary>
         public void AddNetworkPingMarker(TABGPlayerClient player, Vector3 pos, Vector3 normal)
         {
