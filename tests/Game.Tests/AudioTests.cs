@@ -19,18 +19,6 @@ public class AudioTests : EngineTest
         RuntimeManager.PlayedOneShots.Clear();
     }
 
-    private static void SetField(object target, string field, object value)
-    {
-        const BindingFlags fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-        Type type = target.GetType();
-        while (type.GetField(field, fields) == null)
-        {
-            type = type.BaseType;
-        }
-        FieldInfo info = type.GetField(field, fields);
-        info.SetValue(target, info.FieldType.IsEnum ? Enum.ToObject(info.FieldType, value) : value);
-    }
-
     private static T MakeInactive<T>(string name) where T : Component
     {
         GameObject gameObject = new GameObject(name);

@@ -30,15 +30,15 @@ public class EditorToolTests : EngineCoreTest
         root.AddComponent<Strength>().enabled = false;
         InputHandler input = root.AddComponent<InputHandler>();
         input.enabled = false;
-        GameObject leg = Child(root.transform, "Leg");
+        GameObject leg = Child("Leg", root.transform);
         leg.AddComponent<Torso>();
         Rigidbody legBody = Body(leg, Vector3.one);
         leg.AddComponent<AnimationObject>().animations = new[] { new AnimationObject.StepForce { forwardForce = new Vector3(0f, 0f, 10f) } };
-        GameObject head = Child(root.transform, "Head");
+        GameObject head = Child("Head", root.transform);
         head.transform.rotation = Quaternion.Euler(0f, 0f, 30f);
         Rigidbody headBody = Body(head, Vector3.one);
         head.AddComponent<Balance>();
-        CollisionChecker checker = Child(root.transform, "Foot").AddComponent<CollisionChecker>();
+        CollisionChecker checker = Child("Foot", root.transform).AddComponent<CollisionChecker>();
         root.SetActive(true);
         input.inputMovementDirection = Vector3.right;
 
@@ -66,8 +66,8 @@ public class EditorToolTests : EngineCoreTest
         Ground("Roof", new Vector3(0f, 10f, 200f), new Vector3(4f, 1f, 4f));
         GameObject level = new GameObject("Level");
         GoToGround car = Grounded(level, "Car", new Vector3(0f, 5f, 0f));
-        Child(car.transform, "Wheel L", new Vector3(-1f, -1f, 0f)).AddComponent<NeedGroundPoint>();
-        Child(car.transform, "Wheel R", new Vector3(1f, -1f, 0f)).AddComponent<NeedGroundPoint>();
+        Child("Wheel L", car.transform, new Vector3(-1f, -1f, 0f)).AddComponent<NeedGroundPoint>();
+        Child("Wheel R", car.transform, new Vector3(1f, -1f, 0f)).AddComponent<NeedGroundPoint>();
         GoToGround crate = Grounded(level, "Crate", new Vector3(5f, 3f, 0f));
         GoToGround sign = Grounded(level, "Sign", new Vector3(0f, 40f, 200f));
 
@@ -84,8 +84,8 @@ public class EditorToolTests : EngineCoreTest
         GameObject prefab = new GameObject("Far LOD");
         GenerateLODMeshes generator = Make<GenerateLODMeshes>("Island");
         generator.prefab = prefab;
-        Child(generator.transform, "Tile A", new Vector3(0f, 0f, 0f));
-        Child(generator.transform, "Tile B", new Vector3(256f, 0f, 0f));
+        Child("Tile A", generator.transform, new Vector3(0f, 0f, 0f));
+        Child("Tile B", generator.transform, new Vector3(256f, 0f, 0f));
 
         generator.GenerateLODMehes();
         GameObject first = generator.lods[0];
@@ -188,10 +188,10 @@ public class EditorToolTests : EngineCoreTest
     {
         LocalPlayer(new Vector3(0f, 2f, 0f));
         GameObject tool = new GameObject("Screenshot Tool");
-        GameObject mover = Child(tool.transform, "Mover");
+        GameObject mover = Child("Mover", tool.transform);
         mover.SetActive(false);
         mover.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
-        GameObject[] cams = new[] { "Cam A", "Cam B", "Cam C" }.Select(n => Child(tool.transform, n)).ToArray();
+        GameObject[] cams = new[] { "Cam A", "Cam B", "Cam C" }.Select(n => Child(n, tool.transform)).ToArray();
         foreach (GameObject cam in cams)
         {
             cam.AddComponent<Camera>();
@@ -257,7 +257,7 @@ public class EditorToolTests : EngineCoreTest
         Make<RingPlayerMaterialHandler>();
         Player player = LocalPlayer(Vector3.up);
         Material skin = new Material((Shader)null);
-        MeshRenderer body = Child(player.transform, "Body").AddComponent<MeshRenderer>();
+        MeshRenderer body = Child("Body", player.transform).AddComponent<MeshRenderer>();
         body.sharedMaterial = skin;
         player.gameObject.AddComponent<DebugTheRing>();
 
@@ -273,8 +273,8 @@ public class EditorToolTests : EngineCoreTest
     {
         GameObject root = new GameObject("Player");
         RemoveMouse removeMouse = root.AddComponent<RemoveMouse>();
-        SlowMotion slowMotion = Child(root.transform, "Slow Motion").AddComponent<SlowMotion>();
-        LookAtLocalPlayer look = Child(root.transform, "Look").AddComponent<LookAtLocalPlayer>();
+        SlowMotion slowMotion = Child("Slow Motion", root.transform).AddComponent<SlowMotion>();
+        LookAtLocalPlayer look = Child("Look", root.transform).AddComponent<LookAtLocalPlayer>();
         ADSDEBUGGER debugger = Placed<ADSDEBUGGER>(d => d.sctipsToDisable = new MonoBehaviour[] { slowMotion }, root.transform);
 
         Assert.False(slowMotion.enabled);
@@ -291,7 +291,7 @@ public class EditorToolTests : EngineCoreTest
         Player.localPlayer = me.AddComponent<Player>();
         GameObject gun = new GameObject("Gun");
         gun.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
-        GameObject muzzle = Child(gun.transform, "Muzzle", new Vector3(0f, 0f, 1f));
+        GameObject muzzle = Child("Muzzle", gun.transform, new Vector3(0f, 0f, 1f));
         muzzle.AddComponent<ShootPosition>();
         me.AddComponent<WeaponHandler>().rightWeapon = gun.AddComponent<Weapon>();
         DEBUGDUDE dude = Make<DEBUGDUDE>();
@@ -310,23 +310,23 @@ public class EditorToolTests : EngineCoreTest
     {
         GameObject prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
-        GameObject bullet = Child(prefabs.transform, "Bullet");
+        GameObject bullet = Child("Bullet", prefabs.transform);
         bullet.AddComponent<ProjectileHit>();
         LootDatabase loot = ScriptableObject.CreateInstance<LootDatabase>();
-        SetField(loot, "m_items", new Dictionary<int, PickupDataEntry> { { 7, new PickupDataEntry { prefab = Child(prefabs.transform, "Pistol").AddComponent<Pickup>().gameObject } } });
+        SetField(loot, "m_items", new Dictionary<int, PickupDataEntry> { { 7, new PickupDataEntry { prefab = Child("Pistol", prefabs.transform).AddComponent<Pickup>().gameObject } } });
         Resources.Register("LootDatabase", loot);
         LootDatabase.Instance.Init();
         GameObject debugGun = new GameObject("Debug Gun");
         debugGun.SetActive(false);
         Gun[] guns = new[] { 0.1f, 0.2f }.Select(rate =>
         {
-            GameObject gun = Child(debugGun.transform, "Gun");
+            GameObject gun = Child("Gun", debugGun.transform);
             gun.AddComponent<Rigidbody>();
             gun.AddComponent<Pickup>().m_itemIndex = 7;
             gun.AddComponent<DragHandler>();
             gun.AddComponent<HoldableObject>();
             gun.AddComponent<Recoil>();
-            Child(gun.transform, "Muzzle").AddComponent<ShootPosition>();
+            Child("Muzzle", gun.transform).AddComponent<ShootPosition>();
             Gun g = gun.AddComponent<Gun>();
             g.rateOfFire = rate;
             g.projectile = bullet;
@@ -339,13 +339,13 @@ public class EditorToolTests : EngineCoreTest
 
         ProjectileHit[] shots = Object.FindObjectsOfType<ProjectileHit>();
         Assert.Equal(new[] { 6, 3 }, guns.Select(g => shots.Count(p => p.gunThatShotMe == g.transform)));
-        Assert.All(shots, p => Assert.True((bool)FieldOf(typeof(ProjectileHit), "isMine").GetValue(p)));
+        Assert.All(shots, p => Assert.True(GetField<bool>(p, "isMine")));
     }
 
     [Fact]
     public void ServerCheckerBotFindsTheMenusStartControlAndBuildsItsScoreboard()
     {
-        UnityEngine.UI.Button ready = Child(MenuButtons(), "Ready").AddComponent<UnityEngine.UI.Button>();
+        UnityEngine.UI.Button ready = Child("Ready", MenuButtons()).AddComponent<UnityEngine.UI.Button>();
         ServerCheckerBot checker = Bot(new[] { "eu", "us" }, out SCB_Populator board);
 
         Frames(1);
@@ -364,18 +364,11 @@ public class EditorToolTests : EngineCoreTest
     [Fact]
     public void ServerCheckerBotSetsRegionAndModeReloadsTheMenuStartsTheSearchAndFilesTheTimeToJoin()
     {
-        Assert.True(SteamManager.Initialized);
-        PhotonServerConnector.GoOffline();
-        Program.Start();
-        Frames(10);
-        PhotonServerConnector.Instance.RequestSteamTicket(ticket => { }, out uint handle);
-        Frames(1);
-        PhotonServerConnector.Instance.TryConnect("EU");
-        Frames(10);
+        ProgramTests.MenuConnected();
         UnityEngine.UI.Button ready = null;
         UnityEngine.Events.UnityAction<Scene, LoadSceneMode> menuCamera = (scene, mode) =>
         {
-            ready = (UnityEngine.UI.Button)FieldOf(typeof(PhotonServerConnector), "m_StartButton").GetValue(PhotonServerConnector.Instance);
+            ready = GetField<UnityEngine.UI.Button>(PhotonServerConnector.Instance, "m_StartButton");
             ready.name = "Ready";
             ready.interactable = false;
             ready.transform.SetParent(MenuButtons(), false);
@@ -424,7 +417,7 @@ public class EditorToolTests : EngineCoreTest
             Dictionary<int, GearDataEntry> items = new Dictionary<int, GearDataEntry>();
             foreach (string name in new[] { "Helmet", "Shirt", "Cap" })
             {
-                GameObject prefab = Child(prefabs.transform, name);
+                GameObject prefab = Child(name, prefabs.transform);
                 prefab.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
                 prefab.AddComponent<Gear>().GearT = name == "Shirt" ? Gear.GearType.TORSO : Gear.GearType.HEAD;
                 items[items.Count] = new GearDataEntry(prefab, items.Count);
@@ -432,7 +425,7 @@ public class EditorToolTests : EngineCoreTest
             GearDatabase database = ScriptableObject.CreateInstance<GearDatabase>();
             SetField(database, "m_items", items);
             Resources.Register("Gear Database", database);
-            CharacterGearHandler character = Placed<CharacterGearHandler>(c => c.m_transformHead = Child(c.transform, "Head").transform);
+            CharacterGearHandler character = Placed<CharacterGearHandler>(c => c.m_transformHead = Child("Head", c.transform).transform);
             SoltanixGearCam gearCam = Make<SoltanixGearCam>();
             gearCam.characterGear = character;
             gearCam.cam = gearCam.transform;
@@ -458,11 +451,11 @@ public class EditorToolTests : EngineCoreTest
             prefabs.SetActive(false);
             List<Pickup> pickups = new[] { "AK", "Pistol" }.Select(n =>
             {
-                GameObject prefab = Child(prefabs.transform, n);
+                GameObject prefab = Child(n, prefabs.transform);
                 prefab.AddComponent<Rigidbody>();
                 return prefab.AddComponent<Pickup>();
             }).ToList();
-            TABGIconGenerator generator = Child(new GameObject("Icon Rig").transform, "Camera").AddComponent<TABGIconGenerator>();
+            TABGIconGenerator generator = Child("Camera", new GameObject("Icon Rig").transform).AddComponent<TABGIconGenerator>();
             generator.transform.parent.position = new Vector3(3f, 3f, 3f);
             generator.StartCoroutine(generator.GenerateIcons(pickups));
             Frames(1);
@@ -493,7 +486,7 @@ public class EditorToolTests : EngineCoreTest
         InEditorProject(assets =>
         {
             GameObject island = new GameObject("Island");
-            Child(island.transform, "Terrain").AddComponent<TerrainCollider>();
+            Child("Terrain", island.transform).AddComponent<TerrainCollider>();
             GameObject tower = new GameObject("Tower");
             tower.AddComponent(typeof(TakeScreenShot).Assembly.GetType("MapObject"));
             GameObject school = new GameObject("School");
@@ -501,7 +494,7 @@ public class EditorToolTests : EngineCoreTest
             GameObject road = new GameObject("Road");
             road.AddComponent<EasyRoads3Dv3.ERModularBase>();
             GameObject shrine = new GameObject("Shrine");
-            Child(shrine.transform, "Altar").AddComponent<Altar>();
+            Child("Altar", shrine.transform).AddComponent<Altar>();
             TakeScreenShot tool = Make<TakeScreenShot>();
 
             tool.GetRefs();
@@ -523,7 +516,7 @@ public class EditorToolTests : EngineCoreTest
     {
         Make<ManagedUpdateHandler>();
         Player player = LocalPlayer(Vector3.up);
-        Rigidbody arm = Drag(Child(player.transform, "Arm"), 2f, 0.5f);
+        Rigidbody arm = Drag(Child("Arm", player.transform), 2f, 0.5f);
         Rigidbody leg = Drag(new GameObject("Leg"), 2f, 0.5f);
         GameObject rifle = new GameObject("Rifle");
         rifle.AddComponent<Pickup>().shouldNotBeCulled = true;
@@ -565,7 +558,7 @@ public class EditorToolTests : EngineCoreTest
     [Fact]
     public void DestroyIfNotLocalPlayerWaitsForTheLocalPlayerThenKeepsOnlyItsCopy()
     {
-        GameObject mine = Child(LocalPlayer(Vector3.up).transform, "Halo");
+        GameObject mine = Child("Halo", LocalPlayer(Vector3.up).transform);
         DestroyIfNotLocalPlayer keep = mine.AddComponent<DestroyIfNotLocalPlayer>();
         GameObject other = new GameObject("Other Halo");
         other.AddComponent<DestroyIfNotLocalPlayer>();
@@ -642,7 +635,7 @@ public class EditorToolTests : EngineCoreTest
         Transform path = menu.transform;
         foreach (string step in "MainMenuCam/UICAM/Canvas/MainScreen/LowerLeftButtons".Split('/'))
         {
-            path = Child(path, step).transform;
+            path = Child(step, path).transform;
         }
         return path;
     }
@@ -652,15 +645,15 @@ public class EditorToolTests : EngineCoreTest
     {
         GameObject bot = new GameObject("Server Checker Bot");
         bot.SetActive(false);
-        board = Child(bot.transform, "Board").AddComponent<SCB_Populator>();
-        GameObject region = Child(board.transform, "Region");
+        board = Child("Board", bot.transform).AddComponent<SCB_Populator>();
+        GameObject region = Child("Region", board.transform);
         region.SetActive(false);
         Label(region.transform, "Name");
-        GameObject mode = Child(region.transform, "Mode");
+        GameObject mode = Child("Mode", region.transform);
         mode.SetActive(false);
         mode.AddComponent<SCB_Mode>().mehColor = Color.yellow;
         Label(mode.transform, "Name");
-        Label(Child(mode.transform, "Grid").transform, "Tile").AddComponent<UnityEngine.UI.Image>();
+        Label(Child("Grid", mode.transform).transform, "Tile").AddComponent<UnityEngine.UI.Image>();
         board.baseRegion = region.AddComponent<SCB_Region>();
         board.baseRegion.modeBase = mode;
         ServerCheckerBot checker = bot.AddComponent<ServerCheckerBot>();
@@ -682,14 +675,6 @@ public class EditorToolTests : EngineCoreTest
         {
             throw e.InnerException;
         }
-    }
-
-    /// <summary>Presses a key for one frame, as the start's `key` commands do.</summary>
-    private static void Press(KeyCode key)
-    {
-        Input.SetKey(key, true);
-        Frames(1);
-        Input.SetKey(key, false);
     }
 
     /// <summary>Runs an editor tool in an editor project: the working directory is the project and the data folder its Assets folder, on a small screen.</summary>
@@ -720,16 +705,9 @@ public class EditorToolTests : EngineCoreTest
         Frames(1);
     }
 
-    private static int PngWidth(string file)
-    {
-        byte[] bytes = File.ReadAllBytes(file);
-        Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, bytes.Take(4));
-        return (bytes[16] << 24) | (bytes[17] << 16) | (bytes[18] << 8) | bytes[19];
-    }
-
     private static GameObject Label(Transform parent, string name)
     {
-        GameObject label = Child(parent, name);
+        GameObject label = Child(name, parent);
         label.AddComponent<TMPro.TextMeshProUGUI>();
         return label;
     }
@@ -745,7 +723,7 @@ public class EditorToolTests : EngineCoreTest
 
     private static GoToGround Grounded(GameObject level, string name, Vector3 position)
     {
-        GoToGround tool = Child(level.transform, name, position).AddComponent<GoToGround>();
+        GoToGround tool = Child(name, level.transform, position).AddComponent<GoToGround>();
         tool.mask = LayerMask.GetMask("Map");
         return tool;
     }
@@ -773,7 +751,7 @@ public class EditorToolTests : EngineCoreTest
         {
             o.transform.position = new Vector3(0f, 10f, 0f);
             SetField(o, "_waterSetting", setting);
-            Child(o.transform, "Surface").AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+            Child("Surface", o.transform).AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
         });
     }
 
@@ -786,13 +764,13 @@ public class EditorToolTests : EngineCoreTest
         root.SetActive(false);
         HasControl control = root.AddComponent<HasControl>();
         control.hasControl = false;
-        GameObject camera = Child(root.transform, "Camera", cameraPosition);
+        GameObject camera = Child("Camera", root.transform, cameraPosition);
         camera.AddComponent<Camera>();
         camera.AddComponent<FMODUnity.StudioListener>();
         PlayerCamera playerCamera = camera.AddComponent<PlayerCamera>();
-        Torso torso = Child(root.transform, "Torso", cameraPosition - Vector3.up).AddComponent<Torso>();
-        Child(root.transform, "Rotation").AddComponent<TABG.RotateByMouseInput>();
-        Child(root.transform, "Look").AddComponent<TABG.MouseYLook>();
+        Torso torso = Child("Torso", root.transform, cameraPosition - Vector3.up).AddComponent<Torso>();
+        Child("Rotation", root.transform).AddComponent<TABG.RotateByMouseInput>();
+        Child("Look", root.transform).AddComponent<TABG.MouseYLook>();
         Player player = root.AddComponent<Player>();
         root.SetActive(true);
         player.m_playerCamera = playerCamera;
@@ -801,33 +779,5 @@ public class EditorToolTests : EngineCoreTest
         control.hasControl = true;
         Player.localPlayer = player;
         return player;
-    }
-
-    private static void SetField(object target, string field, object value)
-    {
-        FieldOf(target.GetType(), field).SetValue(target, value);
-    }
-
-    /// <summary>A value that a material (or the global shader state) holds, read as the engine's GetFloat/GetFloatArray would.</summary>
-    private static T ShaderValue<T>(object holder, string store, string property, string kind)
-    {
-        Type type = holder as Type ?? holder.GetType();
-        object properties = FieldOf(type, store).GetValue(holder is Type ? null : holder);
-        object entry = properties.GetType().GetMethod("Find").Invoke(properties, new object[] { property });
-        Assert.NotNull(entry);
-        return (T)entry.GetType().GetField(kind).GetValue(entry);
-    }
-
-    private static FieldInfo FieldOf(Type type, string field)
-    {
-        for (Type current = type; current != null; current = current.BaseType)
-        {
-            FieldInfo info = current.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-            if (info != null)
-            {
-                return info;
-            }
-        }
-        throw new MissingFieldException(type.Name, field);
     }
 }

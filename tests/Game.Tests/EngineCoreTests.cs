@@ -30,14 +30,6 @@ public abstract class EngineCoreTest : EngineTest
         return component;
     }
 
-    protected static GameObject Child(Transform parent, string name, Vector3 localPosition = default(Vector3))
-    {
-        GameObject child = new GameObject(name);
-        child.transform.SetParent(parent, false);
-        child.transform.localPosition = localPosition;
-        return child;
-    }
-
     protected static UnityEvent Counting(List<string> log, string entry)
     {
         UnityEvent unityEvent = new UnityEvent();
@@ -66,23 +58,6 @@ public abstract class EngineCoreTest : EngineTest
     protected static void Near(float expected, float actual, float tolerance = 1e-3f)
     {
         Assert.InRange(actual, expected - tolerance, expected + tolerance);
-    }
-
-    /// <summary>Runs the action and returns what the engine logged meanwhile.</summary>
-    protected static string Logged(Action action)
-    {
-        TextWriter original = Console.Out;
-        StringWriter writer = new StringWriter();
-        Console.SetOut(writer);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(original);
-        }
-        return writer.ToString();
     }
 }
 
@@ -161,9 +136,9 @@ public class EngineCoreTests : EngineCoreTest
         Make<ManagedFixedUpdateHandler>();
         Frames(1);
         GameObject player = new GameObject("Player");
-        Child(player.transform, "Camera").AddComponent<Camera>();
-        GameObject head = Child(player.transform, "Head", new Vector3(0f, 2f, 0f));
-        PositionShake shake = Child(head.transform, "Shake").AddComponent<PositionShake>();
+        Child("Camera", player.transform).AddComponent<Camera>();
+        GameObject head = Child("Head", player.transform, new Vector3(0f, 2f, 0f));
+        PositionShake shake = Child("Shake", head.transform).AddComponent<PositionShake>();
         Frames(1);
 
         shake.AddShakeWorld(new Vector3(1f, 0f, 0f), 0.9f, Vector3.zero);
@@ -181,9 +156,9 @@ public class EngineCoreTests : EngineCoreTest
         Make<ManagedFixedUpdateHandler>();
         Frames(1);
         GameObject player = new GameObject("Player");
-        Child(player.transform, "Camera").AddComponent<Camera>();
-        PositionShake shake = Child(player.transform, "Shake").AddComponent<PositionShake>();
-        PositionShake camless = Child(new GameObject("Prop").transform, "Shake").AddComponent<PositionShake>();
+        Child("Camera", player.transform).AddComponent<Camera>();
+        PositionShake shake = Child("Shake", player.transform).AddComponent<PositionShake>();
+        PositionShake camless = Child("Shake", new GameObject("Prop").transform).AddComponent<PositionShake>();
         Frames(1);
         shake.velocity = Vector3.zero;
 
@@ -297,12 +272,12 @@ public class EngineCoreTests : EngineCoreTest
     public void SetLayerRecursivelySkipsTheIgnoredLayerAndObjectsWithoutColliders()
     {
         GameObject root = new GameObject("Root");
-        GameObject arm = Child(root.transform, "Arm");
+        GameObject arm = Child("Arm", root.transform);
         arm.AddComponent<BoxCollider>();
-        GameObject hand = Child(arm.transform, "Hand");
+        GameObject hand = Child("Hand", arm.transform);
         hand.AddComponent<BoxCollider>();
         hand.layer = 2;
-        GameObject cloth = Child(root.transform, "Cloth");
+        GameObject cloth = Child("Cloth", root.transform);
 
         root.SetLayerRecursively(8, 2);
         Assert.Equal(new[] { 8, 8, 2, 8 }, new[] { root.layer, arm.layer, hand.layer, cloth.layer });
@@ -336,9 +311,9 @@ public class EngineCoreTests : EngineCoreTest
     public void TransformSearchesFindNestedChildrenInTheirOwnOrderAndClearRemovesChildren()
     {
         Transform root = new GameObject("Root").transform;
-        Transform arm = Child(root, "Arm").transform;
-        Transform deep = Child(arm, "Target").transform;
-        Transform direct = Child(root, "Target").transform;
+        Transform arm = Child("Arm", root).transform;
+        Transform deep = Child("Target", arm).transform;
+        Transform direct = Child("Target", root).transform;
 
         Assert.Same(deep, root.FindChildRecursively("Target"));
         Assert.Same(direct, root.FindChildRecursive("Target"));
@@ -357,8 +332,8 @@ public class EngineCoreTests : EngineCoreTest
     {
         GameObject parent = new GameObject("Parent");
         Rigidbody parentBody = parent.AddComponent<Rigidbody>();
-        PublicInt self = Child(parent.transform, "Self").AddComponent<PublicInt>();
-        GameObject child = Child(self.transform, "Child");
+        PublicInt self = Child("Self", parent.transform).AddComponent<PublicInt>();
+        GameObject child = Child("Child", self.transform);
         Rigidbody childBody = child.AddComponent<Rigidbody>();
         child.SetActive(false);
 
@@ -494,9 +469,9 @@ public class EngineCoreEventTests : EngineCoreTest
         GameObject crate = new GameObject("Crate");
         Body(crate, Vector3.one);
         crate.transform.position = new Vector3(-5f, 0f, 0f);
-        ParticleSystem part = Child(crate.transform, "Sparks").AddComponent<ParticleSystem>();
+        ParticleSystem part = Child("Sparks", crate.transform).AddComponent<ParticleSystem>();
         part.Stop();
-        GameObject lid = Child(crate.transform, "Lid", new Vector3(0f, 5f, 0f));
+        GameObject lid = Child("Lid", crate.transform, new Vector3(0f, 5f, 0f));
         Body(lid, Vector3.one).isKinematic = true;
         crate.AddComponent<CollisionParticle>().part = part;
         Frames(6);
@@ -651,7 +626,7 @@ public class EngineCoreEventTests : EngineCoreTest
                 p.RemoveLastChild = !allowLast;
                 for (int c = 0; c < 4; c++)
                 {
-                    Child(p.transform, "Variant " + c).SetActive(false);
+                    Child("Variant " + c, p.transform).SetActive(false);
                 }
             });
             Frames(1);
@@ -668,9 +643,9 @@ public class EngineCoreEventTests : EngineCoreTest
     {
         ChangeLayerOfChildren changer = Make<ChangeLayerOfChildren>("Ragdoll");
         changer.targetLayer = 10;
-        GameObject limb = Child(changer.transform, "Limb");
+        GameObject limb = Child("Limb", changer.transform);
         limb.AddComponent<CapsuleCollider>();
-        GameObject bone = Child(limb.transform, "Bone");
+        GameObject bone = Child("Bone", limb.transform);
 
         changer.Go();
 
@@ -685,10 +660,10 @@ public class EngineCoreEventTests : EngineCoreTest
         GameObject root = new GameObject("Player");
         MeshRenderer body = root.AddComponent<MeshRenderer>();
         body.sharedMaterials = new[] { old, old };
-        GameObject arm = Child(root.transform, "Arm");
-        MeshRenderer armRenderer = Child(arm.transform, "Sleeve").AddComponent<MeshRenderer>();
+        GameObject arm = Child("Arm", root.transform);
+        MeshRenderer armRenderer = Child("Sleeve", arm.transform).AddComponent<MeshRenderer>();
         armRenderer.sharedMaterials = new[] { old };
-        ChangeMaterial changer = Child(arm.transform, "Changer").AddComponent<ChangeMaterial>();
+        ChangeMaterial changer = Child("Changer", arm.transform).AddComponent<ChangeMaterial>();
         changer.materialToChangeTo = ghost;
 
         changer.GO();
@@ -739,7 +714,7 @@ public class EngineCoreEventTests : EngineCoreTest
     {
         Mesh mesh = new Mesh();
         AddMeshColliderToChildMesh adder = Make<AddMeshColliderToChildMesh>("Rock");
-        GameObject model = Child(adder.transform, "Model");
+        GameObject model = Child("Model", adder.transform);
         model.AddComponent<MeshRenderer>();
         model.AddComponent<MeshFilter>().sharedMesh = mesh;
 
@@ -936,7 +911,7 @@ public class EngineCoreMotionTests : EngineCoreTest
         LookAtTransformDelta lookAlong = Make<LookAtTransformDelta>();
         GameObject arrow = new GameObject("Arrow");
         Body(arrow, Vector3.one).velocity = new Vector3(0f, 3f, 0f);
-        LookAtVelocity lookAtVelocity = Child(arrow.transform, "Tip").AddComponent<LookAtVelocity>();
+        LookAtVelocity lookAtVelocity = Child("Tip", arrow.transform).AddComponent<LookAtVelocity>();
         Frames(1);
 
         lookAlong.transform.position = new Vector3(0f, 0f, -4f);
@@ -955,7 +930,7 @@ public class EngineCoreMotionTests : EngineCoreTest
         lookAlong.transform.rotation = turned;
         GameObject arrow = new GameObject("Arrow");
         Body(arrow, Vector3.one).velocity = new Vector3(0f, 1.5f, 0f);
-        LookAtVelocity lookAtVelocity = Child(arrow.transform, "Tip").AddComponent<LookAtVelocity>();
+        LookAtVelocity lookAtVelocity = Child("Tip", arrow.transform).AddComponent<LookAtVelocity>();
         lookAtVelocity.transform.rotation = turned;
 
         Frames(3);
@@ -976,7 +951,7 @@ public class EngineCoreMotionTests : EngineCoreTest
         ignore.z = true;
         ignore.transform.localEulerAngles = new Vector3(10f, 20f, 30f);
         GameObject boat = new GameObject("Boat");
-        AlwaysLookUp flag = Child(boat.transform, "Flag").AddComponent<AlwaysLookUp>();
+        AlwaysLookUp flag = Child("Flag", boat.transform).AddComponent<AlwaysLookUp>();
         flag.transform.rotation = Quaternion.Euler(30f, 90f, 0f);
         Frames(1);
 
@@ -996,11 +971,11 @@ public class EngineCoreMotionTests : EngineCoreTest
     public void ScaleKeepersHoldTheirScaleAgainstScaledParents()
     {
         GameObject parent = new GameObject("Parent");
-        KeepLocalScale keepLocal = Child(parent.transform, "Child").AddComponent<KeepLocalScale>();
+        KeepLocalScale keepLocal = Child("Child", parent.transform).AddComponent<KeepLocalScale>();
         GameObject top = new GameObject("Top");
-        GameObject middle = Child(top.transform, "Middle");
-        GameObject bottom = Child(middle.transform, "Bottom");
-        KeepLossyScale keepLossy = Child(bottom.transform, "Badge").AddComponent<KeepLossyScale>();
+        GameObject middle = Child("Middle", top.transform);
+        GameObject bottom = Child("Bottom", middle.transform);
+        KeepLossyScale keepLossy = Child("Badge", bottom.transform).AddComponent<KeepLossyScale>();
         Frames(1);
 
         parent.transform.localScale = Vector3.one * 2f;
@@ -1246,7 +1221,7 @@ public class EngineCoreSceneHelperTests : EngineCoreTest
             r.transform.position = new Vector3(10f, 0f, 0f);
         });
         Transform parent = new GameObject("Parent").transform;
-        RandomLocalPositionMultiplier push = Child(parent, "Debris", new Vector3(1f, 2f, 0f)).AddComponent<RandomLocalPositionMultiplier>();
+        RandomLocalPositionMultiplier push = Child("Debris", parent, new Vector3(1f, 2f, 0f)).AddComponent<RandomLocalPositionMultiplier>();
         SetRandomRotation turn = Make<SetRandomRotation>();
         turn.min = new Vector3(0f, 10f, 0f);
         turn.max = new Vector3(0f, 80f, 0f);
@@ -1280,7 +1255,7 @@ public class EngineCoreSceneHelperTests : EngineCoreTest
         Transform tilted = new GameObject("Tilted").transform;
         tilted.rotation = Quaternion.Euler(0f, 45f, 0f);
         SetRotationOnAwake onAwake = Placed<SetRotationOnAwake>(s => s.targetEuler = new Vector3(0f, 90f, 0f), tilted);
-        SetRotation onCall = Child(tilted, "Sign").AddComponent<SetRotation>();
+        SetRotation onCall = Child("Sign", tilted).AddComponent<SetRotation>();
         onCall.targetEuler = new Vector3(0f, 180f, 0f);
 
         onCall.Go();
@@ -1305,8 +1280,8 @@ public class EngineCoreSceneHelperTests : EngineCoreTest
         SetChildrenFree freer = Placed<SetChildrenFree>(f =>
         {
             f.transform.position = new Vector3(10f, 0f, 0f);
-            a = Child(f.transform, "A", new Vector3(1f, 0f, 0f)).transform;
-            b = Child(f.transform, "B", new Vector3(0f, 1f, 0f)).transform;
+            a = Child("A", f.transform, new Vector3(1f, 0f, 0f)).transform;
+            b = Child("B", f.transform, new Vector3(0f, 1f, 0f)).transform;
         });
 
         Assert.Equal(0, freer.transform.childCount);
@@ -1374,8 +1349,8 @@ public class EngineCoreSceneHelperTests : EngineCoreTest
     {
         SaveTheEffects rocket = Make<SaveTheEffects>("Rocket");
         rocket.transform.position = new Vector3(5f, 0f, 0f);
-        GameObject smoke = Child(rocket.transform, "Smoke", new Vector3(0f, 1f, 0f));
-        GameObject fire = Child(rocket.transform, "Fire");
+        GameObject smoke = Child("Smoke", rocket.transform, new Vector3(0f, 1f, 0f));
+        GameObject fire = Child("Fire", rocket.transform);
         rocket.objectsToSave = new[] { smoke, fire };
         rocket.secondsToRemoveAfter = 0.09f;
 
@@ -1396,7 +1371,7 @@ public class EngineCoreSceneHelperTests : EngineCoreTest
     {
         Transform tree = new GameObject("Tree").transform;
         tree.position = new Vector3(3f, 0f, 0f);
-        UnparentAndAddRigidbody apple = Child(tree, "Apple", new Vector3(0f, 2f, 0f)).AddComponent<UnparentAndAddRigidbody>();
+        UnparentAndAddRigidbody apple = Child("Apple", tree, new Vector3(0f, 2f, 0f)).AddComponent<UnparentAndAddRigidbody>();
         apple.rigidbodyMass = 5f;
 
         apple.DoThing();
@@ -1468,11 +1443,11 @@ public class EngineCoreSceneHelperTests : EngineCoreTest
     {
         GameObject friend = new GameObject("Friend");
         Body(friend, Vector3.one);
-        Body(Child(friend.transform, "Arm"), Vector3.one);
+        Body(Child("Arm", friend.transform), Vector3.one);
         Transform spawnPos = new GameObject("Spawn").transform;
         spawnPos.position = new Vector3(0f, 0f, 10f);
         SpawnRagdolls spawner = Make<SpawnRagdolls>();
-        GameObject torso = Child(spawner.transform, "Torso");
+        GameObject torso = Child("Torso", spawner.transform);
         torso.AddComponent<Torso>();
         Body(torso, Vector3.one).velocity = new Vector3(0f, 0f, 5f);
         spawner.friend = friend;

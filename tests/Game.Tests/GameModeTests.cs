@@ -14,6 +14,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static NetworkTests;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 
@@ -392,8 +393,8 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.True(BlessingsMenu.IsOpen);
         Assert.True(menu.menuObject.activeInHierarchy);
         Assert.Equal(new[] { swift, swift, swift }, menu.randomRolledBlessings);
-        Assert.True(Field<Button>(menu, "m_BlessButton").interactable);
-        Assert.False(Field<Button>(menu, "m_CleanseButton").interactable);
+        Assert.True(GetField<Button>(menu, "m_BlessButton").interactable);
+        Assert.False(GetField<Button>(menu, "m_CleanseButton").interactable);
 
         Program.Click("m_BlessButton");
         Transform cell = menu.gridObject.transform.GetChild(1);
@@ -761,7 +762,7 @@ public class GameModeTests : EngineTest, IDisposable
         Frames(2);
         Engine.BeginBuild();
         TheRing ring = new GameObject("Ring", typeof(TheRing)).GetComponent<TheRing>();
-        Fill(ring.gameObject);
+        Filled(ring.transform);
         ring.currentWhiteRingPosition = new Vector3(300f, 0f, 200f);
         BossFightHandler fight = Arena();
         GameObject arena = fight.transform.parent.gameObject;
@@ -926,7 +927,7 @@ public class GameModeTests : EngineTest, IDisposable
         souls.m_quanitity = 5;
         me.m_inventory.PickupItem(souls);
         me.curseHandler.ApplyCurse(old, false, true);
-        Join(6, local.GroupIndex, "Mate");
+        OtherPlayerJoins(6, local.GroupIndex, "Mate");
         Dies(6);
         new GameObject("Altar", typeof(BoxCollider), typeof(Altar)).transform.position = me.GetComponentInChildren<Camera>().transform.TransformPoint(0f, 0f, 2f);
         Frames(2);
@@ -967,15 +968,15 @@ public class GameModeTests : EngineTest, IDisposable
         Item(21, "Blessing of Toughness", Pickup.WeaponType.Blessing, typeof(BlessingPickup)).GetComponent<BlessingPickup>().currentBlessing = Blessing<Curse>("Toughness", Curse.Rarity.Epic);
         Item(30, "Bandage", Pickup.WeaponType.Instant);
 
-        Send(EventCode.SOUL_DROP, w =>
+        ServerSends(EventCode.SOUL_DROP, w =>
         {
             w.Write((byte)6);
-            V3(w, new Vector3(4f, 1f, 4f));
+            WriteV3(w, new Vector3(4f, 1f, 4f));
             w.Write(77);
         });
         Assert.Equal(0, Object.FindObjectsOfType<Pickup>().Single(p => p.NetworkIndex == 77).m_itemIndex);
 
-        Send(EventCode.BLESSING, w =>
+        ServerSends(EventCode.BLESSING, w =>
         {
             w.Write(local.PlayerIndex);
             w.Write(21);
@@ -987,24 +988,24 @@ public class GameModeTests : EngineTest, IDisposable
 
         me.curseHandler.ApplyCurse(old, false, true);
         local.AddCurse(1);
-        Send(EventCode.CURSE_CLEANSED, w => w.Write(new byte[] { local.PlayerIndex, 1 }));
+        ServerSends(EventCode.CURSE_CLEANSED, w => w.Write(new byte[] { local.PlayerIndex, 1 }));
         Assert.Empty(local.GetCurses());
         Assert.Empty(me.curseHandler.currentCurses);
 
-        WorldDrop spell = Field<GameObject>(PhotonServerHandler.instance, "m_SpellDrop").AddComponent<WorldDrop>();
+        WorldDrop spell = GetField<GameObject>(PhotonServerHandler.instance, "m_SpellDrop").AddComponent<WorldDrop>();
         spell.rareSpawns = Child("Rare", spell.transform);
         Child("Spot", spell.rareSpawns.transform).transform.localPosition = Vector3.up;
-        Send(EventCode.SPELL_SPAWNED, w =>
+        ServerSends(EventCode.SPELL_SPAWNED, w =>
         {
             w.Write(5);
-            V3(w, new Vector3(10f, 0f, 10f));
+            WriteV3(w, new Vector3(10f, 0f, 10f));
             w.Write((byte)Curse.Rarity.Epic);
         });
         WorldDrop drop = Object.FindObjectsOfType<WorldDrop>().Single(d => d.NetworkIndex == 5);
         Assert.Equal(new Vector3(10f, 0f, 10f), drop.transform.position);
         int opened = 0;
         drop.openEvent.AddListener(() => opened++);
-        Send(EventCode.SPELL_PICKED, w =>
+        ServerSends(EventCode.SPELL_PICKED, w =>
         {
             w.Write(5);
             w.Write((byte)1);
@@ -1029,7 +1030,7 @@ public class GameModeTests : EngineTest, IDisposable
         GM_Timer timer = Make<GM_Timer>();
         int lost = 0;
         Make<GM_LoseRound>().unityEvent.AddListener(() => lost++);
-        GameObject planted = Field<GameObject>(PhotonServerHandler.instance, "m_BombPlantedDrop");
+        GameObject planted = GetField<GameObject>(PhotonServerHandler.instance, "m_BombPlantedDrop");
         planted.AddComponent<BoxCollider>();
         planted.AddComponent<BombDefuseInteractable>();
         planted.transform.position = Vector3.down * 1000f;
@@ -1043,10 +1044,10 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.Equal(new[] { local.PlayerPosition.x, local.PlayerPosition.y, local.PlayerPosition.z }, Enumerable.Range(0, 3).Select(i => BitConverter.ToSingle(plant, i * 4)));
         Object.Destroy(site);
         Vector3 spot = eye.TransformPoint(0f, 0f, 1.5f);
-        Send(EventCode.BOMB_PLANTED, w =>
+        ServerSends(EventCode.BOMB_PLANTED, w =>
         {
             w.Write(local.PlayerIndex);
-            V3(w, spot);
+            WriteV3(w, spot);
             w.Write(40f);
         });
         GameObject bomb = Object.FindObjectsOfType<BombDefuseInteractable>().Single(b => b.gameObject != planted).gameObject;
@@ -1055,7 +1056,7 @@ public class GameModeTests : EngineTest, IDisposable
         Press(KeyCode.E);
         Assert.Empty(Sent(OperationCode.RouteToServer, (byte)TABG_SubOpCodes.StartDefuse));
 
-        Send(EventCode.BOMB_START_DEFUSE, w =>
+        ServerSends(EventCode.BOMB_START_DEFUSE, w =>
         {
             w.Write(local.PlayerIndex);
             w.Write(5f);
@@ -1066,10 +1067,10 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.DoesNotContain(PhotonServerStandIn.CustomOperations, o => o.Code == (byte)OperationCode.RouteToServer && (byte)o.Parameters[19] == (byte)TABG_SubOpCodes.StopDefuse);
         me.MovePlayer(Vector3.back * 10f, true);
         Assert.Empty(Sent(OperationCode.RouteToServer, (byte)TABG_SubOpCodes.StopDefuse));
-        Send(EventCode.BOMB_STOP_DEFUSE, w => w.Write(local.PlayerIndex));
+        ServerSends(EventCode.BOMB_STOP_DEFUSE, w => w.Write(local.PlayerIndex));
         Assert.False(defuse.isDefusing);
 
-        Send(EventCode.GAME_STATE_CHANGED, w => w.Write(new byte[] { (byte)GameState.RoundOver, (byte)(local.GroupIndex + 1), (byte)RoundOverCause.BombExploded }));
+        ServerSends(EventCode.GAME_STATE_CHANGED, w => w.Write(new byte[] { (byte)GameState.RoundOver, (byte)(local.GroupIndex + 1), (byte)RoundOverCause.BombExploded }));
         Frames(1);
         Assert.True(bomb == null);
         Assert.Equal(spot, GameObject.Find("m_BombExplosion(Clone)").transform.position);
@@ -1093,7 +1094,7 @@ public class GameModeTests : EngineTest, IDisposable
         Frames(1);
         Assert.Equal("$0", money.text);
 
-        Send(EventCode.MONEY_CHANGED, w =>
+        ServerSends(EventCode.MONEY_CHANGED, w =>
         {
             w.Write((byte)2);
             w.Write((byte)(local.PlayerIndex + 1));
@@ -1109,7 +1110,7 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.Equal(new[] { 300f, 50f, 51f, 60f, 0f }, Enumerable.Range(0, 5).Select(i => i == 0 ? BitConverter.ToSingle(buy, 0) : BitConverter.ToInt32(buy, i * 4)));
         Assert.Equal("$800", money.text);
 
-        Send(EventCode.PLAYER_GUN_PURCHASE, w =>
+        ServerSends(EventCode.PLAYER_GUN_PURCHASE, w =>
         {
             w.Write(local.PlayerIndex);
             w.Write(300f);
@@ -1119,7 +1120,7 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.Equal(50, Player.localPlayer.m_inventory.WeaponSlot01.Slot01.WeaponInSlot.m_itemIndex);
         Assert.Equal(60, Player.localPlayer.m_inventory.GetPickupTypeCountInInventory(51));
 
-        Send(EventCode.SCORES, w => w.Write(new byte[] { 2, 1, 1, 3, 1, 0, 1 }));
+        ServerSends(EventCode.SCORES, w => w.Write(new byte[] { 2, 1, 1, 3, 1, 0, 1 }));
         Assert.Equal(new[] { true }, points.bluePoints);
         Assert.Equal("2", points.redPointCounterTexts[0].text);
     }
@@ -1129,13 +1130,13 @@ public class GameModeTests : EngineTest, IDisposable
     {
         TABGPlayerClient local = Online(modeButton: "m_BrawlGameModeButton");
         Assert.Equal("Brawl", SceneManager.GetActiveScene().name);
-        Join(6, local.GroupIndex, "Mate");
-        Join(7, (byte)(local.GroupIndex + 1), "Rival");
+        OtherPlayerJoins(6, local.GroupIndex, "Mate");
+        OtherPlayerJoins(7, (byte)(local.GroupIndex + 1), "Rival");
         Engine.BeginBuild();
         Transform[] doors = new[] { local.GroupIndex, local.GroupIndex + 1 }.Select(team =>
         {
             GameObject house = new GameObject("House", typeof(BrawlSpawnHouseTag));
-            Set(house.GetComponent<BrawlSpawnHouseTag>(), "m_TeamID", team);
+            SetField(house.GetComponent<BrawlSpawnHouseTag>(), "m_TeamID", team);
             CodeAnimationTABG door = Child("Door", house.transform, typeof(MapDoorTAG), typeof(CodeAnimationTABG)).GetComponent<CodeAnimationTABG>();
             door.playOnAwake = false;
             door.animationType = CodeAnimationTABG.AnimationType.Position;
@@ -1147,19 +1148,19 @@ public class GameModeTests : EngineTest, IDisposable
         Camera view = battleCamera.GetComponentInChildren<Camera>(true);
         Transform podiumView = Child("Podium View", battleCamera.transform).transform;
         podiumView.position = new Vector3(50f, 5f, 0f);
-        Set(battleCamera, "m_PodiumPosition", podiumView);
+        SetField(battleCamera, "m_PodiumPosition", podiumView);
         ScorePodiumHandler podium = Object.FindObjectOfType<ScorePodiumHandler>();
-        Set(podium, "m_PlayerNames", Enumerable.Range(0, 3).Select(i => Child("Name", podium.transform, typeof(TextMeshPro)).GetComponent<TextMeshPro>()).ToArray());
+        SetField(podium, "m_PlayerNames", Enumerable.Range(0, 3).Select(i => Child("Name", podium.transform, typeof(TextMeshPro)).GetComponent<TextMeshPro>()).ToArray());
         Engine.EndBuild();
         float scoreboard = 0f;
         PhotonServerHandler.instance.AddShowScoreBoardAction(seconds => scoreboard = seconds);
 
-        Send(EventCode.GAME_STATE_CHANGED, w => w.Write((byte)GameState.OpenDoors));
+        ServerSends(EventCode.GAME_STATE_CHANGED, w => w.Write((byte)GameState.OpenDoors));
         Frames(60);
         Assert.Equal(new[] { 3f, 0f }, doors.Select(d => d.localPosition.y));
         Assert.Equal(GameState.Started, ClientGameHandler.CurrentGameState);
 
-        Send(EventCode.GAME_STATE_CHANGED, w => w.Write(new byte[] { (byte)GameState.Ended, local.GroupIndex }));
+        ServerSends(EventCode.GAME_STATE_CHANGED, w => w.Write(new byte[] { (byte)GameState.Ended, local.GroupIndex }));
         Assert.True(PhotonServerHandler.instance.GameEnded);
         Assert.Equal("# 1", InventoryUI.instance.GetComponentsInChildren<TextMeshProUGUI>().Single(t => t.name == "PlacementText").text);
         Frames(500);
@@ -1201,11 +1202,11 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.True(PhotonServerConnector.IsNetworkMatch);
         Assert.Equal(new byte[] { 1, 0 }, Sent(OperationCode.RpcSendMessageToOthers, (byte)RpcCode.SendBossResult));
 
-        Send(EventCode.RESPAWN_FROM_BOSS, w =>
+        ServerSends(EventCode.RESPAWN_FROM_BOSS, w =>
         {
             w.Write(new byte[] { 1, local.PlayerIndex, local.GroupIndex });
             w.Write(100f);
-            V3(w, new Vector3(1f, 2f, 3f));
+            WriteV3(w, new Vector3(1f, 2f, 3f));
             w.Write(0f);
             w.Write(byte.MaxValue);
         });
@@ -1238,23 +1239,6 @@ public class GameModeTests : EngineTest, IDisposable
         return unityEvent;
     }
 
-    private static T Add<T>(string name, Transform parent) where T : Component
-    {
-        GameObject child = new GameObject(name);
-        if (parent != null)
-        {
-            child.transform.SetParent(parent, false);
-        }
-        return child.AddComponent<T>();
-    }
-
-    private static string PlayedState(Animator animator)
-    {
-        Dictionary<int, string> played = (Dictionary<int, string>)typeof(Animator).GetField("m_playedStates", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(animator);
-        string state;
-        return played.TryGetValue(0, out state) ? state : null;
-    }
-
     /// <summary>An offline match: the match scene's offline roots, an empty loot database and an inactive holder of prefabs.</summary>
     private void Match()
     {
@@ -1263,7 +1247,7 @@ public class GameModeTests : EngineTest, IDisposable
         BossFightHandler.IN_BOSS_FIGHT = false;
         OfflineMatchRoots();
         LootDatabase loot = ScriptableObject.CreateInstance<LootDatabase>();
-        Set(loot, "m_items", m_loot);
+        SetField(loot, "m_items", m_loot);
         Resources.Register("LootDatabase", loot);
         Resources.Register("EquipableDatabase", ScriptableObject.CreateInstance<EquipableDatabase>());
         m_prefabs = new GameObject("Prefabs");
@@ -1289,7 +1273,7 @@ public class GameModeTests : EngineTest, IDisposable
         m_prefabs.SetActive(false);
         Object.DontDestroyOnLoad(m_prefabs);
         LootDatabase loot = ScriptableObject.CreateInstance<LootDatabase>();
-        Set(loot, "m_items", m_loot);
+        SetField(loot, "m_items", m_loot);
         Resources.Register("LootDatabase", loot);
         setup?.Invoke();
         Frames(10);
@@ -1317,28 +1301,9 @@ public class GameModeTests : EngineTest, IDisposable
         flash.pickupCurve = AnimationCurve.Linear(0f, 0f, 0.1f, 1f);
         WeaponHUD strip = InventoryUI.instance.GetComponentInChildren<WeaponHUD>(true);
         strip.weaponObjectPrefab = Child("Strip Entry", m_prefabs.transform, typeof(WeaponHUDObject));
-        Fill(strip.weaponObjectPrefab);
-        Set(InventoryUI.instance, "angleBarHandler", Child("Angle Bar", InventoryUI.instance.transform, typeof(AngleBarHandler)).GetComponent<AngleBarHandler>());
+        Filled(strip.weaponObjectPrefab.transform);
+        SetField(InventoryUI.instance, "angleBarHandler", Child("Angle Bar", InventoryUI.instance.transform, typeof(AngleBarHandler)).GetComponent<AngleBarHandler>());
         return PhotonServerHandler.instance.LocalPlayer;
-    }
-
-    /// <summary>The server sends the event with the payload that write fills; two frames run.</summary>
-    private static void Send(EventCode code, Action<System.IO.BinaryWriter> write)
-    {
-        System.IO.MemoryStream payload = new System.IO.MemoryStream();
-        using (System.IO.BinaryWriter writer = new System.IO.BinaryWriter(payload))
-        {
-            write(writer);
-        }
-        PhotonServerStandIn.SendEvent((byte)code, new Dictionary<byte, object> { { 17, payload.ToArray() } });
-        Frames(2);
-    }
-
-    private static void V3(System.IO.BinaryWriter writer, Vector3 v)
-    {
-        writer.Write(v.x);
-        writer.Write(v.y);
-        writer.Write(v.z);
     }
 
     /// <summary>The payload of the client's last request of the operation and sub-operation, once the frames have sent it.</summary>
@@ -1349,24 +1314,10 @@ public class GameModeTests : EngineTest, IDisposable
         return (byte[])request.Parameters[operation == OperationCode.RouteToServer ? (byte)17 : (byte)18];
     }
 
-    /// <summary>Another player joins the match: index, team, name, game id, no blessings, not skydiving.</summary>
-    private static void Join(byte index, byte team, string name)
-    {
-        Send(EventCode.PLAYER_JOIN, w =>
-        {
-            w.Write(index);
-            w.Write(team);
-            w.Write(name);
-            w.Write("user-" + name);
-            w.Write(0);
-            w.Write(false);
-        });
-    }
-
     /// <summary>The player dies to no one, with no follow-up view for the local player unless spectate says one.</summary>
     private static void Dies(byte index, byte spectate = byte.MaxValue)
     {
-        Send(EventCode.PLAYER_DEAD, w =>
+        ServerSends(EventCode.PLAYER_DEAD, w =>
         {
             w.Write(new byte[] { index, byte.MaxValue, spectate, 0 });
             w.Write(0);
@@ -1393,50 +1344,18 @@ public class GameModeTests : EngineTest, IDisposable
         Child("Text", cell.transform, typeof(TextMeshProUGUI));
         foreach (GameObject list in new[] { blessings.reviveObject, blessings.cleanseObject })
         {
-            Set(list.GetComponent<MonoBehaviour>(), "m_cell", cell);
+            SetField(list.GetComponent<MonoBehaviour>(), "m_cell", cell);
             list.SetActive(false);
         }
-        Fill(blessings.gameObject);
+        Filled(blessings.transform);
     }
 
     /// <summary>The altar menu's buttons wired as its prefab wires them.</summary>
     private static void Wire(BlessingsMenu blessings)
     {
-        Field<Button>(blessings, "m_BlessButton").onClick.AddListener(blessings.GoToBlessings);
-        Field<Button>(blessings, "m_CleanseButton").onClick.AddListener(blessings.GoToCleanse);
-        Field<Button>(blessings, "m_ReviveButton").onClick.AddListener(blessings.GoToRevive);
-    }
-
-    private static GameObject Child(string name, Transform parent, params Type[] components)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.SetParent(parent, false);
-        foreach (Type component in components)
-        {
-            child.AddComponent(component);
-        }
-        return child;
-    }
-
-    private static T Field<T>(object target, string name)
-    {
-        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-    }
-
-    private static void Set(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
-    /// <summary>Gives the unassigned references of the object's parts placeholders, as the start does in a scene.</summary>
-    private static void Fill(GameObject target)
-    {
-        typeof(Program).GetField("s_sceneRoots", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new List<Component>());
-        MethodInfo fill = typeof(Program).GetMethod("FillSerializedFields", BindingFlags.NonPublic | BindingFlags.Static);
-        foreach (Component component in target.GetComponentsInChildren<Component>(true).ToList())
-        {
-            fill.Invoke(null, new object[] { component, component.transform, 3 });
-        }
+        GetField<Button>(blessings, "m_BlessButton").onClick.AddListener(blessings.GoToBlessings);
+        GetField<Button>(blessings, "m_CleanseButton").onClick.AddListener(blessings.GoToCleanse);
+        GetField<Button>(blessings, "m_ReviveButton").onClick.AddListener(blessings.GoToRevive);
     }
 
     /// <summary>A loot database item: a prefab with its Pickup, registered under its index.</summary>
@@ -1461,8 +1380,8 @@ public class GameModeTests : EngineTest, IDisposable
     private static void Database(Curse[] curses, Curse[] blessings)
     {
         CurseDatabase database = ScriptableObject.CreateInstance<CurseDatabase>();
-        Set(database, "m_curses", curses.Select(c => new CurseDatabase.CurseDataEntry { curse = c }).ToArray());
-        Set(database, "m_blessings", blessings.Select(c => new CurseDatabase.CurseDataEntry { curse = c }).ToArray());
+        SetField(database, "m_curses", curses.Select(c => new CurseDatabase.CurseDataEntry { curse = c }).ToArray());
+        SetField(database, "m_blessings", blessings.Select(c => new CurseDatabase.CurseDataEntry { curse = c }).ToArray());
         Resources.Register("CurseDatabase", database);
     }
 
@@ -1494,9 +1413,9 @@ public class GameModeTests : EngineTest, IDisposable
         GameObject arena = Child("Arena", boss.transform);
         arena.SetActive(false);
         BossFightHandler fight = Child("Fight", arena.transform, typeof(BossFightHandler)).GetComponent<BossFightHandler>();
-        Set(fight, "m_BossPlayer", BuildPlayer("Arena Player", true, null, m_prefabs.transform).gameObject);
+        SetField(fight, "m_BossPlayer", BuildPlayer("Arena Player", true, null, m_prefabs.transform).gameObject);
         fight.timerObj = Child("Timer", m_prefabs.transform, typeof(DeathTimer));
-        Fill(fight.timerObj);
+        Filled(fight.timerObj.transform);
         fight.timerObj.GetComponent<DeathTimer>().timer = 1f;
         fight.challengeObject = Child("Challenge", arena.transform);
         fight.challengeObject.SetActive(false);
@@ -1515,14 +1434,6 @@ public class GameModeTests : EngineTest, IDisposable
     private static GameObject[] Dummies()
     {
         return Object.FindObjectsOfType<GameObject>().Where(g => g.name == "Dummy(Clone)").ToArray();
-    }
-
-    private static void Press(KeyCode key)
-    {
-        Input.SetKey(key, true);
-        Frames(1);
-        Input.SetKey(key, false);
-        Frames(1);
     }
 
     /// <summary>
@@ -1559,7 +1470,7 @@ public class GameModeTests : EngineTest, IDisposable
         }
         root.AddComponent<Skydiving>().enabled = false;
         root.GetComponent<Swimming>().neverSwim = true;
-        Set(root.GetComponent<InteractionHandler>(), "m_Camera", root.GetComponentInChildren<Camera>(true));
+        SetField(root.GetComponent<InteractionHandler>(), "m_Camera", root.GetComponentInChildren<Camera>(true));
         foreach (Rigidbody rig in root.GetComponentsInChildren<Rigidbody>(true))
         {
             rig.isKinematic = true;
@@ -1570,9 +1481,9 @@ public class GameModeTests : EngineTest, IDisposable
             GameObject ui = Child("Inventory UI", m_prefabs.transform, typeof(InventoryUI), typeof(GameUIHandler));
             Child("ProgressBar", ui.transform, typeof(ProgressBar));
             Child("KillFeedback", ui.transform, typeof(KillFeedback), typeof(OneShotSFX));
-            Set(ui.GetComponent<InventoryUI>(), "characterRT", Child("RT", ui.transform, typeof(RectTransform), typeof(RawImage), typeof(InvetoryCharacterRT)).GetComponent<InvetoryCharacterRT>());
+            SetField(ui.GetComponent<InventoryUI>(), "characterRT", Child("RT", ui.transform, typeof(RectTransform), typeof(RawImage), typeof(InvetoryCharacterRT)).GetComponent<InvetoryCharacterRT>());
             InventoryUIManager manager = Child("Manager", ui.transform, typeof(InventoryUIManager)).GetComponent<InventoryUIManager>();
-            Set(ui.GetComponent<InventoryUI>(), "inventoryUIManager", manager);
+            SetField(ui.GetComponent<InventoryUI>(), "inventoryUIManager", manager);
             manager.BlessingsSlots = Enumerable.Range(0, 3).Select(i => Child("Blessing", manager.transform, typeof(BlessingSlot)).GetComponent<BlessingSlot>()).ToArray();
             manager.DropSlot = Child("Drop", manager.transform, typeof(CanvasGroup), typeof(DropSlot)).GetComponent<DropSlot>();
             manager.ItemSlots = Child("Items", manager.transform, typeof(ItemSlots)).GetComponent<ItemSlots>();
@@ -1580,9 +1491,9 @@ public class GameModeTests : EngineTest, IDisposable
             manager.inventorySlotVisualizer = Child("Flash", manager.transform, typeof(InventorySlotVisualiser)).GetComponent<InventorySlotVisualiser>();
             manager.inventorySlotVisualizer.slots = Enumerable.Range(0, 16).Select(i => Child("Slot", manager.inventorySlotVisualizer.transform, typeof(Image)).GetComponent<Image>()).ToArray();
             manager.inventorySlotVisualizer.pickupCurve = AnimationCurve.Linear(0f, 0f, 0.1f, 1f);
-            Fill(ui);
-            Fill(manager.ItemSlots.itemSlotPrefab);
-            Set(root.GetComponent<Player>(), "m_inventoryPrefab", ui);
+            Filled(ui.transform);
+            Filled(manager.ItemSlots.itemSlotPrefab.transform);
+            SetField(root.GetComponent<Player>(), "m_inventoryPrefab", ui);
         }
         Engine.EndBuild();
         return root.GetComponent<Player>();

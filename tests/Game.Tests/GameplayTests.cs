@@ -12,19 +12,6 @@ public class GameplayTests : EngineTest
         RuntimeManager.PlayedOneShots.Clear();
     }
 
-    private static void SetField(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
-    private static GameObject Child(string name, Transform parent, Vector3 localPosition)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.SetParent(parent, false);
-        child.transform.localPosition = localPosition;
-        return child;
-    }
-
     [Fact]
     public void WeaponCollisionPlaysAnImpactOnlyAboveTheEnterThreshold()
     {

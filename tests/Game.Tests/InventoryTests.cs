@@ -28,7 +28,7 @@ public class InventoryTests : EngineTest
         m_prefabs = new GameObject("Prefabs").transform;
         m_prefabs.gameObject.SetActive(false);
         LootDatabase database = ScriptableObject.CreateInstance<LootDatabase>();
-        Set(database, "m_items", m_items);
+        SetField(database, "m_items", m_items);
         Resources.Register("LootDatabase", database);
         InScene<HaxInput>();
     }
@@ -37,33 +37,6 @@ public class InventoryTests : EngineTest
     private static T InScene<T>() where T : Component
     {
         return Object.FindObjectOfType<T>() ?? Make<T>();
-    }
-
-    private static void Set(object target, string field, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo info = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
-    }
-
-    private static GameObject Child(string name, Transform parent, Vector3 localPosition = default)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.SetParent(parent, false);
-        child.transform.localPosition = localPosition;
-        return child;
-    }
-
-    private static T Add<T>(string name, Transform parent, Vector3 localPosition = default) where T : Component
-    {
-        return Child(name, parent, localPosition).AddComponent<T>();
     }
 
     /// <summary>Gives each unset serialized reference a placeholder child, as the start does for missing art.</summary>
@@ -165,7 +138,7 @@ public class InventoryTests : EngineTest
         arm.handTransform = Child("ArmHand", arm.transform).transform;
         arm.armObject.AddComponent<KeepRelativePos>().target = arm.handTransform;
         interaction.m_throwingMask = ~0;
-        Set(player, "m_inventoryPrefab", InventoryScreen());
+        SetField(player, "m_inventoryPrefab", InventoryScreen());
         Engine.EndBuild();
         return player;
     }
@@ -176,16 +149,16 @@ public class InventoryTests : EngineTest
         GameObject screen = Child("InventoryUI", m_prefabs);
         screen.AddComponent<Canvas>();
         InventoryUI ui = screen.AddComponent<InventoryUI>();
-        Set(ui, "characterRT", Add<RawImage>("CharacterRT", screen.transform).gameObject.AddComponent<InvetoryCharacterRT>());
+        SetField(ui, "characterRT", Add<RawImage>("CharacterRT", screen.transform).gameObject.AddComponent<InvetoryCharacterRT>());
         WeaponHUD weaponHUD = Add<WeaponHUD>("WeaponHUD", screen.transform);
         weaponHUD.weaponObjectPrefab = Add<WeaponHUDObject>("WeaponHUDObject", m_prefabs).gameObject;
-        Set(screen.AddComponent<Landfall.Network.GameUIHandler>(), "weaponHUD", weaponHUD);
+        SetField(screen.AddComponent<Landfall.Network.GameUIHandler>(), "weaponHUD", weaponHUD);
         Add<ProgressBar>("ProgressBar", screen.transform);
         ui.inventoryObject = Child("Panel", screen.transform);
         ui.inventoryObject.SetActive(false);
         InventoryUIManager manager = Add<InventoryUIManager>("Inventory", screen.transform);
-        Set(ui, "inventoryUIManager", manager);
-        Set(manager, "tooltip", Add<Image>("Tooltip", manager.transform).gameObject.AddComponent<InventoryTooltip>());
+        SetField(ui, "inventoryUIManager", manager);
+        SetField(manager, "tooltip", Add<Image>("Tooltip", manager.transform).gameObject.AddComponent<InventoryTooltip>());
         manager.BlessingsSlots = Enumerable.Range(0, 3).Select(i => Add<BlessingSlot>("Blessing" + i, manager.transform)).ToArray();
         manager.GrenadeSlots = Enumerable.Range(0, 3).Select(i => Add<GrenadeSlot>("Grenade" + i, manager.transform)).ToArray();
         for (int i = 0; i < 3; i++)
@@ -225,14 +198,6 @@ public class InventoryTests : EngineTest
             Fill(component);
         }
         return screen;
-    }
-
-    private static void Press(KeyCode key)
-    {
-        Input.SetKey(key, true);
-        Frames(1);
-        Input.SetKey(key, false);
-        Frames(1);
     }
 
     private static void Hover(Component slot)

@@ -18,6 +18,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static NetworkTests;
 using Object = UnityEngine.Object;
 
 /// <summary>The main menu, its popups and UI pieces, the store and cosmetics lookups, screen effects and the map.</summary>
@@ -1231,27 +1232,19 @@ public class MenuTests : EngineTest
 
         foreach ((byte index, byte team, string name, float x) in new[] { ((byte)6, local.GroupIndex, "Mate", 1f), ((byte)7, (byte)(local.GroupIndex + 1), "Rival", -1f) })
         {
-            Send(EventCode.PLAYER_JOIN, w =>
-            {
-                w.Write(index);
-                w.Write(team);
-                w.Write(name);
-                w.Write("user-" + name);
-                w.Write(0);
-                w.Write(false);
-            });
-            MovesTo(index, new Vector3(x, 0f, 5f));
+            OtherPlayerJoins(index, team, name);
+            PlayerMovesTo(index, new Vector3(x, 0f, 5f));
         }
         Assert.Equal(new[] { "Mate", "Rival" }, names.GetComponentsInChildren<TeamMateNameUI>().Select(t => t.playerNameUI.text).OrderBy(n => n));
         Assert.Equal(new[] { local.PlayerName, "Mate" }, portraits.GetComponentsInChildren<TextMeshProUGUI>().Where(t => t.name == "Name").Select(t => t.text));
 
-        Send(EventCode.HEALTH_CHANGE, w =>
+        ServerSends(EventCode.HEALTH_CHANGE, w =>
         {
             w.Write((byte)6);
             w.Write(40f);
         });
         Assert.Equal(40f, portraits.GetComponentsInChildren<HealthBarHandler>()[1].hpToDistplay);
-        Send(EventCode.PLAYER_DEAD, w =>
+        ServerSends(EventCode.PLAYER_DEAD, w =>
         {
             w.Write(new byte[] { 6, byte.MaxValue, byte.MaxValue, 0 });
             w.Write(0);
@@ -1270,37 +1263,6 @@ public class MenuTests : EngineTest
         Frames(1);
         Assert.False(GetField<GameObject>(board, "m_ScoreBoardObject").activeSelf);
         ProgramTests.LeaveRun();
-    }
-
-    /// <summary>The server sends the event with the payload that write fills; two frames run.</summary>
-    private static void Send(EventCode code, Action<System.IO.BinaryWriter> write)
-    {
-        System.IO.MemoryStream payload = new System.IO.MemoryStream();
-        using (System.IO.BinaryWriter writer = new System.IO.BinaryWriter(payload))
-        {
-            write(writer);
-        }
-        ExitGames.Client.Photon.StandIn.PhotonServerStandIn.SendEvent((byte)code, new Dictionary<byte, object> { { 17, payload.ToArray() } });
-        Frames(2);
-    }
-
-    /// <summary>A PLAYER_UPDATE for one player on foot at the position, looking ahead, standing.</summary>
-    private static void MovesTo(byte index, Vector3 position)
-    {
-        System.IO.MemoryStream update = new System.IO.MemoryStream();
-        using (System.IO.BinaryWriter w = new System.IO.BinaryWriter(update))
-        {
-            w.Write(new byte[] { 1, index, (byte)(PacketContainerFlags.PlayerPosition | PacketContainerFlags.PlayerRotation | PacketContainerFlags.PlayerDirection), (byte)DrivingState.None });
-            w.Write(position.x);
-            w.Write(position.y);
-            w.Write(position.z);
-            w.Write(0f);
-            w.Write(0f);
-            w.Write(false);
-            w.Write(new byte[] { 128, 128, 255, 0, 0 });
-        }
-        ExitGames.Client.Photon.StandIn.PhotonServerStandIn.SendEvent((byte)EventCode.PLAYER_UPDATE, new Dictionary<byte, object> { { 17, update.ToArray() }, { 255, Time.time } });
-        Frames(2);
     }
 
     // Chat and the talking rock (notes-5 job 11).
@@ -1502,14 +1464,6 @@ public class MenuTests : EngineTest
         return button;
     }
 
-    private static void Press(KeyCode key)
-    {
-        Input.SetKey(key, true);
-        Frames(1);
-        Input.SetKey(key, false);
-        Frames(1);
-    }
-
     private static void Drag(int from, int frames)
     {
         for (int i = from + 1; i <= from + frames; i++)
@@ -1595,51 +1549,10 @@ public class MenuTests : EngineTest
         return cell;
     }
 
-    private static T Add<T>(string name, Transform parent) where T : Component
-    {
-        GameObject child = new GameObject(name);
-        if (parent != null)
-        {
-            child.transform.SetParent(parent, false);
-        }
-        return child.AddComponent<T>();
-    }
-
     private static Sprite NewSprite(string name)
     {
         Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
         sprite.name = name;
         return sprite;
-    }
-
-    /// <summary>Gives the unassigned references of the object's components placeholders, as the start does for a scene's objects.</summary>
-    private static T Filled<T>(T component) where T : Component
-    {
-        FieldInfo roots = typeof(Program).GetField("s_sceneRoots", BindingFlags.NonPublic | BindingFlags.Static);
-        roots.SetValue(null, new List<Component>());
-        MethodInfo fill = typeof(Program).GetMethod("FillSerializedFields", BindingFlags.NonPublic | BindingFlags.Static);
-        foreach (Component part in component.GetComponentsInChildren<Component>(true))
-        {
-            fill.Invoke(null, new object[] { part, part.transform, 3 });
-        }
-        roots.SetValue(null, null);
-        return component;
-    }
-
-    private static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-    }
-
-    private static T GetField<T>(object target, string name)
-    {
-        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
-    }
-
-    private static string PlayedState(Animator animator)
-    {
-        Dictionary<int, string> played = GetField<Dictionary<int, string>>(animator, "m_playedStates");
-        string state;
-        return played.TryGetValue(0, out state) ? state : null;
     }
 }

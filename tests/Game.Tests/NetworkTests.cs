@@ -13,22 +13,6 @@ using Xunit;
 
 public class NetworkTests : EngineTest
 {
-    private static string CaptureLog(Action action)
-    {
-        TextWriter previous = Console.Out;
-        StringWriter writer = new StringWriter();
-        Console.SetOut(writer);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(previous);
-        }
-        return writer.ToString();
-    }
-
     [Fact]
     public void PingReplyLogsTheRoundTripTimeOnceAndAnUnknownReplyIsAnError()
     {
@@ -36,8 +20,8 @@ public class NetworkTests : EngineTest
         PingHandler.AddPingMessage(7001);
         Frames(5);
 
-        string first = CaptureLog(() => PingHandler.PingMessageRecieved(7001));
-        string second = CaptureLog(() => PingHandler.PingMessageRecieved(7001));
+        string first = Logged(() => PingHandler.PingMessageRecieved(7001));
+        string second = Logged(() => PingHandler.PingMessageRecieved(7001));
 
         Assert.StartsWith("Ping: ", first);
         Assert.EndsWith(" ms", first.Trim());
@@ -121,7 +105,7 @@ public class NetworkTests : EngineTest
     }
 
     /// <summary>Hands the client a server event whose payload the writer fills, then runs two frames.</summary>
-    private static void ServerSends(EventCode code, Action<BinaryWriter> write, params (byte Key, object Value)[] parameters)
+    internal static void ServerSends(EventCode code, Action<BinaryWriter> write, params (byte Key, object Value)[] parameters)
     {
         MemoryStream payload = new MemoryStream();
         using (BinaryWriter writer = new BinaryWriter(payload))
@@ -141,7 +125,7 @@ public class NetworkTests : EngineTest
         writer.Write(bytes);
     }
 
-    private static void WriteV3(BinaryWriter writer, Vector3 v)
+    internal static void WriteV3(BinaryWriter writer, Vector3 v)
     {
         writer.Write(v.x);
         writer.Write(v.y);
@@ -149,7 +133,7 @@ public class NetworkTests : EngineTest
     }
 
     /// <summary>Another player joins the match: index, team, name, game id, no blessings, not skydiving.</summary>
-    private static TABGPlayerClient OtherPlayerJoins(byte index, byte team, string name)
+    internal static TABGPlayerClient OtherPlayerJoins(byte index, byte team, string name)
     {
         ServerSends(EventCode.PLAYER_JOIN, w =>
         {
@@ -164,7 +148,7 @@ public class NetworkTests : EngineTest
     }
 
     /// <summary>A PLAYER_UPDATE for one player on foot: position, look (15, 90), aiming down sights, standing.</summary>
-    private static void PlayerMovesTo(byte index, Vector3 position, float timestamp = -1f)
+    internal static void PlayerMovesTo(byte index, Vector3 position, float timestamp = -1f)
     {
         MemoryStream update = new MemoryStream();
         using (BinaryWriter w = new BinaryWriter(update))
@@ -494,7 +478,7 @@ public class NetworkTests : EngineTest
         ProgramTests.StartAndEnterMatch();
         PhotonServerHandler handler = PhotonServerHandler.instance;
 
-        string log = CaptureLog(() => ServerSends(EventCode.PLAYER_AC, w =>
+        string log = Logged(() => ServerSends(EventCode.PLAYER_AC, w =>
         {
             w.Write((ushort)3);
             w.Write(new byte[] { 9, 8, 7 });
@@ -602,25 +586,13 @@ public class NetworkTests : EngineTest
         return GlobalCanvasSingleton.Instance.UIMessageBox.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text;
     }
 
-    /// <summary>The menu as StartAndEnterMatch readies it: the Steam ticket fetched and the region connected.</summary>
-    private static void MenuConnected()
-    {
-        PhotonServerConnector.GoOffline();
-        Program.Start();
-        Frames(10);
-        PhotonServerConnector.Instance.RequestSteamTicket(ticket => { }, out uint handle);
-        Frames(1);
-        PhotonServerConnector.Instance.TryConnect("EU");
-        Frames(10);
-    }
-
     [Fact]
     public void AnUnansweredOrRejectedInitRequestIsRetriedInANewRoomUntilTheTenthTryGivesUp()
     {
         PhotonServerStandIn.AnswersInitRequests = false;
         try
         {
-            MenuConnected();
+            ProgramTests.MenuConnected();
             PhotonServerConnector connector = PhotonServerConnector.Instance;
             int before = InitRequests();
             Program.Click("m_StartButton");
@@ -747,7 +719,7 @@ public class NetworkTests : EngineTest
         PhotonServerStandIn.AnswersInitRequests = false;
         try
         {
-            MenuConnected();
+            ProgramTests.MenuConnected();
             Program.Click("m_StartButton");
             UntilNextInitRequest(20);
         }
@@ -792,17 +764,6 @@ public class NetworkTests : EngineTest
         }, (14, user));
     }
 
-    private static GameObject Part(GameObject parent, string name, params Type[] components)
-    {
-        GameObject part = new GameObject(name);
-        part.transform.SetParent(parent.transform, false);
-        foreach (Type component in components)
-        {
-            part.AddComponent(component);
-        }
-        return part;
-    }
-
     /// <summary>
     /// A car asset as the car database lists it: a body with its damage part (kept up, with no ground under it), a driver
     /// seat and a passenger seat. It is left active, as the game reads the seats off the asset with GetComponentsInChildren,
@@ -812,13 +773,13 @@ public class NetworkTests : EngineTest
     {
         GameObject car = new GameObject("Car", typeof(GenericInputHandler));
         car.SetActive(false);
-        GameObject body = Part(car, "Body", typeof(Rigidbody), typeof(BoxCollider), typeof(Damagable));
+        GameObject body = Child("Body", car.transform, typeof(Rigidbody), typeof(BoxCollider), typeof(Damagable));
         body.GetComponent<Rigidbody>().useGravity = false;
         car.AddComponent<Car>().mainRig = body.GetComponent<Rigidbody>();
         foreach (string seatName in new[] { "DriverSeat", "PassengerSeat" })
         {
-            Seat seat = Part(body, seatName, typeof(BoxCollider), typeof(Seat)).GetComponent<Seat>();
-            seat.exit = Part(seat.gameObject, "Exit", typeof(SeatExit)).GetComponent<SeatExit>();
+            Seat seat = Child(seatName, body.transform, typeof(BoxCollider), typeof(Seat)).GetComponent<Seat>();
+            seat.exit = Child("Exit", seat.transform, typeof(SeatExit)).GetComponent<SeatExit>();
             seat.inputHandler = seatName == "DriverSeat" ? car.GetComponent<GenericInputHandler>() : null;
         }
         car.SetActive(true);
@@ -850,7 +811,7 @@ public class NetworkTests : EngineTest
     public void ChunkEntryBringsPlayersAndCarsThatTakeDamageSeatDriversAndLeaveTheCarsPoseToItsLastDriver()
     {
         EnterMatchAnswering(new Vector3(0f, 150f, 0f),
-            () => typeof(CarDatabase).GetField("m_Cars", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(CarDatabase.Instance, new List<GameObject> { CarPrefab() }),
+            () => SetField(CarDatabase.Instance, "m_Cars", new List<GameObject> { CarPrefab() }),
             w => WriteCar(w, 7));
         PhotonServerHandler handler = PhotonServerHandler.instance;
         TABGPlayerClient local = handler.LocalPlayer;
@@ -956,14 +917,13 @@ public class NetworkTests : EngineTest
     {
         GameObject prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
-        GameObject bullet = Part(prefabs, "Bullet", typeof(MoveTransform), typeof(RaycastTrail), typeof(ProjectileHit), typeof(SpawnerHolder));
+        GameObject bullet = Child("Bullet", prefabs.transform, typeof(MoveTransform), typeof(RaycastTrail), typeof(ProjectileHit), typeof(SpawnerHolder));
         bullet.GetComponent<MoveTransform>().gravity = 0f;
-        GameObject rifle = Part(prefabs, "Rifle", typeof(Pickup), typeof(Rigidbody), typeof(BoxCollider), typeof(DragHandler), typeof(HoldableObject), typeof(PID), typeof(Recoil), typeof(Gun), typeof(Weapon));
-        Part(rifle, "Muzzle", typeof(ShootPosition));
-        Part(rifle, "Grip", typeof(RightHandPos));
+        GameObject rifle = Child("Rifle", prefabs.transform, typeof(Pickup), typeof(Rigidbody), typeof(BoxCollider), typeof(DragHandler), typeof(HoldableObject), typeof(PID), typeof(Recoil), typeof(Gun), typeof(Weapon));
+        Child("Muzzle", rifle.transform, typeof(ShootPosition));
+        Child("Grip", rifle.transform, typeof(RightHandPos));
         rifle.GetComponent<Gun>().projectile = bullet;
-        typeof(LootDatabase).GetField("m_items", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-            .SetValue(LootDatabase.Instance, new Dictionary<int, PickupDataEntry> { { 1, new PickupDataEntry { prefab = rifle } } });
+        SetField(LootDatabase.Instance, "m_items", new Dictionary<int, PickupDataEntry> { { 1, new PickupDataEntry { prefab = rifle } } });
         LootDatabase.Instance.Init();
     }
 
@@ -1044,14 +1004,6 @@ public class NetworkTests : EngineTest
         ProgramTests.LeaveRun();
     }
 
-    private static void Press(KeyCode key)
-    {
-        Input.SetKey(key, true);
-        Frames(1);
-        Input.SetKey(key, false);
-        Frames(1);
-    }
-
     private static CatchPhraseVoice Voice(string itemId)
     {
         CatchPhraseVoice voice = ScriptableObject.CreateInstance<CatchPhraseVoice>();
@@ -1084,9 +1036,9 @@ public class NetworkTests : EngineTest
         TABGChat chat = mate.PlayerObject.GetComponent<TABGChat>();
         GameObject prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
-        chat.m_rock = Part(prefabs, "Rock", typeof(TalkingRock));
+        chat.m_rock = Child("Rock", prefabs.transform, typeof(TalkingRock));
         chat.m_rock.GetComponent<TalkingRock>().m_chatPopup = chat.m_preChatPopup;
-        Part(chat.m_rock, "Dust", typeof(ParticleSystem)).SetActive(false);
+        Child("Dust", chat.m_rock.transform, typeof(ParticleSystem)).SetActive(false);
         ServerSends(EventCode.THROW_CHAT_MESSAGE, w =>
         {
             w.Write((byte)5);
@@ -1113,7 +1065,7 @@ public class NetworkTests : EngineTest
 
         PingHandler.AddPingMessage(77);
         Frames(3);
-        string log = CaptureLog(() =>
+        string log = Logged(() =>
         {
             PhotonServerStandIn.SendEvent((byte)EventCode.PING_RECIEVED, new Dictionary<byte, object> { { 18, BitConverter.GetBytes(77) } });
             Frames(2);
@@ -1130,10 +1082,10 @@ public class NetworkTests : EngineTest
     /// </summary>
     private static void PlayerPrefabParts()
     {
-        GameObject player = (GameObject)typeof(PhotonServerHandler).GetField("m_PlayerObject", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(PhotonServerHandler.instance);
-        Part(player.transform.Find("Hip/Torso/Head").gameObject, "Eyes", typeof(Eyes));
-        Part(player.transform.Find("Hip/Torso/HandLeft").gameObject, "Palm", typeof(BoxCollider));
-        Part(player.transform.Find("Hip/Torso/HandRight").gameObject, "Palm", typeof(BoxCollider));
+        GameObject player = GetField<GameObject>(PhotonServerHandler.instance, "m_PlayerObject");
+        Child("Eyes", player.transform.Find("Hip/Torso/Head"), typeof(Eyes));
+        Child("Palm", player.transform.Find("Hip/Torso/HandLeft"), typeof(BoxCollider));
+        Child("Palm", player.transform.Find("Hip/Torso/HandRight"), typeof(BoxCollider));
         player.AddComponent<ReachOutBehaviour>();
         player.transform.Find("PlayerEffects").gameObject.AddComponent<PlayerMovementSlowHandler>();
     }

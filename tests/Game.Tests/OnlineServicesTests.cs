@@ -23,7 +23,6 @@ using StoreItem = Landfall.TABG.UI.StoreItem;
 /// <summary>The online services: sign-in, cosmetics, the store, the battle pass, leaderboards, stocks, reports and the Steam party.</summary>
 public class OnlineServicesTests : EngineTest, IDisposable
 {
-    private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
 
     /// <summary>Each test starts as a fresh run: the service's state reloaded and the client's session caches empty.</summary>
     public OnlineServicesTests()
@@ -70,7 +69,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Assert.Equal("Welcome back!", Get<MessageOfTheDayHandler>(ui).GetComponent<TextMeshProUGUI>().text);
         Assert.Equal(new[] { m_parrot.icon, m_music.icon }, new[] { EquipableType.Parrot, EquipableType.Music }.Select(t => Slot(menu.equipableMenu, t).iconImage.sprite));
         Assert.Equal(new[] { "I", "AM", "ALIVE" }, new[] { menu.catchPhraseUI.word1, menu.catchPhraseUI.word2, menu.catchPhraseUI.word3 }.Select(w => w.text.text));
-        Assert.Equal("PASS LVL 3", Field<BattlepassPreviewUI>(PhotonServerConnector.Instance, "m_battlePassPreviewUI").passLevelText.text);
+        Assert.Equal("PASS LVL 3", GetField<BattlepassPreviewUI>(PhotonServerConnector.Instance, "m_battlePassPreviewUI").passLevelText.text);
     }
 
     // Dress the character (notes-4 job 2).
@@ -203,7 +202,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
         FeaturedItem featured = store.GetComponentInChildren<FeaturedItem>();
         Assert.Equal(new[] { "Hat and Voice Set", "450 MC" }, new[] { featured.m_itemDisplayNameText.text, featured.m_cost.text });
         Assert.Same(featured.m_renderTextureImage.texture, Object.FindObjectOfType<FeaturedSetVisual>().GetComponentInChildren<Camera>().targetTexture);
-        Assert.Matches(@"^\d+D \d+H \d+M \d+S $", Field<TextMeshProUGUI>(store, "m_thriftShopCountdownTimer").text);
+        Assert.Matches(@"^\d+D \d+H \d+M \d+S $", GetField<TextMeshProUGUI>(store, "m_thriftShopCountdownTimer").text);
 
         Click(tiles[1]);
         Frames(15);
@@ -389,11 +388,11 @@ public class OnlineServicesTests : EngineTest, IDisposable
         SetField(owned, "m_StockCell", Prefab<Stock_Owned_Cell_UI>("StockCell", c => c.gameObject.AddComponent<Button>()).gameObject);
         Fill(owned);
         Stock_Page_UI page = Ui<Stock_Page_UI>("StockPage", navigation.pages[1].transform);
-        TMP_InputField amount = Field<TMP_InputField>(page, "m_NrOfStocksInput");
+        TMP_InputField amount = GetField<TMP_InputField>(page, "m_NrOfStocksInput");
         SignIn(ui, PlayFabStockMarketManager.Init);
 
         owned.gameObject.SetActive(true);
-        Transform grid = Field<Transform>(owned, "m_Grid");
+        Transform grid = GetField<Transform>(owned, "m_Grid");
         Assert.Equal(new[] { "StockCell(Clone)", "m_EmptyStockCell(Clone)" }, Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i).name));
         Click(grid.GetChild(0));
         Assert.Equal("1000000000000003", PlayFabStockMarketManager.CurrentSelectedStock);
@@ -401,18 +400,18 @@ public class OnlineServicesTests : EngineTest, IDisposable
         navigation.GoToPageWithID(1);
         page.Init();
         Frames(1);
-        Assert.Equal(new[] { "ExampleTrader", "Owners\n1", "Stock Price\n25", "Total Value\n25" }, new[] { "m_StockNameText", "m_OwnersText", "m_StockPriceText", "m_TotalValueText" }.Select(f => Field<TextMeshProUGUI>(page, f).text));
+        Assert.Equal(new[] { "ExampleTrader", "Owners\n1", "Stock Price\n25", "Total Value\n25" }, new[] { "m_StockNameText", "m_OwnersText", "m_StockPriceText", "m_TotalValueText" }.Select(f => GetField<TextMeshProUGUI>(page, f).text));
         Assert.Equal(25, market.currentPrice);
 
         foreach (string typed in new[] { "0", "two", "3" })
         {
             amount.text = typed;
-            Click(Field<Button>(page, "m_BuyButton"));
+            Click(GetField<Button>(page, "m_BuyButton"));
         }
         Frames(1);
         Assert.True(navigation.pages[1].activeSelf);
         amount.text = "2";
-        Click(Field<Button>(page, "m_SellButton"));
+        Click(GetField<Button>(page, "m_SellButton"));
         Frames(1);
         Assert.Equal(new[] { false, false, false, false, true }, navigation.pages.Select(p => p.activeSelf));
         Assert.Equal(new[] { "buyStock", "sellStock" }, PlayFabStandIn.CloudScriptCalls.Select(c => c.FunctionName).Where(n => n.EndsWith("Stock")));
@@ -464,7 +463,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
         PhotonServerConnector connector = PhotonServerConnector.Instance;
         SetField(connector, "m_currentRegion", "EU");
         typeof(PhotonServerConnector).GetProperty("Client").SetValue(null, new PhotonLoadBalancingClient(connector, "127.0.0.1") { UserId = "PHOTON-1" });
-        ClientSteamLobby lobby = Field<ClientSteamLobby>(typeof(PhotonServerConnector), "m_SteamLobby");
+        ClientSteamLobby lobby = GetField<ClientSteamLobby>(typeof(PhotonServerConnector), "m_SteamLobby");
 
         lobby.CreateLobby();
         Frames(2);
@@ -476,12 +475,12 @@ public class OnlineServicesTests : EngineTest, IDisposable
         connector.ConnectedToRegion();
         Frames(2);
         Assert.Equal("1", SteamMatchmaking.GetLobbyMemberData(lobby.CurrentLobby, me, "ReadyKey"));
-        Assert.True(Field<Button>(connector, "m_StartButton").interactable);
+        Assert.True(GetField<Button>(connector, "m_StartButton").interactable);
 
         invites.gameObject.SetActive(true);
-        Button[] cells = Field<Transform>(invites, "m_Grid").GetComponentsInChildren<Button>();
+        Button[] cells = GetField<Transform>(invites, "m_Grid").GetComponentsInChildren<Button>();
         Assert.Equal(new[] { "FRIEND" }, cells.Select(c => c.GetComponentInChildren<TextMeshProUGUI>().text));
-        Assert.Contains("Sent invite to friend: 76561198000000002 SUCCESS!", Log(() => Click(cells[0])));
+        Assert.Contains("Sent invite to friend: 76561198000000002 SUCCESS!", Logged(() => Click(cells[0])));
 
         CSteamID first = lobby.CurrentLobby;
         lobby.LeaveLobby();
@@ -824,10 +823,6 @@ public class OnlineServicesTests : EngineTest, IDisposable
 
     private static T Get<T>(Transform ui) where T : Component => ui.GetComponentInChildren<T>(true);
 
-    private static T Field<T>(object target, string name) => (T)(target as Type ?? target.GetType()).GetField(name, Any).GetValue(target as Type == null ? target : null);
-
-    private static void SetField(object target, string name, object value) => (target as Type ?? target.GetType()).GetField(name, Any).SetValue(target as Type == null ? target : null, value);
-
     private static GenericEquipSlot Slot(EquipableMenu menu, EquipableType type) => menu.GetComponentsInChildren<GenericEquipSlot>(true).First(s => s.EquipableType == type);
 
     private static DripEquipSlot DripSlot(DripMenu drip, Gear.GearType type) => drip.GetComponentsInChildren<DripEquipSlot>(true).First(s => s.GearType == type);
@@ -848,15 +843,5 @@ public class OnlineServicesTests : EngineTest, IDisposable
         PlayFabClientAPI.GetUserData(new GetUserDataRequest { Keys = new List<string> { key } }, r => value = r.Data[key].Value, null);
         Frames(1);
         return value;
-    }
-
-    private static string Log(Action action)
-    {
-        System.IO.TextWriter previous = Console.Out;
-        System.IO.StringWriter writer = new System.IO.StringWriter();
-        Console.SetOut(writer);
-        action();
-        Console.SetOut(previous);
-        return writer.ToString();
     }
 }

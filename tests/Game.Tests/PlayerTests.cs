@@ -34,17 +34,9 @@ public class PlayerTests : EngineTest
         map.SetActive(true);
     }
 
-    private static GameObject Part(string name, Transform parent, Vector3 localPosition)
-    {
-        GameObject part = new GameObject(name);
-        part.transform.SetParent(parent, false);
-        part.transform.localPosition = localPosition;
-        return part;
-    }
-
     private static GameObject Body<T>(Transform parent, Vector3 localPosition) where T : Component
     {
-        GameObject part = Part(typeof(T).Name, parent, localPosition);
+        GameObject part = Child(typeof(T).Name, parent, localPosition);
         part.AddComponent<T>();
         part.AddComponent<Rigidbody>().isKinematic = true;
         part.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
@@ -53,7 +45,7 @@ public class PlayerTests : EngineTest
 
     private static void Foot<T>(Transform hip, float x) where T : Component
     {
-        GameObject foot = Part(typeof(T).Name, hip, new Vector3(x, -0.9f, 0f));
+        GameObject foot = Child(typeof(T).Name, hip, new Vector3(x, -0.9f, 0f));
         foot.AddComponent<T>();
         foot.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.2f, 0.25f);
         foot.AddComponent<CollisionChecker>();
@@ -75,7 +67,7 @@ public class PlayerTests : EngineTest
         GameObject root = new GameObject(local ? "Player" : "Teammate");
         root.transform.position = position;
         root.AddComponent<HasControl>().hasControl = local;
-        GameObject hip = Part("Hip", root.transform, new Vector3(0f, 1.1f, 0f));
+        GameObject hip = Child("Hip", root.transform, new Vector3(0f, 1.1f, 0f));
         hip.AddComponent<Hip>();
         Rigidbody hipRig = hip.AddComponent<Rigidbody>();
         hipRig.drag = 4f;
@@ -86,30 +78,30 @@ public class PlayerTests : EngineTest
         Body<HandLeft>(hip.transform, new Vector3(-0.3f, 0.3f, 0.2f));
         Foot<FootLeft>(hip.transform, -0.15f);
         Foot<FootRight>(hip.transform, 0.15f);
-        Part("TabsUnit", root.transform, Vector3.zero);
-        Part("Eyes", root.transform, Vector3.zero).AddComponent<Eyes>();
-        GameObject rig = Part("Camera Rig", root.transform, new Vector3(0f, 1.9f, 0f));
+        Child("TabsUnit", root.transform, Vector3.zero);
+        Child("Eyes", root.transform, Vector3.zero).AddComponent<Eyes>();
+        GameObject rig = Child("Camera Rig", root.transform, new Vector3(0f, 1.9f, 0f));
         rig.AddComponent<CameraMovement>();
         rig.AddComponent<WobbleShake>().movementMultiplier = 1f;
-        GameObject xRot = Part("X Rot", rig.transform, Vector3.zero);
+        GameObject xRot = Child("X Rot", rig.transform, Vector3.zero);
         xRot.AddComponent<TABG.RotateByMouseInput>();
-        Part("Rotation Target", xRot.transform, new Vector3(0f, 0f, 5f)).AddComponent<RotationTarget>();
-        GameObject yRot = Part("Y Rot", xRot.transform, Vector3.zero);
+        Child("Rotation Target", xRot.transform, new Vector3(0f, 0f, 5f)).AddComponent<RotationTarget>();
+        GameObject yRot = Child("Y Rot", xRot.transform, Vector3.zero);
         yRot.AddComponent<TABG.MouseYLook>();
-        GameObject camera = Part("Camera", yRot.transform, Vector3.zero);
+        GameObject camera = Child("Camera", yRot.transform, Vector3.zero);
         camera.AddComponent<Camera>();
         camera.AddComponent<PlayerCamera>();
         camera.AddComponent<StudioListener>();
         camera.AddComponent<IgnoreLocalAxis>();
-        Part("Sounds", camera.transform, Vector3.zero).AddComponent<Player2dSFX>();
-        Part("Character Camera", root.transform, new Vector3(0f, 2f, -3f)).AddComponent<Camera>().gameObject.AddComponent<UICharacterCamera>();
-        GameObject effects = Part("Effects", root.transform, Vector3.zero);
+        Child("Sounds", camera.transform, Vector3.zero).AddComponent<Player2dSFX>();
+        Child("Character Camera", root.transform, new Vector3(0f, 2f, -3f)).AddComponent<Camera>().gameObject.AddComponent<UICharacterCamera>();
+        GameObject effects = Child("Effects", root.transform, Vector3.zero);
         effects.AddComponent<PlayerEffects>();
         effects.AddComponent<PlayerMovementSlowHandler>();
         effects.AddComponent<PlayerDamageOverTimeHandler>();
         effects.AddComponent<PlayerChargedEffectHandler>().zapCharge.chargeEffect = new GameObject("Zap");
         effects.AddComponent<PlayerHoverEffect>().upForce = 30f;
-        effects.AddComponent<PlayerPullEffect>().pullPart = Part("Pull Particles", effects.transform, Vector3.zero).AddComponent<ParticleSystem>();
+        effects.AddComponent<PlayerPullEffect>().pullPart = Child("Pull Particles", effects.transform, Vector3.zero).AddComponent<ParticleSystem>();
         effects.AddComponent<PlayerAltFireHandler>();
         root.AddComponent<Player>();
         root.AddComponent<RigidbodyHolder>();
@@ -313,7 +305,7 @@ public class PlayerTests : EngineTest
     public void BlindingLightStunsTheScreenAndAFadeTurnsItBlack()
     {
         Player player = Spawn(true, Vector3.zero);
-        GameObject screen = Part("Screen Effects", player.transform, Vector3.zero);
+        GameObject screen = Child("Screen Effects", player.transform, Vector3.zero);
         StunEffect stun = screen.AddComponent<StunEffect>();
         stun.image = Make<Image>("Stun");
         FadeToBlack fade = screen.AddComponent<FadeToBlack>();
@@ -365,8 +357,8 @@ public class PlayerTests : EngineTest
     {
         Make<ManagedUpdateHandler>();
         Player player = Spawn(true, Vector3.zero);
-        JetPack jetpack = Part("Jetpack", player.m_torso.transform, Vector3.zero).AddComponent<JetPack>();
-        GameObject katana = Part("Katana", player.m_rightHand.transform, Vector3.zero);
+        JetPack jetpack = Child("Jetpack", player.m_torso.transform, Vector3.zero).AddComponent<JetPack>();
+        GameObject katana = Child("Katana", player.m_rightHand.transform, Vector3.zero);
         katana.AddComponent<Rigidbody>().isKinematic = true;
         katana.AddComponent<DragHandler>();
         katana.AddComponent<HoldableObject>().OnHold(player);
@@ -513,7 +505,7 @@ public class PlayerTests : EngineTest
     public void AimingDownSightsMovesTheCameraOntoTheSightExceptWhileProne()
     {
         Player player = Spawn(true, Vector3.zero);
-        Transform sight = Part("Sight", player.m_rightHand.transform, new Vector3(0f, 0.1f, 0.3f)).transform;
+        Transform sight = Child("Sight", player.m_rightHand.transform, new Vector3(0f, 0.1f, 0.3f)).transform;
         player.m_weaponHandler.gunADS = sight;
         player.m_weaponHandler.ADSFOV = 40f;
         Camera camera = player.m_playerCamera.GetComponent<Camera>();
@@ -538,7 +530,7 @@ public class PlayerTests : EngineTest
         Player player = Spawn(true, Vector3.zero);
         player.gameObject.AddComponent<RigidbodyToggler>();
         Frames(1);
-        Blessing_CharacterStats blessing = Part("Blessing", player.transform, Vector3.zero).AddComponent<Blessing_CharacterStats>();
+        Blessing_CharacterStats blessing = Child("Blessing", player.transform, Vector3.zero).AddComponent<Blessing_CharacterStats>();
         blessing.stats = new CharacterStatMods { healthAdd = 1f };
         Frames(1);
 
@@ -559,7 +551,7 @@ public class PlayerTests : EngineTest
         Make<GlobalAnimationObject>();
         Player player = Spawn(true, Vector3.zero);
         Frames(2);
-        GameObject leg = Part("Leg", player.transform, new Vector3(0f, 0.5f, 0f));
+        GameObject leg = Child("Leg", player.transform, new Vector3(0f, 0.5f, 0f));
         Rigidbody legRig = leg.AddComponent<Rigidbody>();
         legRig.useGravity = false;
         AnimationObject animation = leg.AddComponent<AnimationObject>();

@@ -136,6 +136,14 @@ public class ProgramTests : EngineTest
 
     private static void StartAndEnterMatch(System.Action start)
     {
+        MenuConnected();
+        start();
+        Program.Execute("wait 30");
+    }
+
+    /// <summary>The menu as StartAndEnterMatch readies it: the Steam ticket fetched and the region connected.</summary>
+    internal static void MenuConnected()
+    {
         Assert.True(SteamManager.Initialized);
         PhotonServerConnector.GoOffline();
         Program.Start();
@@ -144,8 +152,6 @@ public class ProgramTests : EngineTest
         Program.Execute("wait 1");
         PhotonServerConnector.Instance.TryConnect("EU");
         Program.Execute("wait 10");
-        start();
-        Program.Execute("wait 30");
     }
 
     /// <summary>Enters the match of the mode that the menu's mode control picks, as the connector's StartGame searches for it.</summary>

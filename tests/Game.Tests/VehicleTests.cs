@@ -13,14 +13,6 @@ public class VehicleTests : EngineTest
         RuntimeManager.PlayedOneShots.Clear();
     }
 
-    private static GameObject Child(string name, Transform parent, Vector3 localPosition)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.SetParent(parent, false);
-        child.transform.localPosition = localPosition;
-        return child;
-    }
-
     /// <summary>A player in its plainest prefab form: the parts that seats and Player.Initialize find.</summary>
     private static Player MakePlayer(Vector3 position, bool local = true)
     {
@@ -52,7 +44,7 @@ public class VehicleTests : EngineTest
         root.AddComponent<Holding>();
         root.AddComponent<PlayerDeath>();
         Player player = root.AddComponent<Player>();
-        typeof(Player).GetField("m_inventoryPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(player, new GameObject("Inventory"));
+        SetField(player, "m_inventoryPrefab", new GameObject("Inventory"));
         root.AddComponent<InteractionHandler>();
         Engine.EndBuild();
         return player;
@@ -120,14 +112,6 @@ public class VehicleTests : EngineTest
         ground.gameObject.layer = GroundLayer;
     }
 
-    private static void Press(KeyCode key, int frames)
-    {
-        Input.SetKey(key, true);
-        Frames(frames);
-        Input.SetKey(key, false);
-        Frames(1);
-    }
-
     private static int Played(string name)
     {
         return RuntimeManager.PlayedOneShots.Count(o => o.Path == "event:/Vehicles/" + name);
@@ -135,7 +119,7 @@ public class VehicleTests : EngineTest
 
     private static EventInstance Loop(Car car, string field)
     {
-        return (EventInstance)typeof(VehicleSoundHandler).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(car.GetComponent<VehicleSoundHandler>());
+        return GetField<EventInstance>(car.GetComponent<VehicleSoundHandler>(), field);
     }
 
     private static bool Playing(EventInstance instance)

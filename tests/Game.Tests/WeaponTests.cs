@@ -43,23 +43,6 @@ public class WeaponTests : EngineTest, IDisposable
         return m_log.ToString();
     }
 
-    private static void SetField(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
-    private static GameObject Child(string name, Transform parent, Vector3 localPosition, params Type[] components)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.SetParent(parent, false);
-        child.transform.localPosition = localPosition;
-        foreach (Type component in components)
-        {
-            child.AddComponent(component);
-        }
-        return child;
-    }
-
     /// <summary>An object kept under an inactive parent, as a prefab asset is: not woken, only copied.</summary>
     private GameObject Prefab(string name, params Type[] components)
     {
@@ -96,12 +79,9 @@ public class WeaponTests : EngineTest, IDisposable
         manager.DropSlot = Child("Drop", manager.transform, Vector3.zero, typeof(CanvasGroup), typeof(DropSlot)).GetComponent<DropSlot>();
         manager.ItemSlots = Child("Items", manager.transform, Vector3.zero, typeof(ItemSlots)).GetComponent<ItemSlots>();
         manager.ItemSlots.itemSlotPrefab = Prefab("Item", typeof(Landfall.TABG.UI.ItemSlot));
-        typeof(Program).GetField("s_sceneRoots", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new List<Component>());
-        MethodInfo fill = typeof(Program).GetMethod("FillSerializedFields", BindingFlags.NonPublic | BindingFlags.Static);
-        foreach (Component component in ui.GetComponentsInChildren<Component>(true).Concat(manager.ItemSlots.itemSlotPrefab.GetComponents<Component>()).Concat(hud.weaponObjectPrefab.GetComponents<Component>()).ToList())
-        {
-            fill.Invoke(null, new object[] { component, component.transform, 3 });
-        }
+        Filled(ui.transform);
+        Filled(manager.ItemSlots.itemSlotPrefab.transform);
+        Filled(hud.weaponObjectPrefab.transform);
         return ui;
     }
 
@@ -178,14 +158,6 @@ public class WeaponTests : EngineTest, IDisposable
         me.m_weaponHandler.CurrentWeapon = Pickup.EquipSlots.WeaponSlot01;
         Frames(20);
         return me;
-    }
-
-    private static void Press(KeyCode key, int frames = 1)
-    {
-        Input.SetKey(key, true);
-        Frames(frames);
-        Input.SetKey(key, false);
-        Frames(1);
     }
 
     [Fact]
@@ -285,7 +257,7 @@ public class WeaponTests : EngineTest, IDisposable
         int single = 30 - auto - burst - gun.bullets;
 
         Assert.Equal(0, me.m_inventory.GetWeaponFireMode(Pickup.EquipSlots.WeaponSlot01));
-        Assert.Equal("SINGLE", ((TMPro.TextMeshProUGUI)typeof(GameUIHandler).GetField("m_FireModeText", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(InventoryUI.instance.GetComponent<GameUIHandler>())).text);
+        Assert.Equal("SINGLE", GetField<TMPro.TextMeshProUGUI>(InventoryUI.instance.GetComponent<GameUIHandler>(), "m_FireModeText").text);
         me.m_inventory.PickupItem(twin.GetComponent<Pickup>());
         me.m_inventory.SetWeaponAmmo(Pickup.EquipSlots.WeaponSlot02, true, 10);
         Press(KeyCode.Alpha2);

@@ -308,7 +308,7 @@ public class WorldTests : EngineTest
         {
             MaterialPropertyBlock block = new MaterialPropertyBlock();
             renderer.GetPropertyBlock(block);
-            return ShaderValue<float>(block, property, "floatValue");
+            return ShaderValue<float>(block, "m_properties", property, "floatValue");
         }
 
         Frames(1);
@@ -474,14 +474,14 @@ public class WorldTests : EngineTest
 
         setting.ApplyShaderVariables(109f, ocean);
 
-        Assert.Equal(new[] { 2f, 0.5f }, ShaderValue<float[]>(ocean, "_GerstnerAmplitudes", "floatArray"));
-        Assert.Equal(new[] { 1f, 0f }, ShaderValue<float[]>(ocean, "_GerstnerPhases", "floatArray"));
-        Assert.Equal(new[] { 40f, 5f }, ShaderValue<float[]>(ocean, "_GerstnerWavelengths", "floatArray"));
-        Assert.Equal(new[] { 0.3f, 0f }, ShaderValue<float[]>(ocean, "_GerstnerSteepness", "floatArray"));
-        Vector4[] directions = ShaderValue<Vector4[]>(ocean, "_GerstnerDirections", "vectorArray");
+        Assert.Equal(new[] { 2f, 0.5f }, ShaderValue<float[]>(ocean, "m_properties", "_GerstnerAmplitudes", "floatArray"));
+        Assert.Equal(new[] { 1f, 0f }, ShaderValue<float[]>(ocean, "m_properties", "_GerstnerPhases", "floatArray"));
+        Assert.Equal(new[] { 40f, 5f }, ShaderValue<float[]>(ocean, "m_properties", "_GerstnerWavelengths", "floatArray"));
+        Assert.Equal(new[] { 0.3f, 0f }, ShaderValue<float[]>(ocean, "m_properties", "_GerstnerSteepness", "floatArray"));
+        Vector4[] directions = ShaderValue<Vector4[]>(ocean, "m_properties", "_GerstnerDirections", "vectorArray");
         Assert.True(Vector4.Distance(new Vector4(1, 0, 0, 0), directions[0]) < 1e-5f);
         Assert.True(Vector4.Distance(new Vector4(0, 0, 1, 0), directions[1]) < 1e-5f);
-        Assert.Equal(109f, ShaderValue<float>(ocean, "_WaterSurfaceHeight", "floatValue"));
+        Assert.Equal(109f, ShaderValue<float>(ocean, "m_properties", "_WaterSurfaceHeight", "floatValue"));
     }
 
     [Fact]
@@ -587,8 +587,8 @@ public class WorldTests : EngineTest
 
         Frames(1);
 
-        Assert.Equal(chains[0], (List<Vector3>)GetField(longRoad.road, "m_markers"));
-        Assert.Equal(chains[1], (List<Vector3>)GetField(shortRoad.road, "m_markers"));
+        Assert.Equal(chains[0], GetField<List<Vector3>>(longRoad.road, "m_markers"));
+        Assert.Equal(chains[1], GetField<List<Vector3>>(shortRoad.road, "m_markers"));
     }
 
     [Fact]
@@ -674,8 +674,8 @@ public class WorldTests : EngineTest
 
         Frames(1);
 
-        Assert.Equal(new MonoBehaviour[] { scene }, (List<MonoBehaviour>)GetField(manager, "m_colliderScenes"));
-        Assert.Equal(new[] { scene.transform }, (List<Transform>)GetField(mover, "m_objectsToMove"));
+        Assert.Equal(new MonoBehaviour[] { scene }, GetField<List<MonoBehaviour>>(manager, "m_colliderScenes"));
+        Assert.Equal(new[] { scene.transform }, GetField<List<Transform>>(mover, "m_objectsToMove"));
     }
 
     [Fact]
@@ -715,9 +715,9 @@ public class WorldTests : EngineTest
         Streamer buildings = Make<Streamer>("Buildings");
         buildings.maxParallelSceneLoading = 2;
         buildings.sceneLoadWaitFrames = 5;
-        ((List<Streamer>)GetField(tweaker, "m_streamersToDisableWhenSkydiving")).Add(props);
-        ((List<Streamer>)GetField(tweaker, "m_streamersToRemoveMinLoadingRangeWhenSkydiving")).Add(terrain);
-        ((List<Streamer>)GetField(tweaker, "m_streamersToTweakWhenSkydiving")).Add(buildings);
+        (GetField<List<Streamer>>(tweaker, "m_streamersToDisableWhenSkydiving")).Add(props);
+        (GetField<List<Streamer>>(tweaker, "m_streamersToRemoveMinLoadingRangeWhenSkydiving")).Add(terrain);
+        (GetField<List<Streamer>>(tweaker, "m_streamersToTweakWhenSkydiving")).Add(buildings);
         Engine.EndBuild();
 
         tweaker.DoTweakSkydivingStreams();
@@ -984,8 +984,8 @@ public class WorldTests : EngineTest
         Frames(1);
 
         Material material = lod.GetComponentInChildren<MeshRenderer>().material;
-        Assert.Equal("View 3", ShaderValue<Texture>(material, "_MainTex", "textureValue").name);
-        Assert.Equal("Depth 3", ShaderValue<Texture>(material, "_DepthTex", "textureValue").name);
+        Assert.Equal("View 3", ShaderValue<Texture>(material, "m_properties", "_MainTex", "textureValue").name);
+        Assert.Equal("Depth 3", ShaderValue<Texture>(material, "m_properties", "_DepthTex", "textureValue").name);
         Assert.Equal(270f, lod.transform.eulerAngles.y, 3);
     }
 
@@ -1205,9 +1205,9 @@ public class WorldTests : EngineTest
 
         Assert.Equal(1f, cycle.light.intensity, 2);
         Assert.Equal(0f, cycle.postVolume.profile.GetSetting<ColorGrading>().postExposure.value, 2);
-        Assert.Equal(0.5f, ShaderValue<Vector4>(cycle.skyMat, "_Color1", "vectorValue").y, 2);
-        Assert.Equal(1f, ShaderValue<Vector4>(cycle.sunMat, "_EmissionColor", "vectorValue").x, 2);
-        Assert.Equal(0.5f, ShaderValue<Vector4>(cycle.oceanMat, "_Diffuse", "vectorValue").z, 2);
+        Assert.Equal(0.5f, ShaderValue<Vector4>(cycle.skyMat, "m_properties", "_Color1", "vectorValue").y, 2);
+        Assert.Equal(1f, ShaderValue<Vector4>(cycle.sunMat, "m_properties", "_EmissionColor", "vectorValue").x, 2);
+        Assert.Equal(0.5f, ShaderValue<Vector4>(cycle.oceanMat, "m_properties", "_Diffuse", "vectorValue").z, 2);
         Assert.Equal(0.45f, RenderSettings.ambientSkyColor.r, 2);
         Assert.Equal(player.m_head.transform.position.y, haze.m_FogStartHeight);
         Assert.Equal(1.5f, haze.m_FogExtinctionScale, 2);
@@ -1295,9 +1295,9 @@ public class WorldTests : EngineTest
         colour.m_TerrainColorTexture = new Texture2D(4, 4) { name = "TerrainColor" };
         world.SetActive(true);
 
-        Assert.Equal("ShoreSDF", GlobalShaderValue<Texture>("_LandfallShoreIntensityTex", "textureValue").name);
-        Assert.Equal(8f, GlobalShaderValue<float>("_LandfallShorePadding", "floatValue"));
-        Assert.Equal("TerrainColor", GlobalShaderValue<Texture>("_LandfallTerrainColorTex", "textureValue").name);
+        Assert.Equal("ShoreSDF", ShaderValue<Texture>(typeof(Shader), "s_globals", "_LandfallShoreIntensityTex", "textureValue").name);
+        Assert.Equal(8f, ShaderValue<float>(typeof(Shader), "s_globals", "_LandfallShorePadding", "floatValue"));
+        Assert.Equal("TerrainColor", ShaderValue<Texture>(typeof(Shader), "s_globals", "_LandfallTerrainColorTex", "textureValue").name);
 
         shore.BakeShoreTexture();
         colour.BakeTerrainColorTexture();
@@ -1448,46 +1448,6 @@ public class WorldTests : EngineTest
         return Application.dataPath;
     }
 
-    private static int PngWidth(string file)
-    {
-        byte[] bytes = File.ReadAllBytes(file);
-        Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, bytes.Take(4));
-        return (bytes[16] << 24) | (bytes[17] << 16) | (bytes[18] << 8) | bytes[19];
-    }
-
-    /// <summary>Sets a private serialized field, as the inspector does.</summary>
-    private static void SetField(object target, string field, object value)
-    {
-        FieldOf(target.GetType(), field).SetValue(target, value);
-    }
-
-    private static object GetField(object target, string field)
-    {
-        return FieldOf(target.GetType(), field).GetValue(target);
-    }
-
-    /// <summary>A value that a material or property block holds, read as the engine's GetFloat/GetFloatArray/GetVectorArray would.</summary>
-    private static T ShaderValue<T>(object holder, string property, string kind)
-    {
-        object properties = GetField(holder, "m_properties");
-        object entry = properties.GetType().GetMethod("Find").Invoke(properties, new object[] { property });
-        Assert.NotNull(entry);
-        return (T)entry.GetType().GetField(kind).GetValue(entry);
-    }
-
-    private static FieldInfo FieldOf(System.Type type, string field)
-    {
-        for (System.Type current = type; current != null; current = current.BaseType)
-        {
-            FieldInfo info = current.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (info != null)
-            {
-                return info;
-            }
-        }
-        throw new System.MissingFieldException(type.Name, field);
-    }
-
     private static GameObject Chunk(string name, Vector3 position, ChunkObject.ChunkType type, ChunkObject.ChunkingBehaviour behaviour = ChunkObject.ChunkingBehaviour.ActiveWhenPlayerClose, bool terrain = false)
     {
         ChunkObject chunk = Make<ChunkObject>(name);
@@ -1573,13 +1533,5 @@ public class WorldTests : EngineTest
         cycle.ignoreRandom = ignoreRandom;
         gameObject.SetActive(true);
         return cycle;
-    }
-
-    /// <summary>A global shader value, read as the engine's Shader.GetGlobal* would.</summary>
-    private static T GlobalShaderValue<T>(string property, string kind)
-    {
-        object globals = typeof(Shader).GetField("s_globals", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-        object entry = globals.GetType().GetMethod("Find").Invoke(globals, new object[] { property });
-        return (T)entry.GetType().GetField(kind).GetValue(entry);
     }
 }
