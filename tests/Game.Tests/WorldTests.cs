@@ -715,9 +715,9 @@ public class WorldTests : EngineTest
         Streamer buildings = Make<Streamer>("Buildings");
         buildings.maxParallelSceneLoading = 2;
         buildings.sceneLoadWaitFrames = 5;
-        (GetField<List<Streamer>>(tweaker, "m_streamersToDisableWhenSkydiving")).Add(props);
-        (GetField<List<Streamer>>(tweaker, "m_streamersToRemoveMinLoadingRangeWhenSkydiving")).Add(terrain);
-        (GetField<List<Streamer>>(tweaker, "m_streamersToTweakWhenSkydiving")).Add(buildings);
+        GetField<List<Streamer>>(tweaker, "m_streamersToDisableWhenSkydiving").Add(props);
+        GetField<List<Streamer>>(tweaker, "m_streamersToRemoveMinLoadingRangeWhenSkydiving").Add(terrain);
+        GetField<List<Streamer>>(tweaker, "m_streamersToTweakWhenSkydiving").Add(buildings);
         Engine.EndBuild();
 
         tweaker.DoTweakSkydivingStreams();
