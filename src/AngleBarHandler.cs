@@ -30,9 +30,30 @@ public class AngleBarHandler : MonoBehaviour
         Instance = this;
     }
 
+    /// <summary>
+    /// Takes the marker slots; the handler calls this after each change, so the icons take the markers' colours and
+    /// initials here.
+    /// </summary>
     public void SetMarkers(Marker[] markers)
     {
         m_Markers = markers;
+        for (int i = 0; i < Mathf.Min(markerIcons.Length, markers.Length); i++)
+        {
+            if (!markers[i].active)
+            {
+                continue;
+            }
+            Image image = markerIcons[i].GetComponentInChildren<Image>(true);
+            if (image)
+            {
+                image.color = markers[i].color;
+            }
+            TextMeshProUGUI initial = markerIcons[i].GetComponentInChildren<TextMeshProUGUI>(true);
+            if (initial)
+            {
+                initial.text = markers[i].playerInitial;
+            }
+        }
     }
 
     private void Update()
@@ -53,16 +74,6 @@ public class AngleBarHandler : MonoBehaviour
                 float angle = Vector3.SignedAngle(forward, toMarker, Vector3.up);
                 show = Mathf.Abs(angle) <= degreesShown * 0.5f;
                 markerIcons[i].anchoredPosition = new Vector2(angle / degreesShown * barWidth, markerIcons[i].anchoredPosition.y);
-                Image image = markerIcons[i].GetComponentInChildren<Image>(true);
-                if (image)
-                {
-                    image.color = m_Markers[i].color;
-                }
-                TextMeshProUGUI initial = markerIcons[i].GetComponentInChildren<TextMeshProUGUI>(true);
-                if (initial)
-                {
-                    initial.text = m_Markers[i].playerInitial;
-                }
             }
             markerIcons[i].gameObject.SetActive(show);
         }

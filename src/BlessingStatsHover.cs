@@ -1,4 +1,3 @@
-using System;
 using TMPro;
 using UnityEngine;
 
@@ -19,23 +18,6 @@ public class BlessingStatsHover : MonoBehaviour
 	public void ShowStats(Curse blessing)
 	{
 		blessingName.text = blessing.curseName;
-		statsText.text = "";
-		CurseStatDescription[] statDescriptions = blessing.statDescriptions;
-		for (int i = 0; i < statDescriptions.Length; i++)
-		{
-			if (i > 0)
-			{
-				statsText.text += Environment.NewLine;
-			}
-			statsText.text += "<color=#" + ColorUtility.ToHtmlStringRGB(statDescriptions[i].isPositive ? positiveColor : negativeColor) + ">";
-			if (!string.IsNullOrEmpty(statDescriptions[i].specificText))
-			{
-				statsText.text += statDescriptions[i].specificText;
-			}
-			else
-			{
-				statsText.text += statDescriptions[i].amount + "    <color=white>" + statDescriptions[i].value;
-			}
-		}
+		statsText.text = Landfall.TABG.UI.Tooltip.BlessingDescriptionTooltipComponent.StatLines(blessing.statDescriptions, positiveColor, negativeColor);
 	}
 }

@@ -11,10 +11,5 @@ public class FloatyButton : MonoBehaviour
     /// </summary>
     public float tooHighUpAbove = 0.6f;
 
-    public bool isTooHighUp;
-
-    private void LateUpdate()
-    {
-        isTooHighUp = transform.position.y > Screen.height * tooHighUpAbove;
-    }
+    public bool isTooHighUp => transform.position.y > Screen.height * tooHighUpAbove;
 }
