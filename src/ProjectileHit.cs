@@ -169,7 +169,7 @@ public class ProjectileHit : MonoBehaviour
 		{
 			return;
 		}
-		if (this.damageSelfOnly && (!this.spawnerHolder || !this.spawnerHolder.spawner || this.spawnerHolder.spawner.root != hit.transform.root))
+		if (this.damageSelfOnly && (!this.spawnerHolder || !this.spawnerHolder.IsSpawnerRoot(hit.transform)))
 		{
 			return;
 		}

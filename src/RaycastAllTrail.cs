@@ -28,13 +28,15 @@ public class RaycastAllTrail : MonoBehaviour
 	{
 		Vector3 path = base.transform.position - this.lastPosition;
 		RaycastHit[] hits = Physics.RaycastAll(new Ray(this.lastPosition, path), path.magnitude, this.mask);
+		// RaycastAll gives its hits in no particular order; they are taken from the nearest on.
+		System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 		for (int i = 0; i < hits.Length; i++)
 		{
 			if (this.hitColliders.Contains(hits[i].collider))
 			{
 				continue;
 			}
-			if (this.spawnerHolder && this.spawnerHolder.spawner && this.spawnerHolder.spawner.root == hits[i].transform.root)
+			if (this.spawnerHolder && this.spawnerHolder.IsSpawnerRoot(hits[i].transform))
 			{
 				continue;
 			}

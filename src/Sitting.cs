@@ -65,7 +65,11 @@ public class Sitting : MonoBehaviour
             return;
         }
         player.MovePlayer(currentSeat.transform.position);
-        Vector3 velocity = currentSeat.inheritVelocityFromRig ? currentSeat.inheritVelocityFromRig.velocity : Vector3.zero;
+        SetVelocity(currentSeat.inheritVelocityFromRig ? currentSeat.inheritVelocityFromRig.velocity : Vector3.zero);
+    }
+
+    private void SetVelocity(Vector3 velocity)
+    {
         List<Rigidbody> allRigs = rigs.AllRigs;
         for (int i = 0; i < allRigs.Count; i++)
         {
@@ -151,15 +155,7 @@ public class Sitting : MonoBehaviour
             target = seat.exit ? seat.exit.transform : seat.transform;
         }
         player.MovePlayer(target.position);
-        Vector3 velocity = seat.inheritVelocityFromRig ? seat.inheritVelocityFromRig.velocity * velocityMultiplier : Vector3.zero;
-        List<Rigidbody> allRigs = rigs.AllRigs;
-        for (int i = 0; i < allRigs.Count; i++)
-        {
-            if (allRigs[i])
-            {
-                allRigs[i].velocity = velocity;
-            }
-        }
+        SetVelocity(seat.inheritVelocityFromRig ? seat.inheritVelocityFromRig.velocity * velocityMultiplier : Vector3.zero);
         if (makePlayerRagdoll)
         {
             ragdoll.Fall(1f, false);

@@ -6,4 +6,10 @@ using UnityEngine;
 public class SpawnerHolder : MonoBehaviour
 {
 	public Transform spawner;
+
+	/// <summary>Whether the transform is part of the spawner's body.</summary>
+	public bool IsSpawnerRoot(Transform part)
+	{
+		return spawner && spawner.root == part.root;
+	}
 }
