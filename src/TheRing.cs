@@ -87,6 +87,7 @@ public class TheRing : MonoBehaviour
 		currentWhiteRingPosition = centre;
 		currentWhiteSize = size;
 		isMoving = false;
+		isPlayingMoveSound = false;
 		timeTravelled = 0f;
 	}
 

@@ -66,6 +66,8 @@ namespace FMODUnity
             }
             instance.start();
             instance.release();
+            // Nothing holds a one-shot's handle, so nothing could stop it: it is freed once recorded.
+            StudioState.Free(instance.m_handle);
         }
 
         public static void PlayOneShotAttached(string path, GameObject gameObject)
@@ -78,6 +80,8 @@ namespace FMODUnity
             AttachInstanceToGameObject(instance, gameObject.transform);
             instance.start();
             instance.release();
+            // Nothing holds a one-shot's handle, so nothing could stop it: it is freed once recorded.
+            StudioState.Free(instance.m_handle);
         }
 
         public static void AttachInstanceToGameObject(EventInstance instance, Transform transform)

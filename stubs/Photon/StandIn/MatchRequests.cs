@@ -44,15 +44,12 @@ namespace ExitGames.Client.Photon.StandIn
 
         private sealed class MatchPlayer
         {
-            public ServerRoom Room;
             public byte Index;
             public byte Group;
             public string Name;
             public string UserId;
             public ulong SteamLobby;
         }
-
-        private static readonly Dictionary<Connection, MatchPlayer> s_matchPlayers = new Dictionary<Connection, MatchPlayer>();
 
         /// <summary>
         /// While false, init requests go unanswered, as by a game server that is busy: a run then
@@ -78,9 +75,8 @@ namespace ExitGames.Client.Photon.StandIn
             else if (operationCode == WorldStateRequest && subCode is byte && (byte)subCode == WorldStateSubCode)
             {
                 byte[] subscribed = GetParameter(parameters, SubscribedPlayersKey) as byte[];
-                MatchPlayer player;
-                if (subscribed != null && subscribed.Length > 0 && s_matchPlayers.TryGetValue(connection, out player)
-                    && player.Room == connection.Room && player.Index == subscribed[0])
+                MatchPlayer player = connection.Match;
+                if (player != null && subscribed != null && subscribed.Length > 0 && player.Index == subscribed[0])
                 {
                     SendWorldState(connection, player);
                 }
@@ -103,11 +99,10 @@ namespace ExitGames.Client.Photon.StandIn
                 player.SteamLobby = reader.ReadUInt64();
             }
             List<MatchPlayer> inRoom = PlayersIn(connection.Room, connection);
-            player.Room = connection.Room;
             player.Index = FirstFree(inRoom.Select(p => p.Index));
             MatchPlayer partyMember = inRoom.FirstOrDefault(p => player.SteamLobby != 0 && p.SteamLobby == player.SteamLobby);
             player.Group = partyMember != null ? partyMember.Group : FirstFree(inRoom.Select(p => p.Group));
-            s_matchPlayers[connection] = player;
+            connection.Match = player;
             string master = inRoom.Count > 0 ? inRoom[0].UserId : player.UserId;
 
             MemoryStream payload = new MemoryStream();
@@ -169,14 +164,10 @@ namespace ExitGames.Client.Photon.StandIn
             SendEventTo(connection, PlayerJoinEvent, eventParameters);
         }
 
-        /// <summary>The accepted players still in the room, leaving out the given connection's own earlier record.</summary>
+        /// <summary>The accepted players in the room in the order they joined, leaving out the given connection's own earlier record.</summary>
         private static List<MatchPlayer> PlayersIn(ServerRoom room, Connection except)
         {
-            foreach (Connection gone in s_matchPlayers.Keys.Where(c => !s_connections.ContainsKey(c.Peer) || s_connections[c.Peer] != c).ToList())
-            {
-                s_matchPlayers.Remove(gone);
-            }
-            return s_matchPlayers.Where(p => p.Key != except && p.Key.Room == room && p.Value.Room == room).Select(p => p.Value).ToList();
+            return room.Actors.Where(a => a != except && a.Match != null).Select(a => a.Match).ToList();
         }
 
         private static byte FirstFree(IEnumerable<byte> used)

@@ -35,6 +35,8 @@ namespace ExitGames.Client.Photon.StandIn
             public byte LobbyType;
             public ServerRoom Room;
             public int ActorNr;
+            // The game server's record of the player that this connection's init request made, while it is in the room.
+            public MatchPlayer Match;
         }
 
         private sealed class ServerRoom
@@ -498,6 +500,7 @@ namespace ExitGames.Client.Photon.StandIn
             ServerRoom room = connection.Room;
             room.Actors.Remove(connection);
             connection.Room = null;
+            connection.Match = null;
 
             foreach (Connection actor in room.Actors)
             {
