@@ -2,13 +2,15 @@
  * The start: does the engine's part of starting the game. It holds the table of scenes that the
  * game loads, each as the root objects (their classes) that the scene carries, loads scene 0 and runs the
  * frame loop while typed commands on standard input stand in for the player:
- *   key <KeyCode> down|up, mouse <x> <y>, button <0|1|2> down|up, click <object name>,
- *   wait <frames>, quit
+ *   key <KeyCode> down|up, mouse <x> <y>, button <0|1|2> down|up, scroll <amount>, type <text>,
+ *   click <object name>, wait <frames>, quit
  * The loop ends on Application.Quit, on `quit` or at the end of the input. No scene files exist:
  * each unassigned serialized reference of an engine-object type on a scene's objects points at the
- * scene's root object of that class if there is one, else gets a blank placeholder, as missing art does.
- * Roots and placeholders carry the children that the code finds on them, and the prefabs that the code
- * instantiates are built from their parts, out of the scene.
+ * scene's root object of that class if there is one, else gets a blank placeholder, as missing art does;
+ * a list gets the scene's roots of its class, else as many placeholders as the code indexes.
+ * Roots and placeholders carry the children that the code finds on them, the buttons that the scene
+ * wires call their methods, and the prefabs that the code instantiates are built from their parts,
+ * out of the scene.
  */
 using System;
 using System.Collections;
@@ -82,6 +84,10 @@ public static class Program
         { "SetMC", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "InventoryUI.inventoryObject", new[] { ("", new[] { typeof(InactivePart) }) } },
         { "KillFeedUI.sourceItem", new[] { ("", new[] { typeof(KillFeedItem), typeof(InactivePart) }) } },
+        { "PlayerVisibility.players", new[] { ("", new[] { typeof(CharacterGearHandler) }) } },
+        { "Marker.markerObject", new[] { ("Visuals", new[] { typeof(MarkerVisuals), typeof(ScaleShake) }) } },
+        { "MapHandler.markerBalls", new[] { ("Ball", new[] { typeof(UnityEngine.UI.Image) }) } },
+        { "MapHandler.playerBalls", new[] { ("Ball", new[] { typeof(UnityEngine.UI.Image) }), ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "WaitingForMatchmakingUIHandler", new[] { ("Holder/Text", new[] { typeof(TMPro.TextMeshProUGUI) }), ("Holder/Cancel", new[] { typeof(UnityEngine.UI.Button) }) } },
     };
 
@@ -156,6 +162,32 @@ public static class Program
     private static readonly Dictionary<string, object> Values = new Dictionary<string, object>
     {
         { "MenuTransitions.mainState", MenuState.TABGMenuState.Game },
+    };
+
+    /// <summary>
+    /// The lists that the scene fills, by "Class.field": as many placeholders as the code indexes, each with the parts
+    /// that PlaceholderParts gives the field. A list of the game's components that is not named here gets the scene's
+    /// roots of its class.
+    /// </summary>
+    private static readonly Dictionary<string, int> Lists = new Dictionary<string, int>
+    {
+        { "PlayerVisibility.players", 4 },
+        { "PlayerVisibility.playerNames", 4 },
+        { "PlayerVisibility.playerBalls", 4 },
+        { "MarkerHandler.markers", 4 },
+        { "MarkerHandler.m_PingMarkers", 4 },
+        { "MapHandler.markerBalls", 4 },
+        { "MapHandler.playerBalls", 4 },
+        { "InventorySlotVisualiser.slots", 16 },
+    };
+
+    /// <summary>
+    /// The buttons that the scene wires to a method, by the part's key ("Class/path" under a root or placeholder of the
+    /// class, "Class.field/" for a field's placeholder): the button calls the method of that class on the part or its
+    /// parents, else on the scene's object of that class.
+    /// </summary>
+    private static readonly Dictionary<string, string> Clicks = new Dictionary<string, string>
+    {
     };
 
     /// <summary>Behaviours that a prefab holds disabled until the game turns them on.</summary>
@@ -241,6 +273,12 @@ public static class Program
             case "mouse":
                 Input.SetMousePosition(new Vector2(float.Parse(words[0]), float.Parse(words[1])));
                 break;
+            case "scroll":
+                Input.AddScroll(new Vector2(0f, float.Parse(argument)));
+                break;
+            case "type":
+                TypeText(parts[1]);
+                break;
             case "click":
                 Click(argument);
                 break;
@@ -274,6 +312,30 @@ public static class Program
         ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
         ExecuteEvents.Execute(target, data, ExecuteEvents.pointerUpHandler);
         ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
+    }
+
+    /// <summary>Types the text into the selected input field, a character at a time, as the keyboard does.</summary>
+    public static void TypeText(string text)
+    {
+        GameObject selected = EventSystem.current == null ? null : EventSystem.current.currentSelectedGameObject;
+        TMPro.TMP_InputField field = selected == null ? null : selected.GetComponentInChildren<TMPro.TMP_InputField>();
+        UnityEngine.UI.InputField legacyField = selected == null ? null : selected.GetComponentInChildren<UnityEngine.UI.InputField>();
+        if (field == null && legacyField == null)
+        {
+            Console.Error.WriteLine("No input field is selected");
+            return;
+        }
+        foreach (char character in text)
+        {
+            if (field != null)
+            {
+                field.text += character;
+            }
+            else
+            {
+                legacyField.text += character;
+            }
+        }
     }
 
     /// <summary>The data assets that the game loads from Resources, in their plainest working form.</summary>
@@ -355,13 +417,10 @@ public static class Program
                     field.SetValue(target, Placeholder(field.FieldType, key, root, depth - 1));
                 }
             }
-            else if (s_inPrefab && field.FieldType.IsArray && field.FieldType.GetElementType().Assembly == typeof(Program).Assembly
-                && typeof(Component).IsAssignableFrom(field.FieldType.GetElementType()) && ((Array)value).Length == 0)
+            else if ((field.FieldType.IsArray || field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+                && (value == null || ((IList)value).Count == 0))
             {
-                Component[] parts = s_sceneRoots.Where(field.FieldType.GetElementType().IsInstanceOfType).ToArray();
-                Array array = Array.CreateInstance(field.FieldType.GetElementType(), parts.Length);
-                Array.Copy(parts, array, parts.Length);
-                field.SetValue(target, array);
+                field.SetValue(target, ListOf(field.FieldType, (IList)value, key, root, depth - 1));
             }
             else if (value != null && !(value is string) && !(value is IList) && !field.FieldType.IsValueType)
             {
@@ -370,9 +429,55 @@ public static class Program
         }
     }
 
-    private static UnityEngine.Object Placeholder(Type type, string fieldKey, Transform root, int depth)
+    /// <summary>
+    /// The list that the scene puts in an empty list field: as many placeholders as Lists gives the field, else the
+    /// scene's roots (in a prefab, the prefab's parts) of the game's component class, else the list as it is.
+    /// </summary>
+    private static IList ListOf(Type listType, IList value, string fieldKey, Transform root, int depth)
     {
-        string fieldName = fieldKey.Substring(fieldKey.IndexOf('.') + 1);
+        Type elementType = listType.IsArray ? listType.GetElementType() : listType.GetGenericArguments()[0];
+        List<object> elements = new List<object>();
+        int count;
+        if (Lists.TryGetValue(fieldKey, out count))
+        {
+            for (int i = 0; i < count; i++)
+            {
+                object element = typeof(UnityEngine.Object).IsAssignableFrom(elementType)
+                    ? Placeholder(elementType, fieldKey, root, depth, i) : Activator.CreateInstance(elementType);
+                if (!(element is UnityEngine.Object))
+                {
+                    FillSerializedFields(element, root, depth);
+                }
+                elements.Add(element);
+            }
+        }
+        else if (elementType.Assembly == typeof(Program).Assembly && typeof(Component).IsAssignableFrom(elementType))
+        {
+            elements.AddRange(s_sceneRoots.Where(elementType.IsInstanceOfType));
+        }
+        if (elements.Count == 0)
+        {
+            return value;
+        }
+        IList list = listType.IsArray ? Array.CreateInstance(elementType, elements.Count) : (IList)Activator.CreateInstance(listType);
+        for (int i = 0; i < elements.Count; i++)
+        {
+            if (listType.IsArray)
+            {
+                list[i] = elements[i];
+            }
+            else
+            {
+                list.Add(elements[i]);
+            }
+        }
+        return list;
+    }
+
+    /// <summary>A placeholder for the field; given an index, a list's own element, named after the field and its index.</summary>
+    private static UnityEngine.Object Placeholder(Type type, string fieldKey, Transform root, int depth, int index = -1)
+    {
+        string fieldName = fieldKey.Substring(fieldKey.IndexOf('.') + 1) + (index >= 0 ? index.ToString() : "");
         if (type == typeof(GameObject))
         {
             if (Prefabs.ContainsKey(fieldKey))
@@ -391,14 +496,14 @@ public static class Program
         {
             bool gameType = type.Assembly == typeof(Program).Assembly;
             Transform named = s_inPrefab ? root.Find(fieldName) : null;
-            Component inScene = (named != null ? named.GetComponent(type) : null)
+            Component inScene = index >= 0 ? null : (named != null ? named.GetComponent(type) : null)
                 ?? (gameType ? (s_inPrefab ? root.GetComponentInChildren(type, true) : root.GetComponentInParent(type)) : null)
                 ?? s_sceneRoots.FirstOrDefault(type.IsInstanceOfType);
             if (inScene != null)
             {
                 return inScene;
             }
-            if (type.IsAbstract || (s_inPrefab && gameType))
+            if (type.IsAbstract || (s_inPrefab && gameType && index < 0))
             {
                 return null;
             }
@@ -493,7 +598,25 @@ public static class Program
                     part.gameObject.AddComponent(type);
                 }
             }
+            string call;
+            if (Clicks.TryGetValue(key + "/" + path, out call))
+            {
+                Wire(part.GetComponent<UnityEngine.UI.Button>() ?? part.gameObject.AddComponent<UnityEngine.UI.Button>(), call);
+            }
         }
+    }
+
+    /// <summary>
+    /// Wires the button to "Class.Method" or "Class.Method(argument)" of the class's component on the button or its parents,
+    /// else the scene's object of that class, as the scene's persistent call does.
+    /// </summary>
+    private static void Wire(UnityEngine.UI.Button button, string call)
+    {
+        string[] names = call.Split('(')[0].Split('.');
+        Type owner = typeof(Program).Assembly.GetTypes().First(t => t.Name == names[0]);
+        MethodInfo method = owner.GetMethod(names[1], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+        object[] arguments = method.GetParameters().Select(p => Convert.ChangeType(call.Split('(', ')')[1], p.ParameterType)).ToArray();
+        button.onClick.AddListener(() => method.Invoke(method.IsStatic ? null : (object)button.GetComponentInParent(owner) ?? UnityEngine.Object.FindObjectOfType(owner), arguments));
     }
 
     private static GameObject Child(string name, Transform parent)

@@ -13,7 +13,7 @@ namespace UnityEngine
         private ShaderProperties m_properties = new ShaderProperties();
         private ShaderProperties m_kernelBindings = new ShaderProperties();
 
-        private ComputeShader()
+        public ComputeShader()
         {
         }
 
