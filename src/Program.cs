@@ -55,11 +55,16 @@ public static class Program
             new[] { typeof(ReloadScene) },
             new[] { typeof(Landfall.Network.PhotonServerConnector) },
             new[] { typeof(Landfall.TABG.UI.MainMenu.MainMenuManager) }),
-        Scene("BattleRoyale", MatchRoots(new[] { typeof(GlobalTextureSystem), typeof(OceanShoreSystem), typeof(TerrainColorSystem) }, new[] { typeof(DepthCacheMover) })),
+        Scene("BattleRoyale", MatchRoots(
+            new[] { typeof(GlobalTextureSystem), typeof(OceanShoreSystem), typeof(TerrainColorSystem) },
+            new[] { typeof(DepthCacheMover) })),
         Scene("DevTest", MatchRoots()),
-        Scene("TABG_CS", MatchRoots(new[] { typeof(GM_Timer), typeof(GM_Money), typeof(GM_PointCounter) })),
+        Scene("TABG_CS", MatchRoots(
+            new[] { typeof(GM_Timer), typeof(GM_Money), typeof(GM_PointCounter) })),
         Scene("Deception_Network", MatchRoots()),
-        Scene("Brawl", MatchRoots(new[] { typeof(BattleCameraTAG) }, new[] { typeof(ScorePodiumHandler) })),
+        Scene("Brawl", MatchRoots(
+            new[] { typeof(BattleCameraTAG) },
+            new[] { typeof(ScorePodiumHandler) })),
     };
 
     /// <summary>
