@@ -202,19 +202,21 @@ public class NetworkTests : EngineTest
     }
 
     [Fact]
-    public void MatchModeIsKeptForTheNextMenuAndGameModeButtonsPickTheMode()
+    public void MatchModeIsKeptForTheNextMenuAndAGameModeButtonFindsAMatchInItsMode()
     {
-        Program.Start();
-        Frames(10);
+        ProgramTests.MenuConnected();
         PhotonServerConnector connector = PhotonServerConnector.Instance;
         TMPro.TMP_Dropdown matchModes = GameObject.Find("m_MatchModeDropdown").GetComponent<TMPro.TMP_Dropdown>();
         Assert.Equal(new[] { "SOLO", "SQUAD", "DUO" }, matchModes.options.Select(o => o.text));
 
         matchModes.value = 2;
         Program.Click("m_BombGameModeButton");
+        Program.Execute("wait 30");
         Assert.Equal(MatchMode.DUO, connector.CurrentMatchMode);
         Assert.Equal(GameMode.Bomb, connector.CurrentGameMode);
         Assert.Equal("DUO", PlayerPrefs.GetString(TABGKeys.MATCHMODE_KEY));
+        Assert.Equal((byte)GameMode.Bomb, PhotonServerConnector.Client.CurrentRoom.CustomProperties[TABGKeys.GAMEMODE_KEY]);
+        Assert.Equal("TABG_CS", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 
         UnityEngine.SceneManagement.SceneManager.LoadScene(0);
         Frames(2);

@@ -742,6 +742,8 @@ namespace Landfall.Network
             {
                 Debug.Log("Clicked Nrawl Game Mode!");
                 m_MatchmakingSettings.GameMode = GameMode.Brawl;
+                if (SteamManager.Initialized)
+                    m_SteamLobby.RequestStartGame();
                 CloseGameModeSelectorScreen();
                 ToggleReadyImage();
             });        
@@ -751,6 +753,8 @@ namespace Landfall.Network
             {
                 Debug.Log("Clicked Bomb Game Mode!");
                 m_MatchmakingSettings.GameMode = GameMode.Bomb;
+                if (SteamManager.Initialized)
+                    m_SteamLobby.RequestStartGame();
                 CloseGameModeSelectorScreen();
                 ToggleReadyImage();
             });
@@ -759,6 +763,8 @@ namespace Landfall.Network
             {
                 Debug.Log("Clicked Deception Game Mode!");
                 m_MatchmakingSettings.GameMode = GameMode.Deception;
+                if (SteamManager.Initialized)
+                    m_SteamLobby.RequestStartGame();
                 CloseGameModeSelectorScreen();
                 ToggleReadyImage();
             });
