@@ -655,7 +655,6 @@ public class NetworkTests : EngineTest
         Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
         Assert.Contains(room, MessageBoxText());
         Program.Click("m_CloseButton");
-        PhotonServerConnector.Instance.TryConnect("EU");
         Frames(40, other);
         Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
         Assert.Equal(room, PhotonServerConnector.Client.CurrentRoom.Name);
@@ -664,9 +663,7 @@ public class NetworkTests : EngineTest
 
         other.Disconnect();
         PhotonServerConnector.Client.Disconnect();
-        Frames(3, other);
-        PhotonServerConnector.Instance.TryConnect("EU");
-        Frames(40, other);
+        Frames(43, other);
         Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
         Assert.StartsWith(ErrorMessages.DISCONNECTED_BY_SERVER, MessageBoxText());
         Program.Click("m_CloseButton");
@@ -681,15 +678,8 @@ public class NetworkTests : EngineTest
         PlayerPrefs.SetInt(TABGKeys.AUTO_REGION_KEY, 1);
         PhotonServerConnector.GoOffline();
         Program.Start();
-        Frames(10);
+        Frames(20);
         TMPro.TMP_Dropdown regions = GameObject.Find("m_RegionDropdown").GetComponent<TMPro.TMP_Dropdown>();
-        if (regions.options.Count == 0)
-        {
-            PhotonServerConnector.Instance.RequestSteamTicket(ticket => { }, out uint handle);
-            Frames(1);
-            PlayFabManager.InvokeKeyAction(PlayfabKeys.IP_REFRESH);
-        }
-        Frames(10);
         PhotonServerConnector connector = PhotonServerConnector.Instance;
         Assert.Equal(new[] { "US_WEST", "US_EAST", "EU", "AS", "Test" }, regions.options.Select(o => o.text));
         Assert.Equal(3, regions.value);

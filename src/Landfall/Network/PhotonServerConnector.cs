@@ -514,6 +514,8 @@ namespace Landfall.Network
             LoginPlayfab();
             PlayFabManager.RemoveKeyAction(PlayfabKeys.IP_REFRESH, OnIPListRecieved);
             PlayFabManager.AddKeyAction(PlayfabKeys.IP_REFRESH, OnIPListRecieved);
+            if (PlayFabManager.GetTitleDataKey(PlayfabKeys.IP_REFRESH) != null)
+                OnIPListRecieved();
         }
 
         private void LoginPlayfab()
