@@ -54,7 +54,8 @@ public static class Program
             new[] { typeof(CharacterGearHandler) },
             new[] { typeof(ReloadScene) },
             new[] { typeof(Landfall.Network.PhotonServerConnector) },
-            new[] { typeof(Landfall.TABG.UI.MainMenu.MainMenuManager) }),
+            new[] { typeof(Landfall.TABG.UI.MainMenu.MainMenuManager) },
+            new[] { typeof(ACDeinitialize) }),
         Scene("BattleRoyale", MatchRoots(
             new[] { typeof(GlobalTextureSystem), typeof(OceanShoreSystem), typeof(TerrainColorSystem) },
             new[] { typeof(DepthCacheMover) })),

@@ -503,7 +503,7 @@ public class NetworkTests : EngineTest
         Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
         box.Close();
         Assert.False(box.transform.Find("m_Holder").gameObject.activeSelf);
-        ProgramTests.LeaveRun();
+        Assert.Contains("[ACClient] Deinitialized.", Logged(ProgramTests.LeaveRun));
     }
 
     [Fact]
