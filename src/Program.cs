@@ -6,7 +6,8 @@
  *   click <object name>, wait <frames>, quit
  * The loop ends on Application.Quit, on `quit` or at the end of the input. No scene files exist:
  * each unassigned serialized reference of an engine-object type on a scene's objects points at the
- * scene's root object of that class if there is one, else gets a blank placeholder, as missing art does;
+ * scene's root object of that class if there is one (or the part of a root that the scene links it to), else gets a
+ * blank placeholder, as missing art does;
  * a list gets the scene's roots of its class, else as many placeholders as the code indexes.
  * Roots and placeholders carry the children that the code finds on them, the buttons that the scene
  * wires call their methods, and the prefabs that the code instantiates are built from their parts,
@@ -26,6 +27,9 @@ using UnityEngine.StandIn;
 public static class Program
 {
     private const int PlaceholderDepth = 3;
+
+    /// <summary>The main menu's canvas under its camera, where the menu camera's intro, pages and tabs are.</summary>
+    private const string MenuCanvas = "MainMenuCam/UICAM/Canvas";
 
     private static List<Component> s_sceneRoots;
 
@@ -55,7 +59,8 @@ public static class Program
             new[] { typeof(ReloadScene) },
             new[] { typeof(Landfall.Network.PhotonServerConnector) },
             new[] { typeof(Landfall.TABG.UI.MainMenu.MainMenuManager) },
-            new[] { typeof(ACDeinitialize) }),
+            new[] { typeof(ACDeinitialize) },
+            new[] { typeof(MenuCamSequence) }),
         Scene("BattleRoyale", MatchRoots(
             new[] { typeof(GlobalTextureSystem), typeof(OceanShoreSystem), typeof(TerrainColorSystem) },
             new[] { typeof(DepthCacheMover) })),
@@ -76,7 +81,6 @@ public static class Program
     private static readonly Dictionary<string, (string Path, Type[] Components)[]> PlaceholderParts = new Dictionary<string, (string, Type[])[]>
     {
         { "TMP_Dropdown", new[] { ("Template", new[] { typeof(RectTransform) }), ("Template/Viewport/Content", new[] { typeof(RectTransform) }) } },
-        { "PhotonServerConnector.m_StartButton", new[] { ("ReadyImage", new[] { typeof(UnityEngine.UI.Image), typeof(CodeAnimationTABG) }) } },
         { "GameUIHandler.m_CountdownObject", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "GameUIHandler.m_CustomTextObject", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "GameUIHandler.m_PlayersAliveObject", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
@@ -95,6 +99,29 @@ public static class Program
         { "MapHandler.markerBalls", new[] { ("Ball", new[] { typeof(UnityEngine.UI.Image) }) } },
         { "MapHandler.playerBalls", new[] { ("Ball", new[] { typeof(UnityEngine.UI.Image) }), ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "WaitingForMatchmakingUIHandler", new[] { ("Holder/Text", new[] { typeof(TMPro.TextMeshProUGUI) }), ("Holder/Cancel", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "MenuCamSequence", new[] { ("Logo", new[] { typeof(CodeAnimationTABG), typeof(InactivePart) }),
+            (MenuCanvas, new[] { typeof(MenuTransitions), typeof(EnableUIAfterTime), typeof(InputEvent) }),
+            (MenuCanvas + "/Tabs", new[] { typeof(Landfall.TABG.UI.TABS) }), (MenuCanvas + "/Tabs/PlayTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
+            (MenuCanvas + "/Tabs/DripTab", new[] { typeof(Landfall.TABG.UI.TabButton) }), (MenuCanvas + "/Tabs/StoreTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
+            (MenuCanvas + "/Tabs/BattlepassTab", new[] { typeof(Landfall.TABG.UI.TabButton) }), (MenuCanvas + "/Tabs/LeaderboardTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
+            (MenuCanvas + "/Tabs/PartyTab", new[] { typeof(Landfall.TABG.UI.TabButton) }), (MenuCanvas + "/Tabs/OptionsTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
+            (MenuCanvas + "/MainScreen/LowerLeftButtons/Ready", new[] { typeof(UnityEngine.UI.Button) }),
+            (MenuCanvas + "/MainScreen/LowerLeftButtons/Ready/ReadyImage", new[] { typeof(UnityEngine.UI.Image), typeof(CodeAnimationTABG) }),
+            (MenuCanvas + "/MainScreen/Catchphrase", new[] { typeof(CatchPhraseUI) }),
+            (MenuCanvas + "/Drip", new[] { typeof(InactivePart) }), (MenuCanvas + "/Store", new[] { typeof(InactivePart) }),
+            (MenuCanvas + "/Battlepass", new[] { typeof(InactivePart) }), (MenuCanvas + "/Leaderboard", new[] { typeof(InactivePart) }),
+            (MenuCanvas + "/Party", new[] { typeof(Landfall.Network.InviteHandler), typeof(InactivePart) }),
+            (MenuCanvas + "/Options", new[] { typeof(OptionsApplyScreen), typeof(InactivePart) }),
+            (MenuCanvas + "/Options/Resolution", new[] { typeof(OptionsButton), typeof(OptionsResolution) }),
+            (MenuCanvas + "/Options/Screen", new[] { typeof(OptionsButton), typeof(OptionsScreen) }),
+            (MenuCanvas + "/Options/Display", new[] { typeof(OptionsButton), typeof(OptionsDisplay) }),
+            (MenuCanvas + "/Options/Apply", new[] { typeof(UnityEngine.UI.Button) }),
+            (MenuCanvas + "/ResultScreen", new[] { typeof(TransistionResultScreen) }) } },
+        { "TransistionResultScreen.obj", new[] { ("Back", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "UpdateNotificationPage.m_PatchNotePrefab", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI), typeof(InactivePart) }) } },
+        { "UpdateNotificationPage.m_ReadMoreButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button), typeof(InactivePart) }) } },
+        { "UpdateNotificationPage.m_ConfirmationButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "ItemPopup", new[] { ("backgroundBG", new[] { typeof(CanvasGroup) }) } },
     };
 
     /// <summary>
@@ -126,6 +153,7 @@ public static class Program
         { "TeamStandingScoreboardUIHandler.m_PlayerCell", new[] { ("", new[] { typeof(Landfall.Network.PlayerStandingScoreboardHandler), typeof(UnityEngine.UI.Image) }) } },
         { "ItemSlots.itemSlotPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.ItemSlot) }) } },
         { "TABGChat.m_preChatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
+        { "InviteHandler.m_CellPrefab", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }), ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
     };
 
     /// <summary>The player: the body's parts, the look rotators with the camera, and the hands, holders and handlers that its code finds.</summary>
@@ -164,10 +192,17 @@ public static class Program
         };
     }
 
-    /// <summary>Values that the scenes' objects hold in place of their defaults, by "Class.field": a match's menu rests on the game page.</summary>
+    /// <summary>
+    /// Values that the scenes' objects hold in place of their defaults, by "Class.field", or "Scene/Class.field" in that
+    /// scene alone: a match's menu rests on the game page, the main menu's on the main page.
+    /// </summary>
     private static readonly Dictionary<string, object> Values = new Dictionary<string, object>
     {
         { "MenuTransitions.mainState", MenuState.TABGMenuState.Game },
+        { "MainMenu/MenuTransitions.mainState", MenuState.TABGMenuState.Main },
+        { "MenuCamSequence.slowDownCurve", AnimationCurve.Linear(0f, 0f, 0.1f, 1f) },
+        { "OptionsButton.valueNames", new[] { "WINDOWED", "FULLSCREEN" } },
+        { "OptionsButton.specificDefault", 1 },
     };
 
     /// <summary>
@@ -194,6 +229,27 @@ public static class Program
     /// </summary>
     private static readonly Dictionary<string, string> Clicks = new Dictionary<string, string>
     {
+        { "MenuCamSequence/" + MenuCanvas + "/Options/Apply", "OptionsApplyScreen.ApplySettings" },
+        { "TransistionResultScreen.obj/Back", "MenuTransitions.GoToMain" },
+        { "UpdateNotificationPage.m_ReadMoreButton/", "UpdateNotificationPage.ReadMore" },
+        { "UpdateNotificationPage.m_ConfirmationButton/", "UpdateNotificationPage.Close" },
+    };
+
+    /// <summary>
+    /// References that point at parts of the scene's roots, by "Class.field": each as "RootClass/path" of the part; a
+    /// list gets all the parts, in order.
+    /// </summary>
+    private static readonly Dictionary<string, string[]> Links = new Dictionary<string, string[]>
+    {
+        { "PhotonServerConnector.m_StartButton", new[] { "MenuCamSequence/" + MenuCanvas + "/MainScreen/LowerLeftButtons/Ready" } },
+        { "MainMenuManager.catchPhraseUI", new[] { "MenuCamSequence/" + MenuCanvas + "/MainScreen/Catchphrase" } },
+        { "TABS.tabObjects", new[] { "MenuCamSequence/" + MenuCanvas + "/MainScreen", "MenuCamSequence/" + MenuCanvas + "/Drip",
+            "MenuCamSequence/" + MenuCanvas + "/Store", "MenuCamSequence/" + MenuCanvas + "/Battlepass",
+            "MenuCamSequence/" + MenuCanvas + "/Leaderboard", "MenuCamSequence/" + MenuCanvas + "/Party", "MenuCamSequence/" + MenuCanvas + "/Options" } },
+        { "OptionsApplyScreen.m_resolution", new[] { "MenuCamSequence/" + MenuCanvas + "/Options/Resolution" } },
+        { "OptionsApplyScreen.m_screen", new[] { "MenuCamSequence/" + MenuCanvas + "/Options/Screen" } },
+        { "OptionsApplyScreen.m_display", new[] { "MenuCamSequence/" + MenuCanvas + "/Options/Display" } },
+        { "ItemPopup.backgroundBG", new[] { "PhotonServerConnector/m_ItemPopup/backgroundBG" } },
     };
 
     /// <summary>Behaviours that a prefab holds disabled until the game turns them on.</summary>
@@ -412,9 +468,14 @@ public static class Program
             }
             object value = field.GetValue(target);
             string key = field.DeclaringType.Name + "." + field.Name;
-            if (Values.TryGetValue(key, out object setting))
+            object linked = Linked(field.FieldType, key);
+            if (Values.TryGetValue(SceneManager.GetActiveScene().name + "/" + key, out object setting) || Values.TryGetValue(key, out setting))
             {
                 field.SetValue(target, setting);
+            }
+            else if (linked != null)
+            {
+                field.SetValue(target, linked);
             }
             else if (typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType))
             {
@@ -433,6 +494,30 @@ public static class Program
                 FillSerializedFields(value, root, depth - 1);
             }
         }
+    }
+
+    /// <summary>The scene's parts that Links gives the field, as the field's type; null where the scene has not their root.</summary>
+    private static object Linked(Type fieldType, string fieldKey)
+    {
+        string[] paths;
+        Type type = fieldType.IsArray ? fieldType.GetElementType() : fieldType;
+        if (!Links.TryGetValue(fieldKey, out paths) || s_sceneRoots == null)
+        {
+            return null;
+        }
+        Array parts = Array.CreateInstance(type, paths.Length);
+        for (int i = 0; i < paths.Length; i++)
+        {
+            string rootName = paths[i].Split('/')[0];
+            Component root = s_sceneRoots.FirstOrDefault(r => r.GetType().Name == rootName);
+            Transform part = root == null ? null : root.transform.Find(paths[i].Substring(rootName.Length + 1));
+            if (part == null)
+            {
+                return null;
+            }
+            parts.SetValue(type == typeof(GameObject) ? (object)part.gameObject : part.GetComponent(type), i);
+        }
+        return fieldType.IsArray ? parts : parts.GetValue(0);
     }
 
     /// <summary>
@@ -522,6 +607,10 @@ public static class Program
             {
                 ((TMPro.TMP_Dropdown)component).template = (RectTransform)child.transform.Find("Template");
             }
+            if (component is Renderer)
+            {
+                ((Renderer)component).sharedMaterial = (Material)BlankAsset(typeof(Material));
+            }
             if (component != null)
             {
                 FillSerializedFields(component, child.transform, depth);
@@ -586,9 +675,10 @@ public static class Program
         {
             return;
         }
+        GameObject holder = placeholder.gameObject;
         foreach ((string path, Type[] components) in parts)
         {
-            Transform part = placeholder;
+            Transform part = holder.transform;
             foreach (string name in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
             {
                 part = part.Find(name) ?? Child(name, part).transform;

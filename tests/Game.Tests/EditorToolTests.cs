@@ -356,53 +356,31 @@ public class EditorToolTests : EngineCoreTest
         Assert.Equal(new[] { "us", "Solo", "Duo", "Squad" }, us.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Where(t => t.name == "Name").Select(t => t.text));
     }
 
-    /// <summary>
-    /// The bot's check in a run: each menu that loads has the connector's start control as the menu camera's "Ready",
-    /// off until the connector connects. After the reload the region is connected as the party's region choice does (the
-    /// region list comes once a process, with the title data).
-    /// </summary>
+    /// <summary>The bot's check in a run: each menu that loads has the connector's start control as the menu camera's "Ready".</summary>
     [Fact]
     public void ServerCheckerBotSetsRegionAndModeReloadsTheMenuStartsTheSearchAndFilesTheTimeToJoin()
     {
         ProgramTests.MenuConnected();
-        UnityEngine.UI.Button ready = null;
-        UnityEngine.Events.UnityAction<Scene, LoadSceneMode> menuCamera = (scene, mode) =>
+        ServerCheckerBot checker = Bot(new[] { "US", "EU" }, out SCB_Populator board);
+        checker.currentRegion = 1;
+        checker.currentMode = 1;
+        PhotonServerConnector before = PhotonServerConnector.Instance;
+        for (int i = 0; i < 10 && PhotonServerConnector.Instance == before; i++)
         {
-            ready = GetField<UnityEngine.UI.Button>(PhotonServerConnector.Instance, "m_StartButton");
-            ready.name = "Ready";
-            ready.interactable = false;
-            ready.transform.SetParent(MenuButtons(), false);
-        };
-        menuCamera(SceneManager.GetActiveScene(), LoadSceneMode.Single);
-        SceneManager.sceneLoaded += menuCamera;
-        try
-        {
-            ServerCheckerBot checker = Bot(new[] { "US", "EU" }, out SCB_Populator board);
-            checker.currentRegion = 1;
-            checker.currentMode = 1;
-            PhotonServerConnector before = PhotonServerConnector.Instance;
-            for (int i = 0; i < 10 && PhotonServerConnector.Instance == before; i++)
-            {
-                Frames(1);
-            }
-            Frames(2);
-            Assert.Equal(MatchMode.DUO, PhotonServerConnector.Instance.CurrentMatchMode);
-            PhotonServerConnector.Instance.TryConnect("EU");
-            for (int i = 0; i < 60 && checker.currentMode == 1; i++)
-            {
-                Frames(1);
-            }
-            Assert.Same(ready, checker.playButton);
-            Assert.Equal((byte)MatchMode.DUO, PhotonServerConnector.Client.CurrentRoom.CustomProperties[TABGKeys.MATCHMODE_KEY]);
-            Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
-            Transform tile = board.transform.GetChild(2).GetChild(3).Find("Grid").GetChild(0);
-            Assert.Equal("0s", tile.GetComponent<TMPro.TextMeshProUGUI>().text);
+            Frames(1);
         }
-        finally
+        Frames(2);
+        Assert.Equal(MatchMode.DUO, PhotonServerConnector.Instance.CurrentMatchMode);
+        for (int i = 0; i < 60 && checker.currentMode == 1; i++)
         {
-            SceneManager.sceneLoaded -= menuCamera;
-            ProgramTests.LeaveRun();
+            Frames(1);
         }
+        Assert.Same(GetField<UnityEngine.UI.Button>(PhotonServerConnector.Instance, "m_StartButton"), checker.playButton);
+        Assert.Equal((byte)MatchMode.DUO, PhotonServerConnector.Client.CurrentRoom.CustomProperties[TABGKeys.MATCHMODE_KEY]);
+        Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+        Transform tile = board.transform.GetChild(2).GetChild(3).Find("Grid").GetChild(0);
+        Assert.Equal("0s", tile.GetComponent<TMPro.TextMeshProUGUI>().text);
+        ProgramTests.LeaveRun();
     }
 
     // Generate icons and map images in the editor (notes-5 job 23).

@@ -1281,7 +1281,7 @@ public class GameModeTests : EngineTest, IDisposable
         Frames(1);
         PhotonServerConnector.Instance.TryConnect("EU");
         Frames(10);
-        Program.Click(modeButton ?? "m_StartButton");
+        Program.Click(modeButton ?? "Ready");
         if (modeButton != null)
         {
             PhotonServerConnector.Instance.StartGame();

@@ -27,57 +27,36 @@ public class MenuTests : EngineTest
     // Main-menu presentation and patch-notes popup (notes-4 job 12, notes-3 job 34).
 
     [Fact]
-    public void NotificationPopupShowsANewPatchNoteAfterOneSecondAndItsButtonsWork()
+    public void PatchNotesOfANewPatchOpenOverTheMenuAfterItsIntroAndTheirButtonsWork()
     {
+        StartMenu();
         PatchNotes note = NewPatchNote(DateTime.UtcNow.AddDays(-1));
         note.HeaderText = "Season 2";
         note.Notes = new[] { "New map", "New gun" };
         note.ReadMoreURL = "https://example.invalid/notes";
-        RegisterClientInformation(note);
+        ClientInformation.Instance.m_LatestPatchNotes = note;
+        NotificationPopup popup = Object.FindObjectOfType<NotificationPopup>();
+        UpdateNotificationPage page = popup.m_UpdateNotifcationPage;
 
-        Transform list = new GameObject("List").transform;
-        GameObject template = Add<TextMeshProUGUI>("Note", list).gameObject;
-        template.SetActive(false);
-        GameObject readMore = Add<Button>("ReadMore", list).gameObject;
-        readMore.SetActive(false);
-        Button confirm = Add<Button>("Confirm", list);
-        UpdateNotificationPage page = Make<UpdateNotificationPage>("Page");
-        page.m_HeaderText = Add<TextMeshProUGUI>("Header", page.transform);
-        page.m_UpdateIconImage = Add<Image>("Icon", page.transform);
-        page.m_PatchNotePrefab = template;
-        page.m_ReadMoreButton = readMore;
-        page.m_ConfirmationButton = confirm.transform;
-        readMore.GetComponent<Button>().onClick.AddListener(page.ReadMore);
-        confirm.onClick.AddListener(page.Close);
-
-        GameObject popupObject = new GameObject("Popup");
-        CanvasGroup group = popupObject.AddComponent<CanvasGroup>();
-        group.alpha = 0f;
-        NotificationPopup popup = popupObject.AddComponent<NotificationPopup>();
-        popup.m_UpdateNotifcationPage = page;
-        page.NotificationPopup = popup;
-
-        Frames(45);
+        Program.Execute("wait 150");
         Assert.Equal("", page.m_HeaderText.text ?? "");
-        Assert.False(group.blocksRaycasts);
+        Assert.False(popup.GetComponent<CanvasGroup>().blocksRaycasts);
 
-        Frames(60);
+        Program.Execute("wait 100");
         Assert.Equal("Season 2", page.m_HeaderText.text);
-        string[] order = Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).name).ToArray();
-        Assert.Equal(new[] { "Note", "Note(Clone)", "Note(Clone)", "ReadMore", "Confirm" }, order);
-        Assert.Equal("New map", list.GetChild(1).GetComponent<TextMeshProUGUI>().text);
-        Assert.Equal("New gun", list.GetChild(2).GetComponent<TextMeshProUGUI>().text);
-        Assert.True(readMore.activeSelf);
-        Assert.True(group.alpha > 0.9f);
-        Assert.True(group.interactable);
+        Transform list = page.m_PatchNotePrefab.transform.parent;
+        Assert.Equal(new[] { "m_PatchNotePrefab(Clone)", "m_PatchNotePrefab(Clone)", "m_ReadMoreButton", "m_ConfirmationButton" },
+            Enumerable.Range(list.childCount - 4, 4).Select(i => list.GetChild(i).name));
+        Assert.Equal(new[] { "New map", "New gun" }, list.GetComponentsInChildren<TextMeshProUGUI>().Where(t => t.name.EndsWith("(Clone)")).Select(t => t.text));
+        Assert.True(popup.GetComponent<CanvasGroup>().alpha > 0.9f);
 
-        Program.Click("ReadMore");
+        Program.Execute("click m_ReadMoreButton");
         Assert.Equal("https://example.invalid/notes", Application.OpenedUrl);
-
-        Program.Click("Confirm");
-        Frames(60);
-        Assert.True(group.alpha < 0.1f);
-        Assert.False(group.blocksRaycasts);
+        Program.Execute("click m_ConfirmationButton");
+        Program.Execute("wait 60");
+        Assert.True(popup.GetComponent<CanvasGroup>().alpha < 0.1f);
+        Assert.False(popup.GetComponent<CanvasGroup>().blocksRaycasts);
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
@@ -100,24 +79,18 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void MessageOfTheDayKeepsTheFirstHandlerAndOutlivesIt()
+    public void MessageOfTheDayFromTheTitleDataShowsInTheMenuAndInTheNextMenu()
     {
-        MessageOfTheDayHandler first = MakeMotdHandler("Motd");
-        Frames(1);
-        first.SetMessageOfTheDay("Double XP weekend");
-        Assert.Equal("Double XP weekend", first.GetComponentInChildren<TextMeshProUGUI>().text);
+        StartMenu();
+        Program.Execute("wait 10");
+        MessageOfTheDayHandler first = MessageOfTheDayHandler.Instance;
+        Assert.Equal("Welcome back!", first.GetComponentInChildren<TextMeshProUGUI>().text);
 
-        MessageOfTheDayHandler second = MakeMotdHandler("Motd2");
-        Frames(1);
-        Assert.True(second == null);
-        Assert.Same(first, MessageOfTheDayHandler.Instance);
-
-        Object.Destroy(first.gameObject);
-        Frames(1);
-        MessageOfTheDayHandler later = MakeMotdHandler("Motd3");
-        Frames(1);
-        Assert.Same(later, MessageOfTheDayHandler.Instance);
-        Assert.Equal("Double XP weekend", later.GetComponentInChildren<TextMeshProUGUI>().text);
+        SceneManager.LoadScene(0);
+        Program.Execute("wait 2");
+        Assert.True(first == null);
+        Assert.Equal("Welcome back!", MessageOfTheDayHandler.Instance.GetComponentInChildren<TextMeshProUGUI>().text);
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
@@ -157,29 +130,36 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void TabsShowOnlyTheClickedTabAndFireItsEvent()
+    public void TheMenuOpensWithItsFrozenIntroItsTabsShowOnlyTheClickedPageAndAResultPageLeadsBack()
     {
-        TABS tabs = Make<TABS>("Tabs");
-        TabButton[] buttons = new[] { "TabPlay", "TabStore", "TabDrip" }.Select(n => AddTabButton(n, tabs.transform)).ToArray();
-        GameObject[] pages = new[] { "PagePlay", "PageStore", "PageDrip" }.Select(n => new GameObject(n)).ToArray();
-        int storeOpened = 0;
-        tabs.tabObjects = pages;
-        tabs.onTabSelectedEvent = new[] { new UnityEvent(), new UnityEvent() };
-        tabs.onTabSelectedEvent[1].AddListener(() => storeOpened++);
+        ResultsStats.reslut = ResultsStats.Result.Victory;
+        StartMenu();
+        Program.Execute("wait 50");
+        Assert.Equal(0f, Time.timeScale);
+        Transform canvas = MenuCamSequence.instance.transform.Find("MainMenuCam/UICAM/Canvas");
+        Assert.Same(GetField<Button>(PhotonServerConnector.Instance, "m_StartButton"), canvas.Find("MainScreen/LowerLeftButtons/Ready").GetComponent<Button>());
+        Assert.Equal(MenuState.TABGMenuState.ResultScreen, MenuState.CurrentMenuState);
+        Program.Execute("click Back");
+        Program.Execute("wait 1");
+        Assert.Equal(MenuState.TABGMenuState.Main, MenuState.CurrentMenuState);
+        Assert.False(canvas.Find("ResultScreen/obj").gameObject.activeSelf);
 
-        Frames(1);
-        Assert.Equal(new[] { true, false, false }, pages.Select(p => p.activeSelf));
-
-        Program.Click("TabDrip");
-        Assert.Equal(new[] { false, false, true }, pages.Select(p => p.activeSelf));
-        Program.Click("TabStore");
-        Assert.Equal(new[] { false, true, false }, pages.Select(p => p.activeSelf));
-        Assert.Equal(1, storeOpened);
-
-        ExecuteEvents.Execute(buttons[2].gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerExitHandler);
-        ExecuteEvents.Execute(buttons[0].gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
-        Frames(1);
-        Assert.Equal(new[] { 0.4f, 0.65f, 0f }, buttons.Select(b => b.selectionImage.color.a));
+        Program.Execute("key Escape down");
+        Program.Execute("wait 1");
+        Program.Execute("key Escape up");
+        Program.Execute("wait 100");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(canvas.Find("MainScreen").gameObject.activeSelf);
+        Program.Execute("click PartyTab");
+        Assert.Equal(new[] { false, true }, new[] { "MainScreen", "Party" }.Select(p => canvas.Find(p).gameObject.activeSelf));
+        Program.Execute("click OptionsTab");
+        Program.Execute("wait 1");
+        Assert.Equal(new[] { false, true }, new[] { "Party", "Options" }.Select(p => canvas.Find(p).gameObject.activeSelf));
+        Assert.Equal(new[] { false, true }, new[] { "PartyTab", "OptionsTab" }.Select(t => canvas.Find("Tabs/" + t).GetComponent<TabButton>().selected));
+        Assert.Equal(0.65f, canvas.Find("Tabs/OptionsTab").GetComponent<TabButton>().selectionImage.color.a);
+        Program.Execute("click PlayTab");
+        Assert.True(canvas.Find("MainScreen").gameObject.activeSelf);
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
@@ -857,25 +837,23 @@ public class MenuTests : EngineTest
     [Fact]
     public void MessageBoxShowsQueuedMessagesOneAtATimeAndRunsEachCloseAction()
     {
-        GameObject canvas = new GameObject("Global Canvas");
-        canvas.SetActive(false);
-        UIMessageBox box = Filled(Add<UIMessageBox>("Message Box", canvas.transform));
-        GlobalCanvasSingleton global = canvas.AddComponent<GlobalCanvasSingleton>();
-        canvas.SetActive(true);
+        StartMenu();
+        UIMessageBox box = GlobalCanvasSingleton.Instance.UIMessageBox;
         TextMeshProUGUI text = GetField<TextMeshProUGUI>(box, "m_MessageText");
         GameObject holder = GetField<GameObject>(box, "m_Holder");
         List<string> closed = new List<string>();
 
-        Singleton<GlobalCanvasSingleton>.Instance.UIMessageBox.QueueMessage("Kicked", () => closed.Add("Kicked"));
-        global.UIMessageBox.QueueMessage("Servers busy");
+        box.QueueMessage("Kicked", () => closed.Add("Kicked"));
+        box.QueueMessage("Servers busy");
         Assert.Equal("Kicked", text.text);
-        Program.Click("m_CloseButton");
+        Program.Execute("click m_CloseButton");
         Assert.Equal("Servers busy", text.text);
         Assert.True(holder.activeSelf);
-        Program.Click("m_CloseButton");
+        Program.Execute("click m_CloseButton");
 
         Assert.False(holder.activeSelf);
         Assert.Equal(new[] { "Kicked" }, closed);
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
@@ -910,58 +888,46 @@ public class MenuTests : EngineTest
     [Fact]
     public void GravestoneTextIsKeptFromItsFieldAndRestoredNextTime()
     {
-        Func<string, MenuGraveStoneHandler> gravestone = text =>
-        {
-            GameObject stone = new GameObject("Gravestone");
-            stone.SetActive(false);
-            MenuGraveStoneHandler handler = stone.AddComponent<MenuGraveStoneHandler>();
-            handler.inputField = stone.AddComponent<TMP_InputField>();
-            handler.inputField.text = text;
-            handler.nameText = Add<TextMeshProUGUI>("Name", stone.transform);
-            stone.SetActive(true);
-            return handler;
-        };
-        MenuGraveStoneHandler first = gravestone("Here lies a noob");
-        Frames(1);
-        Assert.Equal("Here lies a noob", PhotonServerConnector.GraveStoneText);
+        PlayerPrefs.SetString("GraveStoneText", "Here lies a noob");
+        StartMenu();
+        Program.Execute("wait 10");
+        MenuGraveStoneHandler stone = Object.FindObjectOfType<MenuGraveStoneHandler>();
+        Assert.Equal("Here lies a noob", stone.inputField.text);
+        Assert.Equal(Steamworks.SteamFriends.GetPersonaName(), stone.nameText.text);
 
-        first.inputField.text = "gg";
-        MenuGraveStoneHandler next = gravestone("");
-        Frames(1);
-
-        Assert.Equal("gg", next.inputField.text);
+        stone.inputField.text = "";
+        Program.Execute("click inputField");
+        Program.Execute("type gg");
+        Assert.Equal("gg", PhotonServerConnector.GraveStoneText);
+        SceneManager.LoadScene(0);
+        Program.Execute("wait 2");
+        Assert.Equal("gg", Object.FindObjectOfType<MenuGraveStoneHandler>().inputField.text);
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
     public void OptionsStepThroughTheirValuesAndApplyTheChosenScreen()
     {
-        GameObject page = new GameObject("Options");
-        page.SetActive(false);
-        OptionsButton screen = Option<OptionsScreen>(page, "Screen");
-        screen.valueNames = new[] { "WINDOWED", "FULLSCREEN" };
-        screen.specificDefault = 1;
-        OptionsButton resolution = Option<OptionsResolution>(page, "Resolution");
-        OptionsButton display = Option<OptionsDisplay>(page, "Display");
-        OptionsApplyScreen apply = page.AddComponent<OptionsApplyScreen>();
-        SetField(apply, "m_screen", screen.GetComponent<OptionsScreen>());
-        SetField(apply, "m_resolution", resolution.GetComponent<OptionsResolution>());
-        SetField(apply, "m_display", display.GetComponent<OptionsDisplay>());
-        page.SetActive(true);
-        Frames(1);
-        Assert.Equal("1920x1080", resolution.valueText.text);
-        Assert.False(display.gameObject.activeSelf);
+        StartMenu();
+        Program.Execute("wait 1");
+        Program.Execute("click OptionsTab");
+        Program.Execute("wait 1");
+        Transform page = MenuCamSequence.instance.transform.Find("MainMenuCam/UICAM/Canvas/Options");
+        Assert.Equal("1920x1080", page.Find("Resolution").GetComponent<OptionsButton>().valueText.text);
+        Assert.False(page.Find("Display").gameObject.activeSelf);
 
-        Program.Click("Resolution");
-        Program.Click("Resolution");
-        Program.Click("Screen");
-        apply.ApplySettings();
+        Program.Execute("click Resolution");
+        Program.Execute("click Resolution");
+        Program.Execute("click Screen");
+        Program.Execute("click Apply");
 
-        Assert.Equal("1600x900", resolution.valueText.text);
-        Assert.Equal("WINDOWED", screen.valueText.text);
+        Assert.Equal("1600x900", page.Find("Resolution").GetComponent<OptionsButton>().valueText.text);
+        Assert.Equal("WINDOWED", page.Find("Screen").GetComponent<OptionsButton>().valueText.text);
         Assert.Equal(new[] { 1600, 900 }, new[] { Screen.width, Screen.height });
         Assert.False(Screen.fullScreen);
         Assert.Equal(0, PlayerPrefs.GetInt("UnitySelectMonitor", -1));
         Screen.SetResolution(1920, 1080, true, 60);
+        ProgramTests.LeaveRun();
     }
 
     // In-match menus, leaving and the result screen (notes-2 job 24, notes-4 job 11).
@@ -1456,14 +1422,6 @@ public class MenuTests : EngineTest
         return root.GetComponent<Player>();
     }
 
-    private static OptionsButton Option<T>(GameObject page, string name) where T : Component
-    {
-        OptionsButton button = Add<OptionsButton>(name, page.transform);
-        button.valueText = button.gameObject.AddComponent<TextMeshProUGUI>();
-        button.gameObject.AddComponent<T>();
-        return button;
-    }
-
     private static void Drag(int from, int frames)
     {
         for (int i = from + 1; i <= from + frames; i++)
@@ -1473,12 +1431,14 @@ public class MenuTests : EngineTest
         }
     }
 
-    private static PatchNotes NewPatchNote(DateTime timestamp)
+    /// <summary>Starts as a fresh run does, with the menu's intro not yet seen and no party of an earlier run.</summary>
+    private static void StartMenu()
     {
-        PatchNotes note = ScriptableObject.CreateInstance<PatchNotes>();
-        note.name = "PN_" + Guid.NewGuid().ToString("N");
-        note.PatchTimestamp = timestamp.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
-        return note;
+        Assert.True(SteamManager.Initialized);
+        PhotonServerConnector.GoOffline();
+        MenuCamSequence.firsTime = true;
+        EnableUIAfterTime.impatience = false;
+        Program.Start();
     }
 
     private static ClientInformation RegisterClientInformation(PatchNotes note)
@@ -1489,21 +1449,12 @@ public class MenuTests : EngineTest
         return info;
     }
 
-    private static MessageOfTheDayHandler MakeMotdHandler(string name)
+    private static PatchNotes NewPatchNote(DateTime timestamp)
     {
-        GameObject handlerObject = new GameObject(name);
-        handlerObject.SetActive(false);
-        Add<TextMeshProUGUI>("Text", handlerObject.transform);
-        MessageOfTheDayHandler handler = handlerObject.AddComponent<MessageOfTheDayHandler>();
-        handlerObject.SetActive(true);
-        return handler;
-    }
-
-    private static TabButton AddTabButton(string name, Transform parent)
-    {
-        TabButton button = Add<TabButton>(name, parent);
-        button.selectionImage = button.gameObject.AddComponent<Image>();
-        return button;
+        PatchNotes note = ScriptableObject.CreateInstance<PatchNotes>();
+        note.name = "PN_" + Guid.NewGuid().ToString("N");
+        note.PatchTimestamp = timestamp.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+        return note;
     }
 
     private static CatchPhraseVoice NewVoice(string itemId, string displayName, params AudioClip[] words)

@@ -257,6 +257,7 @@ public class NetworkTests : EngineTest
     public void ThePlaneFliesTheJumpIsAskedForAndThePlayersDropAndLand()
     {
         ProgramTests.StartAndEnterMatch();
+        Frames(50);
         PhotonServerHandler handler = PhotonServerHandler.instance;
         TABGPlayerClient local = handler.LocalPlayer;
         TABGPlayerClient rival = OtherPlayerJoins(5, 3, "Rival");
@@ -597,7 +598,7 @@ public class NetworkTests : EngineTest
             ProgramTests.MenuConnected();
             PhotonServerConnector connector = PhotonServerConnector.Instance;
             int before = InitRequests();
-            Program.Click("m_StartButton");
+            Program.Click("Ready");
             UntilNextInitRequest(20);
             string firstRoom = PhotonServerConnector.Client.CurrentRoom.Name;
 
@@ -694,7 +695,7 @@ public class NetworkTests : EngineTest
         Frames(10);
 
         GameObject.Find("m_FillUpSquadToggle").GetComponent<UnityEngine.UI.Toggle>().isOn = true;
-        Program.Click("m_StartButton");
+        Program.Click("Ready");
         Frames(5);
         Assert.True(LastInitRequest().FillSquad);
         Assert.False(LastInitRequest().Rejoining);
@@ -712,7 +713,7 @@ public class NetworkTests : EngineTest
         try
         {
             ProgramTests.MenuConnected();
-            Program.Click("m_StartButton");
+            Program.Click("Ready");
             UntilNextInitRequest(20);
         }
         finally

@@ -131,7 +131,7 @@ public class ProgramTests : EngineTest
     /// </summary>
     internal static void StartAndEnterMatch()
     {
-        StartAndEnterMatch(() => Program.Execute("click m_StartButton"));
+        StartAndEnterMatch(() => Program.Execute("click Ready"));
     }
 
     private static void StartAndEnterMatch(System.Action start)
