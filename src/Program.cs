@@ -3,7 +3,8 @@
  * game loads, each as the root objects (their classes) that the scene carries, loads scene 0 and runs the
  * frame loop while typed commands on standard input stand in for the player:
  *   key <KeyCode> down|up, mouse <x> <y>, button <0|1|2> down|up, scroll <amount>, type <text>,
- *   click <object name>, wait <frames>, quit
+ *   click <object name>, wait <frames>, quit,
+ *   friend <name> invite|join|leave|lobbydata <key> <value>|data <key> <value>|message <byte>...
  * The loop ends on Application.Quit, on `quit` or at the end of the input. No scene files exist:
  * each unassigned serialized reference of an engine-object type on a scene's objects points at the
  * scene's root object of that class if there is one (or the part of a root that the scene links it to), else gets a
@@ -350,6 +351,9 @@ public static class Program
             case "quit":
                 Application.Quit();
                 break;
+            case "friend":
+                Friend(words);
+                break;
             default:
                 Console.Error.WriteLine("Unknown command: " + command);
                 break;
@@ -374,6 +378,40 @@ public static class Program
         ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
         ExecuteEvents.Execute(target, data, ExecuteEvents.pointerUpHandler);
         ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
+    }
+
+    /// <summary>
+    /// A friend of the Steam settings acts as their own client would: makes a lobby and invites the user to it, joins
+    /// the user's lobby, leaves, or sets lobby data, member data or sends a message (its bytes) in the friend's lobby.
+    /// </summary>
+    private static void Friend(string[] words)
+    {
+        Steamworks.CSteamID friend = Steamworks.SteamFriendStandIn.Friend(words[0]);
+        Steamworks.CSteamID lobby = Steamworks.SteamFriendStandIn.CurrentLobby(friend);
+        string value = words.Length > 3 ? words[3] : "";
+        switch (words[1])
+        {
+            case "invite":
+                Steamworks.SteamFriendStandIn.LeaveLobby(friend, lobby);
+                lobby = Steamworks.SteamFriendStandIn.CreateLobby(friend, 4);
+                Steamworks.SteamFriendStandIn.InviteUserToLobby(friend, lobby, Steamworks.SteamUser.GetSteamID());
+                break;
+            case "join":
+                Steamworks.SteamFriendStandIn.JoinLobby(friend, Steamworks.SteamFriendStandIn.CurrentLobby(Steamworks.SteamUser.GetSteamID()));
+                break;
+            case "leave":
+                Steamworks.SteamFriendStandIn.LeaveLobby(friend, lobby);
+                break;
+            case "lobbydata":
+                Steamworks.SteamFriendStandIn.SetLobbyData(friend, lobby, words[2], value);
+                break;
+            case "data":
+                Steamworks.SteamFriendStandIn.SetLobbyMemberData(friend, lobby, words[2], value);
+                break;
+            case "message":
+                Steamworks.SteamFriendStandIn.SendLobbyChatMsg(friend, lobby, words.Skip(2).Select(byte.Parse).ToArray());
+                break;
+        }
     }
 
     /// <summary>Types the text into the selected input field, a character at a time, as the keyboard does.</summary>

@@ -166,10 +166,12 @@ namespace Steamworks
             }
         }
 
+        /// <summary>At shutdown the queue goes and every registration is dropped, as the dispatcher unregisters them all.</summary>
         internal static void Clear()
         {
             s_queue.Clear();
             s_callResults.Clear();
+            s_callbacks.Clear();
         }
 
         private static void Deliver(ISteamCallback target, object data)

@@ -1,8 +1,9 @@
 // Stand-in for Steamworks.NET (Steamworks): SteamMatchmaking. Lobbies are kept in the process: the
 // local user creates, joins and leaves them, sets lobby and member data and sends chat messages,
-// and the results come back as call results and callbacks from SteamAPI.RunCallbacks. The local
-// user is the only user here, so nobody else enters a lobby, sends to it or invites to it; a lobby
-// that its last member leaves is gone, as on Steam.
+// and the results come back as call results and callbacks from SteamAPI.RunCallbacks. A friend's own
+// client does the same through SteamFriendStandIn, and the local user gets the callbacks that Steam
+// sends a member of that lobby (or the invitee); a lobby that its last member leaves is gone, as on
+// Steam.
 using System;
 using System.Collections.Generic;
 
@@ -49,16 +50,7 @@ namespace Steamworks
                 return call;
             }
 
-            s_lastLobbyAccount++;
-            Lobby lobby = new Lobby
-            {
-                Id = CSteamID.Make(s_lastLobbyAccount, CSteamID.ChatInstanceFlagLobby | CSteamID.ChatInstanceFlagMMSLobby,
-                    CSteamID.AccountTypeChat, CSteamID.UniversePublic),
-                Owner = user,
-                MaxMembers = cMaxMembers
-            };
-            s_lobbies[lobby.Id] = lobby;
-            Enter(lobby, user);
+            Lobby lobby = NewLobby(user, cMaxMembers);
 
             SteamDispatch.Post(new LobbyEnter_t
             {
@@ -76,8 +68,24 @@ namespace Steamworks
         /// <summary>Enters a lobby of this process; the LobbyEnter_t call result carries the response.</summary>
         public static SteamAPICall_t JoinLobby(CSteamID steamIDLobby)
         {
-            CSteamID user = SteamAPI.LocalUser;
             SteamAPICall_t call = SteamDispatch.NewCall();
+            SteamDispatch.PostResult(call, new LobbyEnter_t
+            {
+                m_ulSteamIDLobby = steamIDLobby.m_SteamID,
+                m_EChatRoomEnterResponse = (uint)JoinLobby(SteamAPI.LocalUser, steamIDLobby)
+            });
+            return call;
+        }
+
+        /// <summary>A lobby that the user owns and is in, with no call result: a friend's client gets it.</summary>
+        internal static CSteamID CreateLobby(CSteamID user, int cMaxMembers)
+        {
+            return NewLobby(user, cMaxMembers).Id;
+        }
+
+        /// <summary>The user enters the lobby; the other members get LobbyChatUpdate_t.</summary>
+        internal static EChatRoomEnterResponse JoinLobby(CSteamID user, CSteamID steamIDLobby)
+        {
             EChatRoomEnterResponse response;
             Lobby lobby = Find(steamIDLobby);
             if (lobby == null)
@@ -100,20 +108,20 @@ namespace Steamworks
             {
                 Enter(lobby, user);
                 response = EChatRoomEnterResponse.k_EChatRoomEnterResponseSuccess;
+                PostMemberChange(lobby, user);
             }
-
-            SteamDispatch.PostResult(call, new LobbyEnter_t
-            {
-                m_ulSteamIDLobby = steamIDLobby.m_SteamID,
-                m_EChatRoomEnterResponse = (uint)response
-            });
-            return call;
+            return response;
         }
 
         /// <summary>Leaves the lobby; ownership passes to the next member, and an empty lobby is removed.</summary>
         public static void LeaveLobby(CSteamID steamIDLobby)
         {
-            CSteamID user = SteamAPI.LocalUser;
+            LeaveLobby(SteamAPI.LocalUser, steamIDLobby);
+        }
+
+        /// <summary>The user leaves the lobby; the members left get LobbyChatUpdate_t.</summary>
+        internal static void LeaveLobby(CSteamID user, CSteamID steamIDLobby)
+        {
             Lobby lobby = Find(steamIDLobby);
             if (lobby == null || !lobby.Members.Remove(user))
             {
@@ -128,12 +136,33 @@ namespace Steamworks
             {
                 lobby.Owner = lobby.Members[0];
             }
+            PostMemberChange(lobby, user);
         }
 
-        /// <summary>Sends an invite from a member of the lobby; the invitee is not in this process, so nothing arrives here.</summary>
+        /// <summary>Sends an invite from a member of the lobby; only a friend's client is in this process to answer it.</summary>
         public static bool InviteUserToLobby(CSteamID steamIDLobby, CSteamID steamIDInvitee)
         {
-            return Joined(steamIDLobby) != null && steamIDInvitee.IsValid();
+            return InviteUserToLobby(SteamAPI.LocalUser, steamIDLobby, steamIDInvitee);
+        }
+
+        /// <summary>An invite from a member; the local user, invited by someone else, gets LobbyInvite_t with the game that the inviter plays.</summary>
+        internal static bool InviteUserToLobby(CSteamID user, CSteamID steamIDLobby, CSteamID steamIDInvitee)
+        {
+            if (Joined(user, steamIDLobby) == null || !steamIDInvitee.IsValid())
+            {
+                return false;
+            }
+            FriendGameInfo_t game;
+            if (steamIDInvitee == SteamAPI.LocalUser && user != steamIDInvitee)
+            {
+                SteamDispatch.Post(new LobbyInvite_t
+                {
+                    m_ulSteamIDUser = user.m_SteamID,
+                    m_ulSteamIDLobby = steamIDLobby.m_SteamID,
+                    m_ulGameID = SteamFriends.GetFriendGamePlayed(user, out game) ? game.m_gameID.m_GameID : 0
+                });
+            }
+            return true;
         }
 
         /// <summary>The lobby's value for the key, or "" when there is none.</summary>
@@ -147,8 +176,12 @@ namespace Steamworks
         /// <summary>Only the owner sets lobby data; a change raises LobbyDataUpdate_t for the lobby.</summary>
         public static bool SetLobbyData(CSteamID steamIDLobby, string pchKey, string pchValue)
         {
-            CSteamID user = SteamAPI.LocalUser;
-            Lobby lobby = Joined(steamIDLobby);
+            return SetLobbyData(SteamAPI.LocalUser, steamIDLobby, pchKey, pchValue);
+        }
+
+        internal static bool SetLobbyData(CSteamID user, CSteamID steamIDLobby, string pchKey, string pchValue)
+        {
+            Lobby lobby = Joined(user, steamIDLobby);
             if (lobby == null || lobby.Owner != user || pchKey == null)
             {
                 return false;
@@ -175,8 +208,12 @@ namespace Steamworks
         /// <summary>Sets the local user's data in the lobby; a change raises LobbyDataUpdate_t for the user.</summary>
         public static void SetLobbyMemberData(CSteamID steamIDLobby, string pchKey, string pchValue)
         {
-            CSteamID user = SteamAPI.LocalUser;
-            Lobby lobby = Joined(steamIDLobby);
+            SetLobbyMemberData(SteamAPI.LocalUser, steamIDLobby, pchKey, pchValue);
+        }
+
+        internal static void SetLobbyMemberData(CSteamID user, CSteamID steamIDLobby, string pchKey, string pchValue)
+        {
+            Lobby lobby = Joined(user, steamIDLobby);
             if (lobby == null || pchKey == null)
             {
                 return;
@@ -231,8 +268,12 @@ namespace Steamworks
         /// </summary>
         public static bool SendLobbyChatMsg(CSteamID steamIDLobby, byte[] pvMsgBody, int cubMsgBody)
         {
-            CSteamID user = SteamAPI.LocalUser;
-            Lobby lobby = Joined(steamIDLobby);
+            return SendLobbyChatMsg(SteamAPI.LocalUser, steamIDLobby, pvMsgBody, cubMsgBody);
+        }
+
+        internal static bool SendLobbyChatMsg(CSteamID user, CSteamID steamIDLobby, byte[] pvMsgBody, int cubMsgBody)
+        {
+            Lobby lobby = Joined(user, steamIDLobby);
             if (lobby == null || pvMsgBody == null || cubMsgBody <= 0 || cubMsgBody > pvMsgBody.Length
                 || cubMsgBody > MaxChatMessageBytes)
             {
@@ -242,7 +283,7 @@ namespace Steamworks
             Array.Copy(pvMsgBody, body, cubMsgBody);
             lobby.Chat.Add(new ChatEntry { Sender = user, Body = body, Type = EChatEntryType.k_EChatEntryTypeChatMsg });
 
-            SteamDispatch.Post(new LobbyChatMsg_t
+            PostToMember(lobby, new LobbyChatMsg_t
             {
                 m_ulSteamIDLobby = lobby.Id.m_SteamID,
                 m_ulSteamIDUser = user.m_SteamID,
@@ -277,9 +318,37 @@ namespace Steamworks
             return count;
         }
 
+        /// <summary>The first lobby that the user is in, or the nil id.</summary>
+        internal static CSteamID LobbyOf(CSteamID user)
+        {
+            foreach (Lobby lobby in s_lobbies.Values)
+            {
+                if (lobby.Members.Contains(user))
+                {
+                    return lobby.Id;
+                }
+            }
+            return new CSteamID(0);
+        }
+
         internal static void Reset()
         {
             s_lobbies.Clear();
+        }
+
+        private static Lobby NewLobby(CSteamID owner, int maxMembers)
+        {
+            s_lastLobbyAccount++;
+            Lobby lobby = new Lobby
+            {
+                Id = CSteamID.Make(s_lastLobbyAccount, CSteamID.ChatInstanceFlagLobby | CSteamID.ChatInstanceFlagMMSLobby,
+                    CSteamID.AccountTypeChat, CSteamID.UniversePublic),
+                Owner = owner,
+                MaxMembers = maxMembers
+            };
+            s_lobbies[lobby.Id] = lobby;
+            Enter(lobby, owner);
+            return lobby;
         }
 
         private static void Enter(Lobby lobby, CSteamID user)
@@ -297,7 +366,11 @@ namespace Steamworks
         /// <summary>The lobby, when the local user is one of its members.</summary>
         private static Lobby Joined(CSteamID steamIDLobby)
         {
-            CSteamID user = SteamAPI.LocalUser;
+            return Joined(SteamAPI.LocalUser, steamIDLobby);
+        }
+
+        private static Lobby Joined(CSteamID user, CSteamID steamIDLobby)
+        {
             Lobby lobby = Find(steamIDLobby);
             return lobby != null && lobby.Members.Contains(user) ? lobby : null;
         }
@@ -321,9 +394,27 @@ namespace Steamworks
             return true;
         }
 
+        /// <summary>Another user entered or left the lobby: the local user, a member, gets LobbyChatUpdate_t.</summary>
+        private static void PostMemberChange(Lobby lobby, CSteamID user)
+        {
+            if (user != SteamAPI.LocalUser)
+            {
+                PostToMember(lobby, new LobbyChatUpdate_t { m_ulSteamIDLobby = lobby.Id.m_SteamID });
+            }
+        }
+
+        /// <summary>Queues a callback of the lobby when the local user is one of its members, as Steam sends it to members.</summary>
+        private static void PostToMember<T>(Lobby lobby, T data) where T : struct
+        {
+            if (lobby.Members.Contains(SteamAPI.LocalUser))
+            {
+                SteamDispatch.Post(data);
+            }
+        }
+
         private static void PostDataUpdate(Lobby lobby, CSteamID member)
         {
-            SteamDispatch.Post(new LobbyDataUpdate_t
+            PostToMember(lobby, new LobbyDataUpdate_t
             {
                 m_ulSteamIDLobby = lobby.Id.m_SteamID,
                 m_ulSteamIDMember = member.m_SteamID,

@@ -930,6 +930,55 @@ public class MenuTests : EngineTest
         ProgramTests.LeaveRun();
     }
 
+    // The Steam party: invites both ways, the party's slots with name, ready and outfit, a member's start request, leaving (notes-2 job 27, notes-4 job 28).
+
+    [Fact]
+    public void AFriendsInviteAndTheirJoinFillAPartySlotWithNameReadyAndOutfitAndTheirStartRequestFindsTheMatch()
+    {
+        ProgramTests.MenuConnected();
+        GameObject hat = new GameObject("CLOTHING_HAT_01", typeof(MeshRenderer));
+        hat.SetActive(false);
+        hat.AddComponent<Gear>().GearT = Gear.GearType.HEAD;
+        SetField(GearDatabase.Instance, "m_items", new Dictionary<int, GearDataEntry> { { 0, new GearDataEntry(hat, 0) } });
+        PlayerVisibility party = GetField<PlayerVisibility>(PhotonServerConnector.Instance, "m_VisiblePlayers");
+        GameObject leave = GetField<Button>(PhotonServerConnector.Instance, "m_LeaveGroupButton").gameObject;
+
+        Program.Execute("friend Friend invite");
+        Program.Execute("friend Friend lobbydata RegionKey EU");
+        Program.Execute("friend Friend lobbydata TabgVersionKey " + PhotonLoadBalancingClient.APP_VERSION);
+        Program.Execute("wait 2");
+        Assert.Equal("Invite from: Friend", NotificationHandler.Instance.messageText.text);
+        Program.Execute("click yesButton");
+        Program.Execute("friend Friend data PhotonKey PHOTON-FRIEND");
+        Program.Execute("friend Friend data GearKey 0,-1");
+        Program.Execute("wait 3");
+        Assert.Equal(new[] { "", "Friend", "", "" }, party.playerNames.Select(n => n.text ?? ""));
+        Assert.False(party.playerBalls[1].activeSelf);
+        Assert.NotNull(party.players[1].GetComponent<CharacterGearHandler>().GetGearInstance(Gear.GearType.HEAD));
+        Program.Execute("friend Friend data ReadyKey 1");
+        Program.Execute("wait 2");
+        Assert.True(party.playerBalls[1].activeSelf);
+        Assert.True(leave.activeSelf);
+
+        Program.Execute("click m_LeaveGroupButton");
+        Program.Execute("wait 3");
+        Assert.Equal("", party.playerNames[1].text);
+        Assert.False(leave.activeSelf);
+        Program.Execute("click PartyTab");
+        Assert.Contains("Sent invite to friend: 76561198000000002 SUCCESS!", Logged(() => Program.Execute("click m_CellPrefab(Clone)")));
+        Program.Execute("friend Friend join");
+        Program.Execute("friend Friend data PhotonKey PHOTON-FRIEND");
+        Program.Execute("friend Friend data ReadyKey 1");
+        Program.Execute("wait 3");
+        Assert.Equal("Friend", party.playerNames[1].text);
+        Assert.True(GetField<Button>(PhotonServerConnector.Instance, "m_StartButton").interactable);
+
+        Program.Execute("friend Friend message 1 " + (byte)GameMode.Bomb);
+        Program.Execute("wait 30");
+        Assert.Equal("TABG_CS", SceneManager.GetActiveScene().name);
+        ProgramTests.LeaveRun();
+    }
+
     // In-match menus, leaving and the result screen (notes-2 job 24, notes-4 job 11).
 
     [Fact]
