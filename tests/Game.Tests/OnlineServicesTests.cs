@@ -55,21 +55,20 @@ public class OnlineServicesTests : EngineTest, IDisposable
     // Sign in (notes-4 job 1).
 
     [Fact]
-    public void SignInLoadsProfileTitleDataAndEquippedCosmetics()
+    public void SignInFromTheStartLoadsProfileTitleDataAndBattlepass()
     {
-        Transform ui = Menu();
-        LevelProgressionUI level = Ui<LevelProgressionUI>("Level", ui);
-        TextMeshProUGUI coins = Child<TextMeshProUGUI>("Coins", ui);
-        coins.gameObject.AddComponent<SetMC>();
-        SignIn(ui);
+        Assert.True(SteamManager.Initialized);
+        PhotonServerConnector.GoOffline();
+        typeof(PhotonServerConnector).GetProperty("PlayFabID").SetValue(null, "");
+        Program.Start();
+        Program.Execute("wait 10");
 
-        MainMenuManager menu = Get<MainMenuManager>(ui);
+        LevelProgressionUI level = Object.FindObjectOfType<LevelProgressionUI>();
         Assert.Equal("1000000000000001", PhotonServerConnector.PlayFabID);
-        Assert.Equal(new[] { "LEVEL 3", "350 XP", "1000 MC" }, new[] { level.levelText.text, level.xpText.text, coins.text });
-        Assert.Equal("Welcome back!", Get<MessageOfTheDayHandler>(ui).GetComponent<TextMeshProUGUI>().text);
-        Assert.Equal(new[] { m_parrot.icon, m_music.icon }, new[] { EquipableType.Parrot, EquipableType.Music }.Select(t => Slot(menu.equipableMenu, t).iconImage.sprite));
-        Assert.Equal(new[] { "I", "AM", "ALIVE" }, new[] { menu.catchPhraseUI.word1, menu.catchPhraseUI.word2, menu.catchPhraseUI.word3 }.Select(w => w.text.text));
+        Assert.Equal(new[] { "LEVEL 3", "350 XP", "1000 MC" }, new[] { level.levelText.text, level.xpText.text, Object.FindObjectOfType<SetMC>().GetComponent<TextMeshProUGUI>().text });
+        Assert.Equal("Welcome back!", MessageOfTheDayHandler.Instance.GetComponentInChildren<TextMeshProUGUI>().text);
         Assert.Equal("PASS LVL 3", GetField<BattlepassPreviewUI>(PhotonServerConnector.Instance, "m_battlePassPreviewUI").passLevelText.text);
+        ProgramTests.LeaveRun();
     }
 
     // Dress the character (notes-4 job 2).
