@@ -57,14 +57,26 @@ public static class Program
             new[] { typeof(Landfall.TABG.UI.MainMenu.MainMenuManager) }),
         Scene("BattleRoyale", MatchRoots(
             new[] { typeof(GlobalTextureSystem), typeof(OceanShoreSystem), typeof(TerrainColorSystem) },
-            new[] { typeof(DepthCacheMover) })),
+            new[] { typeof(DepthCacheMover) },
+            new[] { typeof(BossParent) })),
         Scene("DevTest", MatchRoots()),
         Scene("TABG_CS", MatchRoots(
-            new[] { typeof(GM_Timer), typeof(GM_Money), typeof(GM_PointCounter) })),
+            new[] { typeof(GM_Timer), typeof(GM_Money), typeof(GM_PointCounter) },
+            new[] { typeof(CA_BuyMenu) },
+            new[] { typeof(GM_RoundStart) },
+            new[] { typeof(GM_ActionStart) },
+            new[] { typeof(GM_CustomEvent) },
+            new[] { typeof(GM_WinRound) },
+            new[] { typeof(GM_LoseRound) },
+            new[] { typeof(GM_WinGame) },
+            new[] { typeof(GM_LoseGame) },
+            new[] { typeof(GM_MoneyText), typeof(TMPro.TextMeshProUGUI) },
+            new[] { typeof(GM_UI_Toggler) })),
         Scene("Deception_Network", MatchRoots()),
         Scene("Brawl", MatchRoots(
             new[] { typeof(BattleCameraTAG) },
-            new[] { typeof(ScorePodiumHandler) })),
+            new[] { typeof(ScorePodiumHandler) },
+            new[] { typeof(BrawlLootSelector) })),
     };
 
     /// <summary>
@@ -94,6 +106,12 @@ public static class Program
         { "MapHandler.markerBalls", new[] { ("Ball", new[] { typeof(UnityEngine.UI.Image) }) } },
         { "MapHandler.playerBalls", new[] { ("Ball", new[] { typeof(UnityEngine.UI.Image) }), ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "WaitingForMatchmakingUIHandler", new[] { ("Holder/Text", new[] { typeof(TMPro.TextMeshProUGUI) }), ("Holder/Cancel", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "CA_BuyMenu", new[] { ("Canvas/Shop", new[] { typeof(InactivePart) }), ("Canvas/Shop/Rows", new[] { typeof(CA_ShopGunRow) }) } },
+        { "BossParent", new[] { ("Arena", new[] { typeof(InactivePart) }), ("Arena/Fight", new[] { typeof(BossFightHandler) }) } },
+        { "BossFightHandler.challengeObject", new[] { ("", new[] { typeof(InactivePart) }) } },
+        { "WorldDrop.rareSpawns", new[] { ("Spawn", new Type[0]) } },
+        { "WorldDrop.epicSpawns", new[] { ("Spawn", new Type[0]) } },
+        { "WorldDrop.legendarySpawns", new[] { ("Spawn", new Type[0]) } },
     };
 
     /// <summary>
@@ -117,7 +135,8 @@ public static class Program
             ("Inventory/Drop", new[] { typeof(Landfall.TABG.UI.DropSlot), typeof(CanvasGroup) }), ("Inventory/Dragged", new[] { typeof(Landfall.TABG.UI.DraggedItem) }),
             ("Inventory/Nearby", new[] { typeof(Landfall.TABG.UI.InventoryNearbyList) }),
             ("Inventory/SlotFlash", new[] { typeof(Landfall.TABG.UI.InventorySlotVisualiser) }), ("Inventory/Curses", new[] { typeof(Landfall.TABG.UI.CurseUI) }),
-            ("Chat", new[] { typeof(PhysicsScaler) }), ("Chat/Input", new[] { typeof(TABGInputTag), typeof(TMPro.TMP_InputField) }) } },
+            ("Chat", new[] { typeof(PhysicsScaler) }), ("Chat/Input", new[] { typeof(TABGInputTag), typeof(TMPro.TMP_InputField) }),
+            ("SpecialRound", new[] { typeof(SpecialRoundUI) }), ("SpecialRound/Panel", new[] { typeof(Animator), typeof(InactivePart) }) } },
         { "PhotonServerHandler.m_Plane", new[] { ("", new[] { typeof(Dropper) }), ("Body/Seat", new[] { typeof(Seat) }), ("Body/Seat/Exit", new[] { typeof(SeatExit) }) } },
         { "PhotonServerHandler.m_TheRing", new[] { ("", new[] { typeof(TheRing) }) } },
         { "InventoryUI.lockedOutScreen", new[] { ("", new[] { typeof(Landfall.Network.UILockedOutScreen) }) } },
@@ -125,6 +144,14 @@ public static class Program
         { "TeamStandingScoreboardUIHandler.m_PlayerCell", new[] { ("", new[] { typeof(Landfall.Network.PlayerStandingScoreboardHandler), typeof(UnityEngine.UI.Image) }) } },
         { "ItemSlots.itemSlotPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.ItemSlot) }) } },
         { "TABGChat.m_preChatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
+        { "CA_ShopGunRow.categoryItem", new[] { ("", new[] { typeof(UnityEngine.UI.Image) }), ("Text", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "CA_ShopGunRow.itemItem", new[] { ("", new[] { typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button), typeof(CA_ItemButton) }),
+            ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }), ("Icon", new[] { typeof(UnityEngine.UI.Image) }), ("Cost", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "BossFightHandler.m_BossPlayer", PlayerPrefab().Select(p => (p.Path, p.Path != "" ? p.Components
+            : p.Components.Where(c => c != typeof(Landfall.Network.NetworkPlayer)).Append(typeof(DefuseBombBehaviour)).ToArray())).ToArray() },
+        { "BossFightHandler.timerObj", new[] { ("", new[] { typeof(DeathTimer) }) } },
+        { "PhotonServerHandler.m_SpellDrop", new[] { ("", new[] { typeof(WorldDrop) }) } },
+        { "PhotonServerHandler.m_BombPlantedDrop", new[] { ("", new[] { typeof(BoxCollider), typeof(BombDefuseInteractable) }) } },
     };
 
     /// <summary>The player: the body's parts, the look rotators with the camera, and the hands, holders and handlers that its code finds.</summary>
@@ -184,6 +211,11 @@ public static class Program
         { "MapHandler.markerBalls", 4 },
         { "MapHandler.playerBalls", 4 },
         { "InventorySlotVisualiser.slots", 16 },
+        { "GM_Timer.testsToUpdate", 1 },
+        { "GM_PointCounter.bluePointCounterTexts", 1 },
+        { "GM_PointCounter.redPointCounterTexts", 1 },
+        { "ScorePodiumHandler.m_PlayerNames", 4 },
+        { "BrawlLootSelector.lootPresets", 1 },
     };
 
     /// <summary>
@@ -193,6 +225,7 @@ public static class Program
     /// </summary>
     private static readonly Dictionary<string, string> Clicks = new Dictionary<string, string>
     {
+        { "CA_ShopGunRow.itemItem/", "CA_ItemButton.Buy" },
     };
 
     /// <summary>Behaviours that a prefab holds disabled until the game turns them on.</summary>

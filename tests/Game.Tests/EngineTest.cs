@@ -54,11 +54,11 @@ public abstract class EngineTest : IDisposable
 
     /// <summary>
     /// The roots of the start's match scene that an offline match has: all but the server handler, which takes over the
-    /// room that the menu joined.
+    /// room that the menu joined, and the boss arena, which the server opens.
     /// </summary>
     protected static void OfflineMatchRoots()
     {
-        foreach (Type[] components in Program.Scenes[1].Value.Where(root => root[0] != typeof(Landfall.Network.PhotonServerHandler)))
+        foreach (Type[] components in Program.Scenes[1].Value.Where(root => root[0] != typeof(Landfall.Network.PhotonServerHandler) && root[0] != typeof(BossParent)))
         {
             new GameObject(components[0].Name, components);
         }

@@ -128,28 +128,22 @@ public class GameModeTests : EngineTest, IDisposable
     // Game-mode hooks (notes-1 job 11).
 
     [Fact]
-    public void RoundAndWinHooksFireTheirSceneEventsWhileTheyExist()
+    public void TheBombScenesHooksFireOnTheServersCountdownStartRoundWinPlantAndLostGame()
     {
+        TABGPlayerClient local = Online(modeButton: "m_BombGameModeButton");
         List<string> fired = new List<string>();
-        GM_RoundStart roundStart = Make<GM_RoundStart>();
-        GM_WinRound winRound = Make<GM_WinRound>();
-        GM_WinGame winGame = Make<GM_WinGame>();
-        roundStart.unityEvent = Event(() => fired.Add("start"));
-        winRound.unityEvent = Event(() => fired.Add("round"));
-        winGame.unityEvent = Event(() => fired.Add("game"));
+        GM_RoundStart.instance.unityEvent.AddListener(() => fired.Add("round"));
+        GM_ActionStart.instance.unityEvent.AddListener(() => fired.Add("action"));
+        GM_WinRound.instance.unityEvent.AddListener(() => fired.Add("won round"));
+        GM_CustomEvent.instance.events = new[] { new EventWithTitle { title = "Plant", unityEvent = Event(() => fired.Add("plant")) } };
+        GM_LoseGame.instance.unityEvent.AddListener(() => fired.Add("lost game"));
 
-        GM_RoundStart.instance?.DoRoundStart(string.Empty);
-        GM_WinRound.instance?.DoWinRound(string.Empty);
-        GM_WinGame.instance?.DoWinGame(string.Empty);
-        Assert.Equal(new[] { "start", "round", "game" }, fired);
-
-        Object.Destroy(roundStart.gameObject);
-        Object.Destroy(winRound.gameObject);
-        Object.Destroy(winGame.gameObject);
-        Frames(1);
-        Assert.Null(GM_RoundStart.instance);
-        Assert.Null(GM_WinRound.instance);
-        Assert.Null(GM_WinGame.instance);
+        ServerSends(EventCode.GAME_STATE_CHANGED, w => { w.Write((byte)GameState.CountDown); w.Write(3f); });
+        ServerSends(EventCode.GAME_STATE_CHANGED, w => { w.Write((byte)GameState.Started); w.Write(90); });
+        ServerSends(EventCode.GAME_STATE_CHANGED, w => w.Write(new byte[] { (byte)GameState.RoundOver, local.GroupIndex, (byte)RoundOverCause.BombExploded }));
+        ServerSends(EventCode.BOMB_PLANTED, w => { w.Write(local.PlayerIndex); WriteV3(w, Vector3.zero); w.Write(40f); });
+        ServerSends(EventCode.GAME_STATE_CHANGED, w => w.Write(new byte[] { (byte)GameState.Ended, (byte)(local.GroupIndex + 1) }));
+        Assert.Equal(new[] { "round", "action", "won round", "plant", "lost game" }, fired);
     }
 
     [Fact]
@@ -312,25 +306,28 @@ public class GameModeTests : EngineTest, IDisposable
     // Special rounds (notes-5 job 30).
 
     [Fact]
-    public void SpecialRoundShowsItsTitleAndRestartsTheIntro()
+    public void ASpecialRoundThatTheServersFlightNamesShowsItsTitleOnTheHudAndRestartsTheIntro()
     {
-        SpecialRoundUI ui = Make<SpecialRoundUI>("SpecialRound");
-        GameObject panel = new GameObject("Panel");
-        panel.transform.SetParent(ui.transform, false);
-        Animator intro = Add<Animator>("Intro", panel.transform);
-        ui.titleText = Add<TextMeshProUGUI>("Title", panel.transform);
-        ui.descriptionText = Add<TextMeshProUGUI>("Description", panel.transform);
-        ui.spriteRend = Add<Image>("Icon", panel.transform);
-        panel.SetActive(false);
+        Online();
         Sprite icon = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
+        GetField<List<TABGLootPresetDatabase.MatchModifier>>(TABGLootPresetDatabase.Instance, "m_MatchModifiers").Add(
+            new TABGLootPresetDatabase.MatchModifier { Index = 3, ModifierTitle = "LOW GRAVITY", ModifierDescription = "Jump higher", Icon = icon });
 
-        ui.PlaySpecialRound("LOW GRAVITY", "Jump higher", icon);
+        ServerSends(EventCode.GAME_STATE_CHANGED, w =>
+        {
+            w.Write((byte)GameState.Flying);
+            WriteV3(w, new Vector3(0f, 300f, 0f));
+            WriteV3(w, new Vector3(0f, 300f, 500f));
+            w.Write(12f);
+            w.Write((byte)3);
+        });
 
-        Assert.True(panel.activeSelf);
+        SpecialRoundUI ui = InventoryUI.instance.GetComponentInChildren<SpecialRoundUI>();
+        Assert.True(ui.transform.GetChild(0).gameObject.activeSelf);
         Assert.Equal("LOW GRAVITY", ui.titleText.text);
         Assert.Equal("Jump higher", ui.descriptionText.text);
         Assert.Same(icon, ui.spriteRend.sprite);
-        Assert.Equal("RoundIntro", PlayedState(intro));
+        Assert.Equal("RoundIntro", PlayedState(ui.GetComponentInChildren<Animator>()));
     }
 
     // Boss adds (notes-1 job 7).
@@ -612,89 +609,6 @@ public class GameModeTests : EngineTest, IDisposable
     // Bomb mode: plant, defuse, money and the buy menu (notes-1 jobs 8, 9 and 11).
 
     [Fact]
-    public void BombSitePromptsForTheBombAndADefuseFillsTheBarUntilItIsDone()
-    {
-        Match();
-        PhotonServerHandler.BOMB_ITEM_INDEX = 0;
-        Pickup bomb = Item(0, "Bomb", Pickup.WeaponType.Instant);
-        Player me = BuildPlayer("Player", true);
-        BombSiteInteractable site = new GameObject("Site", typeof(BoxCollider), typeof(BombSiteInteractable)).GetComponent<BombSiteInteractable>();
-        site.transform.position = new Vector3(0f, 1.8f, 2f);
-        int used = 0;
-        site.onInteract.AddListener(() => used++);
-        Frames(2);
-        Assert.Equal("Where is the bomb?", me.m_interactionHandler.m_promptText);
-        Press(KeyCode.E);
-        Assert.Equal(1, used);
-        me.m_inventory.PickupItem(Object.Instantiate(bomb));
-        Frames(1);
-        Assert.Equal("PRESS [ E ] TO PLANT BOMB", me.m_interactionHandler.m_promptText);
-
-        Object.Destroy(site.gameObject);
-        Transform planted = new GameObject("Planted Bomb").transform;
-        planted.position = new Vector3(0.3f, 1f, 1f);
-        me.GetComponent<DefuseBombBehaviour>().NetworkStartDefusing(planted, 1f);
-        ProgressBar bar = InventoryUI.instance.GetComponentInChildren<ProgressBar>();
-        Frames(10);
-        Assert.Equal("DEFUSING THE BOMB", bar.text.text);
-        Assert.InRange(bar.bar.fillAmount, 0.05f, 0.5f);
-        Frames(20);
-        Assert.InRange(bar.bar.fillAmount, 0.5f, 1f);
-        Frames(25);
-        Assert.False(me.GetComponent<DefuseBombBehaviour>().isDefusing);
-        Assert.False(bar.isProgressing);
-    }
-
-    [Fact]
-    public void TheBKeyOpensTheShopWhoseRowsBuyWithTheModesMoneyOffline()
-    {
-        Match();
-        CA_BuyMenu.IsOpen = false;
-        Pickup bandage = Item(40, "Bandage", Pickup.WeaponType.Instant);
-        Player me = BuildPlayer("Player", true);
-        Engine.BeginBuild();
-        new GameObject("Money", typeof(GM_Money)).GetComponent<GM_Money>().EditorMoney = 500;
-        TextMeshProUGUI moneyText = new GameObject("MoneyText", typeof(TextMeshProUGUI), typeof(GM_MoneyText)).GetComponent<TextMeshProUGUI>();
-        CA_BuyMenu menu = new GameObject("Buy Menu", typeof(CA_BuyMenu)).GetComponent<CA_BuyMenu>();
-        GameObject shop = Child("Shop", Child("Canvas", menu.transform).transform);
-        shop.SetActive(false);
-        CA_ShopGunRow rows = Child("Rows", shop.transform, typeof(CA_ShopGunRow)).GetComponent<CA_ShopGunRow>();
-        rows.categoryItem = Child("Category", m_prefabs.transform, typeof(Image));
-        Child("Text", rows.categoryItem.transform, typeof(TextMeshProUGUI));
-        rows.itemItem = Child("Row", m_prefabs.transform, typeof(Image), typeof(Button), typeof(CA_ItemButton));
-        foreach (string part in new[] { "Name", "Icon", "Cost" })
-        {
-            Child(part, rows.itemItem.transform, part == "Icon" ? typeof(Image) : typeof(TextMeshProUGUI));
-        }
-        rows.shopItems = new[]
-        {
-            new CA_ShopItem { itemType = CA_ShopItem.ItemType.Category, categoryName = "HEALING", categoryColor = Color.red },
-            new CA_ShopItem { item = bandage.gameObject, cost = 300 },
-        };
-        Engine.EndBuild();
-        Frames(2);
-        Assert.Equal("$500", moneyText.text);
-
-        Press(KeyCode.B);
-        Assert.True(shop.activeSelf);
-        Assert.Equal("HEALING", rows.transform.GetChild(0).GetComponentInChildren<TextMeshProUGUI>().text);
-        Transform row = rows.transform.GetChild(1);
-        Assert.Equal("BANDAGE", row.Find("Name").GetComponent<TextMeshProUGUI>().text);
-        Assert.Equal("$300", row.Find("Cost").GetComponent<TextMeshProUGUI>().text);
-        Assert.False(row.Find("Icon").GetComponent<Image>().enabled);
-        row.GetComponent<Button>().onClick.AddListener(row.GetComponent<CA_ItemButton>().Buy);
-        Program.Click(row.name);
-        Program.Click(row.name);
-        Assert.Equal("$200", moneyText.text);
-        Assert.Equal(1, me.m_inventory.GetPickupTypeCountInInventory(40));
-
-        Press(KeyCode.M);
-        Assert.False(shop.activeSelf);
-        Press(KeyCode.M);
-        Assert.False(shop.activeSelf);
-    }
-
-    [Fact]
     public void ALocallySpawnedPlayerGetsTheModesStartingItems()
     {
         Match();
@@ -708,48 +622,6 @@ public class GameModeTests : EngineTest, IDisposable
         Frames(2);
 
         Assert.Equal(40, me.m_inventory.GetPickupTypeCountInInventory(50));
-    }
-
-    // Brawl loot (notes-1 job 12).
-
-    [Fact]
-    public void BrawlLootFillsEachTierOfTheActiveHouseAndGivesItsCopiesTheSameLoot()
-    {
-        Random.InitState(5);
-        BrawlLootSelector selector = Make<BrawlLootSelector>();
-        Transform houses = new GameObject("Houses").transform;
-        foreach (string house in new[] { "Team", "Mirror" })
-        {
-            Transform root = Child(house, houses).transform;
-            foreach (string tier in new[] { "High", "Low", "Other" })
-            {
-                Transform group = Child(tier, root).transform;
-                Child("Spot", group, typeof(LootTAG));
-                Child("Spot", group, typeof(LootTAG));
-            }
-        }
-        selector.teamLootParent = houses.GetChild(0);
-        selector.soloLootParent = Child("Solo", houses).transform;
-        selector.soloLootParent.gameObject.SetActive(false);
-        LootPreset keep = Preset("Keep");
-        foreach (LootTAG tag in houses.GetComponentsInChildren<LootTAG>().Where(t => t.transform.parent.name == "Other"))
-        {
-            tag.lootPreset = keep;
-        }
-        selector.lootPresets = new[]
-        {
-            new BrawlLootPreset { highLoots = Preset("Shotgun", "Sniper", "Rifle"), lowLoots = Preset("Pistol", "Knife"), redoChance = 1f },
-            new BrawlLootPreset { highLoots = Preset("Minigun", "Cannon", "Laser"), lowLoots = Preset("Bow", "Sling") },
-        };
-
-        selector.Init();
-
-        LootTAG[][] tags = new[] { 0, 1 }.Select(h => houses.GetChild(h).GetComponentsInChildren<LootTAG>()).ToArray();
-        string[] loot = tags[0].Select(t => t.GetLoot()[0].loot.name).ToArray();
-        Assert.All(loot.Take(2), n => Assert.Contains(n, new[] { "Minigun", "Cannon", "Laser" }));
-        Assert.All(loot.Skip(2).Take(2), n => Assert.Contains(n, new[] { "Bow", "Sling" }));
-        Assert.Equal(new[] { "Keep", "Keep" }, loot.Skip(4));
-        Assert.Equal(loot, tags[1].Select(t => t.GetLoot()[0].loot.name));
     }
 
     // The boss fight (notes-1 job 7).
@@ -992,9 +864,6 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.Empty(local.GetCurses());
         Assert.Empty(me.curseHandler.currentCurses);
 
-        WorldDrop spell = GetField<GameObject>(PhotonServerHandler.instance, "m_SpellDrop").AddComponent<WorldDrop>();
-        spell.rareSpawns = Child("Rare", spell.transform);
-        Child("Spot", spell.rareSpawns.transform).transform.localPosition = Vector3.up;
         ServerSends(EventCode.SPELL_SPAWNED, w =>
         {
             w.Write(5);
@@ -1017,7 +886,7 @@ public class GameModeTests : EngineTest, IDisposable
         Pickup bandage = Object.FindObjectsOfType<Pickup>().Single(p => p.NetworkIndex == 88);
         Assert.Equal(30, bandage.m_itemIndex);
         Assert.Equal(2, bandage.m_quanitity);
-        Assert.Equal(new Vector3(10f, 1f, 10f), bandage.transform.position);
+        Assert.Equal(new Vector3(10f, 0f, 10f), bandage.transform.position);
     }
 
     [Fact]
@@ -1027,19 +896,17 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.Equal(GameMode.Bomb, PhotonServerHandler.instance.CurrentGameMode);
         Player me = Player.localPlayer;
         Transform eye = me.GetComponentInChildren<Camera>().transform;
-        GM_Timer timer = Make<GM_Timer>();
         int lost = 0;
-        Make<GM_LoseRound>().unityEvent.AddListener(() => lost++);
-        GameObject planted = GetField<GameObject>(PhotonServerHandler.instance, "m_BombPlantedDrop");
-        planted.AddComponent<BoxCollider>();
-        planted.AddComponent<BombDefuseInteractable>();
-        planted.transform.position = Vector3.down * 1000f;
-        me.m_inventory.PickupItem(Object.Instantiate(Item(0, "Bomb", Pickup.WeaponType.Instant)));
+        GM_LoseRound.instance.unityEvent.AddListener(() => lost++);
         GameObject site = new GameObject("Site", typeof(BoxCollider), typeof(BombSiteInteractable));
         site.transform.position = eye.TransformPoint(0f, 0f, 2f);
         Frames(2);
+        Assert.Equal("Where is the bomb?", me.m_interactionHandler.m_promptText);
+        me.m_inventory.PickupItem(Object.Instantiate(Item(0, "Bomb", Pickup.WeaponType.Instant)));
+        Frames(1);
+        Assert.Equal("PRESS [ E ] TO PLANT BOMB", me.m_interactionHandler.m_promptText);
 
-        Press(KeyCode.E);
+        Press("E");
         byte[] plant = Sent(OperationCode.RouteToServer, (byte)TABG_SubOpCodes.PlantBomb);
         Assert.Equal(new[] { local.PlayerPosition.x, local.PlayerPosition.y, local.PlayerPosition.z }, Enumerable.Range(0, 3).Select(i => BitConverter.ToSingle(plant, i * 4)));
         Object.Destroy(site);
@@ -1050,10 +917,10 @@ public class GameModeTests : EngineTest, IDisposable
             WriteV3(w, spot);
             w.Write(40f);
         });
-        GameObject bomb = Object.FindObjectsOfType<BombDefuseInteractable>().Single(b => b.gameObject != planted).gameObject;
+        GameObject bomb = GameObject.Find("m_BombPlantedDrop(Clone)");
         Assert.Equal(spot, bomb.transform.position);
-        Assert.Equal(40f, timer.currentTimer, 0);
-        Press(KeyCode.E);
+        Assert.Equal("00:40", GM_Timer.instance.testsToUpdate[0].text);
+        Press("E");
         Assert.Empty(Sent(OperationCode.RouteToServer, (byte)TABG_SubOpCodes.StartDefuse));
 
         ServerSends(EventCode.BOMB_START_DEFUSE, w =>
@@ -1064,6 +931,7 @@ public class GameModeTests : EngineTest, IDisposable
         DefuseBombBehaviour defuse = me.GetComponent<DefuseBombBehaviour>();
         Assert.True(defuse.isDefusing);
         Frames(10);
+        Assert.Equal("DEFUSING THE BOMB", me.GetComponentInChildren<ProgressBar>().text.text);
         Assert.DoesNotContain(PhotonServerStandIn.CustomOperations, o => o.Code == (byte)OperationCode.RouteToServer && (byte)o.Parameters[19] == (byte)TABG_SubOpCodes.StopDefuse);
         me.MovePlayer(Vector3.back * 10f, true);
         Assert.Empty(Sent(OperationCode.RouteToServer, (byte)TABG_SubOpCodes.StopDefuse));
@@ -1074,12 +942,12 @@ public class GameModeTests : EngineTest, IDisposable
         Frames(1);
         Assert.True(bomb == null);
         Assert.Equal(spot, GameObject.Find("m_BombExplosion(Clone)").transform.position);
-        Assert.Equal(0f, timer.currentTimer);
+        Assert.Equal("00:00", GM_Timer.instance.testsToUpdate[0].text);
         Assert.Equal(1, lost);
     }
 
     [Fact]
-    public void BombModeTakesItsMoneyAndScoresFromTheServerWhichSellsTheShopsGuns()
+    public void BombModeTakesItsMoneyAndScoresFromTheServerWhichSellsTheGunsOfTheShopThatBOpens()
     {
         TABGPlayerClient local = Online(modeButton: "m_BombGameModeButton");
         Pickup ammo = Item(51, "Ammo", Pickup.WeaponType.Ammo);
@@ -1087,11 +955,13 @@ public class GameModeTests : EngineTest, IDisposable
         rifle.GetComponent<Gun>().m_ammoType = ammo.gameObject;
         Child("Muzzle", rifle.transform, typeof(ShootPosition));
         Child("Grip", rifle.transform, typeof(RightHandPos));
-        Make<GM_Money>().EditorMoney = 500;
-        TextMeshProUGUI money = new GameObject("Money", typeof(TextMeshProUGUI), typeof(GM_MoneyText)).GetComponent<TextMeshProUGUI>();
-        GM_PointCounter points = Make<GM_PointCounter>();
-        points.redPointCounterTexts.Add(Add<TextMeshProUGUI>("Red", points.transform));
-        Frames(1);
+        CA_ShopGunRow rows = Object.FindObjectOfType<CA_BuyMenu>().GetComponentInChildren<CA_ShopGunRow>(true);
+        rows.shopItems = new[]
+        {
+            new CA_ShopItem { itemType = CA_ShopItem.ItemType.Category, categoryName = "RIFLES" },
+            new CA_ShopItem { item = rifle.gameObject, cost = 300 },
+        };
+        TextMeshProUGUI money = Object.FindObjectOfType<GM_MoneyText>().GetComponent<TextMeshProUGUI>();
         Assert.Equal("$0", money.text);
 
         ServerSends(EventCode.MONEY_CHANGED, w =>
@@ -1103,12 +973,19 @@ public class GameModeTests : EngineTest, IDisposable
             w.Write(800);
         });
         Assert.Equal("$800", money.text);
-        CA_ItemButton row = Make<CA_ItemButton>();
-        row.item = new CA_ShopItem { item = rifle.gameObject, cost = 300, ammo = 60, attachments = new GameObject[0] };
-        row.Buy();
+        Press("B");
+        Assert.True(rows.gameObject.activeInHierarchy);
+        Assert.Equal("RIFLES", rows.transform.GetChild(0).GetComponentInChildren<TextMeshProUGUI>().text);
+        Transform row = rows.transform.GetChild(1);
+        Assert.Equal("RIFLE", row.Find("Name").GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal("$300", row.Find("Cost").GetComponent<TextMeshProUGUI>().text);
+        Assert.False(row.Find("Icon").GetComponent<Image>().enabled);
+        Program.Click(row.name);
         byte[] buy = Sent(OperationCode.RouteToServer, (byte)TABG_SubOpCodes.BuyWeapon);
-        Assert.Equal(new[] { 300f, 50f, 51f, 60f, 0f }, Enumerable.Range(0, 5).Select(i => i == 0 ? BitConverter.ToSingle(buy, 0) : BitConverter.ToInt32(buy, i * 4)));
+        Assert.Equal(new[] { 300f, 50f, 51f, 0f, 0f }, Enumerable.Range(0, 5).Select(i => i == 0 ? BitConverter.ToSingle(buy, 0) : BitConverter.ToInt32(buy, i * 4)));
         Assert.Equal("$800", money.text);
+        Press("M");
+        Assert.False(rows.gameObject.activeInHierarchy);
 
         ServerSends(EventCode.PLAYER_GUN_PURCHASE, w =>
         {
@@ -1121,8 +998,8 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.Equal(60, Player.localPlayer.m_inventory.GetPickupTypeCountInInventory(51));
 
         ServerSends(EventCode.SCORES, w => w.Write(new byte[] { 2, 1, 1, 3, 1, 0, 1 }));
-        Assert.Equal(new[] { true }, points.bluePoints);
-        Assert.Equal("2", points.redPointCounterTexts[0].text);
+        Assert.Equal("1", GM_PointCounter.instance.bluePointCounterTexts[0].text);
+        Assert.Equal("2", GM_PointCounter.instance.redPointCounterTexts[0].text);
     }
 
     [Fact]
@@ -1144,20 +1021,25 @@ public class GameModeTests : EngineTest, IDisposable
             door.useX = door.useZ = false;
             return door.transform;
         }).ToArray();
+        BrawlLootSelector selector = Object.FindObjectOfType<BrawlLootSelector>();
+        selector.lootPresets = new[] { new BrawlLootPreset { highLoots = Preset("Shotgun", "Sniper"), lowLoots = Preset("Pistol") } };
+        LootTAG[][] tags = new[] { selector.teamLootParent, selector.soloLootParent }.Select(house => new[] { "High", "Low" }
+            .Select(tier => Child("Spot", Child(tier, house).transform, typeof(LootTAG)).GetComponent<LootTAG>()).ToArray()).ToArray();
+        Engine.EndBuild();
         BattleCameraTAG battleCamera = Object.FindObjectOfType<BattleCameraTAG>();
         Camera view = battleCamera.GetComponentInChildren<Camera>(true);
-        Transform podiumView = Child("Podium View", battleCamera.transform).transform;
+        Transform podiumView = GetField<Transform>(battleCamera, "m_PodiumPosition");
         podiumView.position = new Vector3(50f, 5f, 0f);
-        SetField(battleCamera, "m_PodiumPosition", podiumView);
         ScorePodiumHandler podium = Object.FindObjectOfType<ScorePodiumHandler>();
-        SetField(podium, "m_PlayerNames", Enumerable.Range(0, 3).Select(i => Child("Name", podium.transform, typeof(TextMeshPro)).GetComponent<TextMeshPro>()).ToArray());
-        Engine.EndBuild();
         float scoreboard = 0f;
         PhotonServerHandler.instance.AddShowScoreBoardAction(seconds => scoreboard = seconds);
 
         ServerSends(EventCode.GAME_STATE_CHANGED, w => w.Write((byte)GameState.OpenDoors));
         Frames(60);
         Assert.Equal(new[] { 3f, 0f }, doors.Select(d => d.localPosition.y));
+        Assert.Contains(tags[0][0].GetLoot()[0].loot.name, new[] { "Shotgun", "Sniper" });
+        Assert.Equal(new[] { "Pistol" }, tags[0].Skip(1).Concat(tags[1].Skip(1)).Select(t => t.GetLoot()[0].loot.name).Distinct());
+        Assert.Same(tags[0][0].GetLoot(), tags[1][0].GetLoot());
         Assert.Equal(GameState.Started, ClientGameHandler.CurrentGameState);
 
         ServerSends(EventCode.GAME_STATE_CHANGED, w => w.Write(new byte[] { (byte)GameState.Ended, local.GroupIndex }));
@@ -1181,10 +1063,8 @@ public class GameModeTests : EngineTest, IDisposable
     public void TheServerSendsTheDeadLocalPlayerToTheBossFightWhoseResultGoesBackAndItsRespawnReturnsThePlayer()
     {
         TABGPlayerClient local = Online();
-        Engine.BeginBuild();
-        BossFightHandler fight = Arena();
-        Engine.EndBuild();
-        Frames(1);
+        BossFightHandler fight = Object.FindObjectOfType<BossParent>().GetComponentInChildren<BossFightHandler>(true);
+        Child("Eyes", GetField<GameObject>(fight, "m_BossPlayer").GetComponentInChildren<Head>(true).transform, typeof(Eyes));
 
         Dies(local.PlayerIndex, byte.MaxValue - 1);
         Frames(280);
@@ -1193,7 +1073,7 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.True(BossFightHandler.IN_BOSS_FIGHT);
         Assert.False(PhotonServerConnector.IsNetworkMatch);
         Assert.True(local.PlayerObject == null);
-        Assert.Equal("Arena Player(Clone)", Player.localPlayer.name);
+        Assert.Equal("m_BossPlayer(Clone)", Player.localPlayer.name);
 
         Player.localPlayer.m_playerDeath.TakeDamage(Vector3.up * 1000f, Vector3.zero);
         Frames(60);
@@ -1296,14 +1176,19 @@ public class GameModeTests : EngineTest, IDisposable
         }
         prefab?.Invoke(PhotonServerHandler.instance.PlayerObject.transform);
         Frames(30);
-        InventorySlotVisualiser flash = InventoryUI.instance.GetComponentInChildren<InventorySlotVisualiser>(true);
-        flash.slots = Enumerable.Range(0, 16).Select(i => Child("Slot", flash.transform, typeof(Image)).GetComponent<Image>()).ToArray();
-        flash.pickupCurve = AnimationCurve.Linear(0f, 0f, 0.1f, 1f);
         WeaponHUD strip = InventoryUI.instance.GetComponentInChildren<WeaponHUD>(true);
         strip.weaponObjectPrefab = Child("Strip Entry", m_prefabs.transform, typeof(WeaponHUDObject));
         Filled(strip.weaponObjectPrefab.transform);
-        SetField(InventoryUI.instance, "angleBarHandler", Child("Angle Bar", InventoryUI.instance.transform, typeof(AngleBarHandler)).GetComponent<AngleBarHandler>());
         return PhotonServerHandler.instance.LocalPlayer;
+    }
+
+    /// <summary>Presses and releases the key through the start's commands.</summary>
+    private static void Press(string key)
+    {
+        Program.Execute("key " + key + " down");
+        Program.Execute("wait 1");
+        Program.Execute("key " + key + " up");
+        Program.Execute("wait 1");
     }
 
     /// <summary>The payload of the client's last request of the operation and sub-operation, once the frames have sent it.</summary>

@@ -794,11 +794,13 @@ namespace Landfall.Network
         }
 
         /// <summary>
-        /// Opens only the doors whose parent BrawlSpawnHouseTag has a TeamID equal to the local
-        /// player's group index. Every door found must have such a parent.
+        /// Picks the round's loot in the arena's houses, then opens only the doors whose parent
+        /// BrawlSpawnHouseTag has a TeamID equal to the local player's group index. Every door
+        /// found must have such a parent.
         /// </summary>
         public void OpenDoors()
         {
+            FindObjectOfType<BrawlLootSelector>().Init();
             MapDoorTAG[] allDoors = FindObjectsOfType<MapDoorTAG>();
             for (int i = 0, count = allDoors.Length; i < count; i++)
             {
