@@ -202,19 +202,21 @@ public class NetworkTests : EngineTest
     }
 
     [Fact]
-    public void MatchModeIsKeptForTheNextMenuAndGameModeButtonsPickTheMode()
+    public void MatchModeIsKeptForTheNextMenuAndAGameModeButtonFindsAMatchInItsMode()
     {
-        Program.Start();
-        Frames(10);
+        ProgramTests.MenuConnected();
         PhotonServerConnector connector = PhotonServerConnector.Instance;
         TMPro.TMP_Dropdown matchModes = GameObject.Find("m_MatchModeDropdown").GetComponent<TMPro.TMP_Dropdown>();
         Assert.Equal(new[] { "SOLO", "SQUAD", "DUO" }, matchModes.options.Select(o => o.text));
 
         matchModes.value = 2;
         Program.Click("m_BombGameModeButton");
+        Program.Execute("wait 30");
         Assert.Equal(MatchMode.DUO, connector.CurrentMatchMode);
         Assert.Equal(GameMode.Bomb, connector.CurrentGameMode);
         Assert.Equal("DUO", PlayerPrefs.GetString(TABGKeys.MATCHMODE_KEY));
+        Assert.Equal((byte)GameMode.Bomb, PhotonServerConnector.Client.CurrentRoom.CustomProperties[TABGKeys.GAMEMODE_KEY]);
+        Assert.Equal("TABG_CS", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 
         UnityEngine.SceneManagement.SceneManager.LoadScene(0);
         Frames(2);
@@ -501,7 +503,7 @@ public class NetworkTests : EngineTest
         Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
         box.Close();
         Assert.False(box.transform.Find("m_Holder").gameObject.activeSelf);
-        ProgramTests.LeaveRun();
+        Assert.Contains("[ACClient] Deinitialized.", Logged(ProgramTests.LeaveRun));
     }
 
     [Fact]
@@ -653,7 +655,6 @@ public class NetworkTests : EngineTest
         Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
         Assert.Contains(room, MessageBoxText());
         Program.Click("m_CloseButton");
-        PhotonServerConnector.Instance.TryConnect("EU");
         Frames(40, other);
         Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
         Assert.Equal(room, PhotonServerConnector.Client.CurrentRoom.Name);
@@ -662,9 +663,7 @@ public class NetworkTests : EngineTest
 
         other.Disconnect();
         PhotonServerConnector.Client.Disconnect();
-        Frames(3, other);
-        PhotonServerConnector.Instance.TryConnect("EU");
-        Frames(40, other);
+        Frames(43, other);
         Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
         Assert.StartsWith(ErrorMessages.DISCONNECTED_BY_SERVER, MessageBoxText());
         Program.Click("m_CloseButton");
@@ -679,15 +678,8 @@ public class NetworkTests : EngineTest
         PlayerPrefs.SetInt(TABGKeys.AUTO_REGION_KEY, 1);
         PhotonServerConnector.GoOffline();
         Program.Start();
-        Frames(10);
+        Frames(20);
         TMPro.TMP_Dropdown regions = GameObject.Find("m_RegionDropdown").GetComponent<TMPro.TMP_Dropdown>();
-        if (regions.options.Count == 0)
-        {
-            PhotonServerConnector.Instance.RequestSteamTicket(ticket => { }, out uint handle);
-            Frames(1);
-            PlayFabManager.InvokeKeyAction(PlayfabKeys.IP_REFRESH);
-        }
-        Frames(10);
         PhotonServerConnector connector = PhotonServerConnector.Instance;
         Assert.Equal(new[] { "US_WEST", "US_EAST", "EU", "AS", "Test" }, regions.options.Select(o => o.text));
         Assert.Equal(3, regions.value);
