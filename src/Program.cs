@@ -94,6 +94,13 @@ public static class Program
         { "MapHandler.markerBalls", new[] { ("Ball", new[] { typeof(UnityEngine.UI.Image) }) } },
         { "MapHandler.playerBalls", new[] { ("Ball", new[] { typeof(UnityEngine.UI.Image) }), ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "WaitingForMatchmakingUIHandler", new[] { ("Holder/Text", new[] { typeof(TMPro.TextMeshProUGUI) }), ("Holder/Cancel", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "PlayerLootArm.armObject", new[] { ("", new[] { typeof(KeepRelativePos) }) } },
+        { "BlessingsMenu.cleanseObject", new[] { ("", new[] { typeof(InactivePart), typeof(CleansingMenuUI) }) } },
+        { "BlessingsMenu.reviveObject", new[] { ("", new[] { typeof(InactivePart), typeof(RessurcetPlayerMenuUI) }) } },
+        { "CleansingMenuUI.m_cell", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }), ("Text", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "RessurcetPlayerMenuUI.m_cell", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }), ("Text", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "BlessingsMenu.gridObject", BlessingCells("RolledCell") },
+        { "BlessingsMenu.slotsGrid", BlessingCells("SlotCell") },
     };
 
     /// <summary>
@@ -160,13 +167,52 @@ public static class Program
             ("Sounds", new[] { typeof(Player2dSFX) }),
             ("PlayerEffects", new[] { typeof(PlayerEffects) }),
             ("Catchphrase", new[] { typeof(PlayCatchphrase), typeof(AudioSource) }),
+            ("", new[] { typeof(SetAnimationByInput), typeof(RotationHandler), typeof(ReachOutBehaviour), typeof(PlayerKnockback), typeof(PhysicsEffects) }),
+            ("Hip/Torso/Head/Eyes", new[] { typeof(Eyes) }),
+            ("Hip/Torso/HandLeft/Palm", new[] { typeof(BoxCollider) }),
+            ("Hip/Torso/HandRight/Palm", new[] { typeof(BoxCollider) }),
+            ("LootArm", new[] { typeof(PlayerLootArm) }),
+            ("BlessingsMenu", new[] { typeof(BlessingsMenu) }),
+            ("BlessingsMenu/Holder/StatsHover", new[] { typeof(BlessingStatsHover) }),
+            ("PlayerEffects", new[] { typeof(PlayerMovementSlowHandler), typeof(PlayerDamageOverTimeHandler), typeof(PlayerChargedEffectHandler),
+                typeof(PlayerHoverEffect), typeof(PlayerPullEffect) }),
+            ("CameraRig/RotationX/RotationY/PlayerCamera", new[] { typeof(StunEffect), typeof(FadeToBlack) }),
+            ("CameraRig", new[] { typeof(TABG.CameraRecoil) }),
         };
     }
 
-    /// <summary>Values that the scenes' objects hold in place of their defaults, by "Class.field": a match's menu rests on the game page.</summary>
+    /// <summary>The three cells of the altar menu's blessing grid, each with its colour, ball, rarity and name.</summary>
+    private static (string Path, Type[] Components)[] BlessingCells(string name)
+    {
+        return Enumerable.Range(0, 3).SelectMany(i => new[]
+        {
+            (name + i, new[] { typeof(UnityEngine.UI.Image), typeof(BlessingButton) }),
+            (name + i + "/Ball/BGRID", new[] { typeof(UnityEngine.UI.Image) }),
+            (name + i + "/Rarity", new[] { typeof(TMPro.TextMeshProUGUI) }),
+            (name + i + "/BlessingName", new[] { typeof(TMPro.TextMeshProUGUI) }),
+        }).ToArray();
+    }
+
+    /// <summary>
+    /// Values that the scenes' and prefabs' objects hold in place of their defaults, by "Class.field", or by "Object/Class.field"
+    /// for that object's component (the engine's own too); a path given to a reference points it at that part. A match's menu
+    /// rests on the game page; the player's hip carries the body parts, held still on it as joints would hold them.
+    /// </summary>
     private static readonly Dictionary<string, object> Values = new Dictionary<string, object>
     {
         { "MenuTransitions.mainState", MenuState.TABGMenuState.Game },
+        { "Hip/Rigidbody.m_drag", 4f },
+        { "Hip/Rigidbody.m_angularDrag", 10f },
+        { "Torso/Rigidbody.m_isKinematic", true },
+        { "Head/Rigidbody.m_isKinematic", true },
+        { "HandLeft/Rigidbody.m_isKinematic", true },
+        { "HandRight/Rigidbody.m_isKinematic", true },
+        { "FootLeft/Rigidbody.m_isKinematic", true },
+        { "FootRight/Rigidbody.m_isKinematic", true },
+        { "RotationHandler.rotationTorque", 10f },
+        { "Swimming.curve", AnimationCurve.Linear(-1f, 1f, 0.5f, 0f) },
+        { "PlayerHoverEffect.upForce", 30f },
+        { "CameraRecoil.xRotation", "CameraRig/RotationX" },
     };
 
     /// <summary>
@@ -405,15 +451,15 @@ public static class Program
         }
         foreach (FieldInfo field in Serialization.SerializedFields(target.GetType()))
         {
-            if (field.DeclaringType.Assembly != typeof(Program).Assembly)
+            string key = field.DeclaringType.Name + "." + field.Name;
+            if (field.DeclaringType.Assembly != typeof(Program).Assembly && !Values.ContainsKey(root.name + "/" + key))
             {
                 continue;
             }
             object value = field.GetValue(target);
-            string key = field.DeclaringType.Name + "." + field.Name;
-            if (Values.TryGetValue(key, out object setting))
+            if (Values.TryGetValue(key, out object setting) || Values.TryGetValue(root.name + "/" + key, out setting))
             {
-                field.SetValue(target, setting);
+                field.SetValue(target, setting is string && field.FieldType != typeof(string) ? Part(root, (string)setting, field.FieldType) : setting);
             }
             else if (typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType))
             {
@@ -622,6 +668,18 @@ public static class Program
         MethodInfo method = owner.GetMethod(names[1], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
         object[] arguments = method.GetParameters().Select(p => Convert.ChangeType(call.Split('(', ')')[1], p.ParameterType)).ToArray();
         button.onClick.AddListener(() => method.Invoke(method.IsStatic ? null : (object)button.GetComponentInParent(owner) ?? UnityEngine.Object.FindObjectOfType(owner), arguments));
+    }
+
+    /// <summary>The part at the path under the object or its nearest parent that has it: its GameObject or its component of the type.</summary>
+    private static UnityEngine.Object Part(Transform from, string path, Type type)
+    {
+        Transform holder = from;
+        while (holder.Find(path) == null)
+        {
+            holder = holder.parent;
+        }
+        Transform part = holder.Find(path);
+        return type == typeof(GameObject) ? part.gameObject : (UnityEngine.Object)part.GetComponent(type);
     }
 
     private static GameObject Child(string name, Transform parent)

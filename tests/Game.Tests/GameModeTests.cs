@@ -915,7 +915,7 @@ public class GameModeTests : EngineTest, IDisposable
     public void AnOnlineAltarSpendsSoulsOnRequestsToSummonABlessingCleanseACurseAndReviveATeammate()
     {
         Curse swift = null, old = null;
-        TABGPlayerClient local = Online(AltarMenu, setup: () =>
+        TABGPlayerClient local = Online(p => { Object.DestroyImmediate(p.GetComponentInChildren<BlessingsMenu>(true).gameObject); AltarMenu(p); }, setup: () =>
         {
             swift = Blessing<Curse>("Swiftness", Curse.Rarity.Rare);
             old = Blessing<Curse>("Old", Curse.Rarity.Common);

@@ -931,7 +931,6 @@ public class NetworkTests : EngineTest
     public void AnotherPlayersWeaponShotHitsAndEffectsFromTheServerPlayOnTheirBody()
     {
         ProgramTests.StartAndEnterMatch();
-        PlayerPrefabParts();
         RifleInLootDatabase();
         TABGPlayerClient local = PhotonServerHandler.instance.LocalPlayer;
         TABGPlayerClient mate = OtherPlayerJoins(5, local.GroupIndex, "Mate");
@@ -1075,21 +1074,6 @@ public class NetworkTests : EngineTest
         ProgramTests.LeaveRun();
     }
 
-    /// <summary>
-    /// Parts of the player prefab that these jobs reach, which the start's player prefab lacks: the eyes that blink at each
-    /// hit, the palms that the hands hold a weapon by, the hand's reach of a reviver and the slow that an effect puts on the
-    /// player.
-    /// </summary>
-    private static void PlayerPrefabParts()
-    {
-        GameObject player = GetField<GameObject>(PhotonServerHandler.instance, "m_PlayerObject");
-        Child("Eyes", player.transform.Find("Hip/Torso/Head"), typeof(Eyes));
-        Child("Palm", player.transform.Find("Hip/Torso/HandLeft"), typeof(BoxCollider));
-        Child("Palm", player.transform.Find("Hip/Torso/HandRight"), typeof(BoxCollider));
-        player.AddComponent<ReachOutBehaviour>();
-        player.transform.Find("PlayerEffects").gameObject.AddComponent<PlayerMovementSlowHandler>();
-    }
-
     private static void PlayerDowned(byte index)
     {
         ServerSends(EventCode.PLAYER_DAMAGE, w =>
@@ -1111,7 +1095,7 @@ public class NetworkTests : EngineTest
     [Fact]
     public void TheLocalPlayerRevivesADownedTeammateAndIsRevivedThroughTheServer()
     {
-        EnterMatchAnswering(new Vector3(0f, 150f, 0f), PlayerPrefabParts, w => w.Write(0));
+        EnterMatchAnswering(new Vector3(0f, 150f, 0f), () => { }, w => w.Write(0));
         TABGPlayerClient local = PhotonServerHandler.instance.LocalPlayer;
         TABGPlayerClient mate = OtherPlayerJoins(5, local.GroupIndex, "Mate");
         PlayerMovesTo(5, new Vector3(0f, 150f, 2f));
@@ -1144,7 +1128,7 @@ public class NetworkTests : EngineTest
     [Fact]
     public void TheLocalPlayerTakesTheEffectsThatTheServerRelaysAndReportsItsLanding()
     {
-        EnterMatchAnswering(new Vector3(0f, 150f, 0f), PlayerPrefabParts, w => w.Write(0));
+        EnterMatchAnswering(new Vector3(0f, 150f, 0f), () => { }, w => w.Write(0));
         TABGPlayerClient local = PhotonServerHandler.instance.LocalPlayer;
         Player body = local.PlayerObject.GetComponent<Player>();
 
