@@ -120,6 +120,9 @@ public static class Program
         { "RessurcetPlayerMenuUI.m_cell", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }), ("Text", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "BlessingsMenu.gridObject", BlessingCells("RolledCell") },
         { "BlessingsMenu.slotsGrid", BlessingCells("SlotCell") },
+        { "BlessingsMenu.m_BlessButton", new[] { ("", new Type[0]) } },
+        { "BlessingsMenu.m_CleanseButton", new[] { ("", new Type[0]) } },
+        { "BlessingsMenu.m_ReviveButton", new[] { ("", new Type[0]) } },
     };
 
     /// <summary>
@@ -273,6 +276,9 @@ public static class Program
     private static readonly Dictionary<string, string> Clicks = new Dictionary<string, string>
     {
         { "CA_ShopGunRow.itemItem/", "CA_ItemButton.Buy" },
+        { "BlessingsMenu.m_BlessButton/", "BlessingsMenu.GoToBlessings" },
+        { "BlessingsMenu.m_CleanseButton/", "BlessingsMenu.GoToCleanse" },
+        { "BlessingsMenu.m_ReviveButton/", "BlessingsMenu.GoToRevive" },
     };
 
     /// <summary>Behaviours that a prefab holds disabled until the game turns them on.</summary>

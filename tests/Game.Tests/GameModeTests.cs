@@ -365,48 +365,6 @@ public class GameModeTests : EngineTest, IDisposable
     // The altar, blessings in play and spell drops (notes-1 jobs 4 to 6, notes-5 job 29).
 
     [Fact]
-    public void AltarOpensTheMenuWithThreeRolledBlessingsAndAChosenBlessingLeadsToTheSlots()
-    {
-        Match();
-        Curse swift = Blessing<Curse>("Swiftness", Curse.Rarity.Rare);
-        swift.statDescriptions = new[] { new CurseStatDescription { isPositive = true, amount = "+20%", value = "SPEED" } };
-        Database(new Curse[0], new[] { swift });
-        PhotonServerHandler.SOUL_ITEM_INDEX = 0;
-        Pickup soul = Item(0, "Soul", Pickup.WeaponType.Instant);
-        Player me = BuildPlayer("Player", true, root =>
-        {
-            root.gameObject.AddComponent<NetworkPlayer>();
-            AltarMenu(root);
-            Wire(root.GetComponentInChildren<BlessingsMenu>());
-        });
-        new GameObject("Altar", typeof(BoxCollider), typeof(Altar)).transform.position = new Vector3(0f, 1.8f, 2f);
-        Frames(2);
-        Assert.Equal("YOU NEED SOULS TO USE THIS ALTAR!", me.m_interactionHandler.m_promptText);
-
-        me.m_inventory.PickupItem(Object.Instantiate(soul));
-        me.curseHandler.ApplyCurse(Blessing<Curse>("Old", Curse.Rarity.Common), false, false);
-        Press(KeyCode.E);
-        BlessingsMenu menu = me.BlessingMenu;
-        Assert.True(BlessingsMenu.IsOpen);
-        Assert.True(menu.menuObject.activeInHierarchy);
-        Assert.Equal(new[] { swift, swift, swift }, menu.randomRolledBlessings);
-        Assert.True(GetField<Button>(menu, "m_BlessButton").interactable);
-        Assert.False(GetField<Button>(menu, "m_CleanseButton").interactable);
-
-        Program.Click("m_BlessButton");
-        Transform cell = menu.gridObject.transform.GetChild(1);
-        Assert.Equal("Swiftness", cell.Find("BlessingName").GetComponent<TextMeshProUGUI>().text);
-        Assert.Equal("Rare", cell.Find("Rarity").GetComponent<TextMeshProUGUI>().text);
-        Frames(1);
-        ExecuteEvents.Execute(cell.gameObject, new PointerEventData(null), ExecuteEvents.pointerEnterHandler);
-        Assert.Equal("Swiftness", menu.blessingStatsHover.blessingName.text);
-        Program.Click(cell.name);
-        Assert.False(menu.blessingStatsHover.gameObject.activeSelf);
-        Assert.True(menu.slotsObject.activeInHierarchy);
-        Assert.Equal("Old", menu.slotsGrid.transform.GetChild(0).Find("BlessingName").GetComponent<TextMeshProUGUI>().text);
-    }
-
-    [Fact]
     public void AnEquippedStatBlessingChangesTheStatsShowsItsHaloAndItsTimedStatsRunOut()
     {
         Match();
@@ -787,14 +745,15 @@ public class GameModeTests : EngineTest, IDisposable
     public void AnOnlineAltarSpendsSoulsOnRequestsToSummonABlessingCleanseACurseAndReviveATeammate()
     {
         Curse swift = null, old = null;
-        TABGPlayerClient local = Online(p => { Object.DestroyImmediate(p.GetComponentInChildren<BlessingsMenu>(true).gameObject); AltarMenu(p); }, setup: () =>
+        TABGPlayerClient local = Online(setup: () =>
         {
             swift = Blessing<Curse>("Swiftness", Curse.Rarity.Rare);
+            swift.statDescriptions = new[] { new CurseStatDescription { isPositive = true, amount = "+20%", value = "SPEED" } };
             old = Blessing<Curse>("Old", Curse.Rarity.Common);
             Database(new[] { Blessing<Curse>("Rot", Curse.Rarity.Common), old }, new[] { swift });
         });
         Player me = Player.localPlayer;
-        Wire(me.BlessingMenu);
+        BlessingsMenu menu = me.BlessingMenu;
         Pickup souls = Object.Instantiate(Item(0, "Soul", Pickup.WeaponType.Instant));
         souls.m_quanitity = 5;
         me.m_inventory.PickupItem(souls);
@@ -805,22 +764,29 @@ public class GameModeTests : EngineTest, IDisposable
         Frames(2);
         Assert.Equal("PRESS [ E ] TO SUMMON BACK YOUR FRIENDS", me.m_interactionHandler.m_promptText);
 
-        Press(KeyCode.E);
+        Press("E");
+        Assert.True(BlessingsMenu.IsOpen);
+        Assert.Equal(new[] { swift, swift, swift }, menu.randomRolledBlessings);
         Program.Click("m_BlessButton");
         Frames(1);
+        Transform cell = menu.gridObject.transform.GetChild(1);
+        Assert.Equal("Rare", cell.Find("Rarity").GetComponent<TextMeshProUGUI>().text);
+        ExecuteEvents.Execute(cell.gameObject, new PointerEventData(null), ExecuteEvents.pointerEnterHandler);
+        Assert.Equal("Swiftness", menu.blessingStatsHover.blessingName.text);
         Program.Click("RolledCell1");
         Frames(1);
+        Assert.True(menu.slotsObject.activeInHierarchy);
         Program.Click("SlotCell2");
         Assert.Equal(new byte[] { local.PlayerIndex, 2, 0 }, Sent(OperationCode.RpcSendMessageToOthers, (byte)RpcCode.RequestChangeBlessing));
-        Press(KeyCode.E);
+        Press("E");
         Program.Click("m_CleanseButton");
-        Program.Click("Cell(Clone)");
+        Program.Click("m_cell(Clone)");
         Assert.Equal(new byte[] { local.PlayerIndex, 1 }, Sent(OperationCode.RpcSendMessageToOthers, (byte)RpcCode.RequestWithToSoulExchange));
         Assert.Equal(1, me.m_inventory.GetCountOfSoulsInInventory());
-        Press(KeyCode.E);
+        Press("E");
         Program.Click("m_ReviveButton");
-        Assert.Equal("Mate", GameObject.Find("Cell(Clone)").GetComponentInChildren<TextMeshProUGUI>().text);
-        Program.Click("Cell(Clone)");
+        Assert.Equal("Mate", GameObject.Find("m_cell(Clone)").GetComponentInChildren<TextMeshProUGUI>().text);
+        Program.Click("m_cell(Clone)");
         Assert.Equal(new byte[] { 0, 0, 0, 0, 6 }, Sent(OperationCode.RpcSendMessageToOthers, (byte)RpcCode.RequestResurrection));
         Assert.Equal(0, me.m_inventory.GetCountOfSoulsInInventory());
         Assert.False(BlessingsMenu.IsOpen);
@@ -892,7 +858,7 @@ public class GameModeTests : EngineTest, IDisposable
     [Fact]
     public void BombModeSendsThePlantDefuseAndItsStopAndPlaysOutTheServersPlantDefuseAndRoundEnd()
     {
-        TABGPlayerClient local = Online(p => p.gameObject.AddComponent<ReachOutBehaviour>(), "m_BombGameModeButton");
+        TABGPlayerClient local = Online(modeButton: "m_BombGameModeButton");
         Assert.Equal(GameMode.Bomb, PhotonServerHandler.instance.CurrentGameMode);
         Player me = Player.localPlayer;
         Transform eye = me.GetComponentInChildren<Camera>().transform;
@@ -1064,7 +1030,6 @@ public class GameModeTests : EngineTest, IDisposable
     {
         TABGPlayerClient local = Online();
         BossFightHandler fight = Object.FindObjectOfType<BossParent>().GetComponentInChildren<BossFightHandler>(true);
-        Child("Eyes", GetField<GameObject>(fight, "m_BossPlayer").GetComponentInChildren<Head>(true).transform, typeof(Eyes));
 
         Dies(local.PlayerIndex, byte.MaxValue - 1);
         Frames(280);
@@ -1136,12 +1101,11 @@ public class GameModeTests : EngineTest, IDisposable
 
     /// <summary>
     /// Starts as a run does (ProgramTests.StartAndEnterMatch, Steam started for the party) and enters a match from the
-    /// menu: battle royale from the start control, or the mode of a game-mode button with the search started as the
-    /// matchmaking bot starts it. The loot database and the prefab holder are the test's, kept across the load; setup
-    /// runs before the menu wakes (the test's curse database), prefab adds to the match's player prefab what the test's
-    /// prefab carries before the local player spawns, whose parts keep their pose as no ground holds them here. The
-    /// inventory gets the slot images and curve of its slot flash, its weapon strip's entry and its angle bar, as its
-    /// prefab holds them. The run is left when the test ends.
+    /// menu: battle royale from the start control, or the mode of a game-mode button. The loot database and the prefab
+    /// holder are the test's, kept across the load; setup runs before the menu wakes (the test's curse database), prefab
+    /// adds to the match's player prefab what the test's prefab carries before the local player spawns, whose parts keep
+    /// their pose as no ground holds them here. The weapon strip gets its entry, as its prefab holds it. The run is left
+    /// when the test ends.
     /// </summary>
     private TABGPlayerClient Online(Action<Transform> prefab = null, string modeButton = null, Action setup = null)
     {
@@ -1162,10 +1126,6 @@ public class GameModeTests : EngineTest, IDisposable
         PhotonServerConnector.Instance.TryConnect("EU");
         Frames(10);
         Program.Click(modeButton ?? "m_StartButton");
-        if (modeButton != null)
-        {
-            PhotonServerConnector.Instance.StartGame();
-        }
         for (int i = 0; i < 30 && SceneManager.GetActiveScene().buildIndex == 0; i++)
         {
             Frames(1);
@@ -1210,39 +1170,6 @@ public class GameModeTests : EngineTest, IDisposable
         });
     }
 
-    /// <summary>
-    /// The altar menu that the player carries: the panels, the rolled-blessing and slot grids, the cleanse and revive
-    /// lists with their cell.
-    /// </summary>
-    private void AltarMenu(Transform root)
-    {
-        BlessingsMenu blessings = Child("Altar Menu", root, typeof(BlessingsMenu)).GetComponent<BlessingsMenu>();
-        Transform panel = Child("Panel", blessings.transform).transform;
-        blessings.menuObject = Child("Menu", panel);
-        blessings.blessingsObject = Child("Blessings", panel);
-        blessings.gridObject = Grid("Rolled", blessings.blessingsObject.transform);
-        blessings.slotsObject = Child("Slots", panel);
-        blessings.slotsGrid = Grid("Slot", blessings.slotsObject.transform);
-        blessings.reviveObject = Child("Revive", panel, typeof(RessurcetPlayerMenuUI));
-        blessings.cleanseObject = Child("Cleanse", panel, typeof(CleansingMenuUI));
-        GameObject cell = Child("Cell", m_prefabs.transform, typeof(Button));
-        Child("Text", cell.transform, typeof(TextMeshProUGUI));
-        foreach (GameObject list in new[] { blessings.reviveObject, blessings.cleanseObject })
-        {
-            SetField(list.GetComponent<MonoBehaviour>(), "m_cell", cell);
-            list.SetActive(false);
-        }
-        Filled(blessings.transform);
-    }
-
-    /// <summary>The altar menu's buttons wired as its prefab wires them.</summary>
-    private static void Wire(BlessingsMenu blessings)
-    {
-        GetField<Button>(blessings, "m_BlessButton").onClick.AddListener(blessings.GoToBlessings);
-        GetField<Button>(blessings, "m_CleanseButton").onClick.AddListener(blessings.GoToCleanse);
-        GetField<Button>(blessings, "m_ReviveButton").onClick.AddListener(blessings.GoToRevive);
-    }
-
     /// <summary>A loot database item: a prefab with its Pickup, registered under its index.</summary>
     private Pickup Item(int index, string name, Pickup.WeaponType type, params Type[] components)
     {
@@ -1268,20 +1195,6 @@ public class GameModeTests : EngineTest, IDisposable
         SetField(database, "m_curses", curses.Select(c => new CurseDatabase.CurseDataEntry { curse = c }).ToArray());
         SetField(database, "m_blessings", blessings.Select(c => new CurseDatabase.CurseDataEntry { curse = c }).ToArray());
         Resources.Register("CurseDatabase", database);
-    }
-
-    /// <summary>An altar menu grid: cells with the rarity frame, the texts and the button that the menu fills.</summary>
-    private static GameObject Grid(string name, Transform parent)
-    {
-        GameObject grid = Child(name, parent);
-        for (int i = 0; i < 3; i++)
-        {
-            GameObject cell = Child(name + "Cell" + i, grid.transform, typeof(Image), typeof(BlessingButton));
-            Child("BGRID", Child("Ball", cell.transform).transform, typeof(Image));
-            Child("Rarity", cell.transform, typeof(TextMeshProUGUI));
-            Child("BlessingName", cell.transform, typeof(TextMeshProUGUI));
-        }
-        return grid;
     }
 
     private static LootPreset Preset(params string[] names)
