@@ -391,10 +391,17 @@ public class NetworkTests : EngineTest
         Assert.Equal(2, handler.GetPlayersAlive());
         Assert.Equal(0, local.NumberOfKills);
         Assert.Equal(100f, rival.Health);
+        Assert.False(rival.IsDead);
         Assert.Equal(new Vector3(212f, 150f, -45f), rival.PlayerObject.transform.position);
         Assert.True(before == null);
         Assert.Same(local.PlayerObject, Player.localPlayer.gameObject);
         Assert.True(TheRing.Instance == null);
+        ServerSends(EventCode.HEALTH_CHANGE, w =>
+        {
+            w.Write((byte)5);
+            w.Write(40f);
+        });
+        Assert.Equal(40f, rival.Health);
         ProgramTests.LeaveRun();
     }
 

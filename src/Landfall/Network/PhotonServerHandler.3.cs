@@ -505,6 +505,7 @@ namespace Landfall.Network
 				}
 				else
 				{
+					item.Respawn();
 					RespawnPlayer(item, 100f, new Vector3(212f, 150f, -45f), item.PlayerIndex, 0f);
 				}
 				item.ResetKills();
