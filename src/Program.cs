@@ -177,7 +177,7 @@ public static class Program
             ("PlayerEffects", new[] { typeof(PlayerMovementSlowHandler), typeof(PlayerDamageOverTimeHandler), typeof(PlayerChargedEffectHandler),
                 typeof(PlayerHoverEffect), typeof(PlayerPullEffect) }),
             ("CameraRig/RotationX/RotationY/PlayerCamera", new[] { typeof(StunEffect), typeof(FadeToBlack) }),
-            ("CameraRig", new[] { typeof(TABG.CameraRecoil) }),
+            ("CameraRig", new[] { typeof(TABG.CameraRecoil), typeof(FollowTransform) }),
         };
     }
 
@@ -196,7 +196,8 @@ public static class Program
     /// <summary>
     /// Values that the scenes' and prefabs' objects hold in place of their defaults, by "Class.field", or by "Object/Class.field"
     /// for that object's component (the engine's own too); a path given to a reference points it at that part. A match's menu
-    /// rests on the game page; the player's hip carries the body parts, held still on it as joints would hold them.
+    /// rests on the game page; the player's hip carries the body parts, held still on it as joints would hold them, and the
+    /// camera rig follows the hip at eye height.
     /// </summary>
     private static readonly Dictionary<string, object> Values = new Dictionary<string, object>
     {
@@ -209,10 +210,11 @@ public static class Program
         { "HandRight/Rigidbody.m_isKinematic", true },
         { "FootLeft/Rigidbody.m_isKinematic", true },
         { "FootRight/Rigidbody.m_isKinematic", true },
-        { "RotationHandler.rotationTorque", 10f },
         { "Swimming.curve", AnimationCurve.Linear(-1f, 1f, 0.5f, 0f) },
         { "PlayerHoverEffect.upForce", 30f },
         { "CameraRecoil.xRotation", "CameraRig/RotationX" },
+        { "CameraRig/FollowTransform.target", "Hip" },
+        { "CameraRig/FollowTransform.offset", new Vector3(0f, 0.8f, 0f) },
     };
 
     /// <summary>
