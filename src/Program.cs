@@ -54,7 +54,8 @@ public static class Program
             new[] { typeof(CharacterGearHandler) },
             new[] { typeof(ReloadScene) },
             new[] { typeof(Landfall.Network.PhotonServerConnector) },
-            new[] { typeof(Landfall.TABG.UI.MainMenu.MainMenuManager) }),
+            new[] { typeof(Landfall.TABG.UI.MainMenu.MainMenuManager) },
+            new[] { typeof(GoToScene) }),
         Scene("BattleRoyale", MatchRoots(
             new[] { typeof(GlobalTextureSystem), typeof(OceanShoreSystem), typeof(TerrainColorSystem) },
             new[] { typeof(DepthCacheMover) })),
@@ -65,6 +66,8 @@ public static class Program
         Scene("Brawl", MatchRoots(
             new[] { typeof(BattleCameraTAG) },
             new[] { typeof(ScorePodiumHandler) })),
+        Scene("TrainingRange", MatchRoots().Where(root => root[0] != typeof(Landfall.Network.PhotonServerHandler)).Append(
+            new[] { typeof(Player) }).ToArray()),
     };
 
     /// <summary>
@@ -94,6 +97,7 @@ public static class Program
         { "MapHandler.markerBalls", new[] { ("Ball", new[] { typeof(UnityEngine.UI.Image) }) } },
         { "MapHandler.playerBalls", new[] { ("Ball", new[] { typeof(UnityEngine.UI.Image) }), ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "WaitingForMatchmakingUIHandler", new[] { ("Holder/Text", new[] { typeof(TMPro.TextMeshProUGUI) }), ("Holder/Cancel", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "GoToScene", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
     };
 
     /// <summary>
@@ -125,6 +129,7 @@ public static class Program
         { "TeamStandingScoreboardUIHandler.m_PlayerCell", new[] { ("", new[] { typeof(Landfall.Network.PlayerStandingScoreboardHandler), typeof(UnityEngine.UI.Image) }) } },
         { "ItemSlots.itemSlotPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.ItemSlot) }) } },
         { "TABGChat.m_preChatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
+        { "Player", PlayerPrefab().Select(p => (p.Path, p.Components.Select(c => c == typeof(Landfall.Network.NetworkPlayer) ? typeof(DefuseBombBehaviour) : c).ToArray())).ToArray() },
     };
 
     /// <summary>The player: the body's parts, the look rotators with the camera, and the hands, holders and handlers that its code finds.</summary>
@@ -167,6 +172,8 @@ public static class Program
     private static readonly Dictionary<string, object> Values = new Dictionary<string, object>
     {
         { "MenuTransitions.mainState", MenuState.TABGMenuState.Game },
+        { "GoToScene.sceneName", "TrainingRange" },
+        { "GoToScene.goOffline", true },
     };
 
     /// <summary>
@@ -193,6 +200,7 @@ public static class Program
     /// </summary>
     private static readonly Dictionary<string, string> Clicks = new Dictionary<string, string>
     {
+        { "GoToScene/", "GoToScene.GoToSceneByName" },
     };
 
     /// <summary>Behaviours that a prefab holds disabled until the game turns them on.</summary>
@@ -382,6 +390,11 @@ public static class Program
         List<Component> parts = new List<Component>();
         foreach (Type[] components in Scenes[index].Value)
         {
+            if (Prefabs.ContainsKey(components[0].Name))
+            {
+                UnityEngine.Object.Instantiate(Prefab(components[0].Name, components[0].Name)).name = components[0].Name;
+                continue;
+            }
             GameObject root = new GameObject(components[0].Name);
             rootComponents.AddRange(components.Select(type => root.AddComponent(type)));
             AddParts(root.transform, PlaceholderParts, components[0].Name);
