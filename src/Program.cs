@@ -66,8 +66,13 @@ public static class Program
         Scene("Brawl", MatchRoots(
             new[] { typeof(BattleCameraTAG) },
             new[] { typeof(ScorePodiumHandler) })),
-        Scene("TrainingRange", MatchRoots().Where(root => root[0] != typeof(Landfall.Network.PhotonServerHandler)).Append(
-            new[] { typeof(Player) }).ToArray()),
+        Scene("TrainingRange", MatchRoots().Where(root => root[0] != typeof(Landfall.Network.PhotonServerHandler)).Concat(new[]
+        {
+            new[] { typeof(Player) },
+            new[] { typeof(SlowMotion) },
+            new[] { typeof(DebugGun) },
+            new[] { typeof(DebugWeaponSpawner) },
+        }).ToArray()),
     };
 
     /// <summary>

@@ -216,36 +216,38 @@ public class EditorToolTests : EngineCoreTest
     }
 
     [Fact]
-    public void SlowMotionScalesTimeByTheWheelOnlyInTheEditor()
+    public void SlowMotionScalesTimeByTheWheelOnlyInTheEditorsOfflineScene()
     {
-        Make<SlowMotion>();
         try
         {
-            Input.AddScroll(new Vector2(0f, 10f));
-            Frames(1);
-            Assert.Equal(1f, Time.timeScale);
-
             Environment.SetEnvironmentVariable("UNITY_EDITOR", "1");
+            EnterOfflineScene();
+            Assert.Equal("TrainingRange", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Landfall.Network.PhotonServerConnector.SetNetworkMatch(true);
-            Input.AddScroll(new Vector2(0f, 10f));
-            Frames(1);
+            Program.Execute("scroll 10");
+            Program.Execute("wait 1");
             Assert.Equal(1f, Time.timeScale);
             Landfall.Network.PhotonServerConnector.SetNetworkMatch(false);
-            Input.AddScroll(new Vector2(0f, 10f));
-            Frames(1);
+
+            Program.Execute("scroll 10");
+            Program.Execute("wait 1");
             Near(1.3f, Time.timeScale);
-            Input.AddScroll(new Vector2(0f, -100f));
-            Frames(1);
+            Program.Execute("scroll -100");
+            Program.Execute("wait 1");
             Near(0.01f, Time.timeScale);
-            Input.AddScroll(new Vector2(0f, 1000f));
-            Frames(1);
+            Program.Execute("scroll 1000");
+            Program.Execute("wait 1");
             Assert.Equal(20f, Time.timeScale);
-            Press(KeyCode.T);
+            Program.Execute("key T down");
+            Program.Execute("wait 1");
+            Assert.Equal(1f, Time.timeScale);
+            Environment.SetEnvironmentVariable("UNITY_EDITOR", null);
+            Program.Execute("scroll 10");
+            Program.Execute("wait 1");
             Assert.Equal(1f, Time.timeScale);
         }
         finally
         {
-            Landfall.Network.PhotonServerConnector.SetNetworkMatch(false);
             Environment.SetEnvironmentVariable("UNITY_EDITOR", null);
             Time.timeScale = 1f;
         }
@@ -308,19 +310,17 @@ public class EditorToolTests : EngineCoreTest
     [Fact]
     public void DebugGunFiresEveryChildGunAtItsRateAndOwnsEveryProjectile()
     {
+        EnterOfflineScene();
         GameObject prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
         GameObject bullet = Child("Bullet", prefabs.transform);
         bullet.AddComponent<ProjectileHit>();
-        LootDatabase loot = ScriptableObject.CreateInstance<LootDatabase>();
-        SetField(loot, "m_items", new Dictionary<int, PickupDataEntry> { { 7, new PickupDataEntry { prefab = Child("Pistol", prefabs.transform).AddComponent<Pickup>().gameObject } } });
-        Resources.Register("LootDatabase", loot);
+        SetField(LootDatabase.Instance, "m_items", new Dictionary<int, PickupDataEntry> { { 7, new PickupDataEntry { prefab = Child("Pistol", prefabs.transform).AddComponent<Pickup>().gameObject } } });
         LootDatabase.Instance.Init();
-        GameObject debugGun = new GameObject("Debug Gun");
-        debugGun.SetActive(false);
+        Transform debugGun = Object.FindObjectOfType<DebugGun>().transform;
         Gun[] guns = new[] { 0.1f, 0.2f }.Select(rate =>
         {
-            GameObject gun = Child("Gun", debugGun.transform);
+            GameObject gun = Child("Gun", prefabs.transform);
             gun.AddComponent<Rigidbody>();
             gun.AddComponent<Pickup>().m_itemIndex = 7;
             gun.AddComponent<DragHandler>();
@@ -330,12 +330,11 @@ public class EditorToolTests : EngineCoreTest
             Gun g = gun.AddComponent<Gun>();
             g.rateOfFire = rate;
             g.projectile = bullet;
+            gun.transform.SetParent(debugGun);
             return g;
         }).ToArray();
-        debugGun.AddComponent<DebugGun>();
-        debugGun.SetActive(true);
 
-        Frames(41);
+        Program.Execute("wait 41");
 
         ProjectileHit[] shots = Object.FindObjectsOfType<ProjectileHit>();
         Assert.Equal(new[] { 6, 3 }, guns.Select(g => shots.Count(p => p.gunThatShotMe == g.transform)));
@@ -661,6 +660,15 @@ public class EditorToolTests : EngineCoreTest
         checker.modes = new[] { "SOLO", "DUO", "SQUAD" };
         bot.SetActive(true);
         return checker;
+    }
+
+    /// <summary>Starts as a run does and enters the offline scene through the menu's GoToScene button; its objects start on the next frame.</summary>
+    private static void EnterOfflineScene()
+    {
+        Program.Start();
+        Program.Execute("wait 10");
+        Program.Execute("click GoToScene");
+        Program.Execute("wait 1");
     }
 
     /// <summary>Calls a tool's method by name at any access level, as its inspector button or editor script does; its exceptions reach the test.</summary>
