@@ -58,7 +58,8 @@ public static class Program
             new[] { typeof(GoToScene) }),
         Scene("BattleRoyale", MatchRoots(
             new[] { typeof(GlobalTextureSystem), typeof(OceanShoreSystem), typeof(TerrainColorSystem) },
-            new[] { typeof(DepthCacheMover) })),
+            new[] { typeof(DepthCacheMover) },
+            new[] { typeof(SoltanixStreaming) })),
         Scene("DevTest", MatchRoots()),
         Scene("TABG_CS", MatchRoots(
             new[] { typeof(GM_Timer), typeof(GM_Money), typeof(GM_PointCounter) })),

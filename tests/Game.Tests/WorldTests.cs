@@ -906,25 +906,24 @@ public class WorldTests : EngineTest
     [Fact]
     public void StreamingShowsTheChunksAroundTheViewerAndTheFarLodsElsewhere()
     {
-        SoltanixStreaming streaming = Make<SoltanixStreaming>("Streaming");
-        Camera camera = Make<Camera>("Player Camera");
-        camera.transform.position = new Vector3(-640f, 50f, -640f);
-        streaming.SetNewCamera(camera.transform);
+        ProgramTests.StartAndEnterMatch();
+        Player.localPlayer.MovePlayer(new Vector3(-640f, 50f, -640f));
         GameObject near = Chunk("House", new Vector3(-400f, 0f, -700f), ChunkObject.ChunkType.Prop);
         GameObject far = Chunk("Far House", new Vector3(600f, 0f, 600f), ChunkObject.ChunkType.Mid);
         GameObject farLod = Chunk("Far LOD", new Vector3(600f, 0f, 600f), ChunkObject.ChunkType.World, ChunkObject.ChunkingBehaviour.ActiveWhenPlayerFar);
         GameObject terrain = Chunk("Terrain", new Vector3(-768f, 0f, -768f), ChunkObject.ChunkType.World, terrain: true);
 
-        Frames(1);
+        Program.Execute("wait 1");
 
         Assert.True(near.activeSelf && terrain.activeSelf && farLod.activeSelf);
         Assert.False(far.activeSelf);
 
-        camera.transform.position = new Vector3(640f, 50f, 640f);
-        Frames(1);
+        Player.localPlayer.MovePlayer(new Vector3(640f, 50f, 640f));
+        Program.Execute("wait 1");
 
         Assert.False(near.activeSelf || terrain.activeSelf || farLod.activeSelf);
         Assert.True(far.activeSelf);
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
