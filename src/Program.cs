@@ -55,11 +55,13 @@ public static class Program
             new[] { typeof(ReloadScene) },
             new[] { typeof(Landfall.Network.PhotonServerConnector) },
             new[] { typeof(Landfall.TABG.UI.MainMenu.MainMenuManager) },
-            new[] { typeof(ACDeinitialize) }),
+            new[] { typeof(ACDeinitialize) },
+            new[] { typeof(GoToScene) }),
         Scene("BattleRoyale", MatchRoots(
             new[] { typeof(GlobalTextureSystem), typeof(OceanShoreSystem), typeof(TerrainColorSystem) },
             new[] { typeof(DepthCacheMover) },
-            new[] { typeof(BossParent) })),
+            new[] { typeof(BossParent) },
+            new[] { typeof(SoltanixStreaming) })),
         Scene("DevTest", MatchRoots()),
         Scene("TABG_CS", MatchRoots(
             new[] { typeof(GM_Timer), typeof(GM_Money), typeof(GM_PointCounter) },
@@ -78,6 +80,13 @@ public static class Program
             new[] { typeof(BattleCameraTAG) },
             new[] { typeof(ScorePodiumHandler) },
             new[] { typeof(BrawlLootSelector) })),
+        Scene("TrainingRange", MatchRoots().Where(root => root[0] != typeof(Landfall.Network.PhotonServerHandler)).Concat(new[]
+        {
+            new[] { typeof(Player) },
+            new[] { typeof(SlowMotion) },
+            new[] { typeof(DebugGun) },
+            new[] { typeof(DebugWeaponSpawner) },
+        }).ToArray()),
     };
 
     /// <summary>
@@ -123,6 +132,7 @@ public static class Program
         { "BlessingsMenu.m_BlessButton", new[] { ("", new Type[0]) } },
         { "BlessingsMenu.m_CleanseButton", new[] { ("", new Type[0]) } },
         { "BlessingsMenu.m_ReviveButton", new[] { ("", new Type[0]) } },
+        { "GoToScene", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
     };
 
     /// <summary>
@@ -163,6 +173,7 @@ public static class Program
         { "BossFightHandler.timerObj", new[] { ("", new[] { typeof(DeathTimer) }) } },
         { "PhotonServerHandler.m_SpellDrop", new[] { ("", new[] { typeof(WorldDrop) }) } },
         { "PhotonServerHandler.m_BombPlantedDrop", new[] { ("", new[] { typeof(BoxCollider), typeof(BombDefuseInteractable) }) } },
+        { "Player", PlayerPrefab().Select(p => (p.Path, p.Components.Select(c => c == typeof(Landfall.Network.NetworkPlayer) ? typeof(DefuseBombBehaviour) : c).ToArray())).ToArray() },
     };
 
     /// <summary>The player: the body's parts, the look rotators with the camera, and the hands, holders and handlers that its code finds.</summary>
@@ -246,6 +257,8 @@ public static class Program
         { "CameraRecoil.xRotation", "CameraRig/RotationX" },
         { "CameraRig/FollowTransform.target", "Hip" },
         { "CameraRig/FollowTransform.offset", new Vector3(0f, 0.8f, 0f) },
+        { "GoToScene.sceneName", "TrainingRange" },
+        { "GoToScene.goOffline", true },
     };
 
     /// <summary>
@@ -281,6 +294,7 @@ public static class Program
         { "BlessingsMenu.m_BlessButton/", "BlessingsMenu.GoToBlessings" },
         { "BlessingsMenu.m_CleanseButton/", "BlessingsMenu.GoToCleanse" },
         { "BlessingsMenu.m_ReviveButton/", "BlessingsMenu.GoToRevive" },
+        { "GoToScene/", "GoToScene.GoToSceneByName" },
     };
 
     /// <summary>Behaviours that a prefab holds disabled until the game turns them on.</summary>
@@ -470,6 +484,11 @@ public static class Program
         List<Component> parts = new List<Component>();
         foreach (Type[] components in Scenes[index].Value)
         {
+            if (Prefabs.ContainsKey(components[0].Name))
+            {
+                UnityEngine.Object.Instantiate(Prefab(components[0].Name, components[0].Name)).name = components[0].Name;
+                continue;
+            }
             GameObject root = new GameObject(components[0].Name);
             rootComponents.AddRange(components.Select(type => root.AddComponent(type)));
             AddParts(root.transform, PlaceholderParts, components[0].Name);
