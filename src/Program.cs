@@ -86,6 +86,9 @@ public static class Program
             new[] { typeof(SlowMotion) },
             new[] { typeof(DebugGun) },
             new[] { typeof(DebugWeaponSpawner) },
+            new[] { typeof(PlayerDummySpawner) },
+            new[] { typeof(TargetLauncher), typeof(AddScreenShake) },
+            new[] { typeof(TimeTrail), typeof(ShowKill) },
         }).ToArray()),
     };
 
@@ -133,6 +136,8 @@ public static class Program
         { "BlessingsMenu.m_CleanseButton", new[] { ("", new Type[0]) } },
         { "BlessingsMenu.m_ReviveButton", new[] { ("", new Type[0]) } },
         { "GoToScene", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "TargetLauncher", new[] { ("Barrel", new[] { typeof(Animator) }), ("Barrel/ShootPosition", new[] { typeof(ShootPosition) }),
+            ("Fire", new[] { typeof(UnityEngine.UI.Button) }) } },
     };
 
     /// <summary>
@@ -168,12 +173,13 @@ public static class Program
         { "CA_ShopGunRow.categoryItem", new[] { ("", new[] { typeof(UnityEngine.UI.Image) }), ("Text", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "CA_ShopGunRow.itemItem", new[] { ("", new[] { typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button), typeof(CA_ItemButton) }),
             ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }), ("Icon", new[] { typeof(UnityEngine.UI.Image) }), ("Cost", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
-        { "BossFightHandler.m_BossPlayer", PlayerPrefab().Select(p => (p.Path, p.Path != "" ? p.Components
-            : p.Components.Where(c => c != typeof(Landfall.Network.NetworkPlayer)).Append(typeof(DefuseBombBehaviour)).ToArray())).ToArray() },
+        { "BossFightHandler.m_BossPlayer", OfflinePlayerPrefab() },
         { "BossFightHandler.timerObj", new[] { ("", new[] { typeof(DeathTimer) }) } },
         { "PhotonServerHandler.m_SpellDrop", new[] { ("", new[] { typeof(WorldDrop) }) } },
         { "PhotonServerHandler.m_BombPlantedDrop", new[] { ("", new[] { typeof(BoxCollider), typeof(BombDefuseInteractable) }) } },
         { "Player", PlayerPrefab().Select(p => (p.Path, p.Components.Select(c => c == typeof(Landfall.Network.NetworkPlayer) ? typeof(DefuseBombBehaviour) : c).ToArray())).ToArray() },
+        { "PlayerDummySpawner.player", OfflinePlayerPrefab() },
+        { "TargetLauncher.dummy", OfflinePlayerPrefab() },
     };
 
     /// <summary>The player: the body's parts, the look rotators with the camera, and the hands, holders and handlers that its code finds.</summary>
@@ -223,6 +229,12 @@ public static class Program
         };
     }
 
+    /// <summary>A player with no network part, as the boss arena's and the training range's are: the defuse that the network part adds is its own.</summary>
+    private static (string Path, Type[] Components)[] OfflinePlayerPrefab()
+    {
+        return PlayerPrefab().Select(p => (p.Path, p.Components.Select(c => c == typeof(Landfall.Network.NetworkPlayer) ? typeof(DefuseBombBehaviour) : c).ToArray())).ToArray();
+    }
+
     /// <summary>The three cells of the altar menu's blessing grid, each with its colour, ball, rarity and name.</summary>
     private static (string Path, Type[] Components)[] BlessingCells(string name)
     {
@@ -259,6 +271,8 @@ public static class Program
         { "CameraRig/FollowTransform.offset", new Vector3(0f, 0.8f, 0f) },
         { "GoToScene.sceneName", "TrainingRange" },
         { "GoToScene.goOffline", true },
+        { "player/HasControl.hasControl", false },
+        { "dummy/HasControl.hasControl", false },
     };
 
     /// <summary>
@@ -295,6 +309,7 @@ public static class Program
         { "BlessingsMenu.m_CleanseButton/", "BlessingsMenu.GoToCleanse" },
         { "BlessingsMenu.m_ReviveButton/", "BlessingsMenu.GoToRevive" },
         { "GoToScene/", "GoToScene.GoToSceneByName" },
+        { "TargetLauncher/Fire", "TargetLauncher.StartShooting" },
     };
 
     /// <summary>Behaviours that a prefab holds disabled until the game turns them on.</summary>

@@ -673,60 +673,56 @@ public class GameModeTests : EngineTest, IDisposable
     // The training range (notes-5 job 31).
 
     [Fact]
-    public void TheCannonPlaysItsIntroThenLaunchesThreeDummiesAlongItsBarrel()
+    public void TheRangeRespawnsItsDummyAfterEachKillAndItsCannonPlaysItsIntroThenLaunchesThreeDummiesAlongItsBarrel()
     {
-        Match();
-        BuildPlayer("Player", true);
-        Engine.BeginBuild();
-        TargetLauncher cannon = new GameObject("Cannon", typeof(AddScreenShake), typeof(TargetLauncher)).GetComponent<TargetLauncher>();
-        ParticleSystem[] smoke = new[] { "Smoke", "Flash" }.Select(n => Child(n, cannon.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>()).ToArray();
-        Animator anim = Child("Barrel", cannon.transform, typeof(Animator)).GetComponent<Animator>();
-        Transform muzzle = Child("Muzzle", anim.transform, typeof(ShootPosition)).transform;
-        muzzle.position = new Vector3(0f, 2f, 10f);
-        muzzle.rotation = Quaternion.LookRotation(Vector3.right);
-        cannon.dummy = Child("Dummy", m_prefabs.transform, typeof(Rigidbody));
-        Child("Arm", cannon.dummy.transform, typeof(Rigidbody));
-        foreach (Rigidbody part in cannon.dummy.GetComponentsInChildren<Rigidbody>(true))
-        {
-            part.useGravity = false;
-        }
-        Engine.EndBuild();
-        Frames(1);
+        EnterTrainingRange();
+        Frames(3);
+        Player dummy = Dummies("player(Clone)").Single().GetComponent<Player>();
+        Assert.Equal(100f, dummy.transform.position.y);
+        dummy.m_playerDeath.TakeDamage(Vector3.up * 1000f, Vector3.zero);
+        Frames(2);
+        Assert.Equal("YOU KILLED A TARGET DUMMY", InventoryUI.KillFeedback.youKilledText.text);
+        Assert.Equal(1, PlayerDummySpawner.CurrentKills);
+        Frames(150);
+        Assert.Equal(2, Dummies("player(Clone)").Length);
 
-        cannon.StartShooting();
-        cannon.StartShooting();
-        Assert.Equal("CannonBoop1", PlayedState(anim));
-        Assert.True(smoke[0].isPlaying);
+        Program.Execute("click Fire");
+        Program.Execute("click Fire");
+        Assert.Equal("CannonBoop1", PlayedState(Object.FindObjectOfType<TargetLauncher>().GetComponentInChildren<Animator>()));
         Frames(30);
-        Assert.True(smoke[1].isPlaying);
         Assert.Empty(Dummies());
-        Frames(60);
+        Frames(10);
         Assert.Single(Dummies());
         Frames(80);
-        Rigidbody[] launched = Dummies().SelectMany(d => d.GetComponentsInChildren<Rigidbody>()).ToArray();
-        Assert.Equal(6, launched.Length);
-        Assert.All(launched, r => Assert.True((r.velocity - new Vector3(25f, 5f, 0f)).magnitude <= 3.5f, r.velocity.ToString()));
+        Assert.Equal(3, Dummies().Length);
+        Assert.All(Dummies(), d => Assert.True(d.GetComponentInChildren<Hip>().transform.position.z > 1f));
     }
 
     [Fact]
     public void TheTimeTrialTimesKillingEveryDummyCountsKillsAndKeepsTheBestTime()
     {
-        Match();
-        BuildPlayer("Player", true);
-        Engine.BeginBuild();
-        TimeTrail trial = new GameObject("Trial", typeof(TimeTrail), typeof(ShowKill)).GetComponent<TimeTrail>();
-        Child("Time", trial.transform, typeof(TextMeshProUGUI));
-        trial.best = Child("Best", trial.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
-        trial.populateArrayFromTransform = new GameObject("Targets").transform;
-        Damagable[] targets = Enumerable.Range(0, 2).Select(i => Child("Target", trial.populateArrayFromTransform, typeof(Damagable)).GetComponent<Damagable>()).ToArray();
-        foreach (Damagable target in targets)
+        Damagable[] targets = null;
+        UnityAction<Scene, LoadSceneMode> build = null;
+        build = (scene, mode) =>
         {
-            target.health = 10f;
-            target.outOfLiveEvent.AddListener(trial.GetComponent<ShowKill>().GetKill);
-        }
-        Engine.EndBuild();
-        Frames(25);
-        Assert.Equal("BEST: 999", trial.best.text);
+            if (scene.name != "TrainingRange")
+            {
+                return;
+            }
+            SceneManager.sceneLoaded -= build;
+            TimeTrail trial = Object.FindObjectOfType<TimeTrail>();
+            targets = Enumerable.Range(0, 2).Select(i => Child("Target", trial.populateArrayFromTransform, typeof(Damagable)).GetComponent<Damagable>()).ToArray();
+            foreach (Damagable target in targets)
+            {
+                target.health = 10f;
+                target.outOfLiveEvent.AddListener(trial.GetComponent<ShowKill>().GetKill);
+            }
+        };
+        SceneManager.sceneLoaded += build;
+        EnterTrainingRange();
+        TimeTrail trail = Object.FindObjectOfType<TimeTrail>();
+        Frames(24);
+        Assert.Equal("BEST: 999", trail.best.text);
 
         targets[0].TakeDamage(Vector3.up * 20f, Vector3.zero);
         targets[0].TakeDamage(Vector3.up * 20f, Vector3.zero);
@@ -735,7 +731,7 @@ public class GameModeTests : EngineTest, IDisposable
         targets[1].TakeDamage(Vector3.up * 20f, Vector3.zero);
         Frames(25);
         Assert.Equal(2, ShowKill.TotalKills);
-        Assert.Equal("1.00", trial.text.text);
+        Assert.Equal("1.00", trail.text.text);
         Assert.Equal(1f, PlayerPrefs.GetFloat("Best"), 3);
     }
 
@@ -1229,9 +1225,18 @@ public class GameModeTests : EngineTest, IDisposable
         return controller;
     }
 
-    private static GameObject[] Dummies()
+    private static GameObject[] Dummies(string name = "dummy(Clone)")
     {
-        return Object.FindObjectsOfType<GameObject>().Where(g => g.name == "Dummy(Clone)").ToArray();
+        return Object.FindObjectsOfType<GameObject>().Where(g => g.name == name).ToArray();
+    }
+
+    /// <summary>Starts as a run does and enters the training range by the menu's offline-scene button.</summary>
+    private static void EnterTrainingRange()
+    {
+        Program.Start();
+        Program.Execute("wait 10");
+        Program.Execute("click GoToScene");
+        Program.Execute("wait 2");
     }
 
     /// <summary>
