@@ -130,7 +130,7 @@ public class GameModeTests : EngineTest, IDisposable
     [Fact]
     public void TheBombScenesHooksFireOnTheServersCountdownStartRoundWinPlantAndLostGame()
     {
-        TABGPlayerClient local = Online(modeButton: "m_BombGameModeButton");
+        TABGPlayerClient local = Online("m_BombGameModeButton");
         List<string> fired = new List<string>();
         GM_RoundStart.instance.unityEvent.AddListener(() => fired.Add("round"));
         GM_ActionStart.instance.unityEvent.AddListener(() => fired.Add("action"));
@@ -854,7 +854,7 @@ public class GameModeTests : EngineTest, IDisposable
     [Fact]
     public void BombModeSendsThePlantDefuseAndItsStopAndPlaysOutTheServersPlantDefuseAndRoundEnd()
     {
-        TABGPlayerClient local = Online(modeButton: "m_BombGameModeButton");
+        TABGPlayerClient local = Online("m_BombGameModeButton");
         Assert.Equal(GameMode.Bomb, PhotonServerHandler.instance.CurrentGameMode);
         Player me = Player.localPlayer;
         Transform eye = me.GetComponentInChildren<Camera>().transform;
@@ -911,7 +911,7 @@ public class GameModeTests : EngineTest, IDisposable
     [Fact]
     public void BombModeTakesItsMoneyAndScoresFromTheServerWhichSellsTheGunsOfTheShopThatBOpens()
     {
-        TABGPlayerClient local = Online(modeButton: "m_BombGameModeButton");
+        TABGPlayerClient local = Online("m_BombGameModeButton");
         Pickup ammo = Item(51, "Ammo", Pickup.WeaponType.Ammo);
         Pickup rifle = Item(50, "Rifle", Pickup.WeaponType.Weapon, typeof(DragHandler), typeof(HoldableObject), typeof(PID), typeof(Recoil), typeof(Gun), typeof(Weapon));
         rifle.GetComponent<Gun>().m_ammoType = ammo.gameObject;
@@ -967,7 +967,7 @@ public class GameModeTests : EngineTest, IDisposable
     [Fact]
     public void BrawlOpensOnlyTheLocalTeamsDoorsAndItsEndShowsTheWinnersOnThePodiumThenTheMenu()
     {
-        TABGPlayerClient local = Online(modeButton: "m_BrawlGameModeButton");
+        TABGPlayerClient local = Online("m_BrawlGameModeButton");
         Assert.Equal("Brawl", SceneManager.GetActiveScene().name);
         OtherPlayerJoins(6, local.GroupIndex, "Mate");
         OtherPlayerJoins(7, (byte)(local.GroupIndex + 1), "Rival");
@@ -1098,12 +1098,11 @@ public class GameModeTests : EngineTest, IDisposable
     /// <summary>
     /// Starts as a run does (ProgramTests.StartAndEnterMatch, Steam started for the party) and enters a match from the
     /// menu: battle royale from the start control, or the mode of a game-mode button. The loot database and the prefab
-    /// holder are the test's, kept across the load; setup runs before the menu wakes (the test's curse database), prefab
-    /// adds to the match's player prefab what the test's prefab carries before the local player spawns, whose parts keep
-    /// their pose as no ground holds them here. The weapon strip gets its entry, as its prefab holds it. The run is left
-    /// when the test ends.
+    /// holder are the test's, kept across the load; setup runs before the menu wakes (the test's curse database). The
+    /// local player's parts keep their pose, as no ground holds them here, and the weapon strip gets its entry, as its
+    /// prefab holds it. The run is left when the test ends.
     /// </summary>
-    private TABGPlayerClient Online(Action<Transform> prefab = null, string modeButton = null, Action setup = null)
+    private TABGPlayerClient Online(string modeButton = null, Action setup = null)
     {
         m_online = true;
         Assert.True(SteamManager.Initialized);
@@ -1130,7 +1129,6 @@ public class GameModeTests : EngineTest, IDisposable
         {
             part.isKinematic = true;
         }
-        prefab?.Invoke(PhotonServerHandler.instance.PlayerObject.transform);
         Frames(30);
         WeaponHUD strip = InventoryUI.instance.GetComponentInChildren<WeaponHUD>(true);
         strip.weaponObjectPrefab = Child("Strip Entry", m_prefabs.transform, typeof(WeaponHUDObject));
