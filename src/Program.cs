@@ -61,17 +61,41 @@ public static class Program
             new[] { typeof(Landfall.Network.PhotonServerConnector) },
             new[] { typeof(Landfall.TABG.UI.MainMenu.MainMenuManager) },
             new[] { typeof(ACDeinitialize) },
-            new[] { typeof(MenuCamSequence) }),
+            new[] { typeof(MenuCamSequence) },
+            new[] { typeof(GoToScene) }),
         Scene("BattleRoyale", MatchRoots(
             new[] { typeof(GlobalTextureSystem), typeof(OceanShoreSystem), typeof(TerrainColorSystem) },
-            new[] { typeof(DepthCacheMover) })),
+            new[] { typeof(DepthCacheMover) },
+            new[] { typeof(BossParent) },
+            new[] { typeof(SoltanixStreaming) })),
         Scene("DevTest", MatchRoots()),
         Scene("TABG_CS", MatchRoots(
-            new[] { typeof(GM_Timer), typeof(GM_Money), typeof(GM_PointCounter) })),
+            new[] { typeof(GM_Timer), typeof(GM_Money), typeof(GM_PointCounter) },
+            new[] { typeof(CA_BuyMenu) },
+            new[] { typeof(GM_RoundStart) },
+            new[] { typeof(GM_ActionStart) },
+            new[] { typeof(GM_CustomEvent) },
+            new[] { typeof(GM_WinRound) },
+            new[] { typeof(GM_LoseRound) },
+            new[] { typeof(GM_WinGame) },
+            new[] { typeof(GM_LoseGame) },
+            new[] { typeof(GM_MoneyText), typeof(TMPro.TextMeshProUGUI) },
+            new[] { typeof(GM_UI_Toggler) })),
         Scene("Deception_Network", MatchRoots()),
         Scene("Brawl", MatchRoots(
             new[] { typeof(BattleCameraTAG) },
-            new[] { typeof(ScorePodiumHandler) })),
+            new[] { typeof(ScorePodiumHandler) },
+            new[] { typeof(BrawlLootSelector) })),
+        Scene("TrainingRange", MatchRoots().Where(root => root[0] != typeof(Landfall.Network.PhotonServerHandler)).Concat(new[]
+        {
+            new[] { typeof(Player) },
+            new[] { typeof(SlowMotion) },
+            new[] { typeof(DebugGun) },
+            new[] { typeof(DebugWeaponSpawner) },
+            new[] { typeof(PlayerDummySpawner) },
+            new[] { typeof(TargetLauncher), typeof(AddScreenShake) },
+            new[] { typeof(TimeTrail), typeof(ShowKill) },
+        }).ToArray()),
     };
 
     /// <summary>
@@ -123,6 +147,25 @@ public static class Program
         { "UpdateNotificationPage.m_ReadMoreButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button), typeof(InactivePart) }) } },
         { "UpdateNotificationPage.m_ConfirmationButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
         { "ItemPopup", new[] { ("backgroundBG", new[] { typeof(CanvasGroup) }) } },
+        { "CA_BuyMenu", new[] { ("Canvas/Shop", new[] { typeof(InactivePart) }), ("Canvas/Shop/Rows", new[] { typeof(CA_ShopGunRow) }) } },
+        { "BossParent", new[] { ("Arena", new[] { typeof(InactivePart) }), ("Arena/Fight", new[] { typeof(BossFightHandler) }) } },
+        { "BossFightHandler.challengeObject", new[] { ("", new[] { typeof(InactivePart) }) } },
+        { "WorldDrop.rareSpawns", new[] { ("Spawn", new Type[0]) } },
+        { "WorldDrop.epicSpawns", new[] { ("Spawn", new Type[0]) } },
+        { "WorldDrop.legendarySpawns", new[] { ("Spawn", new Type[0]) } },
+        { "PlayerLootArm.armObject", new[] { ("", new[] { typeof(KeepRelativePos) }) } },
+        { "BlessingsMenu.cleanseObject", new[] { ("", new[] { typeof(InactivePart), typeof(CleansingMenuUI) }) } },
+        { "BlessingsMenu.reviveObject", new[] { ("", new[] { typeof(InactivePart), typeof(RessurcetPlayerMenuUI) }) } },
+        { "CleansingMenuUI.m_cell", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }), ("Text", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "RessurcetPlayerMenuUI.m_cell", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }), ("Text", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "BlessingsMenu.gridObject", BlessingCells("RolledCell") },
+        { "BlessingsMenu.slotsGrid", BlessingCells("SlotCell") },
+        { "BlessingsMenu.m_BlessButton", new[] { ("", new Type[0]) } },
+        { "BlessingsMenu.m_CleanseButton", new[] { ("", new Type[0]) } },
+        { "BlessingsMenu.m_ReviveButton", new[] { ("", new Type[0]) } },
+        { "GoToScene", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "TargetLauncher", new[] { ("Barrel", new[] { typeof(Animator) }), ("Barrel/ShootPosition", new[] { typeof(ShootPosition) }),
+            ("Fire", new[] { typeof(UnityEngine.UI.Button) }) } },
     };
 
     /// <summary>
@@ -146,7 +189,8 @@ public static class Program
             ("Inventory/Drop", new[] { typeof(Landfall.TABG.UI.DropSlot), typeof(CanvasGroup) }), ("Inventory/Dragged", new[] { typeof(Landfall.TABG.UI.DraggedItem) }),
             ("Inventory/Nearby", new[] { typeof(Landfall.TABG.UI.InventoryNearbyList) }),
             ("Inventory/SlotFlash", new[] { typeof(Landfall.TABG.UI.InventorySlotVisualiser) }), ("Inventory/Curses", new[] { typeof(Landfall.TABG.UI.CurseUI) }),
-            ("Chat", new[] { typeof(PhysicsScaler) }), ("Chat/Input", new[] { typeof(TABGInputTag), typeof(TMPro.TMP_InputField) }) } },
+            ("Chat", new[] { typeof(PhysicsScaler) }), ("Chat/Input", new[] { typeof(TABGInputTag), typeof(TMPro.TMP_InputField) }),
+            ("SpecialRound", new[] { typeof(SpecialRoundUI) }), ("SpecialRound/Panel", new[] { typeof(Animator), typeof(InactivePart) }) } },
         { "PhotonServerHandler.m_Plane", new[] { ("", new[] { typeof(Dropper) }), ("Body/Seat", new[] { typeof(Seat) }), ("Body/Seat/Exit", new[] { typeof(SeatExit) }) } },
         { "PhotonServerHandler.m_TheRing", new[] { ("", new[] { typeof(TheRing) }) } },
         { "InventoryUI.lockedOutScreen", new[] { ("", new[] { typeof(Landfall.Network.UILockedOutScreen) }) } },
@@ -155,6 +199,16 @@ public static class Program
         { "ItemSlots.itemSlotPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.ItemSlot) }) } },
         { "TABGChat.m_preChatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
         { "InviteHandler.m_CellPrefab", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }), ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "CA_ShopGunRow.categoryItem", new[] { ("", new[] { typeof(UnityEngine.UI.Image) }), ("Text", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "CA_ShopGunRow.itemItem", new[] { ("", new[] { typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button), typeof(CA_ItemButton) }),
+            ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }), ("Icon", new[] { typeof(UnityEngine.UI.Image) }), ("Cost", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "BossFightHandler.m_BossPlayer", OfflinePlayerPrefab() },
+        { "BossFightHandler.timerObj", new[] { ("", new[] { typeof(DeathTimer) }) } },
+        { "PhotonServerHandler.m_SpellDrop", new[] { ("", new[] { typeof(WorldDrop) }) } },
+        { "PhotonServerHandler.m_BombPlantedDrop", new[] { ("", new[] { typeof(BoxCollider), typeof(BombDefuseInteractable) }) } },
+        { "Player", PlayerPrefab().Select(p => (p.Path, p.Components.Select(c => c == typeof(Landfall.Network.NetworkPlayer) ? typeof(DefuseBombBehaviour) : c).ToArray())).ToArray() },
+        { "PlayerDummySpawner.player", OfflinePlayerPrefab() },
+        { "TargetLauncher.dummy", OfflinePlayerPrefab() },
     };
 
     /// <summary>The player: the body's parts, the look rotators with the camera, and the hands, holders and handlers that its code finds.</summary>
@@ -190,12 +244,43 @@ public static class Program
             ("Sounds", new[] { typeof(Player2dSFX) }),
             ("PlayerEffects", new[] { typeof(PlayerEffects) }),
             ("Catchphrase", new[] { typeof(PlayCatchphrase), typeof(AudioSource) }),
+            ("", new[] { typeof(SetAnimationByInput), typeof(RotationHandler), typeof(ReachOutBehaviour), typeof(PlayerKnockback), typeof(PhysicsEffects) }),
+            ("Hip/Torso/Head/Eyes", new[] { typeof(Eyes) }),
+            ("Hip/Torso/HandLeft/Palm", new[] { typeof(BoxCollider) }),
+            ("Hip/Torso/HandRight/Palm", new[] { typeof(BoxCollider) }),
+            ("LootArm", new[] { typeof(PlayerLootArm) }),
+            ("BlessingsMenu", new[] { typeof(BlessingsMenu) }),
+            ("BlessingsMenu/Holder/StatsHover", new[] { typeof(BlessingStatsHover) }),
+            ("PlayerEffects", new[] { typeof(PlayerMovementSlowHandler), typeof(PlayerDamageOverTimeHandler), typeof(PlayerChargedEffectHandler),
+                typeof(PlayerHoverEffect), typeof(PlayerPullEffect) }),
+            ("CameraRig/RotationX/RotationY/PlayerCamera", new[] { typeof(StunEffect), typeof(FadeToBlack) }),
+            ("CameraRig", new[] { typeof(TABG.CameraRecoil), typeof(FollowTransform) }),
         };
     }
 
+    /// <summary>A player with no network part, as the boss arena's and the training range's are: the defuse that the network part adds is its own.</summary>
+    private static (string Path, Type[] Components)[] OfflinePlayerPrefab()
+    {
+        return PlayerPrefab().Select(p => (p.Path, p.Components.Select(c => c == typeof(Landfall.Network.NetworkPlayer) ? typeof(DefuseBombBehaviour) : c).ToArray())).ToArray();
+    }
+
+    /// <summary>The three cells of the altar menu's blessing grid, each with its colour, ball, rarity and name.</summary>
+    private static (string Path, Type[] Components)[] BlessingCells(string name)
+    {
+        return Enumerable.Range(0, 3).SelectMany(i => new[]
+        {
+            (name + i, new[] { typeof(UnityEngine.UI.Image), typeof(BlessingButton) }),
+            (name + i + "/Ball/BGRID", new[] { typeof(UnityEngine.UI.Image) }),
+            (name + i + "/Rarity", new[] { typeof(TMPro.TextMeshProUGUI) }),
+            (name + i + "/BlessingName", new[] { typeof(TMPro.TextMeshProUGUI) }),
+        }).ToArray();
+    }
+
     /// <summary>
-    /// Values that the scenes' objects hold in place of their defaults, by "Class.field", or "Scene/Class.field" in that
-    /// scene alone: a match's menu rests on the game page, the main menu's on the main page.
+    /// Values that the scenes' and prefabs' objects hold in place of their defaults, by "Class.field", by "Scene/Class.field" in
+    /// that scene alone, or by "Object/Class.field" for that object's component (the engine's own too); a path given to a
+    /// reference points it at that part. A match's menu rests on the game page, the main menu's on the main page; the player's hip carries the body parts, held still on it as joints would hold them, and the
+    /// camera rig follows the hip at eye height.
     /// </summary>
     private static readonly Dictionary<string, object> Values = new Dictionary<string, object>
     {
@@ -204,6 +289,23 @@ public static class Program
         { "MenuCamSequence.slowDownCurve", AnimationCurve.Linear(0f, 0f, 0.1f, 1f) },
         { "OptionsButton.valueNames", new[] { "WINDOWED", "FULLSCREEN" } },
         { "OptionsButton.specificDefault", 1 },
+        { "Hip/Rigidbody.m_drag", 4f },
+        { "Hip/Rigidbody.m_angularDrag", 10f },
+        { "Torso/Rigidbody.m_isKinematic", true },
+        { "Head/Rigidbody.m_isKinematic", true },
+        { "HandLeft/Rigidbody.m_isKinematic", true },
+        { "HandRight/Rigidbody.m_isKinematic", true },
+        { "FootLeft/Rigidbody.m_isKinematic", true },
+        { "FootRight/Rigidbody.m_isKinematic", true },
+        { "Swimming.curve", AnimationCurve.Linear(-1f, 1f, 0.5f, 0f) },
+        { "PlayerHoverEffect.upForce", 30f },
+        { "CameraRecoil.xRotation", "CameraRig/RotationX" },
+        { "CameraRig/FollowTransform.target", "Hip" },
+        { "CameraRig/FollowTransform.offset", new Vector3(0f, 0.8f, 0f) },
+        { "GoToScene.sceneName", "TrainingRange" },
+        { "GoToScene.goOffline", true },
+        { "player/HasControl.hasControl", false },
+        { "dummy/HasControl.hasControl", false },
     };
 
     /// <summary>
@@ -221,6 +323,11 @@ public static class Program
         { "MapHandler.markerBalls", 4 },
         { "MapHandler.playerBalls", 4 },
         { "InventorySlotVisualiser.slots", 16 },
+        { "GM_Timer.testsToUpdate", 1 },
+        { "GM_PointCounter.bluePointCounterTexts", 1 },
+        { "GM_PointCounter.redPointCounterTexts", 1 },
+        { "ScorePodiumHandler.m_PlayerNames", 4 },
+        { "BrawlLootSelector.lootPresets", 1 },
     };
 
     /// <summary>
@@ -234,6 +341,12 @@ public static class Program
         { "TransistionResultScreen.obj/Back", "MenuTransitions.GoToMain" },
         { "UpdateNotificationPage.m_ReadMoreButton/", "UpdateNotificationPage.ReadMore" },
         { "UpdateNotificationPage.m_ConfirmationButton/", "UpdateNotificationPage.Close" },
+        { "CA_ShopGunRow.itemItem/", "CA_ItemButton.Buy" },
+        { "BlessingsMenu.m_BlessButton/", "BlessingsMenu.GoToBlessings" },
+        { "BlessingsMenu.m_CleanseButton/", "BlessingsMenu.GoToCleanse" },
+        { "BlessingsMenu.m_ReviveButton/", "BlessingsMenu.GoToRevive" },
+        { "GoToScene/", "GoToScene.GoToSceneByName" },
+        { "TargetLauncher/Fire", "TargetLauncher.StartShooting" },
     };
 
     /// <summary>
@@ -477,6 +590,11 @@ public static class Program
         List<Component> parts = new List<Component>();
         foreach (Type[] components in Scenes[index].Value)
         {
+            if (Prefabs.ContainsKey(components[0].Name))
+            {
+                UnityEngine.Object.Instantiate(Prefab(components[0].Name, components[0].Name)).name = components[0].Name;
+                continue;
+            }
             GameObject root = new GameObject(components[0].Name);
             rootComponents.AddRange(components.Select(type => root.AddComponent(type)));
             AddParts(root.transform, PlaceholderParts, components[0].Name);
@@ -500,16 +618,17 @@ public static class Program
         }
         foreach (FieldInfo field in Serialization.SerializedFields(target.GetType()))
         {
-            if (field.DeclaringType.Assembly != typeof(Program).Assembly)
+            string key = field.DeclaringType.Name + "." + field.Name;
+            if (field.DeclaringType.Assembly != typeof(Program).Assembly && !Values.ContainsKey(root.name + "/" + key))
             {
                 continue;
             }
             object value = field.GetValue(target);
-            string key = field.DeclaringType.Name + "." + field.Name;
             object linked = Linked(field.FieldType, key);
-            if (Values.TryGetValue(SceneManager.GetActiveScene().name + "/" + key, out object setting) || Values.TryGetValue(key, out setting))
+            if (Values.TryGetValue(SceneManager.GetActiveScene().name + "/" + key, out object setting) || Values.TryGetValue(root.name + "/" + key, out setting)
+                || Values.TryGetValue(key, out setting))
             {
-                field.SetValue(target, setting);
+                field.SetValue(target, setting is string && field.FieldType != typeof(string) ? Part(root, (string)setting, field.FieldType) : setting);
             }
             else if (linked != null)
             {
@@ -741,8 +860,8 @@ public static class Program
     }
 
     /// <summary>
-    /// Wires the button to "Class.Method" or "Class.Method(argument)" of the class's component on the button or its parents,
-    /// else the scene's object of that class, as the scene's persistent call does.
+    /// Wires the button to "Class.Method" or "Class.Method(argument)" of the class's component on the button or its parents
+    /// as the scene's persistent call does (a prefab's copies call their own part), else of the scene's object of that class.
     /// </summary>
     private static void Wire(UnityEngine.UI.Button button, string call)
     {
@@ -750,7 +869,25 @@ public static class Program
         Type owner = typeof(Program).Assembly.GetTypes().First(t => t.Name == names[0]);
         MethodInfo method = owner.GetMethod(names[1], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
         object[] arguments = method.GetParameters().Select(p => Convert.ChangeType(call.Split('(', ')')[1], p.ParameterType)).ToArray();
+        Component target = method.IsStatic ? null : button.gameObject.GetComponentInParent(owner, true);
+        if (target != null)
+        {
+            button.onClick.AddPersistentListener(target, method.Name, arguments);
+            return;
+        }
         button.onClick.AddListener(() => method.Invoke(method.IsStatic ? null : (object)button.GetComponentInParent(owner) ?? UnityEngine.Object.FindObjectOfType(owner), arguments));
+    }
+
+    /// <summary>The part at the path under the object or its nearest parent that has it: its GameObject or its component of the type.</summary>
+    private static UnityEngine.Object Part(Transform from, string path, Type type)
+    {
+        Transform holder = from;
+        while (holder.Find(path) == null)
+        {
+            holder = holder.parent;
+        }
+        Transform part = holder.Find(path);
+        return type == typeof(GameObject) ? part.gameObject : (UnityEngine.Object)part.GetComponent(type);
     }
 
     private static GameObject Child(string name, Transform parent)

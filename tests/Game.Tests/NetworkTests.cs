@@ -394,10 +394,17 @@ public class NetworkTests : EngineTest
         Assert.Equal(2, handler.GetPlayersAlive());
         Assert.Equal(0, local.NumberOfKills);
         Assert.Equal(100f, rival.Health);
+        Assert.False(rival.IsDead);
         Assert.Equal(new Vector3(212f, 150f, -45f), rival.PlayerObject.transform.position);
         Assert.True(before == null);
         Assert.Same(local.PlayerObject, Player.localPlayer.gameObject);
         Assert.True(TheRing.Instance == null);
+        ServerSends(EventCode.HEALTH_CHANGE, w =>
+        {
+            w.Write((byte)5);
+            w.Write(40f);
+        });
+        Assert.Equal(40f, rival.Health);
         ProgramTests.LeaveRun();
     }
 
@@ -924,7 +931,6 @@ public class NetworkTests : EngineTest
     public void AnotherPlayersWeaponShotHitsAndEffectsFromTheServerPlayOnTheirBody()
     {
         ProgramTests.StartAndEnterMatch();
-        PlayerPrefabParts();
         RifleInLootDatabase();
         TABGPlayerClient local = PhotonServerHandler.instance.LocalPlayer;
         TABGPlayerClient mate = OtherPlayerJoins(5, local.GroupIndex, "Mate");
@@ -1068,21 +1074,6 @@ public class NetworkTests : EngineTest
         ProgramTests.LeaveRun();
     }
 
-    /// <summary>
-    /// Parts of the player prefab that these jobs reach, which the start's player prefab lacks: the eyes that blink at each
-    /// hit, the palms that the hands hold a weapon by, the hand's reach of a reviver and the slow that an effect puts on the
-    /// player.
-    /// </summary>
-    private static void PlayerPrefabParts()
-    {
-        GameObject player = GetField<GameObject>(PhotonServerHandler.instance, "m_PlayerObject");
-        Child("Eyes", player.transform.Find("Hip/Torso/Head"), typeof(Eyes));
-        Child("Palm", player.transform.Find("Hip/Torso/HandLeft"), typeof(BoxCollider));
-        Child("Palm", player.transform.Find("Hip/Torso/HandRight"), typeof(BoxCollider));
-        player.AddComponent<ReachOutBehaviour>();
-        player.transform.Find("PlayerEffects").gameObject.AddComponent<PlayerMovementSlowHandler>();
-    }
-
     private static void PlayerDowned(byte index)
     {
         ServerSends(EventCode.PLAYER_DAMAGE, w =>
@@ -1104,7 +1095,7 @@ public class NetworkTests : EngineTest
     [Fact]
     public void TheLocalPlayerRevivesADownedTeammateAndIsRevivedThroughTheServer()
     {
-        EnterMatchAnswering(new Vector3(0f, 150f, 0f), PlayerPrefabParts, w => w.Write(0));
+        EnterMatchAnswering(new Vector3(0f, 150f, 0f), () => { }, w => w.Write(0));
         TABGPlayerClient local = PhotonServerHandler.instance.LocalPlayer;
         TABGPlayerClient mate = OtherPlayerJoins(5, local.GroupIndex, "Mate");
         PlayerMovesTo(5, new Vector3(0f, 150f, 2f));
@@ -1137,7 +1128,7 @@ public class NetworkTests : EngineTest
     [Fact]
     public void TheLocalPlayerTakesTheEffectsThatTheServerRelaysAndReportsItsLanding()
     {
-        EnterMatchAnswering(new Vector3(0f, 150f, 0f), PlayerPrefabParts, w => w.Write(0));
+        EnterMatchAnswering(new Vector3(0f, 150f, 0f), () => { }, w => w.Write(0));
         TABGPlayerClient local = PhotonServerHandler.instance.LocalPlayer;
         Player body = local.PlayerObject.GetComponent<Player>();
 
