@@ -101,6 +101,12 @@ public static class Program
         { "RessurcetPlayerMenuUI.m_cell", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }), ("Text", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "BlessingsMenu.gridObject", BlessingCells("RolledCell") },
         { "BlessingsMenu.slotsGrid", BlessingCells("SlotCell") },
+        { "TeamMateNames.playerNamePrefab", new[] { ("", new[] { typeof(InactivePart), typeof(TeamMateNameUI) }) } },
+        { "TeamPortraitsHandler.portraitPrefab", new[] { ("", new[] { typeof(HealthBarHandler) }), ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }),
+            ("Death", new[] { typeof(InactivePart) }) } },
+        { "HitmarkInstance.trans", new[] { ("", new[] { typeof(InactivePart), typeof(Animator), typeof(UnityEngine.UI.Image) }), ("Damage", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "MenuTransitions", new[] { ("EscapePage", new[] { typeof(GenericTransistion) }) } },
+        { "GenericTransistion.obj", new[] { ("Quit", new[] { typeof(QuitButton), typeof(UnityEngine.UI.Button) }) } },
     };
 
     /// <summary>
@@ -124,7 +130,9 @@ public static class Program
             ("Inventory/Drop", new[] { typeof(Landfall.TABG.UI.DropSlot), typeof(CanvasGroup) }), ("Inventory/Dragged", new[] { typeof(Landfall.TABG.UI.DraggedItem) }),
             ("Inventory/Nearby", new[] { typeof(Landfall.TABG.UI.InventoryNearbyList) }),
             ("Inventory/SlotFlash", new[] { typeof(Landfall.TABG.UI.InventorySlotVisualiser) }), ("Inventory/Curses", new[] { typeof(Landfall.TABG.UI.CurseUI) }),
-            ("Chat", new[] { typeof(PhysicsScaler) }), ("Chat/Input", new[] { typeof(TABGInputTag), typeof(TMPro.TMP_InputField) }) } },
+            ("Chat", new[] { typeof(PhysicsScaler) }), ("Chat/Input", new[] { typeof(TABGInputTag), typeof(TMPro.TMP_InputField) }),
+            ("Health", new[] { typeof(HealthBarHandler) }), ("Names", new[] { typeof(Landfall.Network.TeamMateNames) }),
+            ("Portraits", new[] { typeof(Landfall.Network.TeamPortraitsHandler) }), ("Portraits/List", new[] { typeof(RectTransform) }) } },
         { "PhotonServerHandler.m_Plane", new[] { ("", new[] { typeof(Dropper) }), ("Body/Seat", new[] { typeof(Seat) }), ("Body/Seat/Exit", new[] { typeof(SeatExit) }) } },
         { "PhotonServerHandler.m_TheRing", new[] { ("", new[] { typeof(TheRing) }) } },
         { "InventoryUI.lockedOutScreen", new[] { ("", new[] { typeof(Landfall.Network.UILockedOutScreen) }) } },
@@ -132,6 +140,8 @@ public static class Program
         { "TeamStandingScoreboardUIHandler.m_PlayerCell", new[] { ("", new[] { typeof(Landfall.Network.PlayerStandingScoreboardHandler), typeof(UnityEngine.UI.Image) }) } },
         { "ItemSlots.itemSlotPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.ItemSlot) }) } },
         { "TABGChat.m_preChatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
+        { "TABGChat.m_rock", new[] { ("", new[] { typeof(TalkingRock) }), ("Dust", new[] { typeof(InactivePart), typeof(ParticleSystem) }) } },
+        { "TalkingRock.m_chatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
     };
 
     /// <summary>The player: the body's parts, the look rotators with the camera, and the hands, holders and handlers that its code finds.</summary>
@@ -156,7 +166,7 @@ public static class Program
             ("CameraRig/RotationX", new[] { typeof(TABG.RotateByMouseInput) }),
             ("CameraRig/RotationX/RotationY", new[] { typeof(TABG.MouseYLook) }),
             ("CameraRig/RotationX/RotationY/PlayerCamera", new[] { typeof(PlayerCamera), typeof(Camera), typeof(FMODUnity.StudioListener),
-                typeof(UnityStandardAssets.ImageEffects.Blur), typeof(VisualEffects), typeof(IgnoreLocalAxis), typeof(WobbleShake) }),
+                typeof(UnityStandardAssets.ImageEffects.Blur), typeof(VisualEffects), typeof(IgnoreLocalAxis) }),
             ("CameraRig/RotationX/RotationY/HoldingBase", new[] { typeof(HoldingBaseTransform) }),
             ("CameraRig/RotationX/RotationY/GrabbingBase", new[] { typeof(GrabbingBaseTransform) }),
             ("CameraRig/RotationX/RotationY/RotationTarget", new[] { typeof(RotationTarget) }),
@@ -167,7 +177,8 @@ public static class Program
             ("Sounds", new[] { typeof(Player2dSFX) }),
             ("PlayerEffects", new[] { typeof(PlayerEffects) }),
             ("Catchphrase", new[] { typeof(PlayCatchphrase), typeof(AudioSource) }),
-            ("", new[] { typeof(SetAnimationByInput), typeof(RotationHandler), typeof(ReachOutBehaviour), typeof(PlayerKnockback), typeof(PhysicsEffects) }),
+            ("", new[] { typeof(SetAnimationByInput), typeof(RotationHandler), typeof(ReachOutBehaviour), typeof(PlayerKnockback), typeof(PhysicsEffects),
+                typeof(RigidbodyToggler) }),
             ("Hip/Torso/Head/Eyes", new[] { typeof(Eyes) }),
             ("Hip/Torso/HandLeft/Palm", new[] { typeof(BoxCollider) }),
             ("Hip/Torso/HandRight/Palm", new[] { typeof(BoxCollider) }),
@@ -177,7 +188,9 @@ public static class Program
             ("PlayerEffects", new[] { typeof(PlayerMovementSlowHandler), typeof(PlayerDamageOverTimeHandler), typeof(PlayerChargedEffectHandler),
                 typeof(PlayerHoverEffect), typeof(PlayerPullEffect) }),
             ("CameraRig/RotationX/RotationY/PlayerCamera", new[] { typeof(StunEffect), typeof(FadeToBlack) }),
-            ("CameraRig", new[] { typeof(TABG.CameraRecoil), typeof(FollowTransform) }),
+            ("CameraRig/RotationX/RotationY/PlayerCamera/Black", new[] { typeof(UnityEngine.UI.Image) }),
+            ("CameraRig", new[] { typeof(TABG.CameraRecoil), typeof(FollowTransform), typeof(WobbleShake) }),
+            ("Hitmarks", new[] { typeof(Hitmark) }),
         };
     }
 
@@ -215,6 +228,12 @@ public static class Program
         { "CameraRecoil.xRotation", "CameraRig/RotationX" },
         { "CameraRig/FollowTransform.target", "Hip" },
         { "CameraRig/FollowTransform.offset", new Vector3(0f, 0.8f, 0f) },
+        { "FadeToBlack.image", "Black" },
+        { "WobbleShake.movementMultiplier", 1f },
+        { "Health/HealthBarHandler.m_IsMainHealth", true },
+        { "TeamPortraitsHandler.m_ShowFriendly", true },
+        { "MarkerRaycaster.mask", (LayerMask)LayerMask.GetMask("Terrain", "Map") },
+        { "EscapePage/GenericTransistion.menuState", MenuState.TABGMenuState.Escape },
     };
 
     /// <summary>
@@ -232,6 +251,7 @@ public static class Program
         { "MapHandler.markerBalls", 4 },
         { "MapHandler.playerBalls", 4 },
         { "InventorySlotVisualiser.slots", 16 },
+        { "Hitmark.markObject", 1 },
     };
 
     /// <summary>
@@ -241,6 +261,7 @@ public static class Program
     /// </summary>
     private static readonly Dictionary<string, string> Clicks = new Dictionary<string, string>
     {
+        { "GenericTransistion.obj/Quit", "QuitButton.GoToMenuScene" },
     };
 
     /// <summary>Behaviours that a prefab holds disabled until the game turns them on.</summary>
@@ -414,6 +435,11 @@ public static class Program
             .SetValue(DataAsset<TABGMaterialDatabase>("TABGMaterialDatabase"), colours.Select(c => (Material)BlankAsset(typeof(Material))).ToArray());
         DataAsset<AprilGearList>("AprilGearList");
         DataAsset<GearDatabase>("Gear Database");
+        GameObject parrot = new GameObject("Parrot");
+        parrot.SetActive(false);
+        UnityEngine.Object.DontDestroyOnLoad(parrot);
+        Resources.Load<EquipableDatabase>("EquipableDatabase").Parrots = new[] { parrot.AddComponent<DatabaseEntry>() };
+        parrot.GetComponent<DatabaseEntry>().itemID = PlayfabKeys.STANDARD_PARROT;
     }
 
     private static T DataAsset<T>(string path) where T : ScriptableObject
@@ -551,7 +577,7 @@ public static class Program
             Transform named = s_inPrefab ? root.Find(fieldName) : null;
             Component inScene = index >= 0 ? null : (named != null ? named.GetComponent(type) : null)
                 ?? (gameType ? (s_inPrefab ? root.GetComponentInChildren(type, true) : root.GetComponentInParent(type)) : null)
-                ?? s_sceneRoots.FirstOrDefault(type.IsInstanceOfType);
+                ?? (gameType || !s_inPrefab ? s_sceneRoots.FirstOrDefault(type.IsInstanceOfType) : null);
             if (inScene != null)
             {
                 return inScene;
