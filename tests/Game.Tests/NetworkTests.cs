@@ -1114,6 +1114,7 @@ public class NetworkTests : EngineTest
         Press(KeyCode.E);
         Assert.Equal(new byte[] { (byte)ReviveState.Start, local.PlayerIndex, local.GroupIndex, 5 }, LastReviveState());
         ServerSends(EventCode.REVIVE_START, w => w.Write(new byte[] { (byte)ReviveState.Start, 5, local.PlayerIndex, 90 }));
+        Assert.Equal("HELPING FRIEND UP", local.PlayerObject.GetComponentInChildren<ProgressBar>().text.text);
         Frames(30);
         Assert.Equal(new byte[] { (byte)ReviveState.Finished, local.PlayerIndex, local.GroupIndex, 5 }, LastReviveState());
         ServerSends(EventCode.REVIVE_START, w => w.Write(new byte[] { (byte)ReviveState.Finished, 5, local.PlayerIndex }));
