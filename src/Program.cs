@@ -90,7 +90,7 @@ public static class Program
         { "InventoryUI.inventoryObject", new[] { ("", new[] { typeof(InactivePart) }) } },
         { "KillFeedUI.sourceItem", new[] { ("", new[] { typeof(KillFeedItem), typeof(InactivePart) }) } },
         { "PlayerVisibility.players", new[] { ("", new[] { typeof(CharacterGearHandler) }) } },
-        { "Marker.markerObject", new[] { ("Visuals", new[] { typeof(MarkerVisuals), typeof(ScaleShake) }) } },
+        { "Marker.markerObject", new[] { ("Visuals", new[] { typeof(MarkerVisuals), typeof(ScaleShake), typeof(TMPro.TextMeshPro) }) } },
         { "MapHandler.markerBalls", new[] { ("Ball", new[] { typeof(UnityEngine.UI.Image) }) } },
         { "MapHandler.playerBalls", new[] { ("Ball", new[] { typeof(UnityEngine.UI.Image) }), ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "WaitingForMatchmakingUIHandler", new[] { ("Holder/Text", new[] { typeof(TMPro.TextMeshProUGUI) }), ("Holder/Cancel", new[] { typeof(UnityEngine.UI.Button) }) } },

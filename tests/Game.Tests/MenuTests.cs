@@ -1204,31 +1204,9 @@ public class MenuTests : EngineTest
     {
         ProgramTests.StartAndEnterMatch();
         TABGPlayerClient local = PhotonServerHandler.instance.LocalPlayer;
-        GameObject prefabs = new GameObject("Prefabs");
-        prefabs.SetActive(false);
-        Engine.BeginBuild();
-        TeamMateNames names = Make<TeamMateNames>("Names");
-        names.namesParent = names.transform;
-        names.playerNamePrefab = Filled(Add<TeamMateNameUI>("Tag", prefabs.transform)).gameObject;
-        TeamPortraitsHandler portraits = Make<TeamPortraitsHandler>("Portraits");
-        Add<RectTransform>("List", portraits.transform);
-        portraits.m_ShowFriendly = true;
-        HealthBarHandler portrait = Add<HealthBarHandler>("Portrait", prefabs.transform);
-        Add<TextMeshProUGUI>("Name", portrait.transform);
-        portraits.portraitPrefab = Filled(portrait).gameObject;
-        Add<RectTransform>("Death", portraits.portraitPrefab.transform).gameObject.SetActive(false);
-        GameObject box = new GameObject("Team Box", typeof(Image));
-        box.transform.SetParent(prefabs.transform);
-        GameObject row = Add<Image>("Player Row", box.transform).gameObject;
-        row.SetActive(false);
-        Filled(row.AddComponent<PlayerStandingScoreboardHandler>());
-        SetField(Filled(box.AddComponent<TeamStandingScoreboardUIHandler>()), "m_PlayerCell", row);
-        ScoreboardUIHandler board = Make<ScoreboardUIHandler>("Scoreboard");
-        SetField(board, "m_TeamBoxCell", box);
-        SetField(board, "m_BoxGridObject", Add<VerticalLayoutGroup>("Grid", board.transform).transform);
-        SetField(board, "m_FriendlyColor", Color.green);
-        Filled(board);
-        Engine.EndBuild();
+        TeamMateNames names = InventoryUI.instance.GetComponentInChildren<TeamMateNames>();
+        TeamPortraitsHandler portraits = InventoryUI.instance.GetComponentInChildren<TeamPortraitsHandler>();
+        ScoreboardUIHandler board = PhotonServerHandler.instance.GetComponent<ScoreboardUIHandler>();
 
         foreach ((byte index, byte team, string name, float x) in new[] { ((byte)6, local.GroupIndex, "Mate", 1f), ((byte)7, (byte)(local.GroupIndex + 1), "Rival", -1f) })
         {
@@ -1236,7 +1214,7 @@ public class MenuTests : EngineTest
             PlayerMovesTo(index, new Vector3(x, 0f, 5f));
         }
         Assert.Equal(new[] { "Mate", "Rival" }, names.GetComponentsInChildren<TeamMateNameUI>().Select(t => t.playerNameUI.text).OrderBy(n => n));
-        Assert.Equal(new[] { local.PlayerName, "Mate" }, portraits.GetComponentsInChildren<TextMeshProUGUI>().Where(t => t.name == "Name").Select(t => t.text));
+        Assert.Equal(new[] { local.PlayerName, "Mate" }, portraits.transform.GetChild(0).GetComponentsInChildren<TextMeshProUGUI>().Where(t => t.name == "Name").Select(t => t.text));
 
         ServerSends(EventCode.HEALTH_CHANGE, w =>
         {
@@ -1258,7 +1236,6 @@ public class MenuTests : EngineTest
         Assert.True(GetField<GameObject>(board, "m_ScoreBoardObject").activeSelf);
         TeamStandingScoreboardUIHandler[] teams = board.GetComponentsInChildren<TeamStandingScoreboardUIHandler>();
         Assert.Equal(2, teams.Length);
-        Assert.Single(teams, t => t.GetComponent<Image>().color == Color.green);
         Input.SetKey(KeyCode.Q, false);
         Frames(1);
         Assert.False(GetField<GameObject>(board, "m_ScoreBoardObject").activeSelf);

@@ -336,13 +336,13 @@ public class NetworkTests : EngineTest
         ProgramTests.LeaveRun();
     }
 
-    private static void PlayerDies(byte index, byte killer, string name)
+    private static void PlayerDies(byte index, byte killer, string name, byte spectate = byte.MaxValue)
     {
         ServerSends(EventCode.PLAYER_DEAD, w =>
         {
             w.Write(index);
             w.Write(killer);
-            w.Write(byte.MaxValue);
+            w.Write(spectate);
             WriteText(w, name);
             w.Write(7);
             w.Write(false);
@@ -350,23 +350,29 @@ public class NetworkTests : EngineTest
     }
 
     [Fact]
-    public void KillsEliminateTeamsAndTheLocalTeamGetsItsPlacementAndLeaves()
+    public void KillsEliminateTeamsTheDeadSpectateATeammateAndTheLocalTeamGetsItsPlacementAndLeavesToTheMenu()
     {
         ProgramTests.StartAndEnterMatch();
         PhotonServerHandler handler = PhotonServerHandler.instance;
         TABGPlayerClient local = handler.LocalPlayer;
         TABGPlayerClient rival = OtherPlayerJoins(5, 3, "Rival");
+        TABGPlayerClient mate = OtherPlayerJoins(6, local.GroupIndex, "Mate");
+        PlayerMovesTo(6, new Vector3(2f, 150f, 0f));
 
         PlayerDies(5, local.PlayerIndex, "Rival");
         Assert.True(rival.IsDead);
         Assert.Equal(1, local.NumberOfKills);
-        Assert.Equal(1, handler.GetPlayersAlive());
+        Assert.Equal(2, handler.GetPlayersAlive());
         Assert.Equal("YOU KILLED Rival", InventoryUI.instance.GetComponentInChildren<KillFeedback>().youKilledText.text);
 
         ServerSends(EventCode.TEAM_DEAD, w => w.Write(new byte[] { 3, 2, 0 }));
         Assert.Equal(1, handler.GetTeamsAlive());
         Assert.False(handler.GameEnded);
 
+        PlayerDies(local.PlayerIndex, 5, local.PlayerName, 6);
+        Frames(210);
+        Assert.Same(mate.PlayerObject.GetComponent<Player>(), Player.spectatingPlayer);
+        PlayerDies(6, 5, "Mate");
         ServerSends(EventCode.TEAM_DEAD, w => w.Write(new byte[] { local.GroupIndex, 2, 0 }));
         Assert.True(handler.GameEnded);
         Assert.True(handler.DidSelfLeave);
@@ -374,6 +380,10 @@ public class NetworkTests : EngineTest
         Assert.NotNull(PhotonServerConnector.Client.CurrentRoom);
         Frames(110);
         Assert.Null(PhotonServerConnector.Client.CurrentRoom);
+        PlayerTests.Key("Escape");
+        Program.Execute("click Quit");
+        Program.Execute("wait 30");
+        Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
         ProgramTests.LeaveRun();
     }
 
@@ -406,15 +416,20 @@ public class NetworkTests : EngineTest
     }
 
     [Fact]
-    public void TeammatesMarkersStayAndTheirPingsFadeWhileOtherTeamsAreIgnored()
+    public void AMapClickAndAPingOverTheGroundMarkWhileTeammatesMarkersStayTheirPingsFadeAndOtherTeamsAreIgnored()
     {
-        ProgramTests.StartAndEnterMatch();
+        PlayerTests.EnterMatchAt(new Vector3(0f, 150f, 0f));
         PhotonServerHandler handler = PhotonServerHandler.instance;
         MarkerHandler markers = MarkerHandler.Instance;
-        markers.markers = Enumerable.Range(0, 4).Select(i => MenuTests.WorldMarker("Marker")).ToArray();
-        markers.m_PingMarkers = Enumerable.Range(0, 4).Select(i => MenuTests.WorldMarker("Ping")).ToArray();
-        MapHandler map = InventoryUI.instance.GetComponentInChildren<MapHandler>(true);
-        map.markerBalls = Enumerable.Range(0, 4).Select(i => Make<UnityEngine.UI.Image>("Marker Ball").transform).ToArray();
+        PlayerTests.Key("M");
+        PlayerTests.Run("mouse 50 20");
+        PlayerTests.Key("Mouse0");
+        PlayerTests.Key("M");
+        Assert.Equal(new Vector3(50f, 150f, 20f), markers.GetLocalMarker().markerObject.position);
+        Assert.Equal(new Vector3(50f, 20f, 0f), InventoryUI.instance.GetComponentInChildren<MapHandler>(true).markerBalls[0].localPosition);
+        PlayerTests.Run("mouse 50 -500", "wait 1");
+        PlayerTests.Key("Mouse2");
+        Assert.Equal(150.05f, markers.m_PingMarkers[handler.LocalPlayer.PlayerTeamIndex].position.y, 3);
         TABGPlayerClient mate = OtherPlayerJoins(6, handler.LocalPlayer.GroupIndex, "Mate");
         OtherPlayerJoins(5, 3, "Rival");
         void Sends(byte player, MarkerActionType action, MarkerType type, Vector3 position) => ServerSends(EventCode.MARKER_RECIEVED, w =>
@@ -427,7 +442,7 @@ public class NetworkTests : EngineTest
         });
 
         Sends(5, MarkerActionType.Add, MarkerType.Marker, new Vector3(9f, 0f, 9f));
-        Assert.DoesNotContain(markers.markers, m => m.active);
+        Assert.Single(markers.markers, m => m.active);
         Sends(6, MarkerActionType.Add, MarkerType.Marker, new Vector3(4f, 0f, 8f));
         Sends(6, MarkerActionType.Add, MarkerType.Ping, new Vector3(2f, 1f, 3f));
         Marker placed = markers.markers[mate.PlayerTeamIndex];
@@ -452,15 +467,9 @@ public class NetworkTests : EngineTest
         TABGPlayerClient mate = OtherPlayerJoins(6, handler.LocalPlayer.GroupIndex, "Mate");
         PlayerMovesTo(6, new Vector3(3f, 0f, 3f));
 
-        Input.SetKey(KeyCode.Return, true);
-        Frames(1);
-        Input.SetKey(KeyCode.Return, false);
-        Frames(1);
-        InventoryUI.instance.GetComponentInChildren<TMPro.TMP_InputField>().text = "hello";
-        Input.SetKey(KeyCode.Return, true);
-        Frames(1);
-        Input.SetKey(KeyCode.Return, false);
-        Frames(1);
+        PlayerTests.Key("Return");
+        Program.Execute("type hello");
+        PlayerTests.Key("Return");
         var sent = PhotonServerStandIn.CustomOperations.Last(o => o.Code == (byte)OperationCode.RpcSendMessageToOthers
             && (byte)o.Parameters[(byte)ServerParameter.SubOperationCode] == (byte)RpcCode.SendChatMessage);
         byte[] data = (byte[])sent.Parameters[(byte)ServerParameter.Data];
@@ -1029,22 +1038,13 @@ public class NetworkTests : EngineTest
         TABGPlayerClient mate = OtherPlayerJoins(5, handler.LocalPlayer.GroupIndex, "Mate");
         PlayerMovesTo(5, new Vector3(3f, 150f, 3f));
 
-        Press(KeyCode.Return);
-        InventoryUI.instance.GetComponentInChildren<TMPro.TMP_InputField>().text = "hi";
-        Press(KeyCode.Mouse0);
+        PlayerTests.Key("Return");
+        Program.Execute("type hi");
+        PlayerTests.Key("Mouse0");
         var thrown = PhotonServerStandIn.CustomOperations.Last(o => o.Code == (byte)OperationCode.RouteToServer);
         Assert.Equal((byte)TABG_SubOpCodes.RequestThrowTalkingRock, thrown.Parameters[(byte)ParameterCode.SubOperation]);
         Assert.Equal(new byte[] { handler.LocalPlayer.PlayerIndex, 4, (byte)'h', 0, (byte)'i', 0 }, thrown.Parameters[(byte)ParameterCode.Data]);
 
-        DatabaseEntry parrot = Make<DatabaseEntry>("Parrot");
-        parrot.itemID = PlayfabKeys.STANDARD_PARROT;
-        Resources.Load<EquipableDatabase>("EquipableDatabase").Parrots = new[] { parrot };
-        TABGChat chat = mate.PlayerObject.GetComponent<TABGChat>();
-        GameObject prefabs = new GameObject("Prefabs");
-        prefabs.SetActive(false);
-        chat.m_rock = Child("Rock", prefabs.transform, typeof(TalkingRock));
-        chat.m_rock.GetComponent<TalkingRock>().m_chatPopup = chat.m_preChatPopup;
-        Child("Dust", chat.m_rock.transform, typeof(ParticleSystem)).SetActive(false);
         ServerSends(EventCode.THROW_CHAT_MESSAGE, w =>
         {
             w.Write((byte)5);
@@ -1054,13 +1054,13 @@ public class NetworkTests : EngineTest
             WriteText(w, "hi");
         });
         Frames(10);
-        GameObject rock = GameObject.Find("Rock(Clone)");
+        GameObject rock = GameObject.Find("m_rock(Clone)");
         Assert.NotNull(rock.transform.Find("Parrot(Clone)"));
         Frames(260);
         Assert.Equal("hi", rock.GetComponent<TalkingRock>().m_chatPopup.GetComponentInChildren<TMPro.TextMeshPro>().text);
 
         CatchPhraseBank.Instance.voices = new[] { Voice(CatchPhraseBank.currentVoiceID), Voice(mate.catchphraseVoice) };
-        Press(KeyCode.C);
+        PlayerTests.Key("C");
         var said = PhotonServerStandIn.CustomOperations.Last(o => o.Code == (byte)OperationCode.RpcSendMessageToOthers);
         Assert.Equal((byte)RpcCode.SendMessageToOthers, said.Parameters[(byte)ServerParameter.SubOperationCode]);
         ServerSends(EventCode.CATCH_PHRASE, w => w.Write((byte)5));

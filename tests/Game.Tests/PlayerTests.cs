@@ -69,7 +69,7 @@ public class PlayerTests : EngineTest
         });
     }
 
-    private static void Run(params string[] commands)
+    internal static void Run(params string[] commands)
     {
         foreach (string command in commands)
         {
@@ -77,7 +77,7 @@ public class PlayerTests : EngineTest
         }
     }
 
-    private static void Key(string key)
+    internal static void Key(string key)
     {
         Run("key " + key + " down", "wait 1", "key " + key + " up", "wait 1");
     }

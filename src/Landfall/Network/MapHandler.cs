@@ -140,7 +140,7 @@ namespace Landfall.Network
                 if (markerHandler.markers[i].active)
                 {
                     markerBalls[i].transform.localPosition = new Vector3(markerHandler.markers[i].position.x, markerHandler.markers[i].position.z, 0f) * (mapScale * mapRescale);
-                    markerBalls[i].GetComponentInChildren<Image>().color = markerHandler.markers[i].color;
+                    markerBalls[i].GetComponentInChildren<Image>(true).color = markerHandler.markers[i].color;
                     markerBalls[i].gameObject.SetActive(true);
                 }
                 else
