@@ -401,7 +401,7 @@ public class PlayerTests : EngineTest
     }
 
     [Fact]
-    public void FireBurnsPoisonNeverKillsAndAFullStormChargeZapsForItsSender()
+    public void FireBurnsPoisonNeverKillsAFullStormChargeZapsForItsSenderAndTheSendersTicksMarkTheHits()
     {
         Player player = EnterMatchAt(new Vector3(0f, 150f, 0f), started: true);
         Joins(7, false, new Vector3(3f, 151f, 0f));
@@ -423,6 +423,10 @@ public class PlayerTests : EngineTest
         Effect(7, PlayerEffectType.Storm, 0.6f, 0f, Me);
         Assert.Equal(75f, rival.m_playerDeath.health, 3);
         Assert.Equal(0f, rival.GetComponentInChildren<PlayerChargedEffectHandler>().zapCharge.chargeAmount);
+
+        Effect(7, PlayerEffectType.Poison, 50f, 1f, Me);
+        Run("wait 30");
+        Assert.Equal(new Color(0.2509804f, 1f, 0.3137255f), player.GetComponentInChildren<Hitmark>().markObject[0].trans.GetComponent<Image>().color);
         ProgramTests.LeaveRun();
     }
 
