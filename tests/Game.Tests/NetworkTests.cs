@@ -935,7 +935,8 @@ public class NetworkTests : EngineTest
         prefabs.SetActive(false);
         GameObject bullet = Child("Bullet", prefabs.transform, typeof(MoveTransform), typeof(RaycastTrail), typeof(ProjectileHit), typeof(SpawnerHolder));
         bullet.GetComponent<MoveTransform>().gravity = 0f;
-        GameObject rifle = Child("Rifle", prefabs.transform, typeof(Pickup), typeof(Rigidbody), typeof(BoxCollider), typeof(DragHandler), typeof(HoldableObject), typeof(PID), typeof(Recoil), typeof(Gun), typeof(Weapon));
+        GameObject rifle = Child("Rifle", prefabs.transform, typeof(Pickup), typeof(Rigidbody), typeof(BoxCollider), typeof(DragHandler), typeof(HoldableObject), typeof(PID), typeof(Recoil), typeof(Gun), typeof(GunSFX), typeof(Weapon));
+        rifle.GetComponent<GunSFX>().shootSound = "event:/Guns/Rifle";
         Child("Muzzle", rifle.transform, typeof(ShootPosition));
         Child("Grip", rifle.transform, typeof(RightHandPos));
         rifle.GetComponent<Gun>().projectile = bullet;
@@ -972,6 +973,7 @@ public class NetworkTests : EngineTest
             w.Write((byte)7);
         });
         Transform bullet = GameObject.Find("Bullet(Clone)").transform;
+        Assert.True(GetField<FMOD.Studio.EventInstance>(mate.PlayerObject.GetComponent<WeaponHandler>().rightWeapon.GetComponent<GunSFX>(), "shootEventInstance").isValid());
         Assert.Equal(1f, bullet.position.x, 3);
         Assert.True(bullet.position.z > 12f);
 
