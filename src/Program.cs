@@ -120,7 +120,7 @@ public static class Program
         { "InventoryUI.inventoryObject", new[] { ("", new[] { typeof(InactivePart) }) } },
         { "KillFeedUI.sourceItem", new[] { ("", new[] { typeof(KillFeedItem), typeof(InactivePart) }) } },
         { "PlayerVisibility.players", new[] { ("", new[] { typeof(CharacterGearHandler) }) } },
-        { "Marker.markerObject", new[] { ("Visuals", new[] { typeof(MarkerVisuals), typeof(ScaleShake) }) } },
+        { "Marker.markerObject", new[] { ("Visuals", new[] { typeof(MarkerVisuals), typeof(ScaleShake), typeof(TMPro.TextMeshPro) }) } },
         { "MapHandler.markerBalls", new[] { ("Ball", new[] { typeof(UnityEngine.UI.Image) }) } },
         { "MapHandler.playerBalls", new[] { ("Ball", new[] { typeof(UnityEngine.UI.Image) }), ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "WaitingForMatchmakingUIHandler", new[] { ("Holder/Text", new[] { typeof(TMPro.TextMeshProUGUI) }), ("Holder/Cancel", new[] { typeof(UnityEngine.UI.Button) }) } },
@@ -166,6 +166,12 @@ public static class Program
         { "GoToScene", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
         { "TargetLauncher", new[] { ("Barrel", new[] { typeof(Animator) }), ("Barrel/ShootPosition", new[] { typeof(ShootPosition) }),
             ("Fire", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "TeamMateNames.playerNamePrefab", new[] { ("", new[] { typeof(InactivePart), typeof(TeamMateNameUI) }) } },
+        { "TeamPortraitsHandler.portraitPrefab", new[] { ("", new[] { typeof(HealthBarHandler) }), ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }),
+            ("Death", new[] { typeof(InactivePart) }) } },
+        { "HitmarkInstance.trans", new[] { ("", new[] { typeof(InactivePart), typeof(Animator), typeof(UnityEngine.UI.Image) }), ("Damage", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "MenuTransitions", new[] { ("EscapePage", new[] { typeof(GenericTransistion) }) } },
+        { "GenericTransistion.obj", new[] { ("Quit", new[] { typeof(QuitButton), typeof(UnityEngine.UI.Button) }) } },
     };
 
     /// <summary>
@@ -190,7 +196,9 @@ public static class Program
             ("Inventory/Nearby", new[] { typeof(Landfall.TABG.UI.InventoryNearbyList) }),
             ("Inventory/SlotFlash", new[] { typeof(Landfall.TABG.UI.InventorySlotVisualiser) }), ("Inventory/Curses", new[] { typeof(Landfall.TABG.UI.CurseUI) }),
             ("Chat", new[] { typeof(PhysicsScaler) }), ("Chat/Input", new[] { typeof(TABGInputTag), typeof(TMPro.TMP_InputField) }),
-            ("SpecialRound", new[] { typeof(SpecialRoundUI) }), ("SpecialRound/Panel", new[] { typeof(Animator), typeof(InactivePart) }) } },
+            ("SpecialRound", new[] { typeof(SpecialRoundUI) }), ("SpecialRound/Panel", new[] { typeof(Animator), typeof(InactivePart) }),
+            ("Health", new[] { typeof(HealthBarHandler) }), ("Names", new[] { typeof(Landfall.Network.TeamMateNames) }),
+            ("Portraits", new[] { typeof(Landfall.Network.TeamPortraitsHandler) }), ("Portraits/List", new[] { typeof(RectTransform) }) } },
         { "PhotonServerHandler.m_Plane", new[] { ("", new[] { typeof(Dropper) }), ("Body/Seat", new[] { typeof(Seat) }), ("Body/Seat/Exit", new[] { typeof(SeatExit) }) } },
         { "PhotonServerHandler.m_TheRing", new[] { ("", new[] { typeof(TheRing) }) } },
         { "InventoryUI.lockedOutScreen", new[] { ("", new[] { typeof(Landfall.Network.UILockedOutScreen) }) } },
@@ -209,6 +217,8 @@ public static class Program
         { "Player", PlayerPrefab().Select(p => (p.Path, p.Components.Select(c => c == typeof(Landfall.Network.NetworkPlayer) ? typeof(DefuseBombBehaviour) : c).ToArray())).ToArray() },
         { "PlayerDummySpawner.player", OfflinePlayerPrefab() },
         { "TargetLauncher.dummy", OfflinePlayerPrefab() },
+        { "TABGChat.m_rock", new[] { ("", new[] { typeof(TalkingRock) }), ("Dust", new[] { typeof(InactivePart), typeof(ParticleSystem) }) } },
+        { "TalkingRock.m_chatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
     };
 
     /// <summary>The player: the body's parts, the look rotators with the camera, and the hands, holders and handlers that its code finds.</summary>
@@ -233,7 +243,7 @@ public static class Program
             ("CameraRig/RotationX", new[] { typeof(TABG.RotateByMouseInput) }),
             ("CameraRig/RotationX/RotationY", new[] { typeof(TABG.MouseYLook) }),
             ("CameraRig/RotationX/RotationY/PlayerCamera", new[] { typeof(PlayerCamera), typeof(Camera), typeof(FMODUnity.StudioListener),
-                typeof(UnityStandardAssets.ImageEffects.Blur), typeof(VisualEffects), typeof(IgnoreLocalAxis), typeof(WobbleShake) }),
+                typeof(UnityStandardAssets.ImageEffects.Blur), typeof(VisualEffects), typeof(IgnoreLocalAxis) }),
             ("CameraRig/RotationX/RotationY/HoldingBase", new[] { typeof(HoldingBaseTransform) }),
             ("CameraRig/RotationX/RotationY/GrabbingBase", new[] { typeof(GrabbingBaseTransform) }),
             ("CameraRig/RotationX/RotationY/RotationTarget", new[] { typeof(RotationTarget) }),
@@ -244,7 +254,8 @@ public static class Program
             ("Sounds", new[] { typeof(Player2dSFX) }),
             ("PlayerEffects", new[] { typeof(PlayerEffects) }),
             ("Catchphrase", new[] { typeof(PlayCatchphrase), typeof(AudioSource) }),
-            ("", new[] { typeof(SetAnimationByInput), typeof(RotationHandler), typeof(ReachOutBehaviour), typeof(PlayerKnockback), typeof(PhysicsEffects) }),
+            ("", new[] { typeof(SetAnimationByInput), typeof(RotationHandler), typeof(ReachOutBehaviour), typeof(PlayerKnockback), typeof(PhysicsEffects),
+                typeof(RigidbodyToggler) }),
             ("Hip/Torso/Head/Eyes", new[] { typeof(Eyes) }),
             ("Hip/Torso/HandLeft/Palm", new[] { typeof(BoxCollider) }),
             ("Hip/Torso/HandRight/Palm", new[] { typeof(BoxCollider) }),
@@ -254,7 +265,9 @@ public static class Program
             ("PlayerEffects", new[] { typeof(PlayerMovementSlowHandler), typeof(PlayerDamageOverTimeHandler), typeof(PlayerChargedEffectHandler),
                 typeof(PlayerHoverEffect), typeof(PlayerPullEffect) }),
             ("CameraRig/RotationX/RotationY/PlayerCamera", new[] { typeof(StunEffect), typeof(FadeToBlack) }),
-            ("CameraRig", new[] { typeof(TABG.CameraRecoil), typeof(FollowTransform) }),
+            ("CameraRig/RotationX/RotationY/PlayerCamera/Black", new[] { typeof(UnityEngine.UI.Image) }),
+            ("CameraRig", new[] { typeof(TABG.CameraRecoil), typeof(FollowTransform), typeof(WobbleShake) }),
+            ("Hitmarks", new[] { typeof(Hitmark) }),
         };
     }
 
@@ -306,6 +319,12 @@ public static class Program
         { "GoToScene.goOffline", true },
         { "player/HasControl.hasControl", false },
         { "dummy/HasControl.hasControl", false },
+        { "FadeToBlack.image", "Black" },
+        { "WobbleShake.movementMultiplier", 1f },
+        { "Health/HealthBarHandler.m_IsMainHealth", true },
+        { "TeamPortraitsHandler.m_ShowFriendly", true },
+        { "MarkerRaycaster.mask", (LayerMask)LayerMask.GetMask("Terrain", "Map") },
+        { "EscapePage/GenericTransistion.menuState", MenuState.TABGMenuState.Escape },
     };
 
     /// <summary>
@@ -328,6 +347,7 @@ public static class Program
         { "GM_PointCounter.redPointCounterTexts", 1 },
         { "ScorePodiumHandler.m_PlayerNames", 4 },
         { "BrawlLootSelector.lootPresets", 1 },
+        { "Hitmark.markObject", 1 },
     };
 
     /// <summary>
@@ -347,6 +367,7 @@ public static class Program
         { "BlessingsMenu.m_ReviveButton/", "BlessingsMenu.GoToRevive" },
         { "GoToScene/", "GoToScene.GoToSceneByName" },
         { "TargetLauncher/Fire", "TargetLauncher.StartShooting" },
+        { "GenericTransistion.obj/Quit", "QuitButton.GoToMenuScene" },
     };
 
     /// <summary>
@@ -574,6 +595,11 @@ public static class Program
             .SetValue(DataAsset<TABGMaterialDatabase>("TABGMaterialDatabase"), colours.Select(c => (Material)BlankAsset(typeof(Material))).ToArray());
         DataAsset<AprilGearList>("AprilGearList");
         DataAsset<GearDatabase>("Gear Database");
+        GameObject parrot = new GameObject("Parrot");
+        parrot.SetActive(false);
+        UnityEngine.Object.DontDestroyOnLoad(parrot);
+        Resources.Load<EquipableDatabase>("EquipableDatabase").Parrots = new[] { parrot.AddComponent<DatabaseEntry>() };
+        parrot.GetComponent<DatabaseEntry>().itemID = PlayfabKeys.STANDARD_PARROT;
     }
 
     private static T DataAsset<T>(string path) where T : ScriptableObject
@@ -746,7 +772,7 @@ public static class Program
             Transform named = s_inPrefab ? root.Find(fieldName) : null;
             Component inScene = index >= 0 ? null : (named != null ? named.GetComponent(type) : null)
                 ?? (gameType ? (s_inPrefab ? root.GetComponentInChildren(type, true) : root.GetComponentInParent(type)) : null)
-                ?? s_sceneRoots.FirstOrDefault(type.IsInstanceOfType);
+                ?? (gameType || !s_inPrefab ? s_sceneRoots.FirstOrDefault(type.IsInstanceOfType) : null);
             if (inScene != null)
             {
                 return inScene;
