@@ -587,7 +587,7 @@ public static class Program
         }
         foreach ((string path, Type[] components) in parts)
         {
-            Transform part = placeholder;
+            Transform part = placeholder.gameObject.transform;
             foreach (string name in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
             {
                 part = part.Find(name) ?? Child(name, part).transform;
@@ -612,8 +612,8 @@ public static class Program
     }
 
     /// <summary>
-    /// Wires the button to "Class.Method" or "Class.Method(argument)" of the class's component on the button or its parents,
-    /// else the scene's object of that class, as the scene's persistent call does.
+    /// Wires the button to "Class.Method" or "Class.Method(argument)" of the class's component on the button or its parents
+    /// as the scene's persistent call does (a prefab's copies call their own part), else of the scene's object of that class.
     /// </summary>
     private static void Wire(UnityEngine.UI.Button button, string call)
     {
@@ -621,6 +621,12 @@ public static class Program
         Type owner = typeof(Program).Assembly.GetTypes().First(t => t.Name == names[0]);
         MethodInfo method = owner.GetMethod(names[1], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
         object[] arguments = method.GetParameters().Select(p => Convert.ChangeType(call.Split('(', ')')[1], p.ParameterType)).ToArray();
+        Component target = method.IsStatic ? null : button.gameObject.GetComponentInParent(owner, true);
+        if (target != null)
+        {
+            button.onClick.AddPersistentListener(target, method.Name, arguments);
+            return;
+        }
         button.onClick.AddListener(() => method.Invoke(method.IsStatic ? null : (object)button.GetComponentInParent(owner) ?? UnityEngine.Object.FindObjectOfType(owner), arguments));
     }
 

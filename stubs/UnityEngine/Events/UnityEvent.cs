@@ -1,8 +1,11 @@
 // Stand-in for the Unity engine (UnityEngine.Events): UnityEvent and UnityAction. Listeners added in
-// code are called in order by Invoke; an inspector's persistent calls do not exist here, as there are
-// no scene files.
+// code are called in order by Invoke, after the persistent calls that a scene or prefab stores (here
+// added by the start, as there are no scene files); Instantiate copies the persistent calls, pointed at
+// the copy's objects, and not the listeners.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -38,9 +41,35 @@ namespace UnityEngine.Events
         }
     }
 
+    /// <summary>A call that a scene or prefab stores with an event: a method of an object, with its arguments.</summary>
+    [Serializable]
+    public class PersistentCall
+    {
+        public Object target;
+        public string methodName;
+        public object[] arguments;
+
+        public void Invoke()
+        {
+            if (target != null)
+            {
+                target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .First(m => m.Name == methodName && m.GetParameters().Length == arguments.Length).Invoke(target, arguments);
+            }
+        }
+    }
+
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
+        private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        /// <summary>Stand-in only: adds a call as a scene or prefab stores it.</summary>
+        public void AddPersistentListener(Object target, string methodName, params object[] arguments)
+        {
+            m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, arguments = arguments });
+        }
+
         public void AddListener(UnityAction call)
         {
             AddCall(call);
@@ -53,6 +82,10 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            foreach (PersistentCall call in m_PersistentCalls.ToArray())
+            {
+                call.Invoke();
+            }
             foreach (UnityAction call in Calls)
             {
                 call();
