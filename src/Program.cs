@@ -54,7 +54,19 @@ public static class Program
             new[] { typeof(CharacterGearHandler) },
             new[] { typeof(ReloadScene) },
             new[] { typeof(Landfall.Network.PhotonServerConnector) },
-            new[] { typeof(Landfall.TABG.UI.MainMenu.MainMenuManager) }),
+            new[] { typeof(Landfall.TABG.UI.MainMenu.MainMenuManager) },
+            new[] { typeof(Landfall.TABG.UI.MainMenu.DripMenu) },
+            new[] { typeof(Landfall.TABG.UI.MainMenu.EquipableMenu) },
+            new[] { typeof(CatchPhraseUI), typeof(PlayCatchphrase) },
+            new[] { typeof(Landfall.TABG.UI.ItemPopup) },
+            new[] { typeof(Landfall.TABG.UI.PlayfabStoreUIHandler), typeof(FMODUnity.StudioEventEmitter) },
+            new[] { typeof(Landfall.TABG.UI.MainMenu.BattlepassUI), typeof(EnableIfNotPremiumPass) },
+            new[] { typeof(DripCamera) },
+            new[] { typeof(BattlepassUIInfoWindow) },
+            new[] { typeof(LeaderboardUI) },
+            new[] { typeof(Landfall.StockMarket.StockMarketHandler), typeof(Landfall.StockMarket.StockMarketNavigation) },
+            new[] { typeof(Landfall.TABG.UI.MainMenu.ResultScreen), typeof(Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline) },
+            new[] { typeof(Landfall.TABG.UI.MainMenu.ResultsScreenReportPopup) }),
         Scene("BattleRoyale", MatchRoots(
             new[] { typeof(GlobalTextureSystem), typeof(OceanShoreSystem), typeof(TerrainColorSystem) },
             new[] { typeof(DepthCacheMover) })),
@@ -101,6 +113,42 @@ public static class Program
         { "RessurcetPlayerMenuUI.m_cell", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }), ("Text", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "BlessingsMenu.gridObject", BlessingCells("RolledCell") },
         { "BlessingsMenu.slotsGrid", BlessingCells("SlotCell") },
+        { "MainMenuManager", new[] { ("MenuTabs", new[] { typeof(Landfall.TABG.UI.TABS) }), ("MenuTabs/Play", new Type[0]),
+            ("MenuTabs/PlayTab", new[] { typeof(Landfall.TABG.UI.TabButton) }), ("MenuTabs/DripTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
+            ("MenuTabs/EquipablesTab", new[] { typeof(Landfall.TABG.UI.TabButton) }), ("MenuTabs/CatchphraseTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
+            ("MenuTabs/StoreTab", new[] { typeof(Landfall.TABG.UI.TabButton) }), ("MenuTabs/BattlepassTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
+            ("MenuTabs/LeaderboardTab", new[] { typeof(Landfall.TABG.UI.TabButton) }), ("MenuTabs/StockMarketTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
+            ("MenuTabs/ResultsTab", new[] { typeof(Landfall.TABG.UI.TabButton) }) } },
+        { "DripMenu", new[] { ("", new[] { typeof(InactivePart) }) }.Concat(Enum.GetNames(typeof(Gear.GearType)).SelectMany(type => new[]
+            { (type, new[] { typeof(Landfall.TABG.UI.MainMenu.DripEquipSlot) }), (type + "/Remove", new[] { typeof(Landfall.TABG.UI.MainMenu.DripEquipSlotRemoveButton) }) })).ToArray() },
+        { "EquipableMenu", new[] { ("", new[] { typeof(InactivePart) }), ("Parrot", new[] { typeof(Landfall.TABG.UI.MainMenu.GenericEquipSlot) }), ("Parrot/Remove", new Type[0]),
+            ("Music", new[] { typeof(Landfall.TABG.UI.MainMenu.GenericEquipSlot) }), ("Music/Remove", new Type[0]) } },
+        { "SlotEquipList.cellPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.SlotEquipListCell), typeof(InactivePart) }) } },
+        { "CatchPhraseUI", new[] { ("", new[] { typeof(InactivePart) }), ("VoiceButton", new[] { typeof(Landfall.TABG.UI.Catchphrase.CatchphraseVoiceButtonUI) }),
+            ("VoiceButton/Dropdown", new[] { typeof(Landfall.TABG.UI.Catchphrase.CatchphraseVoiceButtonDropdown) }),
+            ("VoiceButton/Dropdown/Cell", new[] { typeof(Landfall.TABG.UI.Catchphrase.CatchphraseVoiceCell), typeof(InactivePart) }) } },
+        { "CatchPhraseWordButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "CatchPhraseUI.playButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "ItemPopup.confirmButtons", new[] { ("ConfirmPurchase", new[] { typeof(UnityEngine.UI.Button) }), ("CancelPurchase", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "ItemPopup.okButtons", new[] { ("ClosePurchase", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "PlayfabStoreUIHandler", new[] { ("", new[] { typeof(InactivePart) }), ("CoinPacksButton", new[] { typeof(UnityEngine.UI.Button) }),
+            ("MainStoreButton", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "BattlepassUI", new[] { ("", new[] { typeof(InactivePart) }), ("BuyBattlePass", new[] { typeof(UnityEngine.UI.Button), typeof(BuyBattlePassUIHandler) }) } },
+        { "BattlepassUI.leftButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "BattlepassUI.rightButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "BattlepassUIInfoWindow", new[] { ("", new[] { typeof(CurveAnimation), typeof(RectTransform) }) } },
+        { "BattlepassBoughtPopup", new[] { ("", new[] { typeof(InactivePart) }), ("BoughtPassOk", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "LeaderboardUI", new[] { ("", new[] { typeof(InactivePart) }), ("Top", new[] { typeof(UnityEngine.UI.Button) }), ("Adjecent", new[] { typeof(UnityEngine.UI.Button) }),
+            ("Friends", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "StockMarketHandler", new[] { ("", new[] { typeof(InactivePart) }), ("Ownership", new[] { typeof(Landfall.StockMarket.UI.Stock_Ownership_UI) }),
+            ("Ownership/ViewStock", new[] { typeof(UnityEngine.UI.Button) }), ("Stock", new[] { typeof(Landfall.StockMarket.Stock_Page_UI), typeof(InactivePart) }),
+            ("Page2", new[] { typeof(InactivePart) }), ("Page3", new[] { typeof(InactivePart) }), ("Done", new[] { typeof(InactivePart) }) } },
+        { "ResultScreen", new[] { ("", new[] { typeof(InactivePart) }) } },
+        { "ReslutsScreenTimeline.eventPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.ResultsScreenTimelineEventUI), typeof(RectTransform), typeof(InactivePart) }) } },
+        { "ResultsScreenTimelineEventUI.iconPrefab", new[] { ("", new[] { typeof(UnityEngine.UI.Image), typeof(Landfall.TABG.UI.MainMenu.ReslutScreenTimelineEventIconUI), typeof(InactivePart) }) } },
+        { "ResultsScreenReportPopup", new[] { ("", new[] { typeof(InactivePart) }) } },
+        { "ReportPopupUI", new[] { ("SubmitReport", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "Stock_Ownership_UI.m_StockCell", new[] { ("", new[] { typeof(Landfall.StockMarket.UI.Stock_Owned_Cell_UI), typeof(UnityEngine.UI.Button), typeof(InactivePart) }) } },
     };
 
     /// <summary>
@@ -132,6 +180,23 @@ public static class Program
         { "TeamStandingScoreboardUIHandler.m_PlayerCell", new[] { ("", new[] { typeof(Landfall.Network.PlayerStandingScoreboardHandler), typeof(UnityEngine.UI.Image) }) } },
         { "ItemSlots.itemSlotPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.ItemSlot) }) } },
         { "TABGChat.m_preChatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
+        { "DripGearList.gearEntryPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.DripGearListButton) }) } },
+        { "DripColorSelection.prefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.DripColorButton), typeof(UnityEngine.UI.Image) }) } },
+        { "CatchPhraseUI.wordPrefab", new[] { ("", new[] { typeof(CatchPhraseListButton), typeof(UnityEngine.UI.Button) }) } },
+        { "CatchPhraseUI.categoryPrefab", new[] { ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "ItemPopup.itemPrefab", new[] { ("", new[] { typeof(StorePopupItem) }) } },
+        { "ItemPopup.itemRecievedPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.RecievedItemUI) }) } },
+        { "PlayfabStoreUIHandler.m_gearPlayerPrefab", new[] { ("", new[] { typeof(CharacterGearHandler) }), ("Camera", new[] { typeof(Camera) }),
+            ("Turntable", new[] { typeof(ThriftShopCharacter) }) } },
+        { "PlayfabStoreUIHandler.m_ThriftShopPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.StoreItem), typeof(RectTransform) }) } },
+        { "PlayfabStoreUIHandler.m_moneyCoinsPackPrefab", new[] { ("", new[] { typeof(MoneyCoinPack) }) } },
+        { "BattlepassUI.m_levelParentPrefab", new[] { ("", new[] { typeof(BattlepassLevelUI) }) } },
+        { "BattlepassUI.m_clothingItemPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.BattlePassClothingItemUI), typeof(RectTransform) }) } },
+        { "BattlepassUI.m_moneyCoinsItemPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.BattlePassMCItemUI), typeof(RectTransform) }) } },
+        { "BattlepassUI.m_itemPackPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.BattlePassItemPackUI), typeof(RectTransform) }) } },
+        { "BattlepassUI.m_equipablePrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.BattlepassEquipableUI), typeof(RectTransform) }) } },
+        { "BattlepassUI.m_voicePrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.BattlePassVoicePackUI), typeof(RectTransform) }) } },
+        { "LeaderboardUI.cellPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.LeaderboardUICell) }) } },
     };
 
     /// <summary>The player: the body's parts, the look rotators with the camera, and the hands, holders and handlers that its code finds.</summary>
@@ -197,6 +262,9 @@ public static class Program
     /// Values that the scenes' and prefabs' objects hold in place of their defaults, by "Class.field", or by "Object/Class.field"
     /// for that object's component (the engine's own too); a path given to a reference points it at that part. A match's menu
     /// rests on the game page; the player's hip carries the body parts, held still on it as joints would hold them.
+    /// Paths given to an array point it at those parts, and a path that no parent holds names the scene's root of that
+    /// name; "Class.field" with an index is the value that the list's element of that index starts from. The menu's tabs
+    /// open its pages, the slots hold their gear and equipable types, and the store's second page shows the coin packs.
     /// </summary>
     private static readonly Dictionary<string, object> Values = new Dictionary<string, object>
     {
@@ -213,6 +281,28 @@ public static class Program
         { "Swimming.curve", AnimationCurve.Linear(-1f, 1f, 0.5f, 0f) },
         { "PlayerHoverEffect.upForce", 30f },
         { "CameraRecoil.xRotation", "CameraRig/RotationX" },
+        { "MenuTabs/TABS.tabObjects", new[] { "Play", "DripMenu", "EquipableMenu", "CatchPhraseUI", "PlayfabStoreUIHandler", "BattlepassUI", "LeaderboardUI", "StockMarketHandler", "ResultScreen" } },
+        { "HEAD/DripEquipSlot.GearType", Gear.GearType.HEAD },
+        { "TORSO/DripEquipSlot.GearType", Gear.GearType.TORSO },
+        { "LEGS/DripEquipSlot.GearType", Gear.GearType.LEGS },
+        { "FEET/DripEquipSlot.GearType", Gear.GearType.FEET },
+        { "ARMOR/DripEquipSlot.GearType", Gear.GearType.ARMOR },
+        { "HELMET/DripEquipSlot.GearType", Gear.GearType.HELMET },
+        { "EquipSlot.removeButton", "Remove" },
+        { "Parrot/GenericEquipSlot.EquipableType", EquipableType.Parrot },
+        { "Music/GenericEquipSlot.EquipableType", EquipableType.Music },
+        { "CatchPhraseUI.voiceButton", "VoiceButton" },
+        { "CatchphraseVoiceButtonUI.dropdown", "Dropdown" },
+        { "CatchphraseVoiceButtonDropdown.prefab", "Cell" },
+        { "PlayfabStoreUIHandler.storeStates1", new Landfall.TABG.UI.PlayfabStoreUIHandler.StoreStateWrapper { storeState = Landfall.TABG.UI.PlayfabStoreUIHandler.StoreState.MoneyCoins } },
+        { "BattlepassUI/EnableIfNotPremiumPass.target", "BuyBattlePass" },
+        { "ReportPopupUI.ReportTypes", Enum.GetValues(typeof(IncidentType)).Cast<IncidentType>()
+            .Select(type => new Landfall.TABG.UI.ReportPopupUI.ReportType { incidentType = type, displayName = type.ToString() }).ToArray() },
+        { "ResultsScreenTimelineEventUI.EventColor", new Dictionary<Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType, Color>
+            { { Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType.Kill, Color.white }, { Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType.Death, Color.white } } },
+        { "ResultsScreenTimelineEventUI.EventSprite", new Dictionary<Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType, Sprite>
+            { { Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType.Kill, null }, { Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType.Death, null } } },
+        { "StockMarketNavigation.pages", new[] { "Ownership", "Stock", "Page2", "Page3", "Done" } },
     };
 
     /// <summary>
@@ -230,15 +320,33 @@ public static class Program
         { "MapHandler.markerBalls", 4 },
         { "MapHandler.playerBalls", 4 },
         { "InventorySlotVisualiser.slots", 16 },
+        { "PlayfabStoreUIHandler.storeStates", 2 },
+        { "PlayfabStoreUIHandler.m_FeaturedSlots", 1 },
     };
 
     /// <summary>
     /// The buttons that the scene wires to a method, by the part's key ("Class/path" under a root or placeholder of the
     /// class, "Class.field/" for a field's placeholder): the button calls the method of that class on the part or its
-    /// parents, else on the scene's object of that class.
+    /// parents, else on the scene's object of that class; calls separated by "; " run in turn.
     /// </summary>
     private static readonly Dictionary<string, string> Clicks = new Dictionary<string, string>
     {
+        { "CatchPhraseWordButton/", "CatchPhraseWordButton.Go" },
+        { "CatchPhraseUI.playButton/", "CatchPhraseUI.PlayCatchphrase" },
+        { "CatchPhraseUI.wordPrefab/", "CatchPhraseListButton.Go" },
+        { "ItemPopup.confirmButtons/ConfirmPurchase", "ItemPopup.ConfirmPurchase" },
+        { "ItemPopup.confirmButtons/CancelPurchase", "ItemPopup.Close" },
+        { "ItemPopup.okButtons/ClosePurchase", "ItemPopup.Close" },
+        { "PlayfabStoreUIHandler/CoinPacksButton", "PlayfabStoreUIHandler.GoToMoneyCoinsPacks" },
+        { "PlayfabStoreUIHandler/MainStoreButton", "PlayfabStoreUIHandler.GoToMainStore" },
+        { "BattlepassUI.leftButton/", "BattlepassUI.ChangePage(-1)" },
+        { "BattlepassUI.rightButton/", "BattlepassUI.ChangePage(1)" },
+        { "BattlepassBoughtPopup/BoughtPassOk", "BattlepassBoughtPopup.Ok" },
+        { "LeaderboardUI/Top", "LeaderboardUI.SetLeaderboardVision(0)" },
+        { "LeaderboardUI/Adjecent", "LeaderboardUI.SetLeaderboardVision(1)" },
+        { "LeaderboardUI/Friends", "LeaderboardUI.SetLeaderboardVision(2)" },
+        { "ReportPopupUI/SubmitReport", "ReportPopupUI.SubmitReport" },
+        { "StockMarketHandler/Ownership/ViewStock", "StockMarketNavigation.GoToPageWithID(1); Stock_Page_UI.Init" },
     };
 
     /// <summary>Behaviours that a prefab holds disabled until the game turns them on.</summary>
@@ -459,7 +567,8 @@ public static class Program
             object value = field.GetValue(target);
             if (Values.TryGetValue(key, out object setting) || Values.TryGetValue(root.name + "/" + key, out setting))
             {
-                field.SetValue(target, setting is string && field.FieldType != typeof(string) ? Part(root, (string)setting, field.FieldType) : setting);
+                field.SetValue(target, setting is string && field.FieldType != typeof(string) ? Part(root, (string)setting, field.FieldType)
+                    : setting is string[] ? Parts(root, (string[])setting, field.FieldType.GetElementType()) : setting);
             }
             else if (typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType))
             {
@@ -473,9 +582,13 @@ public static class Program
             {
                 field.SetValue(target, ListOf(field.FieldType, (IList)value, key, root, depth - 1));
             }
-            else if (value != null && !(value is string) && !(value is IList) && !field.FieldType.IsValueType)
+            else if (value != null && !(value is string) && !(value is IList) && !field.FieldType.IsPrimitive && !field.FieldType.IsEnum)
             {
                 FillSerializedFields(value, root, depth - 1);
+                if (field.FieldType.IsValueType)
+                {
+                    field.SetValue(target, value);
+                }
             }
         }
     }
@@ -494,7 +607,7 @@ public static class Program
             for (int i = 0; i < count; i++)
             {
                 object element = typeof(UnityEngine.Object).IsAssignableFrom(elementType)
-                    ? Placeholder(elementType, fieldKey, root, depth, i) : Activator.CreateInstance(elementType);
+                    ? Placeholder(elementType, fieldKey, root, depth, i) : Values.TryGetValue(fieldKey + i, out object start) ? start : Activator.CreateInstance(elementType);
                 if (!(element is UnityEngine.Object))
                 {
                     FillSerializedFields(element, root, depth);
@@ -548,7 +661,7 @@ public static class Program
             bool gameType = type.Assembly == typeof(Program).Assembly;
             Transform named = s_inPrefab ? root.Find(fieldName) : null;
             Component inScene = index >= 0 ? null : (named != null ? named.GetComponent(type) : null)
-                ?? (gameType ? (s_inPrefab ? root.GetComponentInChildren(type, true) : root.GetComponentInParent(type)) : null)
+                ?? (gameType ? (s_inPrefab ? root.GetComponentInChildren(type, true) : root.gameObject.GetComponentInParent(type, true)) : null)
                 ?? s_sceneRoots.FirstOrDefault(type.IsInstanceOfType);
             if (inScene != null)
             {
@@ -652,7 +765,10 @@ public static class Program
             string call;
             if (Clicks.TryGetValue(key + "/" + path, out call))
             {
-                Wire(part.GetComponent<UnityEngine.UI.Button>() ?? part.gameObject.AddComponent<UnityEngine.UI.Button>(), call);
+                foreach (string each in call.Split("; "))
+                {
+                    Wire(part.GetComponent<UnityEngine.UI.Button>() ?? part.gameObject.AddComponent<UnityEngine.UI.Button>(), each);
+                }
             }
         }
     }
@@ -680,12 +796,23 @@ public static class Program
     private static UnityEngine.Object Part(Transform from, string path, Type type)
     {
         Transform holder = from;
-        while (holder.Find(path) == null)
+        while (holder != null && holder.Find(path) == null)
         {
             holder = holder.parent;
         }
-        Transform part = holder.Find(path);
+        Transform part = holder != null ? holder.Find(path) : s_sceneRoots.First(c => c.name == path).transform;
         return type == typeof(GameObject) ? part.gameObject : (UnityEngine.Object)part.GetComponent(type);
+    }
+
+    /// <summary>The parts at the paths, as Part finds each, in an array of the type.</summary>
+    private static Array Parts(Transform from, string[] paths, Type type)
+    {
+        Array parts = Array.CreateInstance(type, paths.Length);
+        for (int i = 0; i < paths.Length; i++)
+        {
+            parts.SetValue(Part(from, paths[i], type), i);
+        }
+        return parts;
     }
 
     private static GameObject Child(string name, Transform parent)
