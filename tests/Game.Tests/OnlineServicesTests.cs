@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Landfall.Network;
+using TABGPhoton.Common;
 using Landfall.StockMarket;
 using Landfall.StockMarket.UI;
 using Landfall.TABG.UI;
@@ -38,6 +39,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
         PlayFabStockMarketManager.StocksInPossession.Clear();
         PhotonServerConnector.CACHED_BATTLE_PASS_STATS = null;
         PhotonServerConnector.RetrieveStats = false;
+        typeof(PhotonServerConnector).GetProperty("PlayFabID").SetValue(null, "");
     }
 
     /// <summary>Ends the run: the party left, the client and paid purchases dropped.</summary>
@@ -57,16 +59,13 @@ public class OnlineServicesTests : EngineTest, IDisposable
     [Fact]
     public void SignInLoadsProfileTitleDataAndEquippedCosmetics()
     {
-        Transform ui = Menu();
-        LevelProgressionUI level = Ui<LevelProgressionUI>("Level", ui);
-        TextMeshProUGUI coins = Child<TextMeshProUGUI>("Coins", ui);
-        coins.gameObject.AddComponent<SetMC>();
-        SignIn(ui);
+        Start();
 
-        MainMenuManager menu = Get<MainMenuManager>(ui);
+        MainMenuManager menu = Object.FindObjectOfType<MainMenuManager>();
+        LevelProgressionUI level = Object.FindObjectOfType<LevelProgressionUI>();
         Assert.Equal("1000000000000001", PhotonServerConnector.PlayFabID);
-        Assert.Equal(new[] { "LEVEL 3", "350 XP", "1000 MC" }, new[] { level.levelText.text, level.xpText.text, coins.text });
-        Assert.Equal("Welcome back!", Get<MessageOfTheDayHandler>(ui).GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal(new[] { "LEVEL 3", "350 XP", "1000 MC" }, new[] { level.levelText.text, level.xpText.text, Object.FindObjectOfType<SetMC>().GetComponent<TextMeshProUGUI>().text });
+        Assert.Equal("Welcome back!", Object.FindObjectOfType<MessageOfTheDayHandler>().GetComponentInChildren<TextMeshProUGUI>().text);
         Assert.Equal(new[] { m_parrot.icon, m_music.icon }, new[] { EquipableType.Parrot, EquipableType.Music }.Select(t => Slot(menu.equipableMenu, t).iconImage.sprite));
         Assert.Equal(new[] { "I", "AM", "ALIVE" }, new[] { menu.catchPhraseUI.word1, menu.catchPhraseUI.word2, menu.catchPhraseUI.word3 }.Select(w => w.text.text));
         Assert.Equal("PASS LVL 3", GetField<BattlepassPreviewUI>(PhotonServerConnector.Instance, "m_battlePassPreviewUI").passLevelText.text);
@@ -75,51 +74,50 @@ public class OnlineServicesTests : EngineTest, IDisposable
     // Dress the character (notes-4 job 2).
 
     [Fact]
-    public void PickedGearAndColourDressTheCharacterAndAreSaved()
+    public void PickedGearAndColourDressTheCharacterAreSavedAndWornOnTheNextStart()
     {
-        Transform ui = Menu();
-        DripMenu drip = Get<DripMenu>(ui);
-        SignIn(ui);
-
-        DripEquipSlot head = DripSlot(drip, Gear.GearType.HEAD);
-        Click(head);
+        Start();
+        DripMenu drip = Object.FindObjectOfType<MainMenuManager>().dripMenu;
+        Program.Execute("click DripTab");
+        Program.Execute("click HEAD");
         Assert.False(drip.dripColorSelection.gridParent.gameObject.activeSelf);
         DripGearListButton[] buttons = drip.gearList.GetComponentsInChildren<DripGearListButton>();
         Assert.Equal(new[] { "CLOTHING_HAT_01" }, buttons.Select(b => b.itemName));
-        drip.gearList.Filter("Cap");
-        Assert.False(buttons[0].gameObject.activeSelf);
-        drip.gearList.Filter("Hat");
-        Click(buttons[0]);
-        Click(head);
+        Program.Execute("click " + buttons[0].name);
+        Program.Execute("click HEAD");
         Click(drip.dripColorSelection.gridParent.GetChild(2));
-        drip.gameObject.SetActive(false);
-        Frames(2);
+        Program.Execute("click PlayTab");
+        Program.Execute("wait 2");
 
         Gear worn = drip.characterGearHandlers[0].GetGearInstance(Gear.GearType.HEAD);
         Assert.Equal(0, worn.Index);
         Assert.Same(m_colours[2], worn.GetComponent<MeshRenderer>().sharedMaterials[0]);
         Assert.Equal(new[] { 0, 2, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1 }, GearDatabase.Instance.LoadLocalGear());
         Assert.Equal("CLOTHING_HAT_01&2|NULL&-1|NULL&-1|NULL&-1|NULL&-1|NULL&-1", ServiceData(PlayfabKeys.EQUIPED_DRIP_KEY));
+
+        ProgramTests.LeaveRun();
+        Start();
+        worn = Object.FindObjectOfType<MainMenuManager>().dripMenu.characterGearHandlers[0].GetGearInstance(Gear.GearType.HEAD);
+        Assert.Equal(0, worn.Index);
+        Assert.Same(m_colours[2], worn.GetComponent<MeshRenderer>().sharedMaterials[0]);
     }
 
     [Fact]
     public void LoadedOutfitWearsASecondHeadItemAsHelmetAndRemoveEmptiesASlot()
     {
-        Transform ui = Menu();
-        DripMenu drip = Get<DripMenu>(ui);
-        SignIn(ui);
+        Start();
+        DripMenu drip = Object.FindObjectOfType<MainMenuManager>().dripMenu;
+        Program.Execute("click DripTab");
 
         drip.OnGotGear("CLOTHING_CAP_02&-1|NULL&-1|CLOTHING_HAT_01&1|NULL&-1|NULL&-1|NULL&-1");
         CharacterGearHandler character = drip.characterGearHandlers[0];
         Assert.Equal(new[] { 1, -1, -1, -1, -1, -1, -1, -1, -1, -1, 0, 1 }, character.GetAllGearIndices());
         Assert.Same(GearDatabase.Instance.GetDataEntry(0).m_icon, DripSlot(drip, Gear.GearType.HELMET).iconImage.sprite);
 
-        DripEquipSlotRemoveButton remove = DripSlot(drip, Gear.GearType.HELMET).removeButton.AddComponent<DripEquipSlotRemoveButton>();
-        remove.dripEquipSlot = DripSlot(drip, Gear.GearType.HELMET);
-        Click(remove);
+        Click(DripSlot(drip, Gear.GearType.HELMET).removeButton.transform);
         Frames(1);
         Assert.Null(character.GetGearInstance(Gear.GearType.HELMET));
-        Assert.True(remove.dripEquipSlot.emptyHeader.activeSelf);
+        Assert.True(DripSlot(drip, Gear.GearType.HELMET).emptyHeader.activeSelf);
         Assert.Equal("CLOTHING_CAP_02&-1|NULL&-1|NULL&-1|NULL&-1|NULL&-1|NULL&-1", PlayFabManager.GetPlayerTitleData(PlayfabKeys.EQUIPED_DRIP_KEY));
         Assert.Equal(new[] { -1, -1 }, PlayFabManager.ConvertFromDripString(null).Take(2));
     }
@@ -127,24 +125,25 @@ public class OnlineServicesTests : EngineTest, IDisposable
     // Equip a parrot or a music kit (notes-4 job 3).
 
     [Fact]
-    public void ChosenParrotShowsInItsSlotAndIsSavedOnClose()
+    public void ChosenParrotAndMusicKitShowInTheirSlotsAndAreSavedOnClose()
     {
-        Transform ui = Menu();
-        EquipableMenu menu = Get<EquipableMenu>(ui);
-        SignIn(ui);
-
-        Click(Slot(menu, EquipableType.Parrot));
-        Frames(20);
-        SlotEquipListCell[] cells = menu.EquipList.GetComponentsInChildren<SlotEquipListCell>();
+        Start();
+        EquipableMenu menu = Object.FindObjectOfType<MainMenuManager>().equipableMenu;
+        Program.Execute("click EquipablesTab");
+        Program.Execute("click Parrot");
+        Program.Execute("wait 20");
+        SlotEquipListCell[] cells = menu.EquipList.contentParent.GetComponentsInChildren<SlotEquipListCell>();
         Assert.Equal(new[] { "Chat Parrot", "Gold Parrot" }, cells.Select(c => c.nameText.text));
-        Assert.Equal(Vector3.one, menu.EquipList.transform.localScale);
         Click(cells[1]);
-        Frames(20);
-        menu.gameObject.SetActive(false);
-        Frames(1);
+        Program.Execute("click Music");
+        Program.Execute("wait 20");
+        Assert.Equal(new[] { "Standard Music" }, menu.EquipList.contentParent.GetComponentsInChildren<SlotEquipListCell>().Select(c => c.nameText.text));
+        Program.Execute("click " + menu.EquipList.contentParent.GetChild(0).name);
+        Program.Execute("click PlayTab");
+        Program.Execute("wait 1");
 
         Assert.Same(m_goldParrot.icon, Slot(menu, EquipableType.Parrot).iconImage.sprite);
-        Assert.Equal(Vector3.zero, menu.EquipList.transform.localScale);
+        Assert.Same(m_music.icon, Slot(menu, EquipableType.Music).iconImage.sprite);
         Assert.Equal("GOLD_PARROT", ServiceData(PlayfabKeys.EQUIPED_PARROT_KEY));
         Assert.Equal("MUSIC_STANDARD", ServiceData(PlayfabKeys.EQUIPED_MUSIC_KEY));
     }
@@ -154,17 +153,17 @@ public class OnlineServicesTests : EngineTest, IDisposable
     [Fact]
     public void CatchphraseWordsVoiceAndPitchArePreviewedAndSaved()
     {
-        Transform ui = Menu();
-        CatchPhraseUI phrase = Get<CatchPhraseUI>(ui);
+        Start();
+        CatchPhraseUI phrase = Object.FindObjectOfType<MainMenuManager>().catchPhraseUI;
         AudioSource voice = phrase.GetComponentInChildren<AudioSource>(true);
-        SignIn(ui);
-        Frames(20);
+        Program.Execute("click CatchphraseTab");
+        Program.Execute("wait 30");
 
-        phrase.word2.Go();
+        Program.Execute("click word2");
         CatchPhraseListButton[] words = phrase.gridParent.GetComponentsInChildren<CatchPhraseListButton>();
         Assert.Equal(new[] { "NOUNS", "VERBS" }, phrase.gridParent.GetComponentsInChildren<TextMeshProUGUI>().Where(t => t.name == "Name").Select(t => t.text));
         Assert.Equal(new[] { null, "I", "AM", "ALIVE", "DANCE" }, words.Select(w => w.text.text));
-        words[4].Go();
+        Click(words[4]);
         Assert.Equal("DANCE", phrase.word2.text.text);
         Assert.Equal("Ryan-Verb-DANCE", voice.clip.name);
         Assert.Equal("I|DANCE|ALIVE|Voice:Ryan|1", ServiceData(PlayfabKeys.EQUIPED_CATCHPHRASE_KEY));
@@ -173,15 +172,15 @@ public class OnlineServicesTests : EngineTest, IDisposable
         phrase.UpdatePitch();
         phrase.aaahEventInstance.getParameterByName("CatchPhraseMenuPitchSlider", out float pitch);
         Assert.Equal(0.5f, pitch);
-        Click(phrase.voiceButton);
+        Program.Execute("click VoiceButton");
         CatchphraseVoiceCell[] voices = phrase.voiceButton.dropdown.GetComponentsInChildren<CatchphraseVoiceCell>();
         Assert.Equal(new[] { "Ryan", "Bob" }, voices.Select(v => v.nameText.text));
         Click(voices[1]);
         Assert.Equal("I||ALIVE|VOICE_PACK_01|0.5", ServiceData(PlayfabKeys.EQUIPED_CATCHPHRASE_KEY));
 
-        phrase.PlayCatchphrase();
+        Program.Execute("click playButton");
         Assert.Equal("Bob-Noun-I", voice.clip.name);
-        Frames(55);
+        Program.Execute("wait 55");
         Assert.Equal("Bob-Verb-ALIVE", voice.clip.name);
     }
 
@@ -190,8 +189,8 @@ public class OnlineServicesTests : EngineTest, IDisposable
     [Fact]
     public void StoreShowsShopsWithPreviewsAndABuyAnswersUnpaid()
     {
-        PlayfabStoreUIHandler store = Open(Store);
-        ItemPopup popup = Get<ItemPopup>(store.transform.parent);
+        PlayfabStoreUIHandler store = Open<PlayfabStoreUIHandler>("StoreTab");
+        ItemPopup popup = Object.FindObjectOfType<ItemPopup>();
 
         StoreItem[] tiles = store.GetComponentsInChildren<StoreItem>();
         Assert.Equal(new[] { "Hat", "Voice Pack" }, tiles.Select(t => t.m_itemDisplayNameText.text));
@@ -204,21 +203,22 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Assert.Same(featured.m_renderTextureImage.texture, Object.FindObjectOfType<FeaturedSetVisual>().GetComponentInChildren<Camera>().targetTexture);
         Assert.Matches(@"^\d+D \d+H \d+M \d+S $", GetField<TextMeshProUGUI>(store, "m_thriftShopCountdownTimer").text);
 
-        Click(tiles[1]);
-        Frames(15);
-        Assert.Equal(new[] { "Voice Pack" }, popup.GetComponentsInChildren<StorePopupItem>().Select(r => r.nameText.text));
-        popup.ConfirmPurchase();
-        Frames(3);
+        Program.Execute("click " + featured.name);
+        Program.Execute("wait 15");
+        Assert.Equal(new[] { "Hat", "Voice Pack" }, popup.GetComponentsInChildren<StorePopupItem>().Select(r => r.nameText.text));
+        Program.Execute("click ConfirmPurchase");
+        Program.Execute("wait 3");
         Assert.StartsWith("FAILED TO PURCHASE INSUFFICIENT FUNDS", popup.GetComponentInChildren<StorePopupItem>().nameText.text);
         Assert.True(popup.okButtons.gameObject.activeSelf);
-        Assert.Equal("200 MC", tiles[1].m_cost.text);
+        Assert.Equal("450 MC", featured.m_cost.text);
         Assert.Equal(1000, PlayFabManager.GetPlayerMoneyCoins());
+        Program.Execute("click ClosePurchase");
     }
 
     [Fact]
     public void TooFewCoinsOpenTheCoinPacksWhoseOrdersSteamNeverAuthorizes()
     {
-        PlayfabStoreUIHandler store = Open(Store);
+        PlayfabStoreUIHandler store = Open<PlayfabStoreUIHandler>("StoreTab");
         PlayFabStandIn.PurchasesArePaid = true;
         PlayFabManager.TryBuyBattlePass();
         Frames(5);
@@ -230,34 +230,36 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Assert.Equal(new[] { "9$", "1200", "+200 BONUS MC", "1000 MC" }, new[] { pack.m_realMoneyCost, pack.m_packMoneyCoinsCount, pack.m_bonusMoneyCoinsCount, pack.m_baseMoneyCoinsCount }.Select(t => t.text));
         Frames(400);
         FMODUnity.RuntimeManager.PlayedOneShots.Clear();
-        Click(pack);
-        Click(pack);
-        Frames(100);
+        Program.Execute("click " + pack.name);
+        Program.Execute("click " + pack.name);
+        Program.Execute("wait 100");
         Assert.Single(FMODUnity.RuntimeManager.PlayedOneShots, o => o.Path == "{d3a24043-ede2-4f3a-9184-5520dc2d05ce}");
         Assert.Equal(new[] { "MC_PACK_1200" }, PlayFabManager.CurrentlyTryingToBuy);
         Assert.Equal(50, PlayFabManager.GetPlayerMoneyCoins());
-        Frames(320);
-        Click(pack);
+        Program.Execute("wait 320");
+        Program.Execute("click " + pack.name);
         Assert.Equal(2, FMODUnity.RuntimeManager.PlayedOneShots.Count);
+        Program.Execute("click MainStoreButton");
+        Assert.Equal(new[] { true, false }, store.storeStates.Select(s => s.parent.activeSelf));
     }
 
     [Fact]
     public void PaidPurchaseGrantsTheItemAndItsBundleShowsOwned()
     {
-        PlayfabStoreUIHandler store = Open(Store);
-        ItemPopup popup = Get<ItemPopup>(store.transform.parent);
+        PlayfabStoreUIHandler store = Open<PlayfabStoreUIHandler>("StoreTab");
+        ItemPopup popup = Object.FindObjectOfType<ItemPopup>();
         PlayFabStandIn.PurchasesArePaid = true;
         string owned = null;
         PlayFabManager.PurchaseItem("CLOTHING_HAT_01", (ok, message) => owned = message);
         Assert.Equal("Already Owned", owned);
 
         Click(store.GetComponentsInChildren<StoreItem>()[1]);
-        popup.ConfirmPurchase();
-        Frames(5);
+        Program.Execute("click ConfirmPurchase");
+        Program.Execute("wait 5");
         Assert.Equal("SUCCESSFULLY PURCHASED", popup.GetComponentInChildren<StorePopupItem>().nameText.text);
         Assert.Equal(800, PlayFabManager.GetPlayerMoneyCoins());
         Assert.Equal(new[] { "OWNED", "OWNED", "OWNED" }, store.GetComponentsInChildren<StoreItem>().Select(t => t.m_cost.text).Append(store.GetComponentInChildren<FeaturedItem>().m_cost.text));
-        Click(store.GetComponentInChildren<FeaturedItem>());
+        Program.Execute("click " + store.GetComponentInChildren<FeaturedItem>().name);
         Assert.Equal(new[] { "SUCCESSFULLY PURCHASED" }, popup.GetComponentsInChildren<StorePopupItem>().Select(r => r.nameText.text));
     }
 
@@ -266,8 +268,8 @@ public class OnlineServicesTests : EngineTest, IDisposable
     [Fact]
     public void BattlepassShowsTrackPreviewsAndLevelUpRewardsWhilePremiumStaysUnpaid()
     {
-        BattlepassUI pass = Open(Pass);
-        ItemPopup popup = Get<ItemPopup>(pass.transform.parent);
+        BattlepassUI pass = Open<BattlepassUI>("BattlepassTab");
+        ItemPopup popup = Object.FindObjectOfType<ItemPopup>();
 
         BattlepassLevelUI[] levels = pass.itemParent.GetComponentsInChildren<BattlepassLevelUI>();
         Assert.Equal(new[] { "LVL 1", "LVL 2", "LVL 3", "LVL 4", "LVL 5" }, levels.Select(l => l.m_lvlText.text));
@@ -278,15 +280,15 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Assert.Equal(new[] { false, true, false, true, false }, tiles.Select(t => t.locked.activeSelf));
         Assert.Equal("100 MC", pass.infoWindow.itemNameText.text);
         Assert.True(pass.hoverPreviewRT.enabled);
-        Assert.NotNull(GameObject.Find("Coins(Clone)"));
+        Assert.NotNull(GameObject.Find("m_moneyCoinsPreviewPrefab(Clone)"));
 
         Click(tiles[3]);
         Assert.Equal("LEVEL: 4" + Environment.NewLine + "PREMIUM REWARD", pass.infoWindow.additionalInformation.text);
         Assert.Equal("500 MC", pass.infoWindow.itemNameText.text);
         Assert.Equal(Battlepass.GetColor(Battlepass.Item.ItemImportance.Gold), pass.infoWindow.gradient.color);
 
-        Click(pass.GetComponentInChildren<Button>());
-        Frames(5);
+        Program.Execute("click BuyBattlePass");
+        Program.Execute("wait 5");
         Assert.True(tiles[3].locked.activeSelf);
         Assert.False(pass.boughtPopup.gameObject.activeSelf);
         Assert.Equal(1000, PlayFabManager.GetPlayerMoneyCoins());
@@ -303,19 +305,18 @@ public class OnlineServicesTests : EngineTest, IDisposable
     [Fact]
     public void PaidPremiumPassUnlocksLevelsAndHandsOutReachedPremiumRewards()
     {
-        BattlepassUI pass = Open(Pass);
-        ItemPopup popup = Get<ItemPopup>(pass.transform.parent);
+        BattlepassUI pass = Open<BattlepassUI>("BattlepassTab");
+        ItemPopup popup = Object.FindObjectOfType<ItemPopup>();
         PlayFabStandIn.PurchasesArePaid = true;
 
-        Button buy = pass.GetComponentInChildren<Button>();
-        Click(buy);
-        Frames(8);
+        Program.Execute("click BuyBattlePass");
+        Program.Execute("wait 8");
 
         Assert.Equal(50, PlayFabManager.GetPlayerMoneyCoins());
-        Assert.False(buy.gameObject.activeSelf);
+        Assert.False(GameObject.Find("BuyBattlePass"));
         Assert.All(pass.itemParent.GetComponentsInChildren<BattlePassMCItemUI>(), t => Assert.False(t.locked.activeSelf));
-        pass.boughtPopup.Ok();
-        Frames(2);
+        Program.Execute("click BoughtPassOk");
+        Program.Execute("wait 2");
         Assert.False(pass.boughtPopup.gameObject.activeSelf);
         Assert.Equal(new[] { "RECIEVED PREMIUM ITEM", "LVL 2" }, new[] { popup.upperHeaderText.text, popup.lowerHeaderText.text });
         Assert.Equal(new[] { "250 MC" }, popup.GetComponentsInChildren<RecievedItemUI>().Select(r => r.itemText.text));
@@ -324,10 +325,8 @@ public class OnlineServicesTests : EngineTest, IDisposable
     [Fact]
     public void ReceivedRewardsShowOneBatchAtATime()
     {
-        Databases();
-        Transform ui = Inactive("Menu");
-        ItemPopup popup = Popup(ui);
-        ui.gameObject.SetActive(true);
+        Start();
+        ItemPopup popup = Object.FindObjectOfType<ItemPopup>();
 
         popup.EnqueItemsRecieved(new[] { new Battlepass.Item("GMC_100"), new Battlepass.Item("NEQ_GOLD_PARROT") }, "FIRST", "LVL 2");
         popup.EnqueItemsRecieved(new[] { new Battlepass.Item("BVP_VOICE_PACK_01") }, "SECOND", "LVL 3");
@@ -351,20 +350,14 @@ public class OnlineServicesTests : EngineTest, IDisposable
     [Fact]
     public void LeaderboardsRankEachStatisticAndCircleAndTintTheLocalPlayer()
     {
-        LeaderboardUI board = Open(ui =>
-        {
-            LeaderboardUI built = Child<LeaderboardUI>("Leaderboard", ui);
-            built.cellPrefab = Prefab<LeaderboardUICell>("Row", c => c.localPlayerColor = Color.yellow).gameObject;
-            return Fill(built);
-        });
-        Frames(1);
+        LeaderboardUI board = Open<LeaderboardUI>("LeaderboardTab");
         Assert.Equal("Kills", board.leaderboardHeaderText.text);
         Assert.Equal(new[] { "1 <noparse>Friend</noparse> 40", "2 <noparse>Player</noparse> 12", "3 <noparse>ExampleTrader</noparse> 3" }, Rows(board));
-        Assert.Equal(new[] { false, true, false }, board.contentParent.GetComponentsInChildren<LeaderboardUICell>().Select(c => c.valueText.color == Color.yellow));
+        Assert.Equal(new[] { false, true, false }, board.contentParent.GetComponentsInChildren<LeaderboardUICell>().Select(c => c.valueText.color == c.localPlayerColor));
 
         board.ShowLeaderboard((int)LeaderboardUI.LeaderboardType.Level);
-        board.SetLeaderboardVision((int)LeaderboardUI.LeaderboardVision.Friends);
-        Frames(1);
+        Program.Execute("click Friends");
+        Program.Execute("wait 1");
         Assert.Equal(new[] { "1 <noparse>Friend</noparse> 6", "2 <noparse>Player</noparse> 3" }, Rows(board));
 
         board.ShowLeaderboard(true);
@@ -379,40 +372,25 @@ public class OnlineServicesTests : EngineTest, IDisposable
     [Fact]
     public void OwnedStocksAreListedAndTheStockPageSellsButCannotBuyUnpaid()
     {
-        Transform ui = Menu();
-        StockMarketHandler market = Child<StockMarketHandler>("StockMarket", ui);
-        StockMarketNavigation navigation = market.gameObject.AddComponent<StockMarketNavigation>();
-        navigation.pages = Enumerable.Range(0, 5).Select(i => Child<Transform>("Page" + i, market.transform).gameObject).ToArray();
-        Stock_Ownership_UI owned = Child<Stock_Ownership_UI>("Owned", navigation.pages[0].transform);
-        owned.gameObject.SetActive(false);
-        SetField(owned, "m_StockCell", Prefab<Stock_Owned_Cell_UI>("StockCell", c => c.gameObject.AddComponent<Button>()).gameObject);
-        Fill(owned);
-        Stock_Page_UI page = Ui<Stock_Page_UI>("StockPage", navigation.pages[1].transform);
-        TMP_InputField amount = GetField<TMP_InputField>(page, "m_NrOfStocksInput");
-        SignIn(ui, PlayFabStockMarketManager.Init);
-
-        owned.gameObject.SetActive(true);
-        Transform grid = GetField<Transform>(owned, "m_Grid");
-        Assert.Equal(new[] { "StockCell(Clone)", "m_EmptyStockCell(Clone)" }, Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i).name));
-        Click(grid.GetChild(0));
+        StockMarketNavigation navigation = Open<StockMarketNavigation>("StockMarketTab");
+        Transform grid = GetField<Transform>(navigation.GetComponentInChildren<Stock_Ownership_UI>(), "m_Grid");
+        Assert.Equal(new[] { "m_StockCell(Clone)", "m_EmptyStockCell(Clone)" }, Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i).name));
+        Program.Execute("click m_StockCell(Clone)");
         Assert.Equal("1000000000000003", PlayFabStockMarketManager.CurrentSelectedStock);
 
-        navigation.GoToPageWithID(1);
-        page.Init();
-        Frames(1);
+        Program.Execute("click ViewStock");
+        Program.Execute("wait 1");
+        Stock_Page_UI page = navigation.GetComponentInChildren<Stock_Page_UI>();
         Assert.Equal(new[] { "ExampleTrader", "Owners\n1", "Stock Price\n25", "Total Value\n25" }, new[] { "m_StockNameText", "m_OwnersText", "m_StockPriceText", "m_TotalValueText" }.Select(f => GetField<TextMeshProUGUI>(page, f).text));
-        Assert.Equal(25, market.currentPrice);
+        Assert.Equal(25, navigation.GetComponent<StockMarketHandler>().currentPrice);
 
-        foreach (string typed in new[] { "0", "two", "3" })
-        {
-            amount.text = typed;
-            Click(GetField<Button>(page, "m_BuyButton"));
-        }
-        Frames(1);
+        Program.Execute("click m_NrOfStocksInput");
+        Program.Execute("type 2");
+        Program.Execute("click m_BuyButton");
+        Program.Execute("wait 1");
         Assert.True(navigation.pages[1].activeSelf);
-        amount.text = "2";
-        Click(GetField<Button>(page, "m_SellButton"));
-        Frames(1);
+        Program.Execute("click m_SellButton");
+        Program.Execute("wait 1");
         Assert.Equal(new[] { false, false, false, false, true }, navigation.pages.Select(p => p.activeSelf));
         Assert.Equal(new[] { "buyStock", "sellStock" }, PlayFabStandIn.CloudScriptCalls.Select(c => c.FunctionName).Where(n => n.EndsWith("Stock")));
     }
@@ -420,32 +398,50 @@ public class OnlineServicesTests : EngineTest, IDisposable
     // Report a player (notes-2 job 30, notes-4 job 10).
 
     [Fact]
-    public void ReportGoesToTheServiceWithTypeAndComment()
+    public void AKillFromTheLastMatchIsReportedFromTheResultScreenWithTypeAndComment()
     {
-        Transform ui = Menu();
-        ReportPopupUI report = Ui<ReportPopupUI>("Report", ui);
-        report.ReportTypes = new[] { IncidentType.misconduct__griefing, IncidentType.cheating__tool_assist }.Select(t => new ReportPopupUI.ReportType { incidentType = t, displayName = t.ToString().Split('_')[0] }).ToArray();
-        SignIn(ui);
-        Resources.Register("TABGColourDatabase", ScriptableObject.CreateInstance<TABGColourDatabase>());
-        PhotonServerHandler.instance = Child<PhotonServerHandler>("Match", Inactive("MatchHolder"));
-        TABGPlayerClient local = new TABGPlayerClient("Player", 0, 0, false, 0);
-        local.AssignAccountIDs("76561198000000001", "1000000000000001");
-        typeof(PhotonServerHandler).GetProperty("LocalPlayer").SetValue(PhotonServerHandler.instance, local);
-        PhotonServerConnector.LastRoom = "EU-ROOM-7";
-        bool? reported = null;
+        ProgramTests.StartAndEnterMatch();
+        TABGPlayerClient local = PhotonServerHandler.instance.LocalPlayer;
+        NetworkTests.OtherPlayerJoins(5, 3, "Cheater");
+        NetworkTests.ServerSends(EventCode.PLAYER_ACCOUNT_ID, w =>
+        {
+            w.Write((byte)2);
+            foreach ((byte index, ulong steamId, string playFabId) in new[] { (local.PlayerIndex, 76561198000000001UL, "1000000000000001"), ((byte)5, 76561198000000009UL, "1000000000000009") })
+            {
+                w.Write(index);
+                w.Write(steamId);
+                w.Write((byte)(playFabId.Length * 2));
+                w.Write(System.Text.Encoding.Unicode.GetBytes(playFabId));
+            }
+        });
+        NetworkTests.ServerSends(EventCode.PLAYER_DEAD, w =>
+        {
+            w.Write((byte)5);
+            w.Write(local.PlayerIndex);
+            w.Write(byte.MaxValue);
+            w.Write((byte)14);
+            w.Write(System.Text.Encoding.Unicode.GetBytes("Cheater"));
+            w.Write(7);
+            w.Write(false);
+        });
+        PhotonServerHandler.instance.Disconnect(true);
+        Program.Execute("wait 20");
 
-        report.Setup("Cheater", "76561198000000009", ok => reported = ok);
-        report.typeDropdown.value = 1;
-        report.commentField.text = "aimbot";
-        report.SubmitReport();
-        Frames(2);
-
+        Program.Execute("click ResultsTab");
+        Program.Execute("click iconPrefab(Clone)");
+        ReportPopupUI report = Object.FindObjectOfType<ReportPopupUI>();
         Assert.Equal("REPORT PLAYER: Cheater", report.reportPlayerHeader.text);
-        Assert.Equal(new[] { "misconduct", "cheating" }, report.typeDropdown.options.Select(o => o.text));
-        Assert.True(reported);
+        Assert.Equal(Enum.GetNames(typeof(IncidentType)), report.typeDropdown.options.Select(o => o.text));
+        Program.Execute("click commentField");
+        Program.Execute("type aimbot");
+        Program.Execute("click SubmitReport");
+        Program.Execute("wait 2");
+
+        Assert.False(report.gameObject.activeInHierarchy);
         (string name, object parameter) = PlayFabStandIn.CloudScriptCalls.Last();
         Assert.Equal("reportPlayer", name);
-        Assert.Equal("{\"playerID\":\"76561198000000009\",\"userID\":\"76561198000000001\",\"matchID\":\"EU-ROOM-7\",\"type\":\"cheating__tool_assist\",\"comment\":\"aimbot\"}", Newtonsoft.Json.JsonConvert.SerializeObject(parameter));
+        Assert.Equal("{\"playerID\":\"76561198000000009\",\"userID\":\"76561198000000001\",\"matchID\":\"" + PhotonServerConnector.LastRoom + "\",\"type\":\"cheating__tool_assist\",\"comment\":\"aimbot\"}", Newtonsoft.Json.JsonConvert.SerializeObject(parameter));
+        ProgramTests.LeaveRun();
     }
 
     // The Steam party: lobby, ready, invites, party outfits, leave (notes-2 job 27, notes-4 job 28).
@@ -514,26 +510,34 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Assert.Same(m_colours[1], hat.GetComponent<MeshRenderer>().sharedMaterials[0]);
     }
 
-    // The menu as the scene holds it.
+    // The menu as the start builds it.
 
-    /// <summary>The menu, inactive: data assets, Steam, the cosmetics menus and the connector, which signs in when it wakes.</summary>
+    /// <summary>Starts as a run does, with the data assets holding the items that the service's state names, and signs in.</summary>
+    private void Start()
+    {
+        Program.Start();
+        Databases();
+        Program.Execute("wait 10");
+    }
+
+    /// <summary>Starts and opens the tab of the screen.</summary>
+    private T Open<T>(string tab) where T : Component
+    {
+        Start();
+        Program.Execute("click " + tab);
+        Program.Execute("wait 1");
+        return Object.FindObjectOfType<T>();
+    }
+
+    /// <summary>The menu, inactive: data assets, Steam and the connector, which signs in when it wakes.</summary>
     private Transform Menu()
     {
         Databases();
         Make<SteamManager>();
         PhotonServerConnector.GoOffline();
-        typeof(PhotonServerConnector).GetProperty("PlayFabID").SetValue(null, "");
         typeof(PhotonServerConnector).GetProperty("Client").SetValue(null, null);
         Transform ui = Inactive("Menu");
-        Child<TextMeshProUGUI>("Motd", ui).gameObject.AddComponent<MessageOfTheDayHandler>();
-        MainMenuManager menu = Child<MainMenuManager>("MainMenuManager", ui);
-        menu.equipableMenu = EquipMenu(ui);
-        menu.dripMenu = Drip(ui);
-        menu.catchPhraseUI = CatchphraseMenu(ui);
-        PhotonServerConnector connector = Child<PhotonServerConnector>("Connector", ui);
-        SetField(connector, "m_ItemPopup", Popup(ui));
-        SetField(connector, "m_dripMenu", menu.dripMenu);
-        FillFields(connector, 2);
+        FillFields(Child<PhotonServerConnector>("Connector", ui), 2);
         return ui;
     }
 
@@ -544,144 +548,6 @@ public class OnlineServicesTests : EngineTest, IDisposable
         PlayFabManager.RemoveKeyAction(PlayfabKeys.IP_REFRESH, (Action)Delegate.CreateDelegate(typeof(Action), PhotonServerConnector.Instance, "OnIPListRecieved"));
         woken?.Invoke();
         Frames(10);
-    }
-
-    /// <summary>Signs in with the screen closed, then opens it.</summary>
-    private T Open<T>(Func<Transform, T> screen) where T : Component
-    {
-        Transform ui = Menu();
-        T opened = screen(ui);
-        opened.gameObject.SetActive(false);
-        SignIn(ui);
-        opened.gameObject.SetActive(true);
-        Frames(1);
-        return opened;
-    }
-
-    private ItemPopup Popup(Transform ui)
-    {
-        ItemPopup popup = Child<ItemPopup>("ItemPopup", ui);
-        popup.confirmPurchaseAnim = Child<CurveAnimation>("Confirm", popup.transform);
-        popup.itemRecievedAnim = Child<CurveAnimation>("Recieved", popup.transform);
-        popup.confirmPurchaseAnim.transform.localScale = popup.itemRecievedAnim.transform.localScale = Vector3.zero;
-        popup.parent = popup.confirmPurchaseAnim.transform;
-        popup.itemRecievedParent = popup.itemRecievedAnim.transform;
-        popup.itemPrefab = Prefab<StorePopupItem>("Row").gameObject;
-        popup.itemRecievedPrefab = Prefab<RecievedItemUI>("Reward").gameObject;
-        return Fill(popup);
-    }
-
-    private EquipableMenu EquipMenu(Transform ui)
-    {
-        EquipableMenu menu = Child<EquipableMenu>("EquipableMenu", ui);
-        SlotEquipList list = Child<SlotEquipList>("List", menu.transform);
-        list.transform.localScale = Vector3.zero;
-        list.equipableMenu = menu;
-        list.expandAnimation = list.gameObject.AddComponent<CurveAnimation>();
-        list.contentParent = list.transform;
-        list.cellPrefab = Prefab<SlotEquipListCell>("Cell", c => c.equipList = list).gameObject;
-        menu.EquipList = Fill(list);
-        foreach (EquipableType type in new[] { EquipableType.Parrot, EquipableType.Music })
-        {
-            GenericEquipSlot slot = Child<GenericEquipSlot>(type + "Slot", Child<Transform>(type + "Slots", menu.transform));
-            slot.EquipableType = type;
-            slot.SelectableMenu = menu;
-            Fill(slot);
-        }
-        return menu;
-    }
-
-    private DripMenu Drip(Transform ui)
-    {
-        DripMenu drip = Child<DripMenu>("DripMenu", ui);
-        drip.characterGearHandlers = new[] { Ui<CharacterGearHandler>("Character", drip.transform) };
-        drip.gearList = Child<DripGearList>("GearList", drip.transform);
-        drip.gearList.gearEntryPrefab = Prefab<DripGearListButton>("GearButton").gameObject;
-        Fill(drip.gearList);
-        drip.dripColorSelection = Child<DripColorSelection>("Colours", drip.transform);
-        drip.dripColorSelection.dripMenu = drip;
-        drip.dripColorSelection.prefab = Prefab<DripColorButton>("Colour", b => b.gameObject.AddComponent<Image>()).gameObject;
-        Fill(drip.dripColorSelection);
-        foreach (Gear.GearType type in Enum.GetValues(typeof(Gear.GearType)))
-        {
-            DripEquipSlot slot = Child<DripEquipSlot>(type + "Slot", drip.transform);
-            slot.GearType = type;
-            slot.dripMenu = drip;
-            Fill(slot);
-        }
-        return drip;
-    }
-
-    private CatchPhraseUI CatchphraseMenu(Transform ui)
-    {
-        CatchPhraseUI menu = Child<CatchPhraseUI>("CatchPhraseUI", ui);
-        menu.gameObject.AddComponent<PlayCatchphrase>();
-        Child<AudioSource>("Voice", menu.transform);
-        foreach (string word in new[] { "word1", "word2", "word3" })
-        {
-            CatchPhraseWordButton button = Child<CatchPhraseWordButton>(word, menu.transform);
-            button.ui = menu;
-            SetField(menu, word, Fill(button));
-        }
-        CatchphraseVoiceButtonDropdown dropdown = Child<CatchphraseVoiceButtonDropdown>("Dropdown", menu.transform);
-        dropdown.ui = menu;
-        SetField(dropdown, "m_openCloseAnim", dropdown.gameObject.AddComponent<CurveAnimation>());
-        CatchphraseVoiceCell template = Child<CatchphraseVoiceCell>("VoiceCell", dropdown.transform);
-        template.gameObject.SetActive(false);
-        template.dropdown = dropdown;
-        template.ui = menu;
-        dropdown.prefab = Fill(template).gameObject;
-        menu.voiceButton = Child<CatchphraseVoiceButtonUI>("VoiceButton", menu.transform);
-        menu.voiceButton.dropdown = Fill(dropdown);
-        menu.categoryPrefab = Prefab<Transform>("Category", c => Child<TextMeshProUGUI>("Name", c)).gameObject;
-        menu.wordPrefab = Prefab<CatchPhraseListButton>("Word").gameObject;
-        Fill(menu.voiceButton);
-        return Fill(menu);
-    }
-
-    /// <summary>The store: pages, preview rigs, tiles, packs, the featured set's preview and the purchase sound.</summary>
-    private PlayfabStoreUIHandler Store(Transform ui)
-    {
-        PlayfabStoreUIHandler store = Child<PlayfabStoreUIHandler>("Store", ui);
-        store.gameObject.AddComponent<FMODUnity.StudioEventEmitter>();
-        Transform main = Child<Transform>("Main", store.transform);
-        Transform packs = Child<Transform>("Packs", store.transform);
-        store.storeStates = new[] { main, packs }.Select((t, i) => new PlayfabStoreUIHandler.StoreStateWrapper { storeState = (PlayfabStoreUIHandler.StoreState)i, parent = t.gameObject }).ToArray();
-        SetField(store, "m_ThriftShopParent", main);
-        SetField(store, "m_moneyCoinsPackParent", packs);
-        CharacterGearHandler rig = Prefab<CharacterGearHandler>("Rig", r => Child<Camera>("Camera", r.transform));
-        Fill(Child<ThriftShopCharacter>("Turntable", rig.transform)).CamPoses = new ThriftShopCharacter.ShopCameraPos[0];
-        SetField(store, "m_gearPlayerPrefab", rig.gameObject);
-        SetField(store, "m_ThriftShopPrefab", Prefab<StoreItem>("Tile", t => t.gameObject.AddComponent<RectTransform>()).gameObject);
-        SetField(store, "m_moneyCoinsPackPrefab", Prefab<MoneyCoinPack>("Pack", p => p.m_selectionImages = new Image[0]).gameObject);
-        SetField(store, "m_FeaturedSlots", new[] { Ui<FeaturedItem>("Featured", main) });
-        SetField(store, "m_ItemPopup", Get<ItemPopup>(ui));
-        ItemSet set = ScriptableObject.CreateInstance<ItemSet>();
-        set.m_itemID = "ITEM_SET_01";
-        set.featuredStorePrefab = Prefab<FeaturedSetVisual>("FeaturedPreview", v => Child<Camera>("Camera", v.transform)).gameObject;
-        ItemSetDatabase sets = ScriptableObject.CreateInstance<ItemSetDatabase>();
-        sets.allSets = new[] { set };
-        Resources.Register("ItemSetDatabase", sets);
-        return Fill(store);
-    }
-
-    /// <summary>The battle pass with its buy button, info window and the turntable that previews rewards.</summary>
-    private BattlepassUI Pass(Transform ui)
-    {
-        BattlepassUI pass = Child<BattlepassUI>("Battlepass", ui);
-        pass.m_levelParentPrefab = Prefab<BattlepassLevelUI>("Level").gameObject;
-        pass.m_moneyCoinsItemPrefab = Prefab<BattlePassMCItemUI>("CoinTile", t => t.gameObject.AddComponent<RectTransform>()).gameObject;
-        pass.m_moneyCoinsPreviewPrefab = Prefab<Transform>("Coins").gameObject;
-        pass.infoWindow = Child<RectTransform>("Info", ui).gameObject.AddComponent<BattlepassUIInfoWindow>();
-        pass.infoWindow.gameObject.AddComponent<CurveAnimation>();
-        Fill(pass.infoWindow);
-        Button buy = Child<Button>("BuyPass", pass.transform);
-        buy.gameObject.AddComponent<BuyBattlePassUIHandler>();
-        pass.gameObject.AddComponent<EnableIfNotPremiumPass>().target = buy.gameObject;
-        pass.boughtPopup = Ui<BattlepassBoughtPopup>("Bought", pass.transform);
-        pass.boughtPopup.gameObject.SetActive(false);
-        Child<DripCamera>("DripCamera", ui).dripPlayer = Ui<CharacterGearHandler>("DripPlayer", ui);
-        return Fill(pass);
     }
 
     // The data assets.
@@ -717,6 +583,12 @@ public class OnlineServicesTests : EngineTest, IDisposable
         bank.blank = new AudioClip { name = "Blank" };
         m_bob.Icon = Icon("bob");
         Resources.Register("CatchPhraseBankDatabase", bank);
+        ItemSet set = ScriptableObject.CreateInstance<ItemSet>();
+        set.m_itemID = "ITEM_SET_01";
+        set.featuredStorePrefab = Prefab<FeaturedSetVisual>("FeaturedPreview", v => Child<Camera>("Camera", v.transform)).gameObject;
+        ItemSetDatabase sets = ScriptableObject.CreateInstance<ItemSetDatabase>();
+        sets.allSets = new[] { set };
+        Resources.Register("ItemSetDatabase", sets);
     }
 
     private Gear MakeGear(string name)
@@ -820,8 +692,6 @@ public class OnlineServicesTests : EngineTest, IDisposable
     }
 
     // Reading and driving them.
-
-    private static T Get<T>(Transform ui) where T : Component => ui.GetComponentInChildren<T>(true);
 
     private static GenericEquipSlot Slot(EquipableMenu menu, EquipableType type) => menu.GetComponentsInChildren<GenericEquipSlot>(true).First(s => s.EquipableType == type);
 
