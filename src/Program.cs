@@ -62,7 +62,18 @@ public static class Program
             new[] { typeof(Landfall.TABG.UI.MainMenu.MainMenuManager) },
             new[] { typeof(ACDeinitialize) },
             new[] { typeof(MenuCamSequence) },
-            new[] { typeof(GoToScene) }),
+            new[] { typeof(GoToScene) },
+            new[] { typeof(Landfall.TABG.UI.MainMenu.DripMenu) },
+            new[] { typeof(Landfall.TABG.UI.MainMenu.EquipableMenu) },
+            new[] { typeof(Landfall.TABG.UI.ItemPopup) },
+            new[] { typeof(Landfall.TABG.UI.PlayfabStoreUIHandler), typeof(FMODUnity.StudioEventEmitter) },
+            new[] { typeof(Landfall.TABG.UI.MainMenu.BattlepassUI), typeof(EnableIfNotPremiumPass) },
+            new[] { typeof(DripCamera) },
+            new[] { typeof(BattlepassUIInfoWindow) },
+            new[] { typeof(LeaderboardUI) },
+            new[] { typeof(Landfall.StockMarket.StockMarketHandler), typeof(Landfall.StockMarket.StockMarketNavigation) },
+            new[] { typeof(Landfall.TABG.UI.MainMenu.ResultScreen), typeof(Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline) },
+            new[] { typeof(Landfall.TABG.UI.MainMenu.ResultsScreenReportPopup) }),
         Scene("BattleRoyale", MatchRoots(
             new[] { typeof(GlobalTextureSystem), typeof(OceanShoreSystem), typeof(TerrainColorSystem) },
             new[] { typeof(DepthCacheMover) },
@@ -127,14 +138,16 @@ public static class Program
         { "MenuCamSequence", new[] { ("Logo", new[] { typeof(CodeAnimationTABG), typeof(InactivePart) }),
             (MenuCanvas, new[] { typeof(MenuTransitions), typeof(EnableUIAfterTime), typeof(InputEvent) }),
             (MenuCanvas + "/Tabs", new[] { typeof(Landfall.TABG.UI.TABS) }), (MenuCanvas + "/Tabs/PlayTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
-            (MenuCanvas + "/Tabs/DripTab", new[] { typeof(Landfall.TABG.UI.TabButton) }), (MenuCanvas + "/Tabs/StoreTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
-            (MenuCanvas + "/Tabs/BattlepassTab", new[] { typeof(Landfall.TABG.UI.TabButton) }), (MenuCanvas + "/Tabs/LeaderboardTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
+            (MenuCanvas + "/Tabs/DripTab", new[] { typeof(Landfall.TABG.UI.TabButton) }), (MenuCanvas + "/Tabs/EquipablesTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
+            (MenuCanvas + "/Tabs/StoreTab", new[] { typeof(Landfall.TABG.UI.TabButton) }), (MenuCanvas + "/Tabs/BattlepassTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
+            (MenuCanvas + "/Tabs/LeaderboardTab", new[] { typeof(Landfall.TABG.UI.TabButton) }), (MenuCanvas + "/Tabs/StockMarketTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
             (MenuCanvas + "/Tabs/PartyTab", new[] { typeof(Landfall.TABG.UI.TabButton) }), (MenuCanvas + "/Tabs/OptionsTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
             (MenuCanvas + "/MainScreen/LowerLeftButtons/Ready", new[] { typeof(UnityEngine.UI.Button) }),
             (MenuCanvas + "/MainScreen/LowerLeftButtons/Ready/ReadyImage", new[] { typeof(UnityEngine.UI.Image), typeof(CodeAnimationTABG) }),
-            (MenuCanvas + "/MainScreen/Catchphrase", new[] { typeof(CatchPhraseUI) }),
-            (MenuCanvas + "/Drip", new[] { typeof(InactivePart) }), (MenuCanvas + "/Store", new[] { typeof(InactivePart) }),
-            (MenuCanvas + "/Battlepass", new[] { typeof(InactivePart) }), (MenuCanvas + "/Leaderboard", new[] { typeof(InactivePart) }),
+            (MenuCanvas + "/MainScreen/Catchphrase", new[] { typeof(CatchPhraseUI), typeof(PlayCatchphrase) }),
+            (MenuCanvas + "/MainScreen/Catchphrase/VoiceButton", new[] { typeof(Landfall.TABG.UI.Catchphrase.CatchphraseVoiceButtonUI) }),
+            (MenuCanvas + "/MainScreen/Catchphrase/VoiceButton/Dropdown", new[] { typeof(Landfall.TABG.UI.Catchphrase.CatchphraseVoiceButtonDropdown) }),
+            (MenuCanvas + "/MainScreen/Catchphrase/VoiceButton/Dropdown/Cell", new[] { typeof(Landfall.TABG.UI.Catchphrase.CatchphraseVoiceCell), typeof(InactivePart) }),
             (MenuCanvas + "/Party", new[] { typeof(Landfall.Network.InviteHandler), typeof(InactivePart) }),
             (MenuCanvas + "/Options", new[] { typeof(OptionsApplyScreen), typeof(InactivePart) }),
             (MenuCanvas + "/Options/Resolution", new[] { typeof(OptionsButton), typeof(OptionsResolution) }),
@@ -142,7 +155,6 @@ public static class Program
             (MenuCanvas + "/Options/Display", new[] { typeof(OptionsButton), typeof(OptionsDisplay) }),
             (MenuCanvas + "/Options/Apply", new[] { typeof(UnityEngine.UI.Button) }),
             (MenuCanvas + "/ResultScreen", new[] { typeof(TransistionResultScreen) }) } },
-        { "TransistionResultScreen.obj", new[] { ("Back", new[] { typeof(UnityEngine.UI.Button) }) } },
         { "UpdateNotificationPage.m_PatchNotePrefab", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI), typeof(InactivePart) }) } },
         { "UpdateNotificationPage.m_ReadMoreButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button), typeof(InactivePart) }) } },
         { "UpdateNotificationPage.m_ConfirmationButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
@@ -172,6 +184,33 @@ public static class Program
         { "HitmarkInstance.trans", new[] { ("", new[] { typeof(InactivePart), typeof(Animator), typeof(UnityEngine.UI.Image) }), ("Damage", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "MenuTransitions", new[] { ("EscapePage", new[] { typeof(GenericTransistion) }) } },
         { "GenericTransistion.obj", new[] { ("Quit", new[] { typeof(QuitButton), typeof(UnityEngine.UI.Button) }) } },
+        { "DripMenu", new[] { ("", new[] { typeof(InactivePart) }) }.Concat(Enum.GetNames(typeof(Gear.GearType)).SelectMany(type => new[]
+            { (type, new[] { typeof(Landfall.TABG.UI.MainMenu.DripEquipSlot) }), (type + "/Remove", new[] { typeof(Landfall.TABG.UI.MainMenu.DripEquipSlotRemoveButton) }) })).ToArray() },
+        { "EquipableMenu", new[] { ("", new[] { typeof(InactivePart) }), ("Parrot", new[] { typeof(Landfall.TABG.UI.MainMenu.GenericEquipSlot) }), ("Parrot/Remove", new Type[0]),
+            ("Music", new[] { typeof(Landfall.TABG.UI.MainMenu.GenericEquipSlot) }), ("Music/Remove", new Type[0]) } },
+        { "SlotEquipList.cellPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.SlotEquipListCell), typeof(InactivePart) }) } },
+        { "CatchPhraseWordButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "CatchPhraseUI.playButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "ItemPopup.confirmButtons", new[] { ("ConfirmPurchase", new[] { typeof(UnityEngine.UI.Button) }), ("CancelPurchase", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "ItemPopup.okButtons", new[] { ("ClosePurchase", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "PlayfabStoreUIHandler", new[] { ("", new[] { typeof(InactivePart) }), ("CoinPacksButton", new[] { typeof(UnityEngine.UI.Button) }),
+            ("MainStoreButton", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "BattlepassUI", new[] { ("", new[] { typeof(InactivePart) }), ("BuyBattlePass", new[] { typeof(UnityEngine.UI.Button), typeof(BuyBattlePassUIHandler) }) } },
+        { "BattlepassUI.leftButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "BattlepassUI.rightButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "BattlepassUIInfoWindow", new[] { ("", new[] { typeof(CurveAnimation), typeof(RectTransform) }) } },
+        { "BattlepassBoughtPopup", new[] { ("", new[] { typeof(InactivePart) }), ("BoughtPassOk", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "LeaderboardUI", new[] { ("", new[] { typeof(InactivePart) }), ("Top", new[] { typeof(UnityEngine.UI.Button) }), ("Adjecent", new[] { typeof(UnityEngine.UI.Button) }),
+            ("Friends", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "StockMarketHandler", new[] { ("", new[] { typeof(InactivePart) }), ("Ownership", new[] { typeof(Landfall.StockMarket.UI.Stock_Ownership_UI) }),
+            ("Ownership/ViewStock", new[] { typeof(UnityEngine.UI.Button) }), ("Stock", new[] { typeof(Landfall.StockMarket.Stock_Page_UI), typeof(InactivePart) }),
+            ("Page2", new[] { typeof(InactivePart) }), ("Page3", new[] { typeof(InactivePart) }), ("Done", new[] { typeof(InactivePart) }) } },
+        { "ResultScreen", new[] { ("", new[] { typeof(InactivePart) }), ("Back", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "ReslutsScreenTimeline.eventPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.ResultsScreenTimelineEventUI), typeof(RectTransform), typeof(InactivePart) }) } },
+        { "ResultsScreenTimelineEventUI.iconPrefab", new[] { ("", new[] { typeof(UnityEngine.UI.Image), typeof(Landfall.TABG.UI.MainMenu.ReslutScreenTimelineEventIconUI), typeof(InactivePart) }) } },
+        { "ResultsScreenReportPopup", new[] { ("", new[] { typeof(InactivePart) }) } },
+        { "ReportPopupUI", new[] { ("SubmitReport", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "Stock_Ownership_UI.m_StockCell", new[] { ("", new[] { typeof(Landfall.StockMarket.UI.Stock_Owned_Cell_UI), typeof(UnityEngine.UI.Button), typeof(InactivePart) }) } },
     };
 
     /// <summary>
@@ -219,6 +258,23 @@ public static class Program
         { "TargetLauncher.dummy", OfflinePlayerPrefab() },
         { "TABGChat.m_rock", new[] { ("", new[] { typeof(TalkingRock) }), ("Dust", new[] { typeof(InactivePart), typeof(ParticleSystem) }) } },
         { "TalkingRock.m_chatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
+        { "DripGearList.gearEntryPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.DripGearListButton) }) } },
+        { "DripColorSelection.prefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.DripColorButton), typeof(UnityEngine.UI.Image) }) } },
+        { "CatchPhraseUI.wordPrefab", new[] { ("", new[] { typeof(CatchPhraseListButton), typeof(UnityEngine.UI.Button) }) } },
+        { "CatchPhraseUI.categoryPrefab", new[] { ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "ItemPopup.itemPrefab", new[] { ("", new[] { typeof(StorePopupItem) }) } },
+        { "ItemPopup.itemRecievedPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.RecievedItemUI) }) } },
+        { "PlayfabStoreUIHandler.m_gearPlayerPrefab", new[] { ("", new[] { typeof(CharacterGearHandler) }), ("Camera", new[] { typeof(Camera) }),
+            ("Turntable", new[] { typeof(ThriftShopCharacter) }) } },
+        { "PlayfabStoreUIHandler.m_ThriftShopPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.StoreItem), typeof(RectTransform) }) } },
+        { "PlayfabStoreUIHandler.m_moneyCoinsPackPrefab", new[] { ("", new[] { typeof(MoneyCoinPack) }) } },
+        { "BattlepassUI.m_levelParentPrefab", new[] { ("", new[] { typeof(BattlepassLevelUI) }) } },
+        { "BattlepassUI.m_clothingItemPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.BattlePassClothingItemUI), typeof(RectTransform) }) } },
+        { "BattlepassUI.m_moneyCoinsItemPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.BattlePassMCItemUI), typeof(RectTransform) }) } },
+        { "BattlepassUI.m_itemPackPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.BattlePassItemPackUI), typeof(RectTransform) }) } },
+        { "BattlepassUI.m_equipablePrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.BattlepassEquipableUI), typeof(RectTransform) }) } },
+        { "BattlepassUI.m_voicePrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.BattlePassVoicePackUI), typeof(RectTransform) }) } },
+        { "LeaderboardUI.cellPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.LeaderboardUICell) }) } },
     };
 
     /// <summary>The player: the body's parts, the look rotators with the camera, and the hands, holders and handlers that its code finds.</summary>
@@ -292,8 +348,11 @@ public static class Program
     /// <summary>
     /// Values that the scenes' and prefabs' objects hold in place of their defaults, by "Class.field", by "Scene/Class.field" in
     /// that scene alone, or by "Object/Class.field" for that object's component (the engine's own too); a path given to a
-    /// reference points it at that part. A match's menu rests on the game page, the main menu's on the main page; the player's hip carries the body parts, held still on it as joints would hold them, and the
-    /// camera rig follows the hip at eye height.
+    /// reference points it at that part. A match's menu rests on the game page, the main menu's on the main page; the player's
+    /// hip carries the body parts, held still on it as joints would hold them, and the camera rig follows the hip at eye height.
+    /// Paths given to an array point it at those parts, and a path that no parent holds names the scene's root of that
+    /// name; "Class.field" with an index is the value that the list's element of that index starts from. The slots hold
+    /// their gear and equipable types, and the store's second page shows the coin packs.
     /// </summary>
     private static readonly Dictionary<string, object> Values = new Dictionary<string, object>
     {
@@ -325,6 +384,27 @@ public static class Program
         { "TeamPortraitsHandler.m_ShowFriendly", true },
         { "MarkerRaycaster.mask", (LayerMask)LayerMask.GetMask("Terrain", "Map") },
         { "EscapePage/GenericTransistion.menuState", MenuState.TABGMenuState.Escape },
+        { "HEAD/DripEquipSlot.GearType", Gear.GearType.HEAD },
+        { "TORSO/DripEquipSlot.GearType", Gear.GearType.TORSO },
+        { "LEGS/DripEquipSlot.GearType", Gear.GearType.LEGS },
+        { "FEET/DripEquipSlot.GearType", Gear.GearType.FEET },
+        { "ARMOR/DripEquipSlot.GearType", Gear.GearType.ARMOR },
+        { "HELMET/DripEquipSlot.GearType", Gear.GearType.HELMET },
+        { "EquipSlot.removeButton", "Remove" },
+        { "Parrot/GenericEquipSlot.EquipableType", EquipableType.Parrot },
+        { "Music/GenericEquipSlot.EquipableType", EquipableType.Music },
+        { "CatchPhraseUI.voiceButton", "VoiceButton" },
+        { "CatchphraseVoiceButtonUI.dropdown", "Dropdown" },
+        { "CatchphraseVoiceButtonDropdown.prefab", "Cell" },
+        { "PlayfabStoreUIHandler.storeStates1", new Landfall.TABG.UI.PlayfabStoreUIHandler.StoreStateWrapper { storeState = Landfall.TABG.UI.PlayfabStoreUIHandler.StoreState.MoneyCoins } },
+        { "BattlepassUI/EnableIfNotPremiumPass.target", "BuyBattlePass" },
+        { "ReportPopupUI.ReportTypes", Enum.GetValues(typeof(IncidentType)).Cast<IncidentType>()
+            .Select(type => new Landfall.TABG.UI.ReportPopupUI.ReportType { incidentType = type, displayName = type.ToString() }).ToArray() },
+        { "ResultsScreenTimelineEventUI.EventColor", new Dictionary<Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType, Color>
+            { { Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType.Kill, Color.white }, { Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType.Death, Color.white } } },
+        { "ResultsScreenTimelineEventUI.EventSprite", new Dictionary<Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType, Sprite>
+            { { Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType.Kill, null }, { Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType.Death, null } } },
+        { "StockMarketNavigation.pages", new[] { "Ownership", "Stock", "Page2", "Page3", "Done" } },
     };
 
     /// <summary>
@@ -348,17 +428,18 @@ public static class Program
         { "ScorePodiumHandler.m_PlayerNames", 4 },
         { "BrawlLootSelector.lootPresets", 1 },
         { "Hitmark.markObject", 1 },
+        { "PlayfabStoreUIHandler.storeStates", 2 },
+        { "PlayfabStoreUIHandler.m_FeaturedSlots", 1 },
     };
 
     /// <summary>
     /// The buttons that the scene wires to a method, by the part's key ("Class/path" under a root or placeholder of the
     /// class, "Class.field/" for a field's placeholder): the button calls the method of that class on the part or its
-    /// parents, else on the scene's object of that class.
+    /// parents, else on the scene's object of that class; calls separated by "; " run in turn.
     /// </summary>
     private static readonly Dictionary<string, string> Clicks = new Dictionary<string, string>
     {
         { "MenuCamSequence/" + MenuCanvas + "/Options/Apply", "OptionsApplyScreen.ApplySettings" },
-        { "TransistionResultScreen.obj/Back", "MenuTransitions.GoToMain" },
         { "UpdateNotificationPage.m_ReadMoreButton/", "UpdateNotificationPage.ReadMore" },
         { "UpdateNotificationPage.m_ConfirmationButton/", "UpdateNotificationPage.Close" },
         { "CA_ShopGunRow.itemItem/", "CA_ItemButton.Buy" },
@@ -368,6 +449,23 @@ public static class Program
         { "GoToScene/", "GoToScene.GoToSceneByName" },
         { "TargetLauncher/Fire", "TargetLauncher.StartShooting" },
         { "GenericTransistion.obj/Quit", "QuitButton.GoToMenuScene" },
+        { "CatchPhraseWordButton/", "CatchPhraseWordButton.Go" },
+        { "CatchPhraseUI.playButton/", "CatchPhraseUI.PlayCatchphrase" },
+        { "CatchPhraseUI.wordPrefab/", "CatchPhraseListButton.Go" },
+        { "ItemPopup.confirmButtons/ConfirmPurchase", "ItemPopup.ConfirmPurchase" },
+        { "ItemPopup.confirmButtons/CancelPurchase", "ItemPopup.Close" },
+        { "ItemPopup.okButtons/ClosePurchase", "ItemPopup.Close" },
+        { "PlayfabStoreUIHandler/CoinPacksButton", "PlayfabStoreUIHandler.GoToMoneyCoinsPacks" },
+        { "PlayfabStoreUIHandler/MainStoreButton", "PlayfabStoreUIHandler.GoToMainStore" },
+        { "BattlepassUI.leftButton/", "BattlepassUI.ChangePage(-1)" },
+        { "BattlepassUI.rightButton/", "BattlepassUI.ChangePage(1)" },
+        { "BattlepassBoughtPopup/BoughtPassOk", "BattlepassBoughtPopup.Ok" },
+        { "LeaderboardUI/Top", "LeaderboardUI.SetLeaderboardVision(0)" },
+        { "LeaderboardUI/Adjecent", "LeaderboardUI.SetLeaderboardVision(1)" },
+        { "LeaderboardUI/Friends", "LeaderboardUI.SetLeaderboardVision(2)" },
+        { "ReportPopupUI/SubmitReport", "ReportPopupUI.SubmitReport" },
+        { "ResultScreen/Back", "MenuTransitions.GoToMain" },
+        { "StockMarketHandler/Ownership/ViewStock", "StockMarketNavigation.GoToPageWithID(1); Stock_Page_UI.Init" },
     };
 
     /// <summary>
@@ -378,13 +476,13 @@ public static class Program
     {
         { "PhotonServerConnector.m_StartButton", new[] { "MenuCamSequence/" + MenuCanvas + "/MainScreen/LowerLeftButtons/Ready" } },
         { "MainMenuManager.catchPhraseUI", new[] { "MenuCamSequence/" + MenuCanvas + "/MainScreen/Catchphrase" } },
-        { "TABS.tabObjects", new[] { "MenuCamSequence/" + MenuCanvas + "/MainScreen", "MenuCamSequence/" + MenuCanvas + "/Drip",
-            "MenuCamSequence/" + MenuCanvas + "/Store", "MenuCamSequence/" + MenuCanvas + "/Battlepass",
-            "MenuCamSequence/" + MenuCanvas + "/Leaderboard", "MenuCamSequence/" + MenuCanvas + "/Party", "MenuCamSequence/" + MenuCanvas + "/Options" } },
+        { "TABS.tabObjects", new[] { "MenuCamSequence/" + MenuCanvas + "/MainScreen", "DripMenu", "EquipableMenu", "PlayfabStoreUIHandler", "BattlepassUI",
+            "LeaderboardUI", "StockMarketHandler", "MenuCamSequence/" + MenuCanvas + "/Party", "MenuCamSequence/" + MenuCanvas + "/Options" } },
+        { "TransistionResultScreen.obj", new[] { "ResultScreen" } },
         { "OptionsApplyScreen.m_resolution", new[] { "MenuCamSequence/" + MenuCanvas + "/Options/Resolution" } },
         { "OptionsApplyScreen.m_screen", new[] { "MenuCamSequence/" + MenuCanvas + "/Options/Screen" } },
         { "OptionsApplyScreen.m_display", new[] { "MenuCamSequence/" + MenuCanvas + "/Options/Display" } },
-        { "ItemPopup.backgroundBG", new[] { "PhotonServerConnector/m_ItemPopup/backgroundBG" } },
+        { "ItemPopup.backgroundBG", new[] { "ItemPopup/backgroundBG" } },
     };
 
     /// <summary>Behaviours that a prefab holds disabled until the game turns them on.</summary>
@@ -654,7 +752,8 @@ public static class Program
             if (Values.TryGetValue(SceneManager.GetActiveScene().name + "/" + key, out object setting) || Values.TryGetValue(root.name + "/" + key, out setting)
                 || Values.TryGetValue(key, out setting))
             {
-                field.SetValue(target, setting is string && field.FieldType != typeof(string) ? Part(root, (string)setting, field.FieldType) : setting);
+                field.SetValue(target, setting is string && field.FieldType != typeof(string) ? Part(root, (string)setting, field.FieldType)
+                    : setting is string[] && field.FieldType != typeof(string[]) ? Parts(root, (string[])setting, field.FieldType.GetElementType()) : setting);
             }
             else if (linked != null)
             {
@@ -672,9 +771,13 @@ public static class Program
             {
                 field.SetValue(target, ListOf(field.FieldType, (IList)value, key, root, depth - 1));
             }
-            else if (value != null && !(value is string) && !(value is IList) && !field.FieldType.IsValueType)
+            else if (value != null && !(value is string) && !(value is IList) && !field.FieldType.IsPrimitive && !field.FieldType.IsEnum)
             {
                 FillSerializedFields(value, root, depth - 1);
+                if (field.FieldType.IsValueType)
+                {
+                    field.SetValue(target, value);
+                }
             }
         }
     }
@@ -693,7 +796,7 @@ public static class Program
         {
             string rootName = paths[i].Split('/')[0];
             Component root = s_sceneRoots.FirstOrDefault(r => r.GetType().Name == rootName);
-            Transform part = root == null ? null : root.transform.Find(paths[i].Substring(rootName.Length + 1));
+            Transform part = root == null || paths[i] == rootName ? root?.transform : root.transform.Find(paths[i].Substring(rootName.Length + 1));
             if (part == null)
             {
                 return null;
@@ -717,7 +820,7 @@ public static class Program
             for (int i = 0; i < count; i++)
             {
                 object element = typeof(UnityEngine.Object).IsAssignableFrom(elementType)
-                    ? Placeholder(elementType, fieldKey, root, depth, i) : Activator.CreateInstance(elementType);
+                    ? Placeholder(elementType, fieldKey, root, depth, i) : Values.TryGetValue(fieldKey + i, out object start) ? start : Activator.CreateInstance(elementType);
                 if (!(element is UnityEngine.Object))
                 {
                     FillSerializedFields(element, root, depth);
@@ -771,7 +874,7 @@ public static class Program
             bool gameType = type.Assembly == typeof(Program).Assembly;
             Transform named = s_inPrefab ? root.Find(fieldName) : null;
             Component inScene = index >= 0 ? null : (named != null ? named.GetComponent(type) : null)
-                ?? (gameType ? (s_inPrefab ? root.GetComponentInChildren(type, true) : root.GetComponentInParent(type)) : null)
+                ?? (gameType ? (s_inPrefab ? root.GetComponentInChildren(type, true) : root.gameObject.GetComponentInParent(type, true)) : null)
                 ?? (gameType || !s_inPrefab ? s_sceneRoots.FirstOrDefault(type.IsInstanceOfType) : null);
             if (inScene != null)
             {
@@ -880,7 +983,10 @@ public static class Program
             string call;
             if (Clicks.TryGetValue(key + "/" + path, out call))
             {
-                Wire(part.GetComponent<UnityEngine.UI.Button>() ?? part.gameObject.AddComponent<UnityEngine.UI.Button>(), call);
+                foreach (string each in call.Split("; "))
+                {
+                    Wire(part.GetComponent<UnityEngine.UI.Button>() ?? part.gameObject.AddComponent<UnityEngine.UI.Button>(), each);
+                }
             }
         }
     }
@@ -908,12 +1014,23 @@ public static class Program
     private static UnityEngine.Object Part(Transform from, string path, Type type)
     {
         Transform holder = from;
-        while (holder.Find(path) == null)
+        while (holder != null && holder.Find(path) == null)
         {
             holder = holder.parent;
         }
-        Transform part = holder.Find(path);
+        Transform part = holder != null ? holder.Find(path) : s_sceneRoots.First(c => c.name == path).transform;
         return type == typeof(GameObject) ? part.gameObject : (UnityEngine.Object)part.GetComponent(type);
+    }
+
+    /// <summary>The parts at the paths, as Part finds each, in an array of the type.</summary>
+    private static Array Parts(Transform from, string[] paths, Type type)
+    {
+        Array parts = Array.CreateInstance(type, paths.Length);
+        for (int i = 0; i < paths.Length; i++)
+        {
+            parts.SetValue(Part(from, paths[i], type), i);
+        }
+        return parts;
     }
 
     private static GameObject Child(string name, Transform parent)

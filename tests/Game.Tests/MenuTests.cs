@@ -142,7 +142,7 @@ public class MenuTests : EngineTest
         Program.Execute("click Back");
         Program.Execute("wait 1");
         Assert.Equal(MenuState.TABGMenuState.Main, MenuState.CurrentMenuState);
-        Assert.False(canvas.Find("ResultScreen/obj").gameObject.activeSelf);
+        Assert.False(Object.FindObjectOfType<ResultScreen>(true).gameObject.activeSelf);
 
         Program.Execute("key Escape down");
         Program.Execute("wait 1");
