@@ -20,6 +20,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 
@@ -59,7 +60,9 @@ public static class Program
         Scene("BattleRoyale", MatchRoots(
             new[] { typeof(GlobalTextureSystem), typeof(OceanShoreSystem), typeof(TerrainColorSystem) },
             new[] { typeof(DepthCacheMover) },
-            new[] { typeof(SoltanixStreaming) })),
+            new[] { typeof(SoltanixStreaming) },
+            new[] { typeof(DayAndNightCycle) },
+            new[] { typeof(Sonigon.SonigonSoundAreaManager) })),
         Scene("DevTest", MatchRoots()),
         Scene("TABG_CS", MatchRoots(
             new[] { typeof(GM_Timer), typeof(GM_Money), typeof(GM_PointCounter) })),
@@ -180,6 +183,8 @@ public static class Program
         { "MenuTransitions.mainState", MenuState.TABGMenuState.Game },
         { "GoToScene.sceneName", "TrainingRange" },
         { "GoToScene.goOffline", true },
+        { "DayAndNightCycle.timeFrames", new[] { new DayAndNightCycle.TimeOfDay { time = 0f, keyframeName = "Night" }, new DayAndNightCycle.TimeOfDay { time = 0.5f,
+            keyframeName = "Day", lightStr = 1f, sunColor = Color.white, ambienceColor = Color.white, skyColor = Color.white, sunMatColor = Color.white } } },
     };
 
     /// <summary>
@@ -539,6 +544,11 @@ public static class Program
             if (component is TMPro.TMP_Dropdown)
             {
                 ((TMPro.TMP_Dropdown)component).template = (RectTransform)child.transform.Find("Template");
+            }
+            if (component is PostProcessVolume)
+            {
+                ((PostProcessVolume)component).sharedProfile = ScriptableObject.CreateInstance<PostProcessProfile>();
+                ((PostProcessVolume)component).sharedProfile.settings.Add(ScriptableObject.CreateInstance<ColorGrading>());
             }
             if (component != null)
             {

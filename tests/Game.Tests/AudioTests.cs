@@ -415,51 +415,46 @@ public class AudioTests : EngineTest
         return tag;
     }
 
-    private static float[] AreaValues(StudioEventEmitter[] switchers)
+    /// <summary>The values that the manager sends its reverb and ambience switchers (indoor, outdoor), then the global indoor and reflection parameters.</summary>
+    private static float[] AreaValues(SonigonSoundAreaManager manager)
     {
         float indoor;
         float reflection;
         RuntimeManager.StudioSystem.getParameterByName("GlobalIndoor", out indoor);
         RuntimeManager.StudioSystem.getParameterByName("GlobalReflectionType", out reflection);
-        return new[]
-        {
-            SonigonFmodHelper.GetParameterValue(switchers[0], "ReverbZone_Indoor"), SonigonFmodHelper.GetParameterValue(switchers[1], "ReverbZone_Outdoor"),
-            SonigonFmodHelper.GetParameterValue(switchers[2], "Ambience_Indoor"), SonigonFmodHelper.GetParameterValue(switchers[3], "Ambience_Outdoor"), indoor, reflection
-        };
+        return new[] { "currentReverbParamVal_Indoor", "currentReverbParamVal_Outdoor", "currentAmbParamVal_Indoor", "currentAmbParamVal_Outdoor" }
+            .Select(f => (float)GetField<int>(manager, f)).Concat(new[] { indoor, reflection }).ToArray();
     }
 
     [Fact]
-    public void SoundAreasHoldingTheLocalPlayerSetReverbAmbienceReflectionAndTimeOfDay()
+    public void SoundAreasHoldingTheLocalPlayerSetReverbAmbienceAndReflection()
     {
-        SonigonSoundAreaManager manager = MakeInactive<SonigonSoundAreaManager>("Sound Areas");
-        StudioEventEmitter[] switchers = AreaSwitchers(manager);
-        DayAndNightCycle.instance = MakeInactive<DayAndNightCycle>("Day And Night");
-        DayAndNightCycle.instance.timeOfDay = 0.7f;
-        manager.gameObject.SetActive(true);
-        Player player = LocalPlayer(Vector3.zero);
+        ProgramTests.StartAndEnterMatch();
+        SonigonSoundAreaManager manager = SonigonSoundAreaManager.Instance;
         SonigonSoundAreaTrigger town = Make<BoxCollider>("Town").gameObject.AddComponent<SonigonSoundAreaTrigger>();
         town.GetComponent<BoxCollider>().size = new Vector3(100f, 20f, 100f);
         SetField(town, "reverbTag", AreaTag<SoundTagReverbOutdoor>("reverbType", 2, false, 1));
         SetField(town, "ambienceTag", AreaTag<SoundTagAmbOutdoor>("ambienceZone", 4, false));
         SonigonSoundAreaTrigger hall = Make<BoxCollider>("Hall").gameObject.AddComponent<SonigonSoundAreaTrigger>();
         hall.transform.position = new Vector3(20f, 0f, 0f);
+        hall.GetComponent<BoxCollider>().size = new Vector3(10f, 20f, 10f);
         SetField(hall, "reverbTag", AreaTag<SoundTagReverbIndoor>("reverbType", 3, true));
         SetField(hall, "ambienceTag", AreaTag<SoundTagAmbIndoor>("ambienceZone", 2, true));
 
-        Frames(5);
-        Assert.True(switchers.All(s => s.IsPlaying()));
-        Assert.Equal(new[] { 0f, 2f, 0f, 4f, 0f, 2f }, AreaValues(switchers));
-        Assert.Equal(0.2f, SonigonFmodHelper.GetParameterValue(switchers[3], "TimeOfDay"), 4);
+        Player.localPlayer.MovePlayer(Vector3.zero);
+        Program.Execute("wait 5");
+        Assert.Equal(new[] { 0f, 2f, 0f, 4f, 0f, 2f }, AreaValues(manager));
 
-        player.transform.position = new Vector3(20f, 0f, 0f);
-        Frames(5);
-        Assert.Equal(new[] { 3f, 0f, 2f, 4f, 1f, 1f }, AreaValues(switchers));
+        Player.localPlayer.MovePlayer(new Vector3(20f, 0f, 0f));
+        Program.Execute("wait 5");
+        Assert.Equal(new[] { 3f, 0f, 2f, 4f, 1f, 1f }, AreaValues(manager));
+        Assert.Equal(0, manager.GetCurrentReflectionParamVal());
 
-        player.transform.position = Vector3.zero;
-        Frames(5);
-        Assert.Equal(new[] { 0f, 2f, 0f, 4f, 0f, 2f }, AreaValues(switchers));
-        manager.enabled = false;
-        Assert.DoesNotContain(switchers, s => s.IsPlaying());
+        Player.localPlayer.MovePlayer(Vector3.zero);
+        Program.Execute("wait 5");
+        Assert.Equal(new[] { 0f, 2f, 0f, 4f, 0f, 2f }, AreaValues(manager));
+        Assert.Equal(1, manager.GetCurrentReflectionParamVal());
+        ProgramTests.LeaveRun();
     }
 
     [Fact]

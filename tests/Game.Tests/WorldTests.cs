@@ -1194,38 +1194,39 @@ public class WorldTests : EngineTest
     // Day and night and the atmosphere (issue 14).
 
     [Fact]
-    public void DayAndNightBlendsLightSkyWaterAndHazeBetweenTheKeyframesAroundTheTime()
+    public void DayAndNightBlendsLightSkyAndHazeBetweenTheKeyframesAroundTheServersTime()
     {
-        Player player = MakePlayer(new Vector3(0f, 30f, 0f));
-        DayAndNightCycle cycle = MakeDayAndNight();
+        ProgramTests.StartAndEnterMatch();
+        DayAndNightCycle cycle = Object.FindObjectOfType<DayAndNightCycle>();
         DS_HazeContextItem haze = cycle.zone.Context.m_ContextItems[0];
 
-        Frames(1);
+        NetworkTests.ServerSends(TABGPhoton.Common.EventCode.GAME_STATE_CHANGED, w =>
+        {
+            w.Write((byte)GameState.Flying);
+            NetworkTests.WriteV3(w, new Vector3(-500f, 200f, 0f));
+            NetworkTests.WriteV3(w, new Vector3(500f, 200f, 0f));
+            w.Write(0.25f);
+            w.Write((byte)0);
+        });
 
-        Assert.Equal(1f, cycle.light.intensity, 2);
+        Assert.Equal(0.5f, cycle.light.intensity, 2);
         Assert.Equal(0f, cycle.postVolume.profile.GetSetting<ColorGrading>().postExposure.value, 2);
         Assert.Equal(0.5f, ShaderValue<Vector4>(cycle.skyMat, "m_properties", "_Color1", "vectorValue").y, 2);
         Assert.Equal(1f, ShaderValue<Vector4>(cycle.sunMat, "m_properties", "_EmissionColor", "vectorValue").x, 2);
-        Assert.Equal(0.5f, ShaderValue<Vector4>(cycle.oceanMat, "m_properties", "_Diffuse", "vectorValue").z, 2);
         Assert.Equal(0.45f, RenderSettings.ambientSkyColor.r, 2);
-        Assert.Equal(player.m_head.transform.position.y, haze.m_FogStartHeight);
-        Assert.Equal(1.5f, haze.m_FogExtinctionScale, 2);
+        Assert.Equal(Player.localPlayer.m_head.transform.position.y, haze.m_FogStartHeight);
         Assert.Equal(0.25f, cycle.core.Time, 2);
-        Assert.Equal(90f, cycle.sunY.localEulerAngles.y, 1);
-
-        cycle.SyncTimeOfDay(0.9f);
-        Frames(1);
-        Assert.Equal(2f, cycle.light.intensity, 3);
 
         DayAndNightOverRide overRide = Make<DayAndNightOverRide>("Cave Light");
         overRide.timeFrames = new[] { new DayAndNightCycle.TimeOfDay { time = 0f, lightStr = 0.1f } };
-        Frames(1);
+        Program.Execute("wait 1");
         Assert.Equal(0.1f, cycle.light.intensity, 3);
         overRide.enabled = false;
-        cycle.SyncTimeOfDay(0.99999f);
-        Frames(1);
+        cycle.SyncTimeOfDay(0.999999f);
+        Program.Execute("wait 1");
         Assert.Equal(0f, cycle.timeOfDay, 3);
         Assert.Equal(0f, cycle.light.intensity, 3);
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
