@@ -53,12 +53,12 @@ public abstract class EngineTest : IDisposable
     }
 
     /// <summary>
-    /// The roots of the start's match scene that an offline match has: all but the server handler, which takes over the
-    /// room that the menu joined.
+    /// The roots of the start's match scenes that an offline match has: those that every match scene carries (DevTest
+    /// carries no others), but the server handler, which takes over the room that the menu joined.
     /// </summary>
     protected static void OfflineMatchRoots()
     {
-        foreach (Type[] components in Program.Scenes[1].Value.Where(root => root[0] != typeof(Landfall.Network.PhotonServerHandler)))
+        foreach (Type[] components in Program.Scenes[2].Value.Where(root => root[0] != typeof(Landfall.Network.PhotonServerHandler)))
         {
             new GameObject(components[0].Name, components);
         }
