@@ -9,6 +9,11 @@ public class PropDestructionSyncer : MonoBehaviour
 		base.GetComponent<Landfall.Network.ProjectileSyncWatcher>().DoStuffWithIntAction += this.FindTree;
 	}
 
+	private void Start()
+	{
+		base.GetComponent<Landfall.Network.ProjectileSyncWatcher>().Init(0, true);
+	}
+
 	public void HitTree(GameObject tree)
 	{
 		int siblingIndex = tree.transform.GetSiblingIndex();

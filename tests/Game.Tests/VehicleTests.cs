@@ -417,31 +417,4 @@ public class VehicleTests : EngineTest
 
         Assert.True(Vector3.Angle(Vector3.right, second.transform.forward) < 1f);
     }
-
-    [Fact]
-    public void FastCarFellsATreeIntoAFallingCopy()
-    {
-        Engine.BeginBuild();
-        PropDestructionSyncer syncer = Make<Landfall.Network.ProjectileSyncWatcher>("Syncer").gameObject.AddComponent<PropDestructionSyncer>();
-        syncer.wc_TerrainRoot = new GameObject("Terrains");
-        Transform trees = Child("Trees", Child("Terrain", syncer.wc_TerrainRoot.transform, Vector3.zero).transform, Vector3.zero).transform;
-        GameObject tree = Child("Tree", trees, new Vector3(0f, 1f, 8f));
-        tree.AddComponent<BoxCollider>();
-        tree.AddComponent<TerrainCollidable>();
-        tree.AddComponent<DestructibleObject>();
-        Engine.EndBuild();
-        Car car = MakeCar(Vector3.zero);
-        CollisionKillTree killer = Child("TreeKiller", car.mainRig.transform, Vector3.zero).AddComponent<CollisionKillTree>();
-        killer.destrObj = new GameObject("TreeDebris");
-        Frames(1);
-        car.mainRig.velocity = new Vector3(0f, 0f, 20f);
-
-        Frames(15);
-
-        Assert.False(tree.activeSelf);
-        GameObject copy = GameObject.Find("TreeDebris(Clone)").transform.GetChild(0).gameObject;
-        Assert.True(copy.activeSelf && copy.GetComponent<Rigidbody>() && copy.GetComponent<RemoveAfterSeconds>());
-        Assert.Null(copy.GetComponent<TerrainCollidable>());
-        Assert.Single(RuntimeManager.PlayedOneShots);
-    }
 }

@@ -1350,32 +1350,28 @@ public class WorldTests : EngineTest
     }
 
     [Fact]
-    public void FastCarFellsATreeThatTheSyncAlsoHidesInTheOtherClientsWorld()
+    public void FastCarFellsATreeThatTheSyncSendsAndATreeFelledElsewhereIsHiddenHere()
     {
+        ProgramTests.StartAndEnterMatch();
         RuntimeManager.PlayedOneShots.Clear();
-        GameObject world = new GameObject("Terrain Root");
-        MakeTerrain("Tile 0", new Vector3(-100f, 0f, 0f), new Vector3(50f, 10f, 50f), 0f).transform.SetParent(world.transform);
-        Terrain tile = MakeTerrain("Tile 1", new Vector3(-25f, -20f, -25f), new Vector3(50f, 10f, 50f), 0f);
-        tile.transform.SetParent(world.transform);
-        PlaceOn(tile, "Bush", new Vector3(-10f, 0f, 10f));
-        GameObject tree = PlaceOn(tile, "Tree", Vector3.zero);
+        Transform world = PropDestructionSyncer.instance.wc_TerrainRoot.transform;
+        MakeTerrain("Tile 0", new Vector3(-100f, 0f, 30f), new Vector3(50f, 10f, 50f), 0f).transform.SetParent(world);
+        Terrain tile = MakeTerrain("Tile 1", new Vector3(-25f, -20f, 5f), new Vector3(50f, 10f, 50f), 0f);
+        tile.transform.SetParent(world);
+        GameObject bush = PlaceOn(tile, "Bush", new Vector3(-10f, 0f, 40f));
+        GameObject tree = PlaceOn(tile, "Tree", new Vector3(0f, 0f, 30f));
         tree.AddComponent<BoxCollider>().size = new Vector3(1f, 10f, 1f);
         tree.AddComponent<TerrainCollidable>();
         tree.AddComponent<DestructibleObject>();
-        GameObject otherClientsWorld = Object.Instantiate(world);
-        otherClientsWorld.transform.position = new Vector3(0f, 0f, 500f);
-        GameObject syncer = new GameObject("Prop Sync");
-        syncer.AddComponent<Landfall.Network.ProjectileSyncWatcher>();
-        syncer.AddComponent<PropDestructionSyncer>().wc_TerrainRoot = otherClientsWorld;
         GameObject splinters = new GameObject("Splinters");
         MakeChild(splinters.transform, "Particles", Vector3.zero).AddComponent<ParticleSystem>();
-        GameObject car = MakeBox("Car", new Vector3(-6f, 0f, 0f), new Vector3(2f, 2f, 2f));
+        GameObject car = MakeBox("Car", new Vector3(-6f, 0f, 30f), new Vector3(2f, 2f, 2f));
         Rigidbody body = car.AddComponent<Rigidbody>();
         body.useGravity = false;
         body.velocity = new Vector3(20f, 0f, 0f);
         MakeChild(car.transform, "Bumper", car.transform.position).AddComponent<CollisionKillTree>().destrObj = splinters;
 
-        Frames(15);
+        Program.Execute("wait 15");
 
         Assert.False(tree.activeSelf);
         Assert.Equal(20f, body.velocity.x, 3);
@@ -1383,11 +1379,22 @@ public class WorldTests : EngineTest
         Assert.NotNull(felled.GetComponent<Rigidbody>());
         Assert.False(felled.GetComponent<TerrainCollidable>());
         Assert.Single(RuntimeManager.PlayedOneShots);
-        Transform mirrored = otherClientsWorld.transform.GetChild(1).GetChild(0);
-        Assert.True(mirrored.GetChild(1).gameObject.activeSelf);
-        Frames(25);
-        Assert.False(mirrored.GetChild(1).gameObject.activeSelf);
-        Assert.True(mirrored.GetChild(0).gameObject.activeSelf);
+        byte[] sent = (byte[])ExitGames.Client.Photon.StandIn.PhotonServerStandIn.CustomOperations.Last(o => o.Code == (byte)TABGPhoton.Common.OperationCode.RpcSendMessageToOthers
+            && (byte)o.Parameters[(byte)Landfall.Network.ServerParameter.SubOperationCode] == (byte)Landfall.Network.RpcCode.ProjectileSyncEvent).Parameters[(byte)Landfall.Network.ServerParameter.Data];
+        Assert.Equal(0, System.BitConverter.ToInt32(sent, 0));
+        Assert.Equal(10001, System.BitConverter.ToInt32(sent, 9));
+
+        NetworkTests.ServerSends(TABGPhoton.Common.EventCode.PROJECTILE, w =>
+        {
+            w.Write(0);
+            w.Write(new byte[4]);
+            w.Write((byte)SyncProjectileDataType.Int);
+            w.Write(10000);
+        });
+        Assert.True(bush.activeSelf);
+        Program.Execute("wait 30");
+        Assert.False(bush.activeSelf);
+        ProgramTests.LeaveRun();
     }
 
     /// <summary>A terrain tile as a scene holds it: Terrain, TerrainCollider and a first child that holds its placed objects.</summary>
