@@ -1280,37 +1280,28 @@ public class WorldTests : EngineTest
     public void ShoreAndTerrainColourBakesWriteTheirTexturesAndPublishThem()
     {
         string textures = Path.Combine(UseDataFolder(), "5 Textures", "GlobalTextures");
-        Light sun = Make<Light>("Sun");
-        GameObject world = new GameObject("Global Textures");
-        world.SetActive(false);
-        GlobalTextureSystem system = world.AddComponent<GlobalTextureSystem>();
-        system.WorldSizeX = 64;
-        system.WorldSizeY = 32;
-        OceanShoreSystem shore = world.AddComponent<OceanShoreSystem>();
-        shore.m_ShoreIntensityTex = new Texture2D(4, 4) { name = "ShoreSDF" };
-        shore.padding = 8;
-        shore.m_ContractComputeShader = (ComputeShader)System.Activator.CreateInstance(typeof(ComputeShader), true);
-        shore.m_BlurComputeShader = (ComputeShader)System.Activator.CreateInstance(typeof(ComputeShader), true);
-        TerrainColorSystem colour = world.AddComponent<TerrainColorSystem>();
-        colour.m_TerrainColorTexture = new Texture2D(4, 4) { name = "TerrainColor" };
-        world.SetActive(true);
+        ProgramTests.StartAndEnterMatch();
+        OceanShoreSystem shore = Object.FindObjectOfType<OceanShoreSystem>();
+        TerrainColorSystem colour = shore.GetComponent<TerrainColorSystem>();
+        Light sun = DayAndNightCycle.instance.light;
 
-        Assert.Equal("ShoreSDF", ShaderValue<Texture>(typeof(Shader), "s_globals", "_LandfallShoreIntensityTex", "textureValue").name);
-        Assert.Equal(8f, ShaderValue<float>(typeof(Shader), "s_globals", "_LandfallShorePadding", "floatValue"));
-        Assert.Equal("TerrainColor", ShaderValue<Texture>(typeof(Shader), "s_globals", "_LandfallTerrainColorTex", "textureValue").name);
+        Assert.Same(shore.m_ShoreIntensityTex, ShaderValue<Texture>(typeof(Shader), "s_globals", "_LandfallShoreIntensityTex", "textureValue"));
+        Assert.Equal(100f, ShaderValue<float>(typeof(Shader), "s_globals", "_LandfallShorePadding", "floatValue"));
+        Assert.Same(colour.m_TerrainColorTexture, ShaderValue<Texture>(typeof(Shader), "s_globals", "_LandfallTerrainColorTex", "textureValue"));
 
         shore.BakeShoreTexture();
         colour.BakeTerrainColorTexture();
 
-        Assert.Equal(80, PngWidth(Path.Combine(textures, "ShoreSDF.png")));
-        Assert.Equal(128, PngWidth(Path.Combine(textures, "TerrainColor.png")));
-        Assert.Equal(128, PngWidth(Path.Combine(textures, "TerrainLODColor.png")));
+        Assert.Equal(2248, PngWidth(Path.Combine(textures, "ShoreSDF.png")));
+        Assert.Equal(4096, PngWidth(Path.Combine(textures, "TerrainColor.png")));
+        Assert.Equal(4096, PngWidth(Path.Combine(textures, "TerrainLODColor.png")));
         Assert.True(sun.enabled);
         Assert.Null(GameObject.Find("WorldCamera"));
         Assert.Null(GameObject.Find("terrainColorLight"));
         float[] weights = (float[])typeof(OceanShoreSystem).GetMethod("OneDimensinalKernel", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(shore, new object[] { 2, 2f / 1.5f });
         Assert.Equal(1f, weights.Sum(), 4);
         Assert.Equal(0.103f, weights[0], 3);
+        ProgramTests.LeaveRun();
     }
 
     // World interactables: elevators, falling trees and their sync (issue 14).
