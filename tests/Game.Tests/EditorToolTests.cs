@@ -158,29 +158,31 @@ public class EditorToolTests : EngineCoreTest
     [Fact]
     public void GodCamFliesAlongTheCameraWhileItHoldsThePlayersControl()
     {
-        Player player = LocalPlayer(new Vector3(0f, 2f, 0f));
-        player.m_playerCamera.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        ProgramTests.StartAndEnterMatch();
+        Player player = Player.localPlayer;
         HasControl control = player.GetComponent<HasControl>();
         GodCam godCam = Placed<GodCam>(g => { }, player.transform);
         Assert.False(control.hasControl);
 
-        Input.SetKey(KeyCode.W, true);
-        Input.SetKey(KeyCode.LeftShift, true);
-        Frames(10);
-        Input.SetKey(KeyCode.W, false);
-        Input.SetKey(KeyCode.LeftShift, false);
-        Input.SetKey(KeyCode.Space, true);
-        Frames(1);
-        Input.SetKey(KeyCode.Space, false);
+        Program.Execute("key W down");
+        Program.Execute("key LeftShift down");
+        Program.Execute("wait 10");
+        Program.Execute("key W up");
+        Program.Execute("key LeftShift up");
+        Vector3 flown = godCam.transform.localPosition;
+        Program.Execute("key Space down");
+        Program.Execute("wait 1");
+        Program.Execute("key Space up");
         Vector3 velocity = godCam.velocity;
-        Frames(1);
+        Program.Execute("wait 1");
 
-        Assert.True(godCam.transform.localPosition.x > 0.3f);
-        Near(0f, godCam.transform.localPosition.z);
-        Near(new Vector3(velocity.x, velocity.y, 0f) * 0.95f, godCam.velocity);
+        Assert.True(flown.magnitude > 0.3f);
+        Assert.True(Vector3.Angle(flown, player.m_playerCamera.transform.forward) < 1f);
         Assert.True(velocity.y > 0.9f);
+        Near(velocity * 0.95f, godCam.velocity);
         godCam.enabled = false;
         Assert.True(control.hasControl);
+        ProgramTests.LeaveRun();
     }
 
     [Fact]

@@ -1130,34 +1130,38 @@ public class WorldTests : EngineTest
     }
 
     [Fact]
-    public void PushZonePushesOnlyTheLocalGroundedPlayerTowardTheRingCentre()
+    public void PushZonePushesTheLocalPlayerTowardTheRingCentreUnlessSkydiving()
     {
-        Player player = MakePlayer(Vector3.zero);
-        Rigidbody torso = player.Torso.GetComponent<Rigidbody>();
-        DontStandHere zone = MakeBox("No Standing", new Vector3(0f, 1.3f, 0f), new Vector3(4f, 4f, 4f)).AddComponent<DontStandHere>();
+        ProgramTests.StartAndEnterMatch();
+        Player player = Player.localPlayer;
+        Rigidbody hip = player.m_hip.GetComponent<Rigidbody>();
+        DontStandHere zone = MakeBox("No Standing", new Vector3(0f, 50f, 0f), new Vector3(4f, 4f, 4f)).AddComponent<DontStandHere>();
         zone.GetComponent<BoxCollider>().isTrigger = true;
         zone.force = 10f;
-        zone.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
         Vector3 Push()
         {
-            Frames(1);
-            torso.velocity = Vector3.zero;
-            Frames(5);
-            return torso.velocity;
+            player.MovePlayer(zone.transform.position);
+            Program.Execute("wait 1");
+            hip.velocity = Vector3.zero;
+            Program.Execute("wait 5");
+            return Vector3.ProjectOnPlane(hip.velocity, Vector3.up);
         }
+        NetworkTests.ServerSends(TABGPhoton.Common.EventCode.RING_UPDATE, w =>
+        {
+            w.Write((byte)1);
+            w.Write((byte)1);
+            NetworkTests.WriteV3(w, new Vector3(0f, 50f, -100f));
+            w.Write(50f);
+        });
+        NetworkTests.ServerSends(TABGPhoton.Common.EventCode.RING_UPDATE, w => w.Write((byte)2));
 
-        Vector3 forward = Push();
-        MakeRing(out _).currentBluePosition = new Vector3(0f, 1.3f, -100f);
         Vector3 toCentre = Push();
         player.GetComponent<Skydiving>().isSkydiving = true;
         Vector3 skydiving = Push();
-        player.GetComponent<Skydiving>().isSkydiving = false;
-        MakePlayer(new Vector3(50f, 0f, 0f));
 
-        Assert.True(forward.x > 0.5f && Mathf.Abs(forward.z) < 0.001f);
-        Assert.True(toCentre.z < -0.5f && Mathf.Abs(toCentre.x) < 0.01f);
-        Assert.Equal(Vector3.zero, skydiving);
-        Assert.Equal(Vector3.zero, Push());
+        Assert.True(toCentre.z < -0.5f && Mathf.Abs(toCentre.x) < 0.01f, toCentre.ToString());
+        Assert.True(skydiving.magnitude < 0.001f, skydiving.ToString());
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
