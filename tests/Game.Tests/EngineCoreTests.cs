@@ -1395,6 +1395,27 @@ public class EngineCoreSceneHelperTests : EngineCoreTest
     }
 
     [Fact]
+    public void ABodyWithGravityLandsOnTheGroundAndRestsOnIt()
+    {
+        new GameObject("Ground").AddComponent<BoxCollider>().size = new Vector3(10f, 1f, 10f);
+        GameObject crate = new GameObject("Crate");
+        Rigidbody body = Body(crate, Vector3.one);
+        body.useGravity = true;
+        crate.transform.position = new Vector3(0f, 2f, 0f);
+        CollisionAction relay = crate.AddComponent<CollisionAction>();
+        List<Collision> entered = new List<Collision>();
+        relay.enterAction += entered.Add;
+
+        Frames(60);
+
+        Near(new Vector3(0f, 1f, 0f), crate.transform.position);
+        Near(Vector3.zero, body.velocity);
+        Collision landing = Assert.Single(entered);
+        Assert.Equal("Ground", landing.gameObject.name);
+        Assert.True(landing.relativeVelocity.y > 1f);
+    }
+
+    [Fact]
     public void BodyPinsFreezeSlidingAndTheCentreOfMass()
     {
         GameObject crate = new GameObject("Crate");

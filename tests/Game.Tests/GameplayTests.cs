@@ -267,11 +267,12 @@ public class GameplayTests : EngineTest
         Frames(40);
         Assert.Equal(0f, handler.collisionValue);
 
+        // The rock glances off the side of the head and falls on.
         GameObject rock = new GameObject("Rock");
-        rock.transform.position = new Vector3(0f, 3f, 0f);
+        rock.transform.position = new Vector3(0.25f, 3f, 0f);
         rock.AddComponent<SphereCollider>().radius = 0.1f;
         rock.AddComponent<Rigidbody>();
-        Frames(40);
+        Frames(30);
         float hit = handler.collisionValue;
         Frames(150);
 

@@ -216,6 +216,12 @@ public class PlayerTests : EngineTest
         Assert.Equal(3, player.anim.animationState);
         Frames(40);
 
+        // The stand-in solves no joints, so the knees cannot bend: to let the hip go down, the feet
+        // stand on the ground as bodies of their own.
+        foreach (CollisionChecker foot in player.GetComponentsInChildren<CollisionChecker>())
+        {
+            foot.gameObject.AddComponent<Rigidbody>();
+        }
         Key(KeyCode.LeftControl);
         Frames(40);
         float crouching = player.m_hip.transform.position.y;

@@ -240,7 +240,7 @@ public class VehicleTests : EngineTest
         damagable.outOfLiveEvent.AddListener(sound.CarDie);
         damagable.outOfLiveEvent.AddListener(wheel.KillWheel);
         explosion.collisionEvent.AddListener(sound.Explode);
-        foreach (float z in new[] { 5f, 15f, 25f })
+        foreach (float z in new[] { 5f, -5f })
         {
             BoxCollider wall = Make<BoxCollider>("Wall");
             wall.transform.position = new Vector3(0f, 1f, z);
@@ -254,7 +254,11 @@ public class VehicleTests : EngineTest
         Assert.Equal(0, Played("explode"));
 
         damagable.TakeDamage(Vector3.forward * 60f, Vector3.zero);
-        Frames(120);
+        // Back into the wall behind, then forward into the first again.
+        car.mainRig.velocity = new Vector3(0f, 0f, -10f);
+        Frames(60);
+        car.mainRig.velocity = new Vector3(0f, 0f, 10f);
+        Frames(60);
 
         Assert.True(damagable.dead);
         Assert.Equal(1, Played("explode"));
@@ -286,6 +290,8 @@ public class VehicleTests : EngineTest
         Assert.True(impacts > 0);
         Assert.Equal(1, Played("crash"));
 
+        // Past the first wall, a slow drive into the second.
+        car.mainRig.position = new Vector3(0f, 1f, 14f);
         car.mainRig.velocity = new Vector3(0f, 0f, 5f);
         Frames(80);
         Assert.True(Played("impactEvent") > impacts);

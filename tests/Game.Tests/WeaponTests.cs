@@ -549,21 +549,24 @@ public class WeaponTests : EngineTest, IDisposable
         Frames(40);
         GameObject thrown = GameObject.Find("Grenade(Clone)");
         Vector3 landed = thrown.transform.position;
-        Damagable near = Dummy(landed + new Vector3(1f, 0f, 0f));
-        Damagable far = Dummy(landed + new Vector3(-4f, 0f, 0f));
-        Damagable outside = Dummy(landed + new Vector3(0f, 0f, 6f));
+        // The dummies stand on the floor, their centres 0.1 above the grenade's.
+        Damagable near = Dummy(landed + new Vector3(1f, 0.1f, 0f));
+        Damagable far = Dummy(landed + new Vector3(-4f, 0.1f, 0f));
+        Damagable outside = Dummy(landed + new Vector3(0f, 0.1f, 6f));
         Frames(50);
 
         Assert.InRange(landed.z, 9f, 11f);
         Assert.Equal(0f, landed.y, 3);
         Assert.Equal(1, me.m_inventory.GrenadeSlots[0].Quantity);
-        Assert.Equal(100f - 50f * (5f - 1f) / 5f, near.CurrentHealth, 3);
-        Assert.Equal(100f - 50f * (5f - 4f) / 5f, far.CurrentHealth, 3);
+        float nearFalloff = (5f - Mathf.Sqrt(1.01f)) / 5f;
+        float farFalloff = (5f - Mathf.Sqrt(16.01f)) / 5f;
+        Assert.Equal(100f - 50f * nearFalloff, near.CurrentHealth, 3);
+        Assert.Equal(100f - 50f * farFalloff, far.CurrentHealth, 3);
         Assert.Equal(100f, outside.CurrentHealth);
         Vector3 pushNear = near.GetComponent<Rigidbody>().velocity;
         Vector3 pushFar = far.GetComponent<Rigidbody>().velocity;
-        Assert.Equal(100f * 0.8f, pushNear.magnitude, 2);
-        Assert.Equal(100f * 0.2f, pushFar.magnitude, 2);
+        Assert.Equal(100f * nearFalloff, pushNear.magnitude, 2);
+        Assert.Equal(100f * farFalloff, pushFar.magnitude, 2);
         Assert.True(pushNear.x > 0f && pushFar.x < 0f);
         Assert.DoesNotContain("[Exception]", Log());
     }

@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine): the physics step that the frame loop runs after
-// FixedUpdate. It integrates every awake Rigidbody (forces, gravity, drag, constraints; no contact
-// solving), then finds the collider pairs that overlap and sends the trigger and collision messages
-// (Enter when a pair starts overlapping, Stay while it does, Exit when it stops or a side is gone) to
-// the scripts on both objects and on their rigidbodies' objects.
+// FixedUpdate. It integrates every awake Rigidbody (forces, gravity, drag, constraints), finds the
+// collider pairs that overlap, pushes moving bodies out of the solid colliders that it does not move
+// (no friction, no joints) and sends the trigger and collision messages, made from the contacts as they
+// were found (Enter when a pair starts overlapping, Stay while it does, Exit when it stops or a side is
+// gone), to the scripts on both objects and on their rigidbodies' objects.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -236,13 +237,19 @@ namespace UnityEngine.StandIn
             }
             s_contacts = current;
 
+            List<Action> deliveries = new List<Action>();
             foreach (KeyValuePair<Contact, string> message in messages)
             {
                 Contact contact = message.Key;
                 string name = (contact.IsTrigger ? "OnTrigger" : "OnCollision") + message.Value;
                 bool exit = message.Value == "Exit";
-                Deliver(contact.First, contact.Second, name, contact.IsTrigger, exit);
-                Deliver(contact.Second, contact.First, name, contact.IsTrigger, exit);
+                deliveries.Add(Delivery(contact.First, contact.Second, name, contact.IsTrigger, exit));
+                deliveries.Add(Delivery(contact.Second, contact.First, name, contact.IsTrigger, exit));
+            }
+            SolveContacts();
+            foreach (Action delivery in deliveries)
+            {
+                delivery();
             }
         }
 
@@ -265,20 +272,25 @@ namespace UnityEngine.StandIn
             return (a != null && !a.isKinematic) || (b != null && !b.isKinematic);
         }
 
-        private static void Deliver(Collider self, Collider other, string message, bool isTrigger, bool exit)
+        // The message's argument is made from the contact as it was found; the action sends it once the
+        // bodies have been pushed apart, as the engine reports contacts after its solver.
+        private static Action Delivery(Collider self, Collider other, string message, bool isTrigger, bool exit)
         {
             if (ReferenceEquals(self.m_gameObject, null))
             {
-                return;
+                return () => { };
             }
             object argument = isTrigger ? (object)other : MakeCollision(self, other, exit);
             GameObject colliderObject = self.m_gameObject;
             Rigidbody body = self.m_destroyed ? null : self.attachedRigidbody;
-            SendToScripts(colliderObject, message, argument);
-            if (body != null && !ReferenceEquals(body.m_gameObject, colliderObject))
+            return () =>
             {
-                SendToScripts(body.m_gameObject, message, argument);
-            }
+                SendToScripts(colliderObject, message, argument);
+                if (body != null && !ReferenceEquals(body.m_gameObject, colliderObject))
+                {
+                    SendToScripts(body.m_gameObject, message, argument);
+                }
+            };
         }
 
         private static void SendToScripts(GameObject target, string message, object argument)
@@ -335,6 +347,52 @@ namespace UnityEngine.StandIn
                 collision.m_Impulse = normal * (closing / inverseMass);
             }
             return collision;
+        }
+
+        // A body that is not kinematic is pushed out of a solid collider that the physics does not move
+        // (one without a body, or a kinematic one) along the penetration, and loses its velocity into it,
+        // as on the engine's default material (no bounce, no friction). Two moving bodies, or two parts
+        // of one object (under one root), do not push each other: in the engine the project's layer
+        // settings and the joints keep the game's parts and held items apart, and the stand-in has neither.
+        private static void SolveContacts()
+        {
+            foreach (Contact contact in s_contacts.Values)
+            {
+                if (contact.IsTrigger || !contact.First.IsLive || !contact.Second.IsLive || contact.First.transform.root == contact.Second.transform.root)
+                {
+                    continue;
+                }
+                bool firstMoves = InverseMass(contact.First.attachedRigidbody) > 0f;
+                if (firstMoves == InverseMass(contact.Second.attachedRigidbody) > 0f)
+                {
+                    continue;
+                }
+                Collider moving = firstMoves ? contact.First : contact.Second;
+                Collider solid = firstMoves ? contact.Second : contact.First;
+                ColliderShape movingShape;
+                ColliderShape solidShape;
+                Vector3 normal;
+                float depth;
+                if (moving.TryGetWorldShape(out movingShape) && solid.TryGetWorldShape(out solidShape)
+                    && ColliderShape.ComputePenetration(movingShape, solidShape, out normal, out depth))
+                {
+                    Shift(moving.attachedRigidbody, normal, depth);
+                }
+            }
+        }
+
+        // Moves a body alone, as the engine's solver does: the moving bodies below it keep their world
+        // poses, as in Integrate.
+        private static void Shift(Rigidbody body, Vector3 normal, float depth)
+        {
+            List<Rigidbody> below = body.GetComponentsInChildren<Rigidbody>().Where(b => !ReferenceEquals(b, body) && !b.isKinematic).ToList();
+            List<Vector3> positions = below.Select(b => b.transform.position).ToList();
+            body.transform.position += normal * depth;
+            for (int i = 0; i < below.Count; i++)
+            {
+                below[i].transform.position = positions[i];
+            }
+            body.velocity -= normal * Mathf.Min(Vector3.Dot(body.velocity, normal), 0f);
         }
 
         private static float InverseMass(Rigidbody body)

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): Rigidbody. Forces and torques gather until the
 // stand-in's physics step (PhysicsWorld.Step), which turns them into velocity, adds gravity and drag
-// and moves the transform; there is no contact solving.
+// and moves the transform; a body that overlaps a collider that the physics does not move is then
+// pushed out of it.
 using System;
 using UnityEngine.StandIn;
 
