@@ -108,6 +108,19 @@ public static class Program
         { "MapHandler.playerBalls", new[] { ("Ball", new[] { typeof(UnityEngine.UI.Image) }), ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "WaitingForMatchmakingUIHandler", new[] { ("Holder/Text", new[] { typeof(TMPro.TextMeshProUGUI) }), ("Holder/Cancel", new[] { typeof(UnityEngine.UI.Button) }) } },
         { "GoToScene", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "PlayerLootArm.armObject", new[] { ("", new[] { typeof(KeepRelativePos) }) } },
+        { "BlessingsMenu.cleanseObject", new[] { ("", new[] { typeof(InactivePart), typeof(CleansingMenuUI) }) } },
+        { "BlessingsMenu.reviveObject", new[] { ("", new[] { typeof(InactivePart), typeof(RessurcetPlayerMenuUI) }) } },
+        { "CleansingMenuUI.m_cell", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }), ("Text", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "RessurcetPlayerMenuUI.m_cell", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }), ("Text", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "BlessingsMenu.gridObject", BlessingCells("RolledCell") },
+        { "BlessingsMenu.slotsGrid", BlessingCells("SlotCell") },
+        { "TeamMateNames.playerNamePrefab", new[] { ("", new[] { typeof(InactivePart), typeof(TeamMateNameUI) }) } },
+        { "TeamPortraitsHandler.portraitPrefab", new[] { ("", new[] { typeof(HealthBarHandler) }), ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }),
+            ("Death", new[] { typeof(InactivePart) }) } },
+        { "HitmarkInstance.trans", new[] { ("", new[] { typeof(InactivePart), typeof(Animator), typeof(UnityEngine.UI.Image) }), ("Damage", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "MenuTransitions", new[] { ("EscapePage", new[] { typeof(GenericTransistion) }) } },
+        { "GenericTransistion.obj", new[] { ("Quit", new[] { typeof(QuitButton), typeof(UnityEngine.UI.Button) }) } },
     };
 
     /// <summary>
@@ -131,7 +144,9 @@ public static class Program
             ("Inventory/Drop", new[] { typeof(Landfall.TABG.UI.DropSlot), typeof(CanvasGroup) }), ("Inventory/Dragged", new[] { typeof(Landfall.TABG.UI.DraggedItem) }),
             ("Inventory/Nearby", new[] { typeof(Landfall.TABG.UI.InventoryNearbyList) }),
             ("Inventory/SlotFlash", new[] { typeof(Landfall.TABG.UI.InventorySlotVisualiser) }), ("Inventory/Curses", new[] { typeof(Landfall.TABG.UI.CurseUI) }),
-            ("Chat", new[] { typeof(PhysicsScaler) }), ("Chat/Input", new[] { typeof(TABGInputTag), typeof(TMPro.TMP_InputField) }) } },
+            ("Chat", new[] { typeof(PhysicsScaler) }), ("Chat/Input", new[] { typeof(TABGInputTag), typeof(TMPro.TMP_InputField) }),
+            ("Health", new[] { typeof(HealthBarHandler) }), ("Names", new[] { typeof(Landfall.Network.TeamMateNames) }),
+            ("Portraits", new[] { typeof(Landfall.Network.TeamPortraitsHandler) }), ("Portraits/List", new[] { typeof(RectTransform) }) } },
         { "PhotonServerHandler.m_Plane", new[] { ("", new[] { typeof(Dropper) }), ("Body/Seat", new[] { typeof(Seat) }), ("Body/Seat/Exit", new[] { typeof(SeatExit) }) } },
         { "PhotonServerHandler.m_TheRing", new[] { ("", new[] { typeof(TheRing) }) } },
         { "InventoryUI.lockedOutScreen", new[] { ("", new[] { typeof(Landfall.Network.UILockedOutScreen) }) } },
@@ -140,6 +155,8 @@ public static class Program
         { "ItemSlots.itemSlotPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.ItemSlot) }) } },
         { "TABGChat.m_preChatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
         { "Player", PlayerPrefab().Select(p => (p.Path, p.Components.Select(c => c == typeof(Landfall.Network.NetworkPlayer) ? typeof(DefuseBombBehaviour) : c).ToArray())).ToArray() },
+        { "TABGChat.m_rock", new[] { ("", new[] { typeof(TalkingRock) }), ("Dust", new[] { typeof(InactivePart), typeof(ParticleSystem) }) } },
+        { "TalkingRock.m_chatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
     };
 
     /// <summary>The player: the body's parts, the look rotators with the camera, and the hands, holders and handlers that its code finds.</summary>
@@ -164,7 +181,7 @@ public static class Program
             ("CameraRig/RotationX", new[] { typeof(TABG.RotateByMouseInput) }),
             ("CameraRig/RotationX/RotationY", new[] { typeof(TABG.MouseYLook) }),
             ("CameraRig/RotationX/RotationY/PlayerCamera", new[] { typeof(PlayerCamera), typeof(Camera), typeof(FMODUnity.StudioListener),
-                typeof(UnityStandardAssets.ImageEffects.Blur), typeof(VisualEffects), typeof(IgnoreLocalAxis), typeof(WobbleShake) }),
+                typeof(UnityStandardAssets.ImageEffects.Blur), typeof(VisualEffects), typeof(IgnoreLocalAxis) }),
             ("CameraRig/RotationX/RotationY/HoldingBase", new[] { typeof(HoldingBaseTransform) }),
             ("CameraRig/RotationX/RotationY/GrabbingBase", new[] { typeof(GrabbingBaseTransform) }),
             ("CameraRig/RotationX/RotationY/RotationTarget", new[] { typeof(RotationTarget) }),
@@ -175,10 +192,41 @@ public static class Program
             ("Sounds", new[] { typeof(Player2dSFX) }),
             ("PlayerEffects", new[] { typeof(PlayerEffects) }),
             ("Catchphrase", new[] { typeof(PlayCatchphrase), typeof(AudioSource) }),
+            ("", new[] { typeof(SetAnimationByInput), typeof(RotationHandler), typeof(ReachOutBehaviour), typeof(PlayerKnockback), typeof(PhysicsEffects),
+                typeof(RigidbodyToggler) }),
+            ("Hip/Torso/Head/Eyes", new[] { typeof(Eyes) }),
+            ("Hip/Torso/HandLeft/Palm", new[] { typeof(BoxCollider) }),
+            ("Hip/Torso/HandRight/Palm", new[] { typeof(BoxCollider) }),
+            ("LootArm", new[] { typeof(PlayerLootArm) }),
+            ("BlessingsMenu", new[] { typeof(BlessingsMenu) }),
+            ("BlessingsMenu/Holder/StatsHover", new[] { typeof(BlessingStatsHover) }),
+            ("PlayerEffects", new[] { typeof(PlayerMovementSlowHandler), typeof(PlayerDamageOverTimeHandler), typeof(PlayerChargedEffectHandler),
+                typeof(PlayerHoverEffect), typeof(PlayerPullEffect) }),
+            ("CameraRig/RotationX/RotationY/PlayerCamera", new[] { typeof(StunEffect), typeof(FadeToBlack) }),
+            ("CameraRig/RotationX/RotationY/PlayerCamera/Black", new[] { typeof(UnityEngine.UI.Image) }),
+            ("CameraRig", new[] { typeof(TABG.CameraRecoil), typeof(FollowTransform), typeof(WobbleShake) }),
+            ("Hitmarks", new[] { typeof(Hitmark) }),
         };
     }
 
-    /// <summary>Values that the scenes' objects hold in place of their defaults, by "Class.field": a match's menu rests on the game page.</summary>
+    /// <summary>The three cells of the altar menu's blessing grid, each with its colour, ball, rarity and name.</summary>
+    private static (string Path, Type[] Components)[] BlessingCells(string name)
+    {
+        return Enumerable.Range(0, 3).SelectMany(i => new[]
+        {
+            (name + i, new[] { typeof(UnityEngine.UI.Image), typeof(BlessingButton) }),
+            (name + i + "/Ball/BGRID", new[] { typeof(UnityEngine.UI.Image) }),
+            (name + i + "/Rarity", new[] { typeof(TMPro.TextMeshProUGUI) }),
+            (name + i + "/BlessingName", new[] { typeof(TMPro.TextMeshProUGUI) }),
+        }).ToArray();
+    }
+
+    /// <summary>
+    /// Values that the scenes' and prefabs' objects hold in place of their defaults, by "Class.field", or by "Object/Class.field"
+    /// for that object's component (the engine's own too); a path given to a reference points it at that part. A match's menu
+    /// rests on the game page; the player's hip carries the body parts, held still on it as joints would hold them, and the
+    /// camera rig follows the hip at eye height.
+    /// </summary>
     private static readonly Dictionary<string, object> Values = new Dictionary<string, object>
     {
         { "MenuTransitions.mainState", MenuState.TABGMenuState.Game },
@@ -186,6 +234,25 @@ public static class Program
         { "GoToScene.goOffline", true },
         { "DayAndNightCycle.timeFrames", new[] { new DayAndNightCycle.TimeOfDay { time = 0f, keyframeName = "Night" }, new DayAndNightCycle.TimeOfDay { time = 0.5f,
             keyframeName = "Day", lightStr = 1f, sunColor = Color.white, ambienceColor = Color.white, skyColor = Color.white, sunMatColor = Color.white } } },
+        { "Hip/Rigidbody.m_drag", 4f },
+        { "Hip/Rigidbody.m_angularDrag", 10f },
+        { "Torso/Rigidbody.m_isKinematic", true },
+        { "Head/Rigidbody.m_isKinematic", true },
+        { "HandLeft/Rigidbody.m_isKinematic", true },
+        { "HandRight/Rigidbody.m_isKinematic", true },
+        { "FootLeft/Rigidbody.m_isKinematic", true },
+        { "FootRight/Rigidbody.m_isKinematic", true },
+        { "Swimming.curve", AnimationCurve.Linear(-1f, 1f, 0.5f, 0f) },
+        { "PlayerHoverEffect.upForce", 30f },
+        { "CameraRecoil.xRotation", "CameraRig/RotationX" },
+        { "CameraRig/FollowTransform.target", "Hip" },
+        { "CameraRig/FollowTransform.offset", new Vector3(0f, 0.8f, 0f) },
+        { "FadeToBlack.image", "Black" },
+        { "WobbleShake.movementMultiplier", 1f },
+        { "Health/HealthBarHandler.m_IsMainHealth", true },
+        { "TeamPortraitsHandler.m_ShowFriendly", true },
+        { "MarkerRaycaster.mask", (LayerMask)LayerMask.GetMask("Terrain", "Map") },
+        { "EscapePage/GenericTransistion.menuState", MenuState.TABGMenuState.Escape },
     };
 
     /// <summary>
@@ -203,6 +270,7 @@ public static class Program
         { "MapHandler.markerBalls", 4 },
         { "MapHandler.playerBalls", 4 },
         { "InventorySlotVisualiser.slots", 16 },
+        { "Hitmark.markObject", 1 },
     };
 
     /// <summary>
@@ -213,6 +281,7 @@ public static class Program
     private static readonly Dictionary<string, string> Clicks = new Dictionary<string, string>
     {
         { "GoToScene/", "GoToScene.GoToSceneByName" },
+        { "GenericTransistion.obj/Quit", "QuitButton.GoToMenuScene" },
     };
 
     /// <summary>Behaviours that a prefab holds disabled until the game turns them on.</summary>
@@ -386,6 +455,11 @@ public static class Program
             .SetValue(DataAsset<TABGMaterialDatabase>("TABGMaterialDatabase"), colours.Select(c => (Material)BlankAsset(typeof(Material))).ToArray());
         DataAsset<AprilGearList>("AprilGearList");
         DataAsset<GearDatabase>("Gear Database");
+        GameObject parrot = new GameObject("Parrot");
+        parrot.SetActive(false);
+        UnityEngine.Object.DontDestroyOnLoad(parrot);
+        Resources.Load<EquipableDatabase>("EquipableDatabase").Parrots = new[] { parrot.AddComponent<DatabaseEntry>() };
+        parrot.GetComponent<DatabaseEntry>().itemID = PlayfabKeys.STANDARD_PARROT;
     }
 
     private static T DataAsset<T>(string path) where T : ScriptableObject
@@ -430,15 +504,15 @@ public static class Program
         }
         foreach (FieldInfo field in Serialization.SerializedFields(target.GetType()))
         {
-            if (field.DeclaringType.Assembly != typeof(Program).Assembly)
+            string key = field.DeclaringType.Name + "." + field.Name;
+            if (field.DeclaringType.Assembly != typeof(Program).Assembly && !Values.ContainsKey(root.name + "/" + key))
             {
                 continue;
             }
             object value = field.GetValue(target);
-            string key = field.DeclaringType.Name + "." + field.Name;
-            if (Values.TryGetValue(key, out object setting))
+            if (Values.TryGetValue(key, out object setting) || Values.TryGetValue(root.name + "/" + key, out setting))
             {
-                field.SetValue(target, setting);
+                field.SetValue(target, setting is string && field.FieldType != typeof(string) ? Part(root, (string)setting, field.FieldType) : setting);
             }
             else if (typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType))
             {
@@ -528,7 +602,7 @@ public static class Program
             Transform named = s_inPrefab ? root.Find(fieldName) : null;
             Component inScene = index >= 0 ? null : (named != null ? named.GetComponent(type) : null)
                 ?? (gameType ? (s_inPrefab ? root.GetComponentInChildren(type, true) : root.GetComponentInParent(type)) : null)
-                ?? s_sceneRoots.FirstOrDefault(type.IsInstanceOfType);
+                ?? (gameType || !s_inPrefab ? s_sceneRoots.FirstOrDefault(type.IsInstanceOfType) : null);
             if (inScene != null)
             {
                 return inScene;
@@ -652,6 +726,18 @@ public static class Program
         MethodInfo method = owner.GetMethod(names[1], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
         object[] arguments = method.GetParameters().Select(p => Convert.ChangeType(call.Split('(', ')')[1], p.ParameterType)).ToArray();
         button.onClick.AddListener(() => method.Invoke(method.IsStatic ? null : (object)button.GetComponentInParent(owner) ?? UnityEngine.Object.FindObjectOfType(owner), arguments));
+    }
+
+    /// <summary>The part at the path under the object or its nearest parent that has it: its GameObject or its component of the type.</summary>
+    private static UnityEngine.Object Part(Transform from, string path, Type type)
+    {
+        Transform holder = from;
+        while (holder.Find(path) == null)
+        {
+            holder = holder.parent;
+        }
+        Transform part = holder.Find(path);
+        return type == typeof(GameObject) ? part.gameObject : (UnityEngine.Object)part.GetComponent(type);
     }
 
     private static GameObject Child(string name, Transform parent)

@@ -391,10 +391,17 @@ public class NetworkTests : EngineTest
         Assert.Equal(2, handler.GetPlayersAlive());
         Assert.Equal(0, local.NumberOfKills);
         Assert.Equal(100f, rival.Health);
+        Assert.False(rival.IsDead);
         Assert.Equal(new Vector3(212f, 150f, -45f), rival.PlayerObject.transform.position);
         Assert.True(before == null);
         Assert.Same(local.PlayerObject, Player.localPlayer.gameObject);
         Assert.True(TheRing.Instance == null);
+        ServerSends(EventCode.HEALTH_CHANGE, w =>
+        {
+            w.Write((byte)5);
+            w.Write(40f);
+        });
+        Assert.Equal(40f, rival.Health);
         ProgramTests.LeaveRun();
     }
 
@@ -931,7 +938,6 @@ public class NetworkTests : EngineTest
     public void AnotherPlayersWeaponShotHitsAndEffectsFromTheServerPlayOnTheirBody()
     {
         ProgramTests.StartAndEnterMatch();
-        PlayerPrefabParts();
         RifleInLootDatabase();
         TABGPlayerClient local = PhotonServerHandler.instance.LocalPlayer;
         TABGPlayerClient mate = OtherPlayerJoins(5, local.GroupIndex, "Mate");
@@ -1075,21 +1081,6 @@ public class NetworkTests : EngineTest
         ProgramTests.LeaveRun();
     }
 
-    /// <summary>
-    /// Parts of the player prefab that these jobs reach, which the start's player prefab lacks: the eyes that blink at each
-    /// hit, the palms that the hands hold a weapon by, the hand's reach of a reviver and the slow that an effect puts on the
-    /// player.
-    /// </summary>
-    private static void PlayerPrefabParts()
-    {
-        GameObject player = GetField<GameObject>(PhotonServerHandler.instance, "m_PlayerObject");
-        Child("Eyes", player.transform.Find("Hip/Torso/Head"), typeof(Eyes));
-        Child("Palm", player.transform.Find("Hip/Torso/HandLeft"), typeof(BoxCollider));
-        Child("Palm", player.transform.Find("Hip/Torso/HandRight"), typeof(BoxCollider));
-        player.AddComponent<ReachOutBehaviour>();
-        player.transform.Find("PlayerEffects").gameObject.AddComponent<PlayerMovementSlowHandler>();
-    }
-
     private static void PlayerDowned(byte index)
     {
         ServerSends(EventCode.PLAYER_DAMAGE, w =>
@@ -1111,7 +1102,7 @@ public class NetworkTests : EngineTest
     [Fact]
     public void TheLocalPlayerRevivesADownedTeammateAndIsRevivedThroughTheServer()
     {
-        EnterMatchAnswering(new Vector3(0f, 150f, 0f), PlayerPrefabParts, w => w.Write(0));
+        EnterMatchAnswering(new Vector3(0f, 150f, 0f), () => { }, w => w.Write(0));
         TABGPlayerClient local = PhotonServerHandler.instance.LocalPlayer;
         TABGPlayerClient mate = OtherPlayerJoins(5, local.GroupIndex, "Mate");
         PlayerMovesTo(5, new Vector3(0f, 150f, 2f));
@@ -1123,6 +1114,7 @@ public class NetworkTests : EngineTest
         Press(KeyCode.E);
         Assert.Equal(new byte[] { (byte)ReviveState.Start, local.PlayerIndex, local.GroupIndex, 5 }, LastReviveState());
         ServerSends(EventCode.REVIVE_START, w => w.Write(new byte[] { (byte)ReviveState.Start, 5, local.PlayerIndex, 90 }));
+        Assert.Equal("HELPING FRIEND UP", local.PlayerObject.GetComponentInChildren<ProgressBar>().text.text);
         Frames(30);
         Assert.Equal(new byte[] { (byte)ReviveState.Finished, local.PlayerIndex, local.GroupIndex, 5 }, LastReviveState());
         ServerSends(EventCode.REVIVE_START, w => w.Write(new byte[] { (byte)ReviveState.Finished, 5, local.PlayerIndex }));
@@ -1144,7 +1136,7 @@ public class NetworkTests : EngineTest
     [Fact]
     public void TheLocalPlayerTakesTheEffectsThatTheServerRelaysAndReportsItsLanding()
     {
-        EnterMatchAnswering(new Vector3(0f, 150f, 0f), PlayerPrefabParts, w => w.Write(0));
+        EnterMatchAnswering(new Vector3(0f, 150f, 0f), () => { }, w => w.Write(0));
         TABGPlayerClient local = PhotonServerHandler.instance.LocalPlayer;
         Player body = local.PlayerObject.GetComponent<Player>();
 
