@@ -3,10 +3,12 @@
  * game loads, each as the root objects (their classes) that the scene carries, loads scene 0 and runs the
  * frame loop while typed commands on standard input stand in for the player:
  *   key <KeyCode> down|up, mouse <x> <y>, button <0|1|2> down|up, scroll <amount>, type <text>,
- *   click <object name>, wait <frames>, quit
+ *   click <object name>, wait <frames>, quit,
+ *   friend <name> invite|join|leave|lobbydata <key> <value>|data <key> <value>|message <byte>...
  * The loop ends on Application.Quit, on `quit` or at the end of the input. No scene files exist:
  * each unassigned serialized reference of an engine-object type on a scene's objects points at the
- * scene's root object of that class if there is one, else gets a blank placeholder, as missing art does;
+ * scene's root object of that class if there is one (or the part of a root that the scene links it to), else gets a
+ * blank placeholder, as missing art does;
  * a list gets the scene's roots of its class, else as many placeholders as the code indexes.
  * Roots and placeholders carry the children that the code finds on them, the buttons that the scene
  * wires call their methods, and the prefabs that the code instantiates are built from their parts,
@@ -27,6 +29,9 @@ using UnityEngine.StandIn;
 public static class Program
 {
     private const int PlaceholderDepth = 3;
+
+    /// <summary>The main menu's canvas under its camera, where the menu camera's intro, pages and tabs are.</summary>
+    private const string MenuCanvas = "MainMenuCam/UICAM/Canvas";
 
     private static List<Component> s_sceneRoots;
 
@@ -56,7 +61,9 @@ public static class Program
             new[] { typeof(ReloadScene) },
             new[] { typeof(Landfall.Network.PhotonServerConnector) },
             new[] { typeof(Landfall.TABG.UI.MainMenu.MainMenuManager) },
-            new[] { typeof(GoToScene) }),
+            new[] { typeof(GoToScene) },
+            new[] { typeof(ACDeinitialize) },
+            new[] { typeof(MenuCamSequence) }),
         Scene("BattleRoyale", MatchRoots(
             new[] { typeof(GlobalTextureSystem), typeof(OceanShoreSystem), typeof(TerrainColorSystem) },
             new[] { typeof(DepthCacheMover) },
@@ -88,7 +95,6 @@ public static class Program
     private static readonly Dictionary<string, (string Path, Type[] Components)[]> PlaceholderParts = new Dictionary<string, (string, Type[])[]>
     {
         { "TMP_Dropdown", new[] { ("Template", new[] { typeof(RectTransform) }), ("Template/Viewport/Content", new[] { typeof(RectTransform) }) } },
-        { "PhotonServerConnector.m_StartButton", new[] { ("ReadyImage", new[] { typeof(UnityEngine.UI.Image), typeof(CodeAnimationTABG) }) } },
         { "GameUIHandler.m_CountdownObject", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "GameUIHandler.m_CustomTextObject", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "GameUIHandler.m_PlayersAliveObject", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
@@ -121,6 +127,29 @@ public static class Program
         { "HitmarkInstance.trans", new[] { ("", new[] { typeof(InactivePart), typeof(Animator), typeof(UnityEngine.UI.Image) }), ("Damage", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "MenuTransitions", new[] { ("EscapePage", new[] { typeof(GenericTransistion) }) } },
         { "GenericTransistion.obj", new[] { ("Quit", new[] { typeof(QuitButton), typeof(UnityEngine.UI.Button) }) } },
+        { "MenuCamSequence", new[] { ("Logo", new[] { typeof(CodeAnimationTABG), typeof(InactivePart) }),
+            (MenuCanvas, new[] { typeof(MenuTransitions), typeof(EnableUIAfterTime), typeof(InputEvent) }),
+            (MenuCanvas + "/Tabs", new[] { typeof(Landfall.TABG.UI.TABS) }), (MenuCanvas + "/Tabs/PlayTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
+            (MenuCanvas + "/Tabs/DripTab", new[] { typeof(Landfall.TABG.UI.TabButton) }), (MenuCanvas + "/Tabs/StoreTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
+            (MenuCanvas + "/Tabs/BattlepassTab", new[] { typeof(Landfall.TABG.UI.TabButton) }), (MenuCanvas + "/Tabs/LeaderboardTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
+            (MenuCanvas + "/Tabs/PartyTab", new[] { typeof(Landfall.TABG.UI.TabButton) }), (MenuCanvas + "/Tabs/OptionsTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
+            (MenuCanvas + "/MainScreen/LowerLeftButtons/Ready", new[] { typeof(UnityEngine.UI.Button) }),
+            (MenuCanvas + "/MainScreen/LowerLeftButtons/Ready/ReadyImage", new[] { typeof(UnityEngine.UI.Image), typeof(CodeAnimationTABG) }),
+            (MenuCanvas + "/MainScreen/Catchphrase", new[] { typeof(CatchPhraseUI) }),
+            (MenuCanvas + "/Drip", new[] { typeof(InactivePart) }), (MenuCanvas + "/Store", new[] { typeof(InactivePart) }),
+            (MenuCanvas + "/Battlepass", new[] { typeof(InactivePart) }), (MenuCanvas + "/Leaderboard", new[] { typeof(InactivePart) }),
+            (MenuCanvas + "/Party", new[] { typeof(Landfall.Network.InviteHandler), typeof(InactivePart) }),
+            (MenuCanvas + "/Options", new[] { typeof(OptionsApplyScreen), typeof(InactivePart) }),
+            (MenuCanvas + "/Options/Resolution", new[] { typeof(OptionsButton), typeof(OptionsResolution) }),
+            (MenuCanvas + "/Options/Screen", new[] { typeof(OptionsButton), typeof(OptionsScreen) }),
+            (MenuCanvas + "/Options/Display", new[] { typeof(OptionsButton), typeof(OptionsDisplay) }),
+            (MenuCanvas + "/Options/Apply", new[] { typeof(UnityEngine.UI.Button) }),
+            (MenuCanvas + "/ResultScreen", new[] { typeof(TransistionResultScreen) }) } },
+        { "TransistionResultScreen.obj", new[] { ("Back", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "UpdateNotificationPage.m_PatchNotePrefab", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI), typeof(InactivePart) }) } },
+        { "UpdateNotificationPage.m_ReadMoreButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button), typeof(InactivePart) }) } },
+        { "UpdateNotificationPage.m_ConfirmationButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "ItemPopup", new[] { ("backgroundBG", new[] { typeof(CanvasGroup) }) } },
     };
 
     /// <summary>
@@ -157,6 +186,7 @@ public static class Program
         { "Player", PlayerPrefab().Select(p => (p.Path, p.Components.Select(c => c == typeof(Landfall.Network.NetworkPlayer) ? typeof(DefuseBombBehaviour) : c).ToArray())).ToArray() },
         { "TABGChat.m_rock", new[] { ("", new[] { typeof(TalkingRock) }), ("Dust", new[] { typeof(InactivePart), typeof(ParticleSystem) }) } },
         { "TalkingRock.m_chatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
+        { "InviteHandler.m_CellPrefab", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }), ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
     };
 
     /// <summary>The player: the body's parts, the look rotators with the camera, and the hands, holders and handlers that its code finds.</summary>
@@ -222,10 +252,10 @@ public static class Program
     }
 
     /// <summary>
-    /// Values that the scenes' and prefabs' objects hold in place of their defaults, by "Class.field", or by "Object/Class.field"
-    /// for that object's component (the engine's own too); a path given to a reference points it at that part. A match's menu
-    /// rests on the game page; the player's hip carries the body parts, held still on it as joints would hold them, and the
-    /// camera rig follows the hip at eye height.
+    /// Values that the scenes' and prefabs' objects hold in place of their defaults, by "Class.field", "Scene/Class.field" in that
+    /// scene alone, or "Object/Class.field" for that object's component (the engine's own too); a path given to a reference points
+    /// it at that part. A match's menu rests on the game page, the main menu's on the main page; the player's hip carries the body
+    /// parts, held still on it as joints would hold them, and the camera rig follows the hip at eye height.
     /// </summary>
     private static readonly Dictionary<string, object> Values = new Dictionary<string, object>
     {
@@ -253,6 +283,10 @@ public static class Program
         { "TeamPortraitsHandler.m_ShowFriendly", true },
         { "MarkerRaycaster.mask", (LayerMask)LayerMask.GetMask("Terrain", "Map") },
         { "EscapePage/GenericTransistion.menuState", MenuState.TABGMenuState.Escape },
+        { "MainMenu/MenuTransitions.mainState", MenuState.TABGMenuState.Main },
+        { "MenuCamSequence.slowDownCurve", AnimationCurve.Linear(0f, 0f, 0.1f, 1f) },
+        { "OptionsButton.valueNames", new[] { "WINDOWED", "FULLSCREEN" } },
+        { "OptionsButton.specificDefault", 1 },
     };
 
     /// <summary>
@@ -282,6 +316,27 @@ public static class Program
     {
         { "GoToScene/", "GoToScene.GoToSceneByName" },
         { "GenericTransistion.obj/Quit", "QuitButton.GoToMenuScene" },
+        { "MenuCamSequence/" + MenuCanvas + "/Options/Apply", "OptionsApplyScreen.ApplySettings" },
+        { "TransistionResultScreen.obj/Back", "MenuTransitions.GoToMain" },
+        { "UpdateNotificationPage.m_ReadMoreButton/", "UpdateNotificationPage.ReadMore" },
+        { "UpdateNotificationPage.m_ConfirmationButton/", "UpdateNotificationPage.Close" },
+    };
+
+    /// <summary>
+    /// References that point at parts of the scene's roots, by "Class.field": each as "RootClass/path" of the part; a
+    /// list gets all the parts, in order.
+    /// </summary>
+    private static readonly Dictionary<string, string[]> Links = new Dictionary<string, string[]>
+    {
+        { "PhotonServerConnector.m_StartButton", new[] { "MenuCamSequence/" + MenuCanvas + "/MainScreen/LowerLeftButtons/Ready" } },
+        { "MainMenuManager.catchPhraseUI", new[] { "MenuCamSequence/" + MenuCanvas + "/MainScreen/Catchphrase" } },
+        { "TABS.tabObjects", new[] { "MenuCamSequence/" + MenuCanvas + "/MainScreen", "MenuCamSequence/" + MenuCanvas + "/Drip",
+            "MenuCamSequence/" + MenuCanvas + "/Store", "MenuCamSequence/" + MenuCanvas + "/Battlepass",
+            "MenuCamSequence/" + MenuCanvas + "/Leaderboard", "MenuCamSequence/" + MenuCanvas + "/Party", "MenuCamSequence/" + MenuCanvas + "/Options" } },
+        { "OptionsApplyScreen.m_resolution", new[] { "MenuCamSequence/" + MenuCanvas + "/Options/Resolution" } },
+        { "OptionsApplyScreen.m_screen", new[] { "MenuCamSequence/" + MenuCanvas + "/Options/Screen" } },
+        { "OptionsApplyScreen.m_display", new[] { "MenuCamSequence/" + MenuCanvas + "/Options/Display" } },
+        { "ItemPopup.backgroundBG", new[] { "PhotonServerConnector/m_ItemPopup/backgroundBG" } },
     };
 
     /// <summary>Behaviours that a prefab holds disabled until the game turns them on.</summary>
@@ -382,6 +437,9 @@ public static class Program
             case "quit":
                 Application.Quit();
                 break;
+            case "friend":
+                Friend(words);
+                break;
             default:
                 Console.Error.WriteLine("Unknown command: " + command);
                 break;
@@ -406,6 +464,40 @@ public static class Program
         ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
         ExecuteEvents.Execute(target, data, ExecuteEvents.pointerUpHandler);
         ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
+    }
+
+    /// <summary>
+    /// A friend of the Steam settings acts as their own client would: makes a lobby and invites the user to it, joins
+    /// the user's lobby, leaves, or sets lobby data, member data or sends a message (its bytes) in the friend's lobby.
+    /// </summary>
+    private static void Friend(string[] words)
+    {
+        Steamworks.CSteamID friend = Steamworks.SteamFriendStandIn.Friend(words[0]);
+        Steamworks.CSteamID lobby = Steamworks.SteamFriendStandIn.CurrentLobby(friend);
+        string value = words.Length > 3 ? words[3] : "";
+        switch (words[1])
+        {
+            case "invite":
+                Steamworks.SteamFriendStandIn.LeaveLobby(friend, lobby);
+                lobby = Steamworks.SteamFriendStandIn.CreateLobby(friend, 4);
+                Steamworks.SteamFriendStandIn.InviteUserToLobby(friend, lobby, Steamworks.SteamUser.GetSteamID());
+                break;
+            case "join":
+                Steamworks.SteamFriendStandIn.JoinLobby(friend, Steamworks.SteamFriendStandIn.CurrentLobby(Steamworks.SteamUser.GetSteamID()));
+                break;
+            case "leave":
+                Steamworks.SteamFriendStandIn.LeaveLobby(friend, lobby);
+                break;
+            case "lobbydata":
+                Steamworks.SteamFriendStandIn.SetLobbyData(friend, lobby, words[2], value);
+                break;
+            case "data":
+                Steamworks.SteamFriendStandIn.SetLobbyMemberData(friend, lobby, words[2], value);
+                break;
+            case "message":
+                Steamworks.SteamFriendStandIn.SendLobbyChatMsg(friend, lobby, words.Skip(2).Select(byte.Parse).ToArray());
+                break;
+        }
     }
 
     /// <summary>Types the text into the selected input field, a character at a time, as the keyboard does.</summary>
@@ -510,9 +602,15 @@ public static class Program
                 continue;
             }
             object value = field.GetValue(target);
-            if (Values.TryGetValue(key, out object setting) || Values.TryGetValue(root.name + "/" + key, out setting))
+            object linked = Linked(field.FieldType, key);
+            if (Values.TryGetValue(SceneManager.GetActiveScene().name + "/" + key, out object setting) || Values.TryGetValue(key, out setting)
+                || Values.TryGetValue(root.name + "/" + key, out setting))
             {
                 field.SetValue(target, setting is string && field.FieldType != typeof(string) ? Part(root, (string)setting, field.FieldType) : setting);
+            }
+            else if (linked != null)
+            {
+                field.SetValue(target, linked);
             }
             else if (typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType))
             {
@@ -531,6 +629,30 @@ public static class Program
                 FillSerializedFields(value, root, depth - 1);
             }
         }
+    }
+
+    /// <summary>The scene's parts that Links gives the field, as the field's type; null where the scene has not their root.</summary>
+    private static object Linked(Type fieldType, string fieldKey)
+    {
+        string[] paths;
+        Type type = fieldType.IsArray ? fieldType.GetElementType() : fieldType;
+        if (!Links.TryGetValue(fieldKey, out paths) || s_sceneRoots == null)
+        {
+            return null;
+        }
+        Array parts = Array.CreateInstance(type, paths.Length);
+        for (int i = 0; i < paths.Length; i++)
+        {
+            string rootName = paths[i].Split('/')[0];
+            Component root = s_sceneRoots.FirstOrDefault(r => r.GetType().Name == rootName);
+            Transform part = root == null ? null : root.transform.Find(paths[i].Substring(rootName.Length + 1));
+            if (part == null)
+            {
+                return null;
+            }
+            parts.SetValue(type == typeof(GameObject) ? (object)part.gameObject : part.GetComponent(type), i);
+        }
+        return fieldType.IsArray ? parts : parts.GetValue(0);
     }
 
     /// <summary>
@@ -625,6 +747,10 @@ public static class Program
                 ((PostProcessVolume)component).sharedProfile = ScriptableObject.CreateInstance<PostProcessProfile>();
                 ((PostProcessVolume)component).sharedProfile.settings.Add(ScriptableObject.CreateInstance<ColorGrading>());
             }
+            if (component is Renderer)
+            {
+                ((Renderer)component).sharedMaterial = (Material)BlankAsset(typeof(Material));
+            }
             if (component != null)
             {
                 FillSerializedFields(component, child.transform, depth);
@@ -689,9 +815,10 @@ public static class Program
         {
             return;
         }
+        GameObject holder = placeholder.gameObject;
         foreach ((string path, Type[] components) in parts)
         {
-            Transform part = placeholder;
+            Transform part = holder.transform;
             foreach (string name in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
             {
                 part = part.Find(name) ?? Child(name, part).transform;

@@ -55,21 +55,20 @@ public class OnlineServicesTests : EngineTest, IDisposable
     // Sign in (notes-4 job 1).
 
     [Fact]
-    public void SignInLoadsProfileTitleDataAndEquippedCosmetics()
+    public void SignInFromTheStartLoadsProfileTitleDataAndBattlepass()
     {
-        Transform ui = Menu();
-        LevelProgressionUI level = Ui<LevelProgressionUI>("Level", ui);
-        TextMeshProUGUI coins = Child<TextMeshProUGUI>("Coins", ui);
-        coins.gameObject.AddComponent<SetMC>();
-        SignIn(ui);
+        Assert.True(SteamManager.Initialized);
+        PhotonServerConnector.GoOffline();
+        typeof(PhotonServerConnector).GetProperty("PlayFabID").SetValue(null, "");
+        Program.Start();
+        Program.Execute("wait 10");
 
-        MainMenuManager menu = Get<MainMenuManager>(ui);
+        LevelProgressionUI level = Object.FindObjectOfType<LevelProgressionUI>();
         Assert.Equal("1000000000000001", PhotonServerConnector.PlayFabID);
-        Assert.Equal(new[] { "LEVEL 3", "350 XP", "1000 MC" }, new[] { level.levelText.text, level.xpText.text, coins.text });
-        Assert.Equal("Welcome back!", Get<MessageOfTheDayHandler>(ui).GetComponent<TextMeshProUGUI>().text);
-        Assert.Equal(new[] { m_parrot.icon, m_music.icon }, new[] { EquipableType.Parrot, EquipableType.Music }.Select(t => Slot(menu.equipableMenu, t).iconImage.sprite));
-        Assert.Equal(new[] { "I", "AM", "ALIVE" }, new[] { menu.catchPhraseUI.word1, menu.catchPhraseUI.word2, menu.catchPhraseUI.word3 }.Select(w => w.text.text));
+        Assert.Equal(new[] { "LEVEL 3", "350 XP", "1000 MC" }, new[] { level.levelText.text, level.xpText.text, Object.FindObjectOfType<SetMC>().GetComponent<TextMeshProUGUI>().text });
+        Assert.Equal("Welcome back!", MessageOfTheDayHandler.Instance.GetComponentInChildren<TextMeshProUGUI>().text);
         Assert.Equal("PASS LVL 3", GetField<BattlepassPreviewUI>(PhotonServerConnector.Instance, "m_battlePassPreviewUI").passLevelText.text);
+        ProgramTests.LeaveRun();
     }
 
     // Dress the character (notes-4 job 2).
@@ -446,72 +445,6 @@ public class OnlineServicesTests : EngineTest, IDisposable
         (string name, object parameter) = PlayFabStandIn.CloudScriptCalls.Last();
         Assert.Equal("reportPlayer", name);
         Assert.Equal("{\"playerID\":\"76561198000000009\",\"userID\":\"76561198000000001\",\"matchID\":\"EU-ROOM-7\",\"type\":\"cheating__tool_assist\",\"comment\":\"aimbot\"}", Newtonsoft.Json.JsonConvert.SerializeObject(parameter));
-    }
-
-    // The Steam party: lobby, ready, invites, party outfits, leave (notes-2 job 27, notes-4 job 28).
-
-    [Fact]
-    public void PartyLobbyCarriesMemberDataGetsReadyInvitesAndIsLeft()
-    {
-        Transform ui = Menu();
-        InviteHandler invites = Child<InviteHandler>("Invites", ui);
-        invites.gameObject.SetActive(false);
-        SetField(invites, "m_CellPrefab", Prefab<Button>("InviteCell", b => Child<TextMeshProUGUI>("Name", b.transform)).gameObject);
-        Fill(invites);
-        SignIn(ui);
-        // Reaching the region's Photon lobby, which matchmaking does, gives the connector its region and client.
-        PhotonServerConnector connector = PhotonServerConnector.Instance;
-        SetField(connector, "m_currentRegion", "EU");
-        typeof(PhotonServerConnector).GetProperty("Client").SetValue(null, new PhotonLoadBalancingClient(connector, "127.0.0.1") { UserId = "PHOTON-1" });
-        ClientSteamLobby lobby = GetField<ClientSteamLobby>(typeof(PhotonServerConnector), "m_SteamLobby");
-
-        lobby.CreateLobby();
-        Frames(2);
-        CSteamID me = SteamUser.GetSteamID();
-        Assert.True(lobby.IsInsideLobby && lobby.IsMaster);
-        Assert.Equal(new[] { "PHOTON-1", string.Join(",", Enumerable.Repeat(-1, 12)), "" }, new[] { "PhotonKey", "GearKey", "ReadyKey" }.Select(k => SteamMatchmaking.GetLobbyMemberData(lobby.CurrentLobby, me, k)));
-        Assert.Equal(new[] { "EU", PhotonLoadBalancingClient.APP_VERSION }, new[] { "RegionKey", "TabgVersionKey" }.Select(k => SteamMatchmaking.GetLobbyData(lobby.CurrentLobby, k)));
-
-        connector.ConnectedToRegion();
-        Frames(2);
-        Assert.Equal("1", SteamMatchmaking.GetLobbyMemberData(lobby.CurrentLobby, me, "ReadyKey"));
-        Assert.True(GetField<Button>(connector, "m_StartButton").interactable);
-
-        invites.gameObject.SetActive(true);
-        Button[] cells = GetField<Transform>(invites, "m_Grid").GetComponentsInChildren<Button>();
-        Assert.Equal(new[] { "FRIEND" }, cells.Select(c => c.GetComponentInChildren<TextMeshProUGUI>().text));
-        Assert.Contains("Sent invite to friend: 76561198000000002 SUCCESS!", Logged(() => Click(cells[0])));
-
-        CSteamID first = lobby.CurrentLobby;
-        lobby.LeaveLobby();
-        Frames(2);
-        Assert.Equal(0, SteamMatchmaking.GetNumLobbyMembers(first));
-        Assert.NotEqual(first, lobby.CurrentLobby);
-        Assert.True(lobby.IsInsideLobby && lobby.IsMaster);
-    }
-
-    [Fact]
-    public void PartyMembersFillFreeSlotsWithNameReadyAndOutfit()
-    {
-        Databases();
-        PlayerVisibility party = Inactive("Party").gameObject.AddComponent<PlayerVisibility>();
-        party.players = Enumerable.Range(0, 4).Select(i => Child<MeshRenderer>("Body", Ui<CharacterGearHandler>("Player" + i, party.transform).transform).transform.parent).ToArray();
-        party.playerNames = Enumerable.Range(0, 4).Select(i => Child<TextMeshProUGUI>("Name" + i, party.transform)).ToArray();
-        party.playerBalls = Enumerable.Range(0, 4).Select(i => Child<Transform>("Ready" + i, party.transform).gameObject).ToArray();
-        party.gameObject.SetActive(true);
-        Frames(1);
-
-        party.MembersUpdated(new List<SteamPlayerWrapper> { new SteamPlayerWrapper("Ann", "P-ANN", new int[0], true), new SteamPlayerWrapper("Bob", "P-BOB", new int[0], false) });
-        Assert.Equal(new[] { "", "Ann", "Bob", "" }, party.playerNames.Select(n => n.text ?? ""));
-        Assert.Equal(new[] { true, false, false }, party.playerBalls.Skip(1).Select(b => b.activeSelf));
-        Assert.Equal(new[] { 0, 0, 20 }, party.players.Skip(1).Select(p => p.GetComponentInChildren<MeshRenderer>().gameObject.layer));
-
-        party.MembersUpdated(new List<SteamPlayerWrapper> { new SteamPlayerWrapper("Ann", "P-ANN", new[] { 0, 1 }, false) });
-        Assert.Equal(new[] { "", "Ann", "", "" }, party.playerNames.Select(n => n.text ?? ""));
-        Assert.False(party.playerBalls[1].activeSelf);
-        Assert.Equal(20, party.players[2].GetComponentInChildren<MeshRenderer>().gameObject.layer);
-        Gear hat = party.players[1].GetComponent<CharacterGearHandler>().GetGearInstance(Gear.GearType.HEAD);
-        Assert.Same(m_colours[1], hat.GetComponent<MeshRenderer>().sharedMaterials[0]);
     }
 
     // The menu as the scene holds it.

@@ -514,6 +514,8 @@ namespace Landfall.Network
             LoginPlayfab();
             PlayFabManager.RemoveKeyAction(PlayfabKeys.IP_REFRESH, OnIPListRecieved);
             PlayFabManager.AddKeyAction(PlayfabKeys.IP_REFRESH, OnIPListRecieved);
+            if (PlayFabManager.GetTitleDataKey(PlayfabKeys.IP_REFRESH) != null)
+                OnIPListRecieved();
         }
 
         private void LoginPlayfab()
@@ -742,6 +744,8 @@ namespace Landfall.Network
             {
                 Debug.Log("Clicked Nrawl Game Mode!");
                 m_MatchmakingSettings.GameMode = GameMode.Brawl;
+                if (SteamManager.Initialized)
+                    m_SteamLobby.RequestStartGame();
                 CloseGameModeSelectorScreen();
                 ToggleReadyImage();
             });        
@@ -751,6 +755,8 @@ namespace Landfall.Network
             {
                 Debug.Log("Clicked Bomb Game Mode!");
                 m_MatchmakingSettings.GameMode = GameMode.Bomb;
+                if (SteamManager.Initialized)
+                    m_SteamLobby.RequestStartGame();
                 CloseGameModeSelectorScreen();
                 ToggleReadyImage();
             });
@@ -759,6 +765,8 @@ namespace Landfall.Network
             {
                 Debug.Log("Clicked Deception Game Mode!");
                 m_MatchmakingSettings.GameMode = GameMode.Deception;
+                if (SteamManager.Initialized)
+                    m_SteamLobby.RequestStartGame();
                 CloseGameModeSelectorScreen();
                 ToggleReadyImage();
             });
