@@ -433,11 +433,13 @@ public class AudioTests : EngineTest
         SonigonSoundAreaManager manager = SonigonSoundAreaManager.Instance;
         SonigonSoundAreaTrigger town = Make<BoxCollider>("Town").gameObject.AddComponent<SonigonSoundAreaTrigger>();
         town.GetComponent<BoxCollider>().size = new Vector3(100f, 20f, 100f);
+        town.GetComponent<BoxCollider>().isTrigger = true;
         SetField(town, "reverbTag", AreaTag<SoundTagReverbOutdoor>("reverbType", 2, false, 1));
         SetField(town, "ambienceTag", AreaTag<SoundTagAmbOutdoor>("ambienceZone", 4, false));
         SonigonSoundAreaTrigger hall = Make<BoxCollider>("Hall").gameObject.AddComponent<SonigonSoundAreaTrigger>();
         hall.transform.position = new Vector3(20f, 0f, 0f);
         hall.GetComponent<BoxCollider>().size = new Vector3(10f, 20f, 10f);
+        hall.GetComponent<BoxCollider>().isTrigger = true;
         SetField(hall, "reverbTag", AreaTag<SoundTagReverbIndoor>("reverbType", 3, true));
         SetField(hall, "ambienceTag", AreaTag<SoundTagAmbIndoor>("ambienceZone", 2, true));
 
