@@ -70,7 +70,8 @@ public static class Program
             new[] { typeof(SoltanixStreaming) },
             new[] { typeof(DayAndNightCycle) },
             new[] { typeof(Sonigon.SonigonSoundAreaManager) },
-            new[] { typeof(PropDestructionSyncer), typeof(Landfall.Network.ProjectileSyncWatcher) })),
+            new[] { typeof(PropDestructionSyncer), typeof(Landfall.Network.ProjectileSyncWatcher) },
+            new[] { typeof(MapSettings) })),
         Scene("DevTest", MatchRoots()),
         Scene("TABG_CS", MatchRoots(
             new[] { typeof(GM_Timer), typeof(GM_Money), typeof(GM_PointCounter) })),

@@ -422,7 +422,8 @@ public class WorldTests : EngineTest
     [Fact]
     public void WaterHeightFollowsTheOceanUntilATemporaryWaterOverridesIt()
     {
-        Make<MapSettings>();
+        ProgramTests.StartAndEnterMatch();
+        Assert.NotNull(MapSettings.instance);
         Make<OceanRenderer>().transform.position = new Vector3(0, 100, 0);
         Vector3 shore = new Vector3(10, 0, 10);
         Assert.Equal(100f, MapSettings.GetCurrentWaterHeight(shore));
@@ -442,6 +443,7 @@ public class WorldTests : EngineTest
 
         Assert.Equal(100f, MapSettings.GetCurrentWaterHeight(shore));
         Assert.Equal(109f, MapSettings.GetCurrentWaterHeight());
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
