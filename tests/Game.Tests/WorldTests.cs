@@ -1315,35 +1315,39 @@ public class WorldTests : EngineTest
     [Fact]
     public void ElevatorClosesCarriesThePlayersInsideToTheCalledFloorAndOpensThere()
     {
+        Player rider = PlayerTests.EnterMatchAt(new Vector3(40f, 140f, 0f));
         GameObject shaft = new GameObject("Elevators");
         Elevator[] cars = new Elevator[2];
         for (int i = 0; i < 2; i++)
         {
-            GameObject car = MakeChild(shaft.transform, "Car " + i, new Vector3(0f, i * 20f, 0f));
-            MakeChild(car.transform, "Cabin", car.transform.position).transform.localScale = new Vector3(4f, 3f, 4f);
-            car.transform.GetChild(0).gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            GameObject car = MakeChild(shaft.transform, "Car " + i, new Vector3(40f, 120f + i * 20f, 0f));
+            MakeChild(car.transform, "Cabin", car.transform.position + Vector3.up).transform.localScale = new Vector3(4f, 3f, 4f);
+            car.transform.Find("Cabin").gameObject.AddComponent<BoxCollider>().isTrigger = true;
             MakeChild(car.transform, "Door", car.transform.position).AddComponent<CurveAnimation>();
             cars[i] = car.AddComponent<Elevator>();
         }
         ElevatorHandler handler = shaft.AddComponent<ElevatorHandler>();
-        Player rider = MakePlayer(new Vector3(0f, 19f, 0f));
-        Player waiting = MakePlayer(new Vector3(10f, 19f, 0f), false);
-        Frames(1);
+        Landfall.Network.TABGPlayerClient waiting = NetworkTests.OtherPlayerJoins(5, 1, "Waiting");
+        NetworkTests.PlayerMovesTo(5, new Vector3(45f, 140f, 0f));
+        Program.Execute("wait 1");
         Assert.True(cars[1].isOpen);
+        Vector3 riding = rider.transform.position;
+        Vector3 standing = waiting.PlayerObject.transform.position;
 
         cars[1].ButtonPress(0);
         handler.GoToFloor(1);
 
         Assert.False(cars[1].isOpen);
         Assert.Equal(CurveAnimationUse.Out, cars[1].GetComponentInChildren<CurveAnimation>().currentState);
-        Frames(60);
-        Assert.Equal(new Vector3(0f, -1f, 0f), rider.transform.position);
-        Assert.Equal(new Vector3(10f, 19f, 0f), waiting.transform.position);
+        Program.Execute("wait 60");
+        Assert.Equal(riding + new Vector3(0f, -20f, 0f), rider.transform.position);
+        Assert.Equal(standing, waiting.PlayerObject.transform.position);
         Assert.False(cars[0].isOpen);
-        Frames(200);
+        Program.Execute("wait 200");
         Assert.True(cars[0].isOpen);
         Assert.Equal(CurveAnimationUse.In, cars[0].GetComponentInChildren<CurveAnimation>().currentState);
         Assert.Equal(0, handler.currentOpenElevator);
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
