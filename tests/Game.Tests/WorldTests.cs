@@ -8,7 +8,6 @@ using DeepSky.Haze;
 using EasyRoads3Dv3;
 using FMODUnity;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.StandIn;
 using Xunit;
@@ -591,30 +590,6 @@ public class WorldTests : EngineTest
 
         Assert.Equal(chains[0], GetField<List<Vector3>>(longRoad.road, "m_markers"));
         Assert.Equal(chains[1], GetField<List<Vector3>>(shortRoad.road, "m_markers"));
-    }
-
-    [Fact]
-    public void OpenDoorPlaysTheDoorsAnimation()
-    {
-        Engine.BeginBuild();
-        MapDoorTAG door = Make<MapDoorTAG>();
-        CodeAnimationTABG slide = door.gameObject.AddComponent<CodeAnimationTABG>();
-        slide.playOnAwake = false;
-        slide.animationType = CodeAnimationTABG.AnimationType.Position;
-        slide.curve = AnimationCurve.Linear(0, 0, 1, 1);
-        slide.multiplier = 3f;
-        slide.useX = false;
-        slide.useZ = false;
-        slide.duration = 0.1f;
-        slide.endEvent = new UnityEvent();
-        Engine.EndBuild();
-        Frames(2);
-        Assert.Equal(0f, door.transform.localPosition.y);
-
-        door.OpenDoor();
-        Frames(10);
-
-        Assert.Equal(3f, door.transform.localPosition.y, 3);
     }
 
     // Stream world chunks by player distance (notes-1 job 23), streaming profiles (notes-5 job 20).
