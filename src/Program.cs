@@ -284,6 +284,7 @@ public static class Program
         { "TeamPortraitsHandler.m_ShowFriendly", true },
         { "MarkerRaycaster.mask", (LayerMask)LayerMask.GetMask("Terrain", "Map") },
         { "EscapePage/GenericTransistion.menuState", MenuState.TABGMenuState.Escape },
+        { "Player2dSFX.layer", (LayerMask)LayerMask.GetMask("Terrain", "Map") },
         { "MainMenu/MenuTransitions.mainState", MenuState.TABGMenuState.Main },
         { "MenuCamSequence.slowDownCurve", AnimationCurve.Linear(0f, 0f, 0.1f, 1f) },
         { "OptionsButton.valueNames", new[] { "WINDOWED", "FULLSCREEN" } },

@@ -521,41 +521,36 @@ public class AudioTests : EngineTest
     [Fact]
     public void HighWindFollowsTheHeightAboveGroundAndRisesInTallStructures()
     {
-        GameState state = ClientGameHandler.CurrentGameState;
-        ClientGameHandler game = new ClientGameHandler(null);
-        game.ForceGameState(GameState.Started);
-        BoxCollider ground = Make<BoxCollider>("Ground");
-        ground.size = new Vector3(200f, 10f, 200f);
-        ground.gameObject.layer = 12;
+        Player player = PlayerTests.EnterMatchAt(new Vector3(30f, 140f, 0f), started: true);
         BoxCollider tower = Make<BoxCollider>("Tower");
         tower.isTrigger = true;
+        tower.transform.position = new Vector3(0f, 140f, 0f);
         tower.size = new Vector3(10f, 100f, 10f);
         SetField(tower.gameObject.AddComponent<SonigonTallStructure>(), "offsetToPlayerHeight", 10f);
-        Player player = LocalPlayer(new Vector3(30f, 40f, 0f));
-        player.gameObject.AddComponent<Swimming>().neverSwim = true;
-        player.Torso.gameObject.AddComponent<BoxCollider>();
-        Player2dSFX sfx = new GameObject("2D Sounds").AddComponent<Player2dSFX>();
-        sfx.transform.SetParent(player.transform);
-        SetField(sfx, "layer", (LayerMask)(1 << 12));
+        Transform listener = player.m_playerCamera.transform;
 
-        Frames(3);
+        Program.Execute("wait 3");
         EventInstance wind = Instances("{2b0f3076-abed-43e0-87e4-9838e548e380}").Last();
         Assert.True(SonigonFmodHelper.IsEventInstancePlaying(wind));
-        Assert.Equal(35f, SonigonFmodHelper.GetParameterValue(wind, "PlayerPositionY"));
+        Assert.Equal(listener.position.y - 140f, SonigonFmodHelper.GetParameterValue(wind, "PlayerPositionY"), 1);
 
-        player.transform.position = new Vector3(0f, 40f, 0f);
-        Frames(3);
+        player.MovePlayer(new Vector3(0f, 141f, 0f));
+        Program.Execute("wait 3");
         Assert.Equal(1f, SonigonFmodHelper.GetParameterValue(wind, "InTallStructure"));
-        Assert.Equal(45f, SonigonFmodHelper.GetParameterValue(wind, "PlayerPositionY"));
+        Assert.Equal(listener.position.y + 10f - 140f, SonigonFmodHelper.GetParameterValue(wind, "PlayerPositionY"), 1);
 
-        player.transform.position = new Vector3(30f, 40f, 0f);
-        Frames(3);
+        player.MovePlayer(new Vector3(30f, 141f, 0f));
+        Program.Execute("wait 3");
         Assert.Equal(0f, SonigonFmodHelper.GetParameterValue(wind, "InTallStructure"));
-        Assert.Equal(35f, SonigonFmodHelper.GetParameterValue(wind, "PlayerPositionY"));
+        Assert.Equal(listener.position.y - 140f, SonigonFmodHelper.GetParameterValue(wind, "PlayerPositionY"), 1);
 
-        game.ForceGameState(state);
-        Frames(1);
+        NetworkTests.ServerSends(TABGPhoton.Common.EventCode.GAME_STATE_CHANGED, w =>
+        {
+            w.Write((byte)GameState.CountDown);
+            w.Write(10f);
+        });
         Assert.Equal(0f, SonigonFmodHelper.GetParameterValue(wind, "PlayerPositionY"));
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
