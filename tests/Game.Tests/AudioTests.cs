@@ -496,26 +496,32 @@ public class AudioTests : EngineTest
     [Fact]
     public void WaterEmitterStartsAtTheNearestVolumePointAndFollowsTheListenerIntoTheWater()
     {
-        Player player = LocalPlayer(Vector3.zero);
+        Player player = PlayerTests.EnterMatchAt(new Vector3(0f, 140f, 0f));
+        Transform listener = player.m_playerCamera.transform;
         AudioVolumeManager water = MakeInactive<AudioVolumeManager>("Water");
         water.audioVolumeEmitter = Make<AudioVolumeEmitter>("Water Emitter");
         water.audioVolumeEmitter.emitterEvent = "event:/Ambience/Lake";
-        foreach (float x in new[] { 10f, -40f })
+        BoxCollider[] lakes = new[] { 10f, -40f }.Select(x =>
         {
             GameObject lake = new GameObject("Lake", typeof(BoxCollider), typeof(AudioVolume));
             lake.transform.SetParent(water.transform);
-            lake.transform.position = new Vector3(x, 0f, 0f);
-        }
+            lake.transform.position = new Vector3(x, 140f, 0f);
+            lake.GetComponent<BoxCollider>().isTrigger = true;
+            lake.GetComponent<BoxCollider>().size = new Vector3(4f, 8f, 4f);
+            return lake.GetComponent<BoxCollider>();
+        }).ToArray();
+        RuntimeManager.PlayedOneShots.Clear();
         water.gameObject.SetActive(true);
 
-        Frames(1);
+        Program.Execute("wait 1");
         Assert.Equal(new[] { "event:/Ambience/Lake" }, Played());
-        Assert.Equal(new Vector3(9.5f, 0f, 0f), RuntimeManager.PlayedOneShots[0].Position);
+        Assert.Equal(lakes[0].ClosestPoint(listener.position), RuntimeManager.PlayedOneShots[0].Position);
 
-        player.transform.position = new Vector3(-39.8f, 0f, 0f);
-        Frames(40);
-        Assert.True(water.audioVolumeEmitter.transform.position == player.transform.position);
-        Assert.Single(Played());
+        player.MovePlayer(new Vector3(-40f, 142f, 0f));
+        Program.Execute("wait 40");
+        Assert.True(Vector3.Distance(water.audioVolumeEmitter.transform.position, listener.position) < 0.01f);
+        Assert.Single(Played(), "event:/Ambience/Lake");
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
