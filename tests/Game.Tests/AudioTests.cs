@@ -562,31 +562,38 @@ public class AudioTests : EngineTest
     [Fact]
     public void GModeKeyPlaysTheEquippedMusicKitAtThePlayersHipUntilToggledOff()
     {
-        MusicKit funk = Make<MusicKit>("Funk");
-        funk.itemID = "Music:AudioTests";
-        funk.soundEvent = "event:/Music/AudioTestsFunk";
-        PlayFabManager.SetLocalPlayerTitleData(PlayfabKeys.EQUIPED_MUSIC_KEY, funk.itemID);
-        Make<HaxInput>();
-        Player player = LocalPlayer(new Vector3(3f, 1f, 2f), funk);
+        Player player = PlayerTests.EnterMatchAt(new Vector3(3f, 140f, 2f));
+        MusicKit standard = Make<MusicKit>("Standard");
+        standard.itemID = PlayfabKeys.STANDARD_MUSIC;
+        standard.soundEvent = "event:/Music/AudioTestsStandard";
+        Resources.Load<EquipableDatabase>("EquipableDatabase").MusicKits = new[] { standard };
         player.m_holding.soundEvent = "event:/Music/Holding";
-        Frames(1);
-        EventInstance music = Instances(funk.soundEvent).Single();
+        byte[] playFabId = System.Text.Encoding.Unicode.GetBytes("1000000000000001");
+        NetworkTests.ServerSends(TABGPhoton.Common.EventCode.PLAYER_ACCOUNT_ID, w =>
+        {
+            w.Write((byte)1);
+            w.Write(PhotonServerHandler.instance.LocalPlayer.PlayerIndex);
+            w.Write(76561198000000001UL);
+            w.Write((byte)playFabId.Length);
+            w.Write(playFabId);
+        });
+        Program.Execute("wait 2");
+        EventInstance music = Instances(standard.soundEvent).Single();
         Assert.False(SonigonFmodHelper.IsEventInstancePlaying(music));
 
-        Input.SetKey(KeyCode.F, true);
-        Frames(2);
-        Input.SetKey(KeyCode.F, false);
-        Frames(2);
+        Program.Execute("key F down");
+        Program.Execute("wait 2");
+        Program.Execute("key F up");
+        Program.Execute("wait 2");
         FMOD.ATTRIBUTES_3D at;
         music.get3DAttributes(out at);
         Assert.True(SonigonFmodHelper.IsEventInstancePlaying(music));
-        Assert.Equal(new Vector3(3f, 1f, 2f), new Vector3(at.position.x, at.position.y, at.position.z));
+        Assert.Equal(player.m_hip.transform.position, new Vector3(at.position.x, at.position.y, at.position.z));
 
-        Input.SetKey(KeyCode.F, true);
-        Frames(2);
+        Program.Execute("key F down");
+        Program.Execute("wait 2");
         Assert.False(SonigonFmodHelper.IsEventInstancePlaying(music));
-        Object.Destroy(player.gameObject);
-        Frames(1);
+        ProgramTests.LeaveRun();
         Assert.False(music.isValid());
     }
 
