@@ -949,7 +949,8 @@ public class WorldTests : EngineTest
     [Fact]
     public void TallWorkShowsTheViewBakedNearestTheCamerasAngle()
     {
-        Camera camera = MakePlayer(Vector3.zero).m_playerCamera.GetComponent<Camera>();
+        ProgramTests.StartAndEnterMatch();
+        Camera camera = Player.localPlayer.m_playerCamera.GetComponent<Camera>();
         GameObject tower = new GameObject("Tower LOD");
         MakeChild(tower.transform, "Billboard", Vector3.zero).AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
         TallWorkLOD lod = tower.AddComponent<TallWorkLOD>();
@@ -963,6 +964,7 @@ public class WorldTests : EngineTest
         Assert.Equal("View 3", ShaderValue<Texture>(material, "m_properties", "_MainTex", "textureValue").name);
         Assert.Equal("Depth 3", ShaderValue<Texture>(material, "m_properties", "_DepthTex", "textureValue").name);
         Assert.Equal(270f, lod.transform.eulerAngles.y, 3);
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
