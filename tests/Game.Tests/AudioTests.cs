@@ -562,23 +562,16 @@ public class AudioTests : EngineTest
     [Fact]
     public void GModeKeyPlaysTheEquippedMusicKitAtThePlayersHipUntilToggledOff()
     {
-        Player player = PlayerTests.EnterMatchAt(new Vector3(3f, 140f, 2f));
-        MusicKit standard = Make<MusicKit>("Standard");
-        standard.itemID = PlayfabKeys.STANDARD_MUSIC;
-        standard.soundEvent = "event:/Music/AudioTestsStandard";
-        Resources.Load<EquipableDatabase>("EquipableDatabase").MusicKits = new[] { standard };
+        EditorToolTests.EnterOfflineScene();
+        MusicKit funk = Make<MusicKit>("Funk");
+        funk.itemID = "Music:AudioTests";
+        funk.soundEvent = "event:/Music/AudioTestsFunk";
+        EquipableDatabase.SetItems(EquipableType.Music, new[] { funk });
+        PlayFabManager.SetLocalPlayerTitleData(PlayfabKeys.EQUIPED_MUSIC_KEY, funk.itemID);
+        Player player = Object.FindObjectOfType<Player>();
         player.m_holding.soundEvent = "event:/Music/Holding";
-        byte[] playFabId = System.Text.Encoding.Unicode.GetBytes("1000000000000001");
-        NetworkTests.ServerSends(TABGPhoton.Common.EventCode.PLAYER_ACCOUNT_ID, w =>
-        {
-            w.Write((byte)1);
-            w.Write(PhotonServerHandler.instance.LocalPlayer.PlayerIndex);
-            w.Write(76561198000000001UL);
-            w.Write((byte)playFabId.Length);
-            w.Write(playFabId);
-        });
-        Program.Execute("wait 2");
-        EventInstance music = Instances(standard.soundEvent).Single();
+        Program.Execute("wait 1");
+        EventInstance music = Instances(funk.soundEvent).Single();
         Assert.False(SonigonFmodHelper.IsEventInstancePlaying(music));
 
         Program.Execute("key F down");
@@ -593,7 +586,8 @@ public class AudioTests : EngineTest
         Program.Execute("key F down");
         Program.Execute("wait 2");
         Assert.False(SonigonFmodHelper.IsEventInstancePlaying(music));
-        ProgramTests.LeaveRun();
+        Object.Destroy(player.gameObject);
+        Program.Execute("wait 1");
         Assert.False(music.isValid());
     }
 

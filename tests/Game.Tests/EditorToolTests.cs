@@ -646,7 +646,7 @@ public class EditorToolTests : EngineCoreTest
     /// Starts as a run does and, once the menu's intro has run and time goes at its full pace again, enters the offline scene
     /// through the menu's GoToScene button; its objects start on the next frame.
     /// </summary>
-    private static void EnterOfflineScene()
+    internal static void EnterOfflineScene()
     {
         Program.Start();
         Program.Execute("wait 210");

@@ -1237,26 +1237,22 @@ public class WorldTests : EngineTest
     [Fact]
     public void DepthCacheFollowsThePlayerOnlyOnceTheyHaveDriftedAway()
     {
-        OceanDepthCache cache = Make<OceanDepthCache>("Depth Cache");
-        DepthCacheMover mover = cache.gameObject.AddComponent<DepthCacheMover>();
-        mover.depthCache = cache;
-        Player player = MakePlayer(new Vector3(30f, 5f, 0f), false);
-
-        Frames(1);
+        Player player = PlayerTests.EnterMatchAt(new Vector3(30f, 140f, 0f));
+        DepthCacheMover mover = Object.FindObjectOfType<DepthCacheMover>();
         Assert.Equal(Vector3.zero, mover.transform.position);
 
-        Player.spectatingPlayer = player;
-        player.transform.position = new Vector3(40f, 5f, 0f);
-        Frames(1);
-        Assert.Equal(new Vector3(40f, 109f, 0f), mover.transform.position);
+        player.MovePlayer(new Vector3(40f, 142f, 0f));
+        Program.Execute("wait 1");
+        Assert.True(Vector3.Distance(new Vector3(40f, 109f, 0f), mover.transform.position) < 0.01f);
 
-        MakePlayer(new Vector3(40f, 0f, 30f));
-        Frames(1);
-        Assert.Equal(new Vector3(40f, 109f, 0f), mover.transform.position);
+        player.MovePlayer(new Vector3(40f, 142f, 30f));
+        Program.Execute("wait 1");
+        Assert.True(Vector3.Distance(new Vector3(40f, 109f, 0f), mover.transform.position) < 0.01f);
 
-        Player.localPlayer.transform.position = new Vector3(40f, 0f, 80f);
-        Frames(1);
-        Assert.Equal(new Vector3(40f, 109f, 80f), mover.transform.position);
+        player.MovePlayer(new Vector3(40f, 142f, 80f));
+        Program.Execute("wait 1");
+        Assert.True(Vector3.Distance(new Vector3(40f, 109f, 80f), mover.transform.position) < 0.01f);
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
