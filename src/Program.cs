@@ -156,7 +156,8 @@ public static class Program
     /// <summary>
     /// The prefab assets that scenes' fields hold, by "Class.field", each as its parts: a path under the prefab's root
     /// ("" for the root itself) and the components there. A prefab is kept out of the scene under an inactive holder, so
-    /// it is neither woken nor found, and Instantiate makes live copies of it.
+    /// it is neither woken nor found, and Instantiate makes live copies of it. A scene root whose class names an entry
+    /// here is a copy of that prefab placed in the scene (the offline scene's player).
     /// </summary>
     private static readonly Dictionary<string, (string Path, Type[] Components)[]> Prefabs = new Dictionary<string, (string, Type[])[]>
     {
