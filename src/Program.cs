@@ -22,6 +22,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 
@@ -78,7 +79,11 @@ public static class Program
             new[] { typeof(GlobalTextureSystem), typeof(OceanShoreSystem), typeof(TerrainColorSystem) },
             new[] { typeof(DepthCacheMover) },
             new[] { typeof(BossParent) },
-            new[] { typeof(SoltanixStreaming) })),
+            new[] { typeof(SoltanixStreaming) },
+            new[] { typeof(DayAndNightCycle) },
+            new[] { typeof(Sonigon.SonigonSoundAreaManager) },
+            new[] { typeof(PropDestructionSyncer), typeof(Landfall.Network.ProjectileSyncWatcher) },
+            new[] { typeof(MapSettings) })),
         Scene("DevTest", MatchRoots()),
         Scene("TABG_CS", MatchRoots(
             new[] { typeof(GM_Timer), typeof(GM_Money), typeof(GM_PointCounter) },
@@ -216,7 +221,8 @@ public static class Program
     /// <summary>
     /// The prefab assets that scenes' fields hold, by "Class.field", each as its parts: a path under the prefab's root
     /// ("" for the root itself) and the components there. A prefab is kept out of the scene under an inactive holder, so
-    /// it is neither woken nor found, and Instantiate makes live copies of it.
+    /// it is neither woken nor found, and Instantiate makes live copies of it. A scene root whose class names an entry
+    /// here is a copy of that prefab placed in the scene (the offline scene's player).
     /// </summary>
     private static readonly Dictionary<string, (string Path, Type[] Components)[]> Prefabs = new Dictionary<string, (string, Type[])[]>
     {
@@ -361,6 +367,8 @@ public static class Program
         { "MenuCamSequence.slowDownCurve", AnimationCurve.Linear(0f, 0f, 0.1f, 1f) },
         { "OptionsButton.valueNames", new[] { "WINDOWED", "FULLSCREEN" } },
         { "OptionsButton.specificDefault", 1 },
+        { "DayAndNightCycle.timeFrames", new[] { new DayAndNightCycle.TimeOfDay { time = 0f, keyframeName = "Night" }, new DayAndNightCycle.TimeOfDay { time = 0.5f,
+            keyframeName = "Day", lightStr = 1f, sunColor = Color.white, ambienceColor = Color.white, skyColor = Color.white, sunMatColor = Color.white } } },
         { "Hip/Rigidbody.m_drag", 4f },
         { "Hip/Rigidbody.m_angularDrag", 10f },
         { "Torso/Rigidbody.m_isKinematic", true },
@@ -405,6 +413,7 @@ public static class Program
         { "ResultsScreenTimelineEventUI.EventSprite", new Dictionary<Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType, Sprite>
             { { Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType.Kill, null }, { Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType.Death, null } } },
         { "StockMarketNavigation.pages", new[] { "Ownership", "Stock", "Page2", "Page3", "Done" } },
+        { "Player2dSFX.layer", (LayerMask)LayerMask.GetMask("Terrain", "Map") },
     };
 
     /// <summary>
@@ -892,6 +901,11 @@ public static class Program
             if (component is TMPro.TMP_Dropdown)
             {
                 ((TMPro.TMP_Dropdown)component).template = (RectTransform)child.transform.Find("Template");
+            }
+            if (component is PostProcessVolume)
+            {
+                ((PostProcessVolume)component).sharedProfile = ScriptableObject.CreateInstance<PostProcessProfile>();
+                ((PostProcessVolume)component).sharedProfile.settings.Add(ScriptableObject.CreateInstance<ColorGrading>());
             }
             if (component is Renderer)
             {

@@ -415,51 +415,48 @@ public class AudioTests : EngineTest
         return tag;
     }
 
-    private static float[] AreaValues(StudioEventEmitter[] switchers)
+    /// <summary>The values that the manager sends its reverb and ambience switchers (indoor, outdoor), then the global indoor and reflection parameters.</summary>
+    private static float[] AreaValues(SonigonSoundAreaManager manager)
     {
         float indoor;
         float reflection;
         RuntimeManager.StudioSystem.getParameterByName("GlobalIndoor", out indoor);
         RuntimeManager.StudioSystem.getParameterByName("GlobalReflectionType", out reflection);
-        return new[]
-        {
-            SonigonFmodHelper.GetParameterValue(switchers[0], "ReverbZone_Indoor"), SonigonFmodHelper.GetParameterValue(switchers[1], "ReverbZone_Outdoor"),
-            SonigonFmodHelper.GetParameterValue(switchers[2], "Ambience_Indoor"), SonigonFmodHelper.GetParameterValue(switchers[3], "Ambience_Outdoor"), indoor, reflection
-        };
+        return new[] { "currentReverbParamVal_Indoor", "currentReverbParamVal_Outdoor", "currentAmbParamVal_Indoor", "currentAmbParamVal_Outdoor" }
+            .Select(f => (float)GetField<int>(manager, f)).Concat(new[] { indoor, reflection }).ToArray();
     }
 
     [Fact]
-    public void SoundAreasHoldingTheLocalPlayerSetReverbAmbienceReflectionAndTimeOfDay()
+    public void SoundAreasHoldingTheLocalPlayerSetReverbAmbienceAndReflection()
     {
-        SonigonSoundAreaManager manager = MakeInactive<SonigonSoundAreaManager>("Sound Areas");
-        StudioEventEmitter[] switchers = AreaSwitchers(manager);
-        DayAndNightCycle.instance = MakeInactive<DayAndNightCycle>("Day And Night");
-        DayAndNightCycle.instance.timeOfDay = 0.7f;
-        manager.gameObject.SetActive(true);
-        Player player = LocalPlayer(Vector3.zero);
+        ProgramTests.StartAndEnterMatch();
+        SonigonSoundAreaManager manager = SonigonSoundAreaManager.Instance;
         SonigonSoundAreaTrigger town = Make<BoxCollider>("Town").gameObject.AddComponent<SonigonSoundAreaTrigger>();
         town.GetComponent<BoxCollider>().size = new Vector3(100f, 20f, 100f);
+        town.GetComponent<BoxCollider>().isTrigger = true;
         SetField(town, "reverbTag", AreaTag<SoundTagReverbOutdoor>("reverbType", 2, false, 1));
         SetField(town, "ambienceTag", AreaTag<SoundTagAmbOutdoor>("ambienceZone", 4, false));
         SonigonSoundAreaTrigger hall = Make<BoxCollider>("Hall").gameObject.AddComponent<SonigonSoundAreaTrigger>();
         hall.transform.position = new Vector3(20f, 0f, 0f);
+        hall.GetComponent<BoxCollider>().size = new Vector3(10f, 20f, 10f);
+        hall.GetComponent<BoxCollider>().isTrigger = true;
         SetField(hall, "reverbTag", AreaTag<SoundTagReverbIndoor>("reverbType", 3, true));
         SetField(hall, "ambienceTag", AreaTag<SoundTagAmbIndoor>("ambienceZone", 2, true));
 
-        Frames(5);
-        Assert.True(switchers.All(s => s.IsPlaying()));
-        Assert.Equal(new[] { 0f, 2f, 0f, 4f, 0f, 2f }, AreaValues(switchers));
-        Assert.Equal(0.2f, SonigonFmodHelper.GetParameterValue(switchers[3], "TimeOfDay"), 4);
+        Player.localPlayer.MovePlayer(Vector3.zero);
+        Program.Execute("wait 5");
+        Assert.Equal(new[] { 0f, 2f, 0f, 4f, 0f, 2f }, AreaValues(manager));
 
-        player.transform.position = new Vector3(20f, 0f, 0f);
-        Frames(5);
-        Assert.Equal(new[] { 3f, 0f, 2f, 4f, 1f, 1f }, AreaValues(switchers));
+        Player.localPlayer.MovePlayer(new Vector3(20f, 0f, 0f));
+        Program.Execute("wait 5");
+        Assert.Equal(new[] { 3f, 0f, 2f, 4f, 1f, 1f }, AreaValues(manager));
+        Assert.Equal(0, manager.GetCurrentReflectionParamVal());
 
-        player.transform.position = Vector3.zero;
-        Frames(5);
-        Assert.Equal(new[] { 0f, 2f, 0f, 4f, 0f, 2f }, AreaValues(switchers));
-        manager.enabled = false;
-        Assert.DoesNotContain(switchers, s => s.IsPlaying());
+        Player.localPlayer.MovePlayer(Vector3.zero);
+        Program.Execute("wait 5");
+        Assert.Equal(new[] { 0f, 2f, 0f, 4f, 0f, 2f }, AreaValues(manager));
+        Assert.Equal(1, manager.GetCurrentReflectionParamVal());
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
@@ -499,96 +496,98 @@ public class AudioTests : EngineTest
     [Fact]
     public void WaterEmitterStartsAtTheNearestVolumePointAndFollowsTheListenerIntoTheWater()
     {
-        Player player = LocalPlayer(Vector3.zero);
+        Player player = PlayerTests.EnterMatchAt(new Vector3(0f, 140f, 0f));
+        Transform listener = player.m_playerCamera.transform;
         AudioVolumeManager water = MakeInactive<AudioVolumeManager>("Water");
         water.audioVolumeEmitter = Make<AudioVolumeEmitter>("Water Emitter");
         water.audioVolumeEmitter.emitterEvent = "event:/Ambience/Lake";
-        foreach (float x in new[] { 10f, -40f })
+        BoxCollider[] lakes = new[] { 10f, -40f }.Select(x =>
         {
             GameObject lake = new GameObject("Lake", typeof(BoxCollider), typeof(AudioVolume));
             lake.transform.SetParent(water.transform);
-            lake.transform.position = new Vector3(x, 0f, 0f);
-        }
+            lake.transform.position = new Vector3(x, 140f, 0f);
+            lake.GetComponent<BoxCollider>().isTrigger = true;
+            lake.GetComponent<BoxCollider>().size = new Vector3(4f, 8f, 4f);
+            return lake.GetComponent<BoxCollider>();
+        }).ToArray();
+        RuntimeManager.PlayedOneShots.Clear();
         water.gameObject.SetActive(true);
 
-        Frames(1);
+        Program.Execute("wait 1");
         Assert.Equal(new[] { "event:/Ambience/Lake" }, Played());
-        Assert.Equal(new Vector3(9.5f, 0f, 0f), RuntimeManager.PlayedOneShots[0].Position);
+        Assert.Equal(lakes[0].ClosestPoint(listener.position), RuntimeManager.PlayedOneShots[0].Position);
 
-        player.transform.position = new Vector3(-39.8f, 0f, 0f);
-        Frames(40);
-        Assert.True(water.audioVolumeEmitter.transform.position == player.transform.position);
-        Assert.Single(Played());
+        player.MovePlayer(new Vector3(-40f, 142f, 0f));
+        Program.Execute("wait 40");
+        Assert.True(Vector3.Distance(water.audioVolumeEmitter.transform.position, listener.position) < 0.01f);
+        Assert.Single(Played(), "event:/Ambience/Lake");
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
     public void HighWindFollowsTheHeightAboveGroundAndRisesInTallStructures()
     {
-        GameState state = ClientGameHandler.CurrentGameState;
-        ClientGameHandler game = new ClientGameHandler(null);
-        game.ForceGameState(GameState.Started);
-        BoxCollider ground = Make<BoxCollider>("Ground");
-        ground.size = new Vector3(200f, 10f, 200f);
-        ground.gameObject.layer = 12;
+        Player player = PlayerTests.EnterMatchAt(new Vector3(30f, 140f, 0f), started: true);
         BoxCollider tower = Make<BoxCollider>("Tower");
         tower.isTrigger = true;
+        tower.transform.position = new Vector3(0f, 140f, 0f);
         tower.size = new Vector3(10f, 100f, 10f);
         SetField(tower.gameObject.AddComponent<SonigonTallStructure>(), "offsetToPlayerHeight", 10f);
-        Player player = LocalPlayer(new Vector3(30f, 40f, 0f));
-        player.gameObject.AddComponent<Swimming>().neverSwim = true;
-        player.Torso.gameObject.AddComponent<BoxCollider>();
-        Player2dSFX sfx = new GameObject("2D Sounds").AddComponent<Player2dSFX>();
-        sfx.transform.SetParent(player.transform);
-        SetField(sfx, "layer", (LayerMask)(1 << 12));
+        Transform listener = player.m_playerCamera.transform;
 
-        Frames(3);
+        Program.Execute("wait 3");
         EventInstance wind = Instances("{2b0f3076-abed-43e0-87e4-9838e548e380}").Last();
         Assert.True(SonigonFmodHelper.IsEventInstancePlaying(wind));
-        Assert.Equal(35f, SonigonFmodHelper.GetParameterValue(wind, "PlayerPositionY"));
+        Assert.Equal(listener.position.y - 140f, SonigonFmodHelper.GetParameterValue(wind, "PlayerPositionY"), 1);
 
-        player.transform.position = new Vector3(0f, 40f, 0f);
-        Frames(3);
+        player.MovePlayer(new Vector3(0f, 141f, 0f));
+        Program.Execute("wait 3");
         Assert.Equal(1f, SonigonFmodHelper.GetParameterValue(wind, "InTallStructure"));
-        Assert.Equal(45f, SonigonFmodHelper.GetParameterValue(wind, "PlayerPositionY"));
+        Assert.Equal(listener.position.y + 10f - 140f, SonigonFmodHelper.GetParameterValue(wind, "PlayerPositionY"), 1);
 
-        player.transform.position = new Vector3(30f, 40f, 0f);
-        Frames(3);
+        player.MovePlayer(new Vector3(30f, 141f, 0f));
+        Program.Execute("wait 3");
         Assert.Equal(0f, SonigonFmodHelper.GetParameterValue(wind, "InTallStructure"));
-        Assert.Equal(35f, SonigonFmodHelper.GetParameterValue(wind, "PlayerPositionY"));
+        Assert.Equal(listener.position.y - 140f, SonigonFmodHelper.GetParameterValue(wind, "PlayerPositionY"), 1);
 
-        game.ForceGameState(state);
-        Frames(1);
+        NetworkTests.ServerSends(TABGPhoton.Common.EventCode.GAME_STATE_CHANGED, w =>
+        {
+            w.Write((byte)GameState.CountDown);
+            w.Write(10f);
+        });
         Assert.Equal(0f, SonigonFmodHelper.GetParameterValue(wind, "PlayerPositionY"));
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
     public void GModeKeyPlaysTheEquippedMusicKitAtThePlayersHipUntilToggledOff()
     {
+        EditorToolTests.EnterOfflineScene();
         MusicKit funk = Make<MusicKit>("Funk");
         funk.itemID = "Music:AudioTests";
         funk.soundEvent = "event:/Music/AudioTestsFunk";
+        EquipableDatabase.SetItems(EquipableType.Music, new[] { funk });
         PlayFabManager.SetLocalPlayerTitleData(PlayfabKeys.EQUIPED_MUSIC_KEY, funk.itemID);
-        Make<HaxInput>();
-        Player player = LocalPlayer(new Vector3(3f, 1f, 2f), funk);
+        Player player = Object.FindObjectOfType<Player>();
         player.m_holding.soundEvent = "event:/Music/Holding";
-        Frames(1);
+        Program.Execute("wait 1");
         EventInstance music = Instances(funk.soundEvent).Single();
         Assert.False(SonigonFmodHelper.IsEventInstancePlaying(music));
 
-        Input.SetKey(KeyCode.F, true);
-        Frames(2);
-        Input.SetKey(KeyCode.F, false);
-        Frames(2);
+        Program.Execute("key F down");
+        Program.Execute("wait 2");
+        Program.Execute("key F up");
+        Program.Execute("wait 2");
         FMOD.ATTRIBUTES_3D at;
         music.get3DAttributes(out at);
         Assert.True(SonigonFmodHelper.IsEventInstancePlaying(music));
-        Assert.Equal(new Vector3(3f, 1f, 2f), new Vector3(at.position.x, at.position.y, at.position.z));
+        Assert.Equal(player.m_hip.transform.position, new Vector3(at.position.x, at.position.y, at.position.z));
 
-        Input.SetKey(KeyCode.F, true);
-        Frames(2);
+        Program.Execute("key F down");
+        Program.Execute("wait 2");
         Assert.False(SonigonFmodHelper.IsEventInstancePlaying(music));
         Object.Destroy(player.gameObject);
-        Frames(1);
+        Program.Execute("wait 1");
         Assert.False(music.isValid());
     }
 

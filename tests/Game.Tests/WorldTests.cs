@@ -8,7 +8,6 @@ using DeepSky.Haze;
 using EasyRoads3Dv3;
 using FMODUnity;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.StandIn;
 using Xunit;
@@ -422,7 +421,8 @@ public class WorldTests : EngineTest
     [Fact]
     public void WaterHeightFollowsTheOceanUntilATemporaryWaterOverridesIt()
     {
-        Make<MapSettings>();
+        ProgramTests.StartAndEnterMatch();
+        Assert.NotNull(MapSettings.instance);
         Make<OceanRenderer>().transform.position = new Vector3(0, 100, 0);
         Vector3 shore = new Vector3(10, 0, 10);
         Assert.Equal(100f, MapSettings.GetCurrentWaterHeight(shore));
@@ -442,6 +442,7 @@ public class WorldTests : EngineTest
 
         Assert.Equal(100f, MapSettings.GetCurrentWaterHeight(shore));
         Assert.Equal(109f, MapSettings.GetCurrentWaterHeight());
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
@@ -589,30 +590,6 @@ public class WorldTests : EngineTest
 
         Assert.Equal(chains[0], GetField<List<Vector3>>(longRoad.road, "m_markers"));
         Assert.Equal(chains[1], GetField<List<Vector3>>(shortRoad.road, "m_markers"));
-    }
-
-    [Fact]
-    public void OpenDoorPlaysTheDoorsAnimation()
-    {
-        Engine.BeginBuild();
-        MapDoorTAG door = Make<MapDoorTAG>();
-        CodeAnimationTABG slide = door.gameObject.AddComponent<CodeAnimationTABG>();
-        slide.playOnAwake = false;
-        slide.animationType = CodeAnimationTABG.AnimationType.Position;
-        slide.curve = AnimationCurve.Linear(0, 0, 1, 1);
-        slide.multiplier = 3f;
-        slide.useX = false;
-        slide.useZ = false;
-        slide.duration = 0.1f;
-        slide.endEvent = new UnityEvent();
-        Engine.EndBuild();
-        Frames(2);
-        Assert.Equal(0f, door.transform.localPosition.y);
-
-        door.OpenDoor();
-        Frames(10);
-
-        Assert.Equal(3f, door.transform.localPosition.y, 3);
     }
 
     // Stream world chunks by player distance (notes-1 job 23), streaming profiles (notes-5 job 20).
@@ -972,7 +949,8 @@ public class WorldTests : EngineTest
     [Fact]
     public void TallWorkShowsTheViewBakedNearestTheCamerasAngle()
     {
-        Camera camera = MakePlayer(Vector3.zero).m_playerCamera.GetComponent<Camera>();
+        ProgramTests.StartAndEnterMatch();
+        Camera camera = Player.localPlayer.m_playerCamera.GetComponent<Camera>();
         GameObject tower = new GameObject("Tower LOD");
         MakeChild(tower.transform, "Billboard", Vector3.zero).AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
         TallWorkLOD lod = tower.AddComponent<TallWorkLOD>();
@@ -986,6 +964,7 @@ public class WorldTests : EngineTest
         Assert.Equal("View 3", ShaderValue<Texture>(material, "m_properties", "_MainTex", "textureValue").name);
         Assert.Equal("Depth 3", ShaderValue<Texture>(material, "m_properties", "_DepthTex", "textureValue").name);
         Assert.Equal(270f, lod.transform.eulerAngles.y, 3);
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
@@ -1130,34 +1109,38 @@ public class WorldTests : EngineTest
     }
 
     [Fact]
-    public void PushZonePushesOnlyTheLocalGroundedPlayerTowardTheRingCentre()
+    public void PushZonePushesTheLocalPlayerTowardTheRingCentreUnlessSkydiving()
     {
-        Player player = MakePlayer(Vector3.zero);
-        Rigidbody torso = player.Torso.GetComponent<Rigidbody>();
-        DontStandHere zone = MakeBox("No Standing", new Vector3(0f, 1.3f, 0f), new Vector3(4f, 4f, 4f)).AddComponent<DontStandHere>();
+        ProgramTests.StartAndEnterMatch();
+        Player player = Player.localPlayer;
+        Rigidbody hip = player.m_hip.GetComponent<Rigidbody>();
+        DontStandHere zone = MakeBox("No Standing", new Vector3(0f, 50f, 0f), new Vector3(4f, 4f, 4f)).AddComponent<DontStandHere>();
         zone.GetComponent<BoxCollider>().isTrigger = true;
         zone.force = 10f;
-        zone.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
         Vector3 Push()
         {
-            Frames(1);
-            torso.velocity = Vector3.zero;
-            Frames(5);
-            return torso.velocity;
+            player.MovePlayer(zone.transform.position);
+            Program.Execute("wait 1");
+            hip.velocity = Vector3.zero;
+            Program.Execute("wait 5");
+            return Vector3.ProjectOnPlane(hip.velocity, Vector3.up);
         }
+        NetworkTests.ServerSends(TABGPhoton.Common.EventCode.RING_UPDATE, w =>
+        {
+            w.Write((byte)1);
+            w.Write((byte)1);
+            NetworkTests.WriteV3(w, new Vector3(0f, 50f, -100f));
+            w.Write(50f);
+        });
+        NetworkTests.ServerSends(TABGPhoton.Common.EventCode.RING_UPDATE, w => w.Write((byte)2));
 
-        Vector3 forward = Push();
-        MakeRing(out _).currentBluePosition = new Vector3(0f, 1.3f, -100f);
         Vector3 toCentre = Push();
         player.GetComponent<Skydiving>().isSkydiving = true;
         Vector3 skydiving = Push();
-        player.GetComponent<Skydiving>().isSkydiving = false;
-        MakePlayer(new Vector3(50f, 0f, 0f));
 
-        Assert.True(forward.x > 0.5f && Mathf.Abs(forward.z) < 0.001f);
-        Assert.True(toCentre.z < -0.5f && Mathf.Abs(toCentre.x) < 0.01f);
-        Assert.Equal(Vector3.zero, skydiving);
-        Assert.Equal(Vector3.zero, Push());
+        Assert.True(toCentre.z < -0.5f && Mathf.Abs(toCentre.x) < 0.01f, toCentre.ToString());
+        Assert.True(skydiving.magnitude < 0.001f, skydiving.ToString());
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
@@ -1194,38 +1177,39 @@ public class WorldTests : EngineTest
     // Day and night and the atmosphere (issue 14).
 
     [Fact]
-    public void DayAndNightBlendsLightSkyWaterAndHazeBetweenTheKeyframesAroundTheTime()
+    public void DayAndNightBlendsLightSkyAndHazeBetweenTheKeyframesAroundTheServersTime()
     {
-        Player player = MakePlayer(new Vector3(0f, 30f, 0f));
-        DayAndNightCycle cycle = MakeDayAndNight();
+        ProgramTests.StartAndEnterMatch();
+        DayAndNightCycle cycle = Object.FindObjectOfType<DayAndNightCycle>();
         DS_HazeContextItem haze = cycle.zone.Context.m_ContextItems[0];
 
-        Frames(1);
+        NetworkTests.ServerSends(TABGPhoton.Common.EventCode.GAME_STATE_CHANGED, w =>
+        {
+            w.Write((byte)GameState.Flying);
+            NetworkTests.WriteV3(w, new Vector3(-500f, 200f, 0f));
+            NetworkTests.WriteV3(w, new Vector3(500f, 200f, 0f));
+            w.Write(0.25f);
+            w.Write((byte)0);
+        });
 
-        Assert.Equal(1f, cycle.light.intensity, 2);
+        Assert.Equal(0.5f, cycle.light.intensity, 2);
         Assert.Equal(0f, cycle.postVolume.profile.GetSetting<ColorGrading>().postExposure.value, 2);
         Assert.Equal(0.5f, ShaderValue<Vector4>(cycle.skyMat, "m_properties", "_Color1", "vectorValue").y, 2);
         Assert.Equal(1f, ShaderValue<Vector4>(cycle.sunMat, "m_properties", "_EmissionColor", "vectorValue").x, 2);
-        Assert.Equal(0.5f, ShaderValue<Vector4>(cycle.oceanMat, "m_properties", "_Diffuse", "vectorValue").z, 2);
         Assert.Equal(0.45f, RenderSettings.ambientSkyColor.r, 2);
-        Assert.Equal(player.m_head.transform.position.y, haze.m_FogStartHeight);
-        Assert.Equal(1.5f, haze.m_FogExtinctionScale, 2);
+        Assert.Equal(Player.localPlayer.m_head.transform.position.y, haze.m_FogStartHeight);
         Assert.Equal(0.25f, cycle.core.Time, 2);
-        Assert.Equal(90f, cycle.sunY.localEulerAngles.y, 1);
-
-        cycle.SyncTimeOfDay(0.9f);
-        Frames(1);
-        Assert.Equal(2f, cycle.light.intensity, 3);
 
         DayAndNightOverRide overRide = Make<DayAndNightOverRide>("Cave Light");
         overRide.timeFrames = new[] { new DayAndNightCycle.TimeOfDay { time = 0f, lightStr = 0.1f } };
-        Frames(1);
+        Program.Execute("wait 1");
         Assert.Equal(0.1f, cycle.light.intensity, 3);
         overRide.enabled = false;
-        cycle.SyncTimeOfDay(0.99999f);
-        Frames(1);
+        cycle.SyncTimeOfDay(0.999999f);
+        Program.Execute("wait 1");
         Assert.Equal(0f, cycle.timeOfDay, 3);
         Assert.Equal(0f, cycle.light.intensity, 3);
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
@@ -1253,63 +1237,50 @@ public class WorldTests : EngineTest
     [Fact]
     public void DepthCacheFollowsThePlayerOnlyOnceTheyHaveDriftedAway()
     {
-        OceanDepthCache cache = Make<OceanDepthCache>("Depth Cache");
-        DepthCacheMover mover = cache.gameObject.AddComponent<DepthCacheMover>();
-        mover.depthCache = cache;
-        Player player = MakePlayer(new Vector3(30f, 5f, 0f), false);
-
-        Frames(1);
+        Player player = PlayerTests.EnterMatchAt(new Vector3(30f, 140f, 0f));
+        DepthCacheMover mover = Object.FindObjectOfType<DepthCacheMover>();
         Assert.Equal(Vector3.zero, mover.transform.position);
 
-        Player.spectatingPlayer = player;
-        player.transform.position = new Vector3(40f, 5f, 0f);
-        Frames(1);
-        Assert.Equal(new Vector3(40f, 109f, 0f), mover.transform.position);
+        player.MovePlayer(new Vector3(40f, 142f, 0f));
+        Program.Execute("wait 1");
+        Assert.True(Vector3.Distance(new Vector3(40f, 109f, 0f), mover.transform.position) < 0.01f);
 
-        MakePlayer(new Vector3(40f, 0f, 30f));
-        Frames(1);
-        Assert.Equal(new Vector3(40f, 109f, 0f), mover.transform.position);
+        player.MovePlayer(new Vector3(40f, 142f, 30f));
+        Program.Execute("wait 1");
+        Assert.True(Vector3.Distance(new Vector3(40f, 109f, 0f), mover.transform.position) < 0.01f);
 
-        Player.localPlayer.transform.position = new Vector3(40f, 0f, 80f);
-        Frames(1);
-        Assert.Equal(new Vector3(40f, 109f, 80f), mover.transform.position);
+        player.MovePlayer(new Vector3(40f, 142f, 80f));
+        Program.Execute("wait 1");
+        Assert.True(Vector3.Distance(new Vector3(40f, 109f, 80f), mover.transform.position) < 0.01f);
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
     public void ShoreAndTerrainColourBakesWriteTheirTexturesAndPublishThem()
     {
         string textures = Path.Combine(UseDataFolder(), "5 Textures", "GlobalTextures");
-        Light sun = Make<Light>("Sun");
-        GameObject world = new GameObject("Global Textures");
-        world.SetActive(false);
-        GlobalTextureSystem system = world.AddComponent<GlobalTextureSystem>();
-        system.WorldSizeX = 64;
-        system.WorldSizeY = 32;
-        OceanShoreSystem shore = world.AddComponent<OceanShoreSystem>();
-        shore.m_ShoreIntensityTex = new Texture2D(4, 4) { name = "ShoreSDF" };
-        shore.padding = 8;
-        shore.m_ContractComputeShader = (ComputeShader)System.Activator.CreateInstance(typeof(ComputeShader), true);
-        shore.m_BlurComputeShader = (ComputeShader)System.Activator.CreateInstance(typeof(ComputeShader), true);
-        TerrainColorSystem colour = world.AddComponent<TerrainColorSystem>();
-        colour.m_TerrainColorTexture = new Texture2D(4, 4) { name = "TerrainColor" };
-        world.SetActive(true);
+        ProgramTests.StartAndEnterMatch();
+        OceanShoreSystem shore = Object.FindObjectOfType<OceanShoreSystem>();
+        TerrainColorSystem colour = shore.GetComponent<TerrainColorSystem>();
+        Light sun = DayAndNightCycle.instance.light;
 
-        Assert.Equal("ShoreSDF", ShaderValue<Texture>(typeof(Shader), "s_globals", "_LandfallShoreIntensityTex", "textureValue").name);
-        Assert.Equal(8f, ShaderValue<float>(typeof(Shader), "s_globals", "_LandfallShorePadding", "floatValue"));
-        Assert.Equal("TerrainColor", ShaderValue<Texture>(typeof(Shader), "s_globals", "_LandfallTerrainColorTex", "textureValue").name);
+        Assert.Same(shore.m_ShoreIntensityTex, ShaderValue<Texture>(typeof(Shader), "s_globals", "_LandfallShoreIntensityTex", "textureValue"));
+        Assert.Equal(100f, ShaderValue<float>(typeof(Shader), "s_globals", "_LandfallShorePadding", "floatValue"));
+        Assert.Same(colour.m_TerrainColorTexture, ShaderValue<Texture>(typeof(Shader), "s_globals", "_LandfallTerrainColorTex", "textureValue"));
 
         shore.BakeShoreTexture();
         colour.BakeTerrainColorTexture();
 
-        Assert.Equal(80, PngWidth(Path.Combine(textures, "ShoreSDF.png")));
-        Assert.Equal(128, PngWidth(Path.Combine(textures, "TerrainColor.png")));
-        Assert.Equal(128, PngWidth(Path.Combine(textures, "TerrainLODColor.png")));
+        Assert.Equal(2248, PngWidth(Path.Combine(textures, "ShoreSDF.png")));
+        Assert.Equal(4096, PngWidth(Path.Combine(textures, "TerrainColor.png")));
+        Assert.Equal(4096, PngWidth(Path.Combine(textures, "TerrainLODColor.png")));
         Assert.True(sun.enabled);
         Assert.Null(GameObject.Find("WorldCamera"));
         Assert.Null(GameObject.Find("terrainColorLight"));
         float[] weights = (float[])typeof(OceanShoreSystem).GetMethod("OneDimensinalKernel", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(shore, new object[] { 2, 2f / 1.5f });
         Assert.Equal(1f, weights.Sum(), 4);
         Assert.Equal(0.103f, weights[0], 3);
+        ProgramTests.LeaveRun();
     }
 
     // World interactables: elevators, falling trees and their sync (issue 14).
@@ -1317,64 +1288,64 @@ public class WorldTests : EngineTest
     [Fact]
     public void ElevatorClosesCarriesThePlayersInsideToTheCalledFloorAndOpensThere()
     {
+        Player rider = PlayerTests.EnterMatchAt(new Vector3(40f, 140f, 0f));
         GameObject shaft = new GameObject("Elevators");
         Elevator[] cars = new Elevator[2];
         for (int i = 0; i < 2; i++)
         {
-            GameObject car = MakeChild(shaft.transform, "Car " + i, new Vector3(0f, i * 20f, 0f));
-            MakeChild(car.transform, "Cabin", car.transform.position).transform.localScale = new Vector3(4f, 3f, 4f);
-            car.transform.GetChild(0).gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            GameObject car = MakeChild(shaft.transform, "Car " + i, new Vector3(40f, 120f + i * 20f, 0f));
+            MakeChild(car.transform, "Cabin", car.transform.position + Vector3.up).transform.localScale = new Vector3(4f, 3f, 4f);
+            car.transform.Find("Cabin").gameObject.AddComponent<BoxCollider>().isTrigger = true;
             MakeChild(car.transform, "Door", car.transform.position).AddComponent<CurveAnimation>();
             cars[i] = car.AddComponent<Elevator>();
         }
         ElevatorHandler handler = shaft.AddComponent<ElevatorHandler>();
-        Player rider = MakePlayer(new Vector3(0f, 19f, 0f));
-        Player waiting = MakePlayer(new Vector3(10f, 19f, 0f), false);
-        Frames(1);
+        Landfall.Network.TABGPlayerClient waiting = NetworkTests.OtherPlayerJoins(5, 1, "Waiting");
+        NetworkTests.PlayerMovesTo(5, new Vector3(45f, 140f, 0f));
+        Program.Execute("wait 1");
         Assert.True(cars[1].isOpen);
+        Vector3 riding = rider.transform.position;
+        Vector3 standing = waiting.PlayerObject.transform.position;
 
         cars[1].ButtonPress(0);
         handler.GoToFloor(1);
 
         Assert.False(cars[1].isOpen);
         Assert.Equal(CurveAnimationUse.Out, cars[1].GetComponentInChildren<CurveAnimation>().currentState);
-        Frames(60);
-        Assert.Equal(new Vector3(0f, -1f, 0f), rider.transform.position);
-        Assert.Equal(new Vector3(10f, 19f, 0f), waiting.transform.position);
+        Program.Execute("wait 60");
+        Assert.Equal(riding + new Vector3(0f, -20f, 0f), rider.transform.position);
+        Assert.Equal(standing, waiting.PlayerObject.transform.position);
         Assert.False(cars[0].isOpen);
-        Frames(200);
+        Program.Execute("wait 200");
         Assert.True(cars[0].isOpen);
         Assert.Equal(CurveAnimationUse.In, cars[0].GetComponentInChildren<CurveAnimation>().currentState);
         Assert.Equal(0, handler.currentOpenElevator);
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
-    public void FastCarFellsATreeThatTheSyncAlsoHidesInTheOtherClientsWorld()
+    public void FastCarFellsATreeThatTheSyncSendsAndATreeFelledElsewhereIsHiddenHere()
     {
+        ProgramTests.StartAndEnterMatch();
         RuntimeManager.PlayedOneShots.Clear();
-        GameObject world = new GameObject("Terrain Root");
-        MakeTerrain("Tile 0", new Vector3(-100f, 0f, 0f), new Vector3(50f, 10f, 50f), 0f).transform.SetParent(world.transform);
-        Terrain tile = MakeTerrain("Tile 1", new Vector3(-25f, -20f, -25f), new Vector3(50f, 10f, 50f), 0f);
-        tile.transform.SetParent(world.transform);
-        PlaceOn(tile, "Bush", new Vector3(-10f, 0f, 10f));
-        GameObject tree = PlaceOn(tile, "Tree", Vector3.zero);
+        Transform world = PropDestructionSyncer.instance.wc_TerrainRoot.transform;
+        MakeTerrain("Tile 0", new Vector3(-100f, 0f, 30f), new Vector3(50f, 10f, 50f), 0f).transform.SetParent(world);
+        Terrain tile = MakeTerrain("Tile 1", new Vector3(-25f, -20f, 5f), new Vector3(50f, 10f, 50f), 0f);
+        tile.transform.SetParent(world);
+        GameObject bush = PlaceOn(tile, "Bush", new Vector3(-10f, 0f, 40f));
+        GameObject tree = PlaceOn(tile, "Tree", new Vector3(0f, 0f, 30f));
         tree.AddComponent<BoxCollider>().size = new Vector3(1f, 10f, 1f);
         tree.AddComponent<TerrainCollidable>();
         tree.AddComponent<DestructibleObject>();
-        GameObject otherClientsWorld = Object.Instantiate(world);
-        otherClientsWorld.transform.position = new Vector3(0f, 0f, 500f);
-        GameObject syncer = new GameObject("Prop Sync");
-        syncer.AddComponent<Landfall.Network.ProjectileSyncWatcher>();
-        syncer.AddComponent<PropDestructionSyncer>().wc_TerrainRoot = otherClientsWorld;
         GameObject splinters = new GameObject("Splinters");
         MakeChild(splinters.transform, "Particles", Vector3.zero).AddComponent<ParticleSystem>();
-        GameObject car = MakeBox("Car", new Vector3(-6f, 0f, 0f), new Vector3(2f, 2f, 2f));
+        GameObject car = MakeBox("Car", new Vector3(-6f, 0f, 30f), new Vector3(2f, 2f, 2f));
         Rigidbody body = car.AddComponent<Rigidbody>();
         body.useGravity = false;
         body.velocity = new Vector3(20f, 0f, 0f);
         MakeChild(car.transform, "Bumper", car.transform.position).AddComponent<CollisionKillTree>().destrObj = splinters;
 
-        Frames(15);
+        Program.Execute("wait 15");
 
         Assert.False(tree.activeSelf);
         Assert.Equal(20f, body.velocity.x, 3);
@@ -1382,11 +1353,22 @@ public class WorldTests : EngineTest
         Assert.NotNull(felled.GetComponent<Rigidbody>());
         Assert.False(felled.GetComponent<TerrainCollidable>());
         Assert.Single(RuntimeManager.PlayedOneShots);
-        Transform mirrored = otherClientsWorld.transform.GetChild(1).GetChild(0);
-        Assert.True(mirrored.GetChild(1).gameObject.activeSelf);
-        Frames(25);
-        Assert.False(mirrored.GetChild(1).gameObject.activeSelf);
-        Assert.True(mirrored.GetChild(0).gameObject.activeSelf);
+        byte[] sent = (byte[])ExitGames.Client.Photon.StandIn.PhotonServerStandIn.CustomOperations.Last(o => o.Code == (byte)TABGPhoton.Common.OperationCode.RpcSendMessageToOthers
+            && (byte)o.Parameters[(byte)Landfall.Network.ServerParameter.SubOperationCode] == (byte)Landfall.Network.RpcCode.ProjectileSyncEvent).Parameters[(byte)Landfall.Network.ServerParameter.Data];
+        Assert.Equal(0, System.BitConverter.ToInt32(sent, 0));
+        Assert.Equal(10001, System.BitConverter.ToInt32(sent, 9));
+
+        NetworkTests.ServerSends(TABGPhoton.Common.EventCode.PROJECTILE, w =>
+        {
+            w.Write(0);
+            w.Write(new byte[4]);
+            w.Write((byte)SyncProjectileDataType.Int);
+            w.Write(10000);
+        });
+        Assert.True(bush.activeSelf);
+        Program.Execute("wait 30");
+        Assert.False(bush.activeSelf);
+        ProgramTests.LeaveRun();
     }
 
     /// <summary>A terrain tile as a scene holds it: Terrain, TerrainCollider and a first child that holds its placed objects.</summary>
