@@ -99,7 +99,8 @@ public static class Program
     /// <summary>
     /// The prefab assets that scenes' fields hold, by "Class.field", each as its parts: a path under the prefab's root
     /// ("" for the root itself) and the components there. A prefab is kept out of the scene under an inactive holder, so
-    /// it is neither woken nor found, and Instantiate makes live copies of it.
+    /// it is neither woken nor found, and Instantiate makes live copies of it. "*.field" gives the prefab that a field of that
+    /// name holds on any class (the slots' tooltip parts).
     /// </summary>
     private static readonly Dictionary<string, (string Path, Type[] Components)[]> Prefabs = new Dictionary<string, (string, Type[])[]>
     {
@@ -117,7 +118,10 @@ public static class Program
             ("Inventory/Drop", new[] { typeof(Landfall.TABG.UI.DropSlot), typeof(CanvasGroup) }), ("Inventory/Dragged", new[] { typeof(Landfall.TABG.UI.DraggedItem) }),
             ("Inventory/Nearby", new[] { typeof(Landfall.TABG.UI.InventoryNearbyList) }),
             ("Inventory/SlotFlash", new[] { typeof(Landfall.TABG.UI.InventorySlotVisualiser) }), ("Inventory/Curses", new[] { typeof(Landfall.TABG.UI.CurseUI) }),
-            ("Chat", new[] { typeof(PhysicsScaler) }), ("Chat/Input", new[] { typeof(TABGInputTag), typeof(TMPro.TMP_InputField) }) } },
+            ("Chat", new[] { typeof(PhysicsScaler) }), ("Chat/Input", new[] { typeof(TABGInputTag), typeof(TMPro.TMP_InputField) }),
+            ("Inventory/Tooltip/List", new Type[0]), ("Inventory/Tooltip/Empty", new[] { typeof(Landfall.TABG.UI.Tooltip.TextfieldTooltipComponent) }),
+            ("Inventory/Tooltip/Curse", new[] { typeof(CurseTooltip) }), ("Healing/Bandage", new[] { typeof(HealingInvUI) }), ("Healing/Medkit", new[] { typeof(HealingInvUI) }),
+            ("GrenadeWheel", new[] { typeof(GrenadeWheel), typeof(CanvasGroup) }) } },
         { "PhotonServerHandler.m_Plane", new[] { ("", new[] { typeof(Dropper) }), ("Body/Seat", new[] { typeof(Seat) }), ("Body/Seat/Exit", new[] { typeof(SeatExit) }) } },
         { "PhotonServerHandler.m_TheRing", new[] { ("", new[] { typeof(TheRing) }) } },
         { "InventoryUI.lockedOutScreen", new[] { ("", new[] { typeof(Landfall.Network.UILockedOutScreen) }) } },
@@ -125,6 +129,20 @@ public static class Program
         { "TeamStandingScoreboardUIHandler.m_PlayerCell", new[] { ("", new[] { typeof(Landfall.Network.PlayerStandingScoreboardHandler), typeof(UnityEngine.UI.Image) }) } },
         { "ItemSlots.itemSlotPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.ItemSlot) }) } },
         { "TABGChat.m_preChatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
+        { "WeaponHUD.weaponObjectPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.WeaponHUDObject) }) } },
+        { "InventoryNearbyList.catagoryPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.NearbyCatagory) }) } },
+        { "InventoryNearbyList.weaponCatagoryPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.NearbyCatagory) }) } },
+        { "InventoryNearbyList.itemPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.NearbyItem) }) } },
+        { "InventoryNearbyList.weaponPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.NearbyItem) }) } },
+        { "*.ItemNameTooltip", new[] { ("", new[] { typeof(Landfall.TABG.UI.Tooltip.WeaponNameTooltipComponent) }) } },
+        { "*.WeaponNameTooltip", new[] { ("", new[] { typeof(Landfall.TABG.UI.Tooltip.WeaponNameTooltipComponent) }) } },
+        { "*.ItemIconTooltip", new[] { ("", new[] { typeof(Landfall.TABG.UI.Tooltip.WeaponIconTooltipComponent) }) } },
+        { "*.WeaponIconTooltip", new[] { ("", new[] { typeof(Landfall.TABG.UI.Tooltip.WeaponIconTooltipComponent) }) } },
+        { "*.WeaponAmmoTooltip", new[] { ("", new[] { typeof(Landfall.TABG.UI.Tooltip.WeaponAmmoTooltipComponent) }) } },
+        { "*.BlessingDescriptionTooltip", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI), typeof(Landfall.TABG.UI.Tooltip.BlessingDescriptionTooltipComponent) }) } },
+        { "*.NotUsedTooltip", new[] { ("", new[] { typeof(Landfall.TABG.UI.Tooltip.DummyTooltipComponent) }) } },
+        { "HealingInvUI.healingItem", new[] { ("", new[] { typeof(Pickup) }) } },
+        { "GrenadeWheel.shardPrefab", new[] { ("", new[] { typeof(UnityEngine.UI.Image) }) } },
     };
 
     /// <summary>The player: the body's parts, the look rotators with the camera, and the hands, holders and handlers that its code finds.</summary>
@@ -163,10 +181,16 @@ public static class Program
         };
     }
 
-    /// <summary>Values that the scenes' objects hold in place of their defaults, by "Class.field": a match's menu rests on the game page.</summary>
+    /// <summary>
+    /// Values that the scenes' objects hold in place of their defaults, by "Class.field": a match's menu rests on the game page.
+    /// A function gives each holder its own value (the healing keys' items, by the part's name).
+    /// </summary>
     private static readonly Dictionary<string, object> Values = new Dictionary<string, object>
     {
         { "MenuTransitions.mainState", MenuState.TABGMenuState.Game },
+        { "InventorySlotVisualiser.pickupCurve", AnimationCurve.Linear(0f, 0f, 0.2f, 1f) },
+        { "HealingInvUI.isMedkit", (Func<Component, object>)(ui => ui.name == "Medkit") },
+        { "HealingInvUI.healingItem", (Func<Component, object>)(ui => LootItem("HealingInvUI.healingItem", ui.name)) },
     };
 
     /// <summary>
@@ -184,6 +208,7 @@ public static class Program
         { "MapHandler.markerBalls", 4 },
         { "MapHandler.playerBalls", 4 },
         { "InventorySlotVisualiser.slots", 16 },
+        { "NearbyCatagory.catagoryName", 1 },
     };
 
     /// <summary>
@@ -368,6 +393,15 @@ public static class Program
         DataAsset<GearDatabase>("Gear Database");
     }
 
+    /// <summary>The level's item of that name in the loot database, else a blank item built from the prefab table, as a missing asset is.</summary>
+    private static Pickup LootItem(string prefabKey, string name)
+    {
+        Dictionary<int, PickupDataEntry> items = (Dictionary<int, PickupDataEntry>)typeof(LootDatabase).GetField("m_items", BindingFlags.NonPublic | BindingFlags.Instance)
+            .GetValue(LootDatabase.Instance);
+        GameObject item = items.Values.Select(entry => entry.prefab).FirstOrDefault(prefab => prefab.name == name);
+        return (item != null ? item : Prefab(prefabKey, name)).GetComponent<Pickup>();
+    }
+
     private static T DataAsset<T>(string path) where T : ScriptableObject
     {
         T asset = ScriptableObject.CreateInstance<T>();
@@ -413,7 +447,7 @@ public static class Program
             string key = field.DeclaringType.Name + "." + field.Name;
             if (Values.TryGetValue(key, out object setting))
             {
-                field.SetValue(target, setting);
+                field.SetValue(target, setting is Func<Component, object> valueOf ? valueOf((Component)target) : setting);
             }
             else if (typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType))
             {
@@ -485,9 +519,10 @@ public static class Program
         string fieldName = fieldKey.Substring(fieldKey.IndexOf('.') + 1) + (index >= 0 ? index.ToString() : "");
         if (type == typeof(GameObject))
         {
-            if (Prefabs.ContainsKey(fieldKey))
+            string prefabKey = Prefabs.ContainsKey(fieldKey) ? fieldKey : "*" + fieldKey.Substring(fieldKey.IndexOf('.'));
+            if (Prefabs.ContainsKey(prefabKey))
             {
-                return Prefab(fieldKey, fieldName);
+                return Prefab(prefabKey, fieldName);
             }
             GameObject placeholder = Child(fieldName, root);
             AddParts(placeholder.transform, PlaceholderParts, fieldKey);
