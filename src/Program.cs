@@ -196,6 +196,7 @@ public static class Program
                 typeof(PlayerHoverEffect), typeof(PlayerPullEffect) }),
             ("CameraRig/RotationX/RotationY/PlayerCamera", new[] { typeof(StunEffect), typeof(FadeToBlack) }),
             ("CameraRig", new[] { typeof(TABG.CameraRecoil), typeof(FollowTransform) }),
+            ("Hip", new[] { typeof(Damagable) }), ("Hip/Torso", new[] { typeof(Damagable) }), ("Hip/Torso/Head", new[] { typeof(Damagable) }),
         };
     }
 
@@ -237,6 +238,9 @@ public static class Program
         { "InventorySlotVisualiser.pickupCurve", AnimationCurve.Linear(0f, 0f, 0.2f, 1f) },
         { "Medkit/HealingInvUI.isMedkit", true },
         { "HealingInvUI.healingItem", (Func<Component, object>)(ui => LootItem("HealingInvUI.healingItem", ui.name)) },
+        { "Torso/Damagable.isMainDamagableOnBody", true },
+        { "InteractionHandler.groundLayerMask", (LayerMask)LayerMask.GetMask("Map", "Terrain") },
+        { "InteractionHandler.m_throwingMask", (LayerMask)LayerMask.GetMask("Map", "Terrain") },
     };
 
     /// <summary>
