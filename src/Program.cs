@@ -101,6 +101,12 @@ public static class Program
         { "RessurcetPlayerMenuUI.m_cell", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }), ("Text", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "BlessingsMenu.gridObject", BlessingCells("RolledCell") },
         { "BlessingsMenu.slotsGrid", BlessingCells("SlotCell") },
+        { "TeamMateNames.playerNamePrefab", new[] { ("", new[] { typeof(InactivePart), typeof(TeamMateNameUI) }) } },
+        { "TeamPortraitsHandler.portraitPrefab", new[] { ("", new[] { typeof(HealthBarHandler) }), ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }),
+            ("Death", new[] { typeof(InactivePart) }) } },
+        { "HitmarkInstance.trans", new[] { ("", new[] { typeof(InactivePart), typeof(Animator), typeof(UnityEngine.UI.Image) }), ("Damage", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "MenuTransitions", new[] { ("EscapePage", new[] { typeof(GenericTransistion) }) } },
+        { "GenericTransistion.obj", new[] { ("Quit", new[] { typeof(QuitButton), typeof(UnityEngine.UI.Button) }) } },
     };
 
     /// <summary>
@@ -126,6 +132,8 @@ public static class Program
             ("Inventory/Nearby", new[] { typeof(Landfall.TABG.UI.InventoryNearbyList) }),
             ("Inventory/SlotFlash", new[] { typeof(Landfall.TABG.UI.InventorySlotVisualiser) }), ("Inventory/Curses", new[] { typeof(Landfall.TABG.UI.CurseUI) }),
             ("Chat", new[] { typeof(PhysicsScaler) }), ("Chat/Input", new[] { typeof(TABGInputTag), typeof(TMPro.TMP_InputField) }),
+            ("Health", new[] { typeof(HealthBarHandler) }), ("Names", new[] { typeof(Landfall.Network.TeamMateNames) }),
+            ("Portraits", new[] { typeof(Landfall.Network.TeamPortraitsHandler) }), ("Portraits/List", new[] { typeof(RectTransform) }),
             ("Inventory/Tooltip/List", new Type[0]), ("Inventory/Tooltip/Empty", new[] { typeof(Landfall.TABG.UI.Tooltip.TextfieldTooltipComponent) }),
             ("Inventory/Tooltip/Curse", new[] { typeof(CurseTooltip) }), ("Healing/Bandage", new[] { typeof(HealingInvUI) }), ("Healing/Medkit", new[] { typeof(HealingInvUI) }),
             ("GrenadeWheel", new[] { typeof(GrenadeWheel), typeof(CanvasGroup) }) } },
@@ -136,6 +144,8 @@ public static class Program
         { "TeamStandingScoreboardUIHandler.m_PlayerCell", new[] { ("", new[] { typeof(Landfall.Network.PlayerStandingScoreboardHandler), typeof(UnityEngine.UI.Image) }) } },
         { "ItemSlots.itemSlotPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.ItemSlot) }) } },
         { "TABGChat.m_preChatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
+        { "TABGChat.m_rock", new[] { ("", new[] { typeof(TalkingRock) }), ("Dust", new[] { typeof(InactivePart), typeof(ParticleSystem) }) } },
+        { "TalkingRock.m_chatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
         { "WeaponHUD.weaponObjectPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.WeaponHUDObject) }) } },
         { "InventoryNearbyList.catagoryPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.NearbyCatagory) }) } },
         { "InventoryNearbyList.weaponCatagoryPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.NearbyCatagory) }) } },
@@ -174,7 +184,7 @@ public static class Program
             ("CameraRig/RotationX", new[] { typeof(TABG.RotateByMouseInput) }),
             ("CameraRig/RotationX/RotationY", new[] { typeof(TABG.MouseYLook) }),
             ("CameraRig/RotationX/RotationY/PlayerCamera", new[] { typeof(PlayerCamera), typeof(Camera), typeof(FMODUnity.StudioListener),
-                typeof(UnityStandardAssets.ImageEffects.Blur), typeof(VisualEffects), typeof(IgnoreLocalAxis), typeof(WobbleShake) }),
+                typeof(UnityStandardAssets.ImageEffects.Blur), typeof(VisualEffects), typeof(IgnoreLocalAxis) }),
             ("CameraRig/RotationX/RotationY/HoldingBase", new[] { typeof(HoldingBaseTransform) }),
             ("CameraRig/RotationX/RotationY/GrabbingBase", new[] { typeof(GrabbingBaseTransform) }),
             ("CameraRig/RotationX/RotationY/RotationTarget", new[] { typeof(RotationTarget) }),
@@ -185,7 +195,8 @@ public static class Program
             ("Sounds", new[] { typeof(Player2dSFX) }),
             ("PlayerEffects", new[] { typeof(PlayerEffects) }),
             ("Catchphrase", new[] { typeof(PlayCatchphrase), typeof(AudioSource) }),
-            ("", new[] { typeof(SetAnimationByInput), typeof(RotationHandler), typeof(ReachOutBehaviour), typeof(PlayerKnockback), typeof(PhysicsEffects) }),
+            ("", new[] { typeof(SetAnimationByInput), typeof(RotationHandler), typeof(ReachOutBehaviour), typeof(PlayerKnockback), typeof(PhysicsEffects),
+                typeof(RigidbodyToggler) }),
             ("Hip/Torso/Head/Eyes", new[] { typeof(Eyes) }),
             ("Hip/Torso/HandLeft/Palm", new[] { typeof(BoxCollider) }),
             ("Hip/Torso/HandRight/Palm", new[] { typeof(BoxCollider) }),
@@ -195,7 +206,9 @@ public static class Program
             ("PlayerEffects", new[] { typeof(PlayerMovementSlowHandler), typeof(PlayerDamageOverTimeHandler), typeof(PlayerChargedEffectHandler),
                 typeof(PlayerHoverEffect), typeof(PlayerPullEffect) }),
             ("CameraRig/RotationX/RotationY/PlayerCamera", new[] { typeof(StunEffect), typeof(FadeToBlack) }),
-            ("CameraRig", new[] { typeof(TABG.CameraRecoil), typeof(FollowTransform) }),
+            ("CameraRig/RotationX/RotationY/PlayerCamera/Black", new[] { typeof(UnityEngine.UI.Image) }),
+            ("CameraRig", new[] { typeof(TABG.CameraRecoil), typeof(FollowTransform), typeof(WobbleShake) }),
+            ("Hitmarks", new[] { typeof(Hitmark) }),
             ("Hip", new[] { typeof(Damagable) }), ("Hip/Torso", new[] { typeof(Damagable) }), ("Hip/Torso/Head", new[] { typeof(Damagable) }),
         };
     }
@@ -235,6 +248,12 @@ public static class Program
         { "CameraRecoil.xRotation", "CameraRig/RotationX" },
         { "CameraRig/FollowTransform.target", "Hip" },
         { "CameraRig/FollowTransform.offset", new Vector3(0f, 0.8f, 0f) },
+        { "FadeToBlack.image", "Black" },
+        { "WobbleShake.movementMultiplier", 1f },
+        { "Health/HealthBarHandler.m_IsMainHealth", true },
+        { "TeamPortraitsHandler.m_ShowFriendly", true },
+        { "MarkerRaycaster.mask", (LayerMask)LayerMask.GetMask("Terrain", "Map") },
+        { "EscapePage/GenericTransistion.menuState", MenuState.TABGMenuState.Escape },
         { "InventorySlotVisualiser.pickupCurve", AnimationCurve.Linear(0f, 0f, 0.2f, 1f) },
         { "Medkit/HealingInvUI.isMedkit", true },
         { "HealingInvUI.healingItem", (Func<Component, object>)(ui => LootItem("HealingInvUI.healingItem", ui.name)) },
@@ -258,6 +277,7 @@ public static class Program
         { "MapHandler.markerBalls", 4 },
         { "MapHandler.playerBalls", 4 },
         { "InventorySlotVisualiser.slots", 16 },
+        { "Hitmark.markObject", 1 },
         { "NearbyCatagory.catagoryName", 1 },
     };
 
@@ -268,6 +288,7 @@ public static class Program
     /// </summary>
     private static readonly Dictionary<string, string> Clicks = new Dictionary<string, string>
     {
+        { "GenericTransistion.obj/Quit", "QuitButton.GoToMenuScene" },
     };
 
     /// <summary>Behaviours that a prefab holds disabled until the game turns them on.</summary>
@@ -441,6 +462,11 @@ public static class Program
             .SetValue(DataAsset<TABGMaterialDatabase>("TABGMaterialDatabase"), colours.Select(c => (Material)BlankAsset(typeof(Material))).ToArray());
         DataAsset<AprilGearList>("AprilGearList");
         DataAsset<GearDatabase>("Gear Database");
+        GameObject parrot = new GameObject("Parrot");
+        parrot.SetActive(false);
+        UnityEngine.Object.DontDestroyOnLoad(parrot);
+        Resources.Load<EquipableDatabase>("EquipableDatabase").Parrots = new[] { parrot.AddComponent<DatabaseEntry>() };
+        parrot.GetComponent<DatabaseEntry>().itemID = PlayfabKeys.STANDARD_PARROT;
     }
 
     /// <summary>The level's item of that name in the loot database, else a blank item built from the prefab table, as a missing asset is.</summary>
@@ -589,7 +615,7 @@ public static class Program
             Transform named = s_inPrefab ? root.Find(fieldName) : null;
             Component inScene = index >= 0 ? null : (named != null ? named.GetComponent(type) : null)
                 ?? (gameType ? (s_inPrefab ? root.GetComponentInChildren(type, true) : root.GetComponentInParent(type)) : null)
-                ?? s_sceneRoots.FirstOrDefault(type.IsInstanceOfType);
+                ?? (gameType || !s_inPrefab ? s_sceneRoots.FirstOrDefault(type.IsInstanceOfType) : null);
             if (inScene != null)
             {
                 return inScene;
