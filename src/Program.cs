@@ -210,6 +210,7 @@ public static class Program
             ("CameraRig", new[] { typeof(TABG.CameraRecoil), typeof(FollowTransform), typeof(WobbleShake) }),
             ("Hitmarks", new[] { typeof(Hitmark) }),
             ("Hip", new[] { typeof(Damagable) }), ("Hip/Torso", new[] { typeof(Damagable) }), ("Hip/Torso/Head", new[] { typeof(Damagable) }),
+            ("", new[] { typeof(BlessingCooldownHandler) }),
         };
     }
 
