@@ -136,7 +136,7 @@ public static class Program
             ("Portraits", new[] { typeof(Landfall.Network.TeamPortraitsHandler) }), ("Portraits/List", new[] { typeof(RectTransform) }),
             ("Inventory/Tooltip/List", new Type[0]), ("Inventory/Tooltip/Empty", new[] { typeof(Landfall.TABG.UI.Tooltip.TextfieldTooltipComponent) }),
             ("Inventory/Tooltip/Curse", new[] { typeof(CurseTooltip) }), ("Healing/Bandage", new[] { typeof(HealingInvUI) }), ("Healing/Medkit", new[] { typeof(HealingInvUI) }),
-            ("GrenadeWheel", new[] { typeof(GrenadeWheel), typeof(CanvasGroup) }) } },
+            ("GrenadeWheel", new[] { typeof(GrenadeWheel), typeof(CanvasGroup) }), ("ProgressBar", new[] { typeof(ProgressBar) }) } },
         { "PhotonServerHandler.m_Plane", new[] { ("", new[] { typeof(Dropper) }), ("Body/Seat", new[] { typeof(Seat) }), ("Body/Seat/Exit", new[] { typeof(SeatExit) }) } },
         { "PhotonServerHandler.m_TheRing", new[] { ("", new[] { typeof(TheRing) }) } },
         { "InventoryUI.lockedOutScreen", new[] { ("", new[] { typeof(Landfall.Network.UILockedOutScreen) }) } },
@@ -210,7 +210,7 @@ public static class Program
             ("CameraRig", new[] { typeof(TABG.CameraRecoil), typeof(FollowTransform), typeof(WobbleShake) }),
             ("Hitmarks", new[] { typeof(Hitmark) }),
             ("Hip", new[] { typeof(Damagable) }), ("Hip/Torso", new[] { typeof(Damagable) }), ("Hip/Torso/Head", new[] { typeof(Damagable) }),
-            ("", new[] { typeof(BlessingCooldownHandler) }),
+            ("", new[] { typeof(BlessingCooldownHandler) }), ("CastingTimer", new[] { typeof(CastingTimer) }),
         };
     }
 

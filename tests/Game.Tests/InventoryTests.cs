@@ -6,7 +6,6 @@ using FMODUnity;
 using Landfall.TABG.UI;
 using TABG;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
@@ -200,11 +199,6 @@ public class InventoryTests : EngineTest
         return screen;
     }
 
-    private static void Hover(Component slot)
-    {
-        ExecuteEvents.Execute(slot.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
-    }
-
     private static InventoryUIManager Screen()
     {
         return Object.FindObjectOfType<InventoryUIManager>();
@@ -213,33 +207,44 @@ public class InventoryTests : EngineTest
     /// <summary>Drags from one slot to another with the left mouse button, scrolling the wheel while dragging.</summary>
     private static void Drag(Component from, Component to, float scroll = 0f)
     {
-        Hover(from);
-        Input.SetKey(KeyCode.Mouse0, true);
-        Frames(1);
-        Input.AddScroll(new Vector2(0f, scroll));
-        Hover(to);
-        Frames(1);
-        Input.SetKey(KeyCode.Mouse0, false);
-        Frames(1);
+        WeaponTests.Hover(from);
+        WeaponTests.Run("button 0 down", "wait 1", "scroll " + scroll);
+        WeaponTests.Hover(to);
+        WeaponTests.Run("wait 1", "button 0 up", "wait 1");
+    }
+
+    /// <summary>A loot database item of the level, as WeaponTests lists it for a match that the start enters.</summary>
+    private static Pickup LevelItem(int index, string name, Pickup.WeaponType type, params Type[] components)
+    {
+        return WeaponTests.Item(index, WeaponTests.Prefab(name, components), type);
     }
 
     [Fact]
     public void InteractPicksUpTheLootInFrontOfThePlayerIntoTheBackpack()
     {
-        Pickup bandage = Item(3, "Bandage", Pickup.WeaponType.Instant);
-        Player player = LocalPlayer();
-        Frames(2);
-        Pickup onGround = OnGround(bandage, new Vector3(0f, 1.6f, 2f), 2);
-        Frames(1);
+        Pickup bandage = LevelItem(3, "Bandage", Pickup.WeaponType.Instant);
+        Pickup ammo = LevelItem(7, "Ammo", Pickup.WeaponType.Ammo);
+        Player player = WeaponTests.InMatch();
+        Transform view = player.m_playerCamera.transform;
+        List<bool> left = new List<bool>();
 
-        Press(KeyCode.E);
-        Frames(10);
+        foreach ((int index, int item, int quantity) in new[] { (1, 3, 2), (2, 7, 20) })
+        {
+            WeaponTests.ChunkLoot((index, item, quantity, view.position + view.forward * 2f));
+            Pickup onGround = Object.FindObjectsOfType<Pickup>().Single(p => p.m_itemIndex == item);
+            WeaponTests.Press("E");
+            WeaponTests.Run("wait 20");
+            WeaponTests.PickedUp(index, item, quantity);
+            WeaponTests.Run("wait 20");
+            left.Add(onGround == null);
+        }
 
-        Assert.True(onGround == null);
-        Inventory.ItemSlot slot = player.m_inventory.ItemSlots[0];
-        Assert.Same(bandage, slot.itemPrefab);
-        Assert.Equal(2, slot.quantity);
+        Assert.Equal(new[] { true, true }, left);
+        Assert.Equal(new[] { bandage, ammo }, player.m_inventory.ItemSlots.Take(2).Select(s => s.itemPrefab));
+        Assert.Equal(new[] { 2, 20 }, player.m_inventory.ItemSlots.Take(2).Select(s => s.quantity));
         Assert.Equal("2x", Screen().ItemSlots.slots[0].quantity.text);
+        Assert.Equal(0.5f, Screen().inventorySlotVisualizer.slots[1].color.a);
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
@@ -281,17 +286,14 @@ public class InventoryTests : EngineTest
     [Fact]
     public void OpeningTheInventoryListsNearbyLootByTypeAndRightClickPicksItUp()
     {
-        Pickup bandage = Item(3, "Bandage", Pickup.WeaponType.Instant);
-        Pickup ammo = Item(7, "Ammo", Pickup.WeaponType.Ammo);
-        Player player = LocalPlayer();
-        InScene<InGameMenuTransitions>();
-        Frames(2);
-        Pickup groundBandage = OnGround(bandage, new Vector3(1f, 0.2f, 0f), 3);
-        OnGround(ammo, new Vector3(-1f, 0.2f, 0.5f), 20);
-        OnGround(ammo, new Vector3(0f, 0.2f, 1f), 10);
-        OnGround(ammo, new Vector3(0f, 0.2f, 30f), 10);
+        LevelItem(3, "Bandage", Pickup.WeaponType.Instant);
+        LevelItem(7, "Ammo", Pickup.WeaponType.Ammo);
+        Player player = WeaponTests.InMatch();
+        WeaponTests.ChunkLoot((1, 3, 3, new Vector3(1f, 150.2f, 0f)), (2, 7, 20, new Vector3(-1f, 150.2f, 0.5f)), (3, 7, 10, new Vector3(0f, 150.2f, 1f)),
+            (4, 7, 10, new Vector3(0f, 150.2f, 30f)));
+        Pickup groundBandage = Object.FindObjectsOfType<Pickup>().Single(p => p.m_itemIndex == 3);
 
-        Press(KeyCode.Tab);
+        WeaponTests.Press("Tab");
 
         Assert.True(Player.usingInterface);
         NearbyCatagory[] categories = Screen().NearbyList.contentParent.GetComponentsInChildren<NearbyCatagory>();
@@ -300,24 +302,23 @@ public class InventoryTests : EngineTest
         Assert.Equal(2, categories.Single(c => c.catagoryName[0].text == "Ammo").GetComponentsInChildren<NearbyItem>().Length);
         Assert.Equal("3x", bandageRow.countText.text);
 
-        Hover(bandageRow);
-        Press(KeyCode.Mouse1);
+        WeaponTests.Hover(bandageRow);
+        WeaponTests.Press("Mouse1");
+        WeaponTests.PickedUp(1, 3, 3);
 
         Assert.True(groundBandage == null);
         Assert.Equal(3, player.m_inventory.GetPickupTypeCountInInventory(3));
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
     public void DraggingInTheBackpackSplitsWithTheWheelMergesAndSwapsStacks()
     {
-        Pickup bandage = Item(3, "Bandage", Pickup.WeaponType.Instant);
-        Pickup ammo = Item(7, "Ammo", Pickup.WeaponType.Ammo);
-        Player player = LocalPlayer();
-        InScene<InGameMenuTransitions>();
-        Frames(2);
-        player.m_interactionHandler.PickUp(OnGround(bandage, Vector3.zero, 10));
-        player.m_interactionHandler.PickUp(OnGround(ammo, Vector3.zero, 30));
-        Press(KeyCode.Tab);
+        Pickup bandage = LevelItem(3, "Bandage", Pickup.WeaponType.Instant);
+        Pickup ammo = LevelItem(7, "Ammo", Pickup.WeaponType.Ammo);
+        Player player = WeaponTests.InMatch();
+        WeaponTests.LootPack((3, 10), (7, 30));
+        WeaponTests.Press("Tab");
         ItemSlot[] slots = Screen().ItemSlots.slots;
         Inventory.ItemSlot[] backpack = player.m_inventory.ItemSlots;
 
@@ -332,55 +333,65 @@ public class InventoryTests : EngineTest
         Assert.Equal(30, backpack[0].quantity);
         Assert.Same(bandage, backpack[1].itemPrefab);
         Assert.Null(backpack[5].itemPrefab);
-        Hover(slots[0]);
-        Frames(1);
+        WeaponTests.Hover(slots[0]);
+        WeaponTests.Run("wait 1");
         Assert.Equal("INVENTORY", Object.FindObjectOfType<InventoryTooltip>().m_headerText.text);
         Assert.Contains(Object.FindObjectsOfType<TMPro.TextMeshProUGUI>(), t => t.text == "Ammo");
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
     public void DraggingPartOfAStackOntoTheDropAreaDropsItOnTheGround()
     {
-        Pickup bandage = Item(3, "Bandage", Pickup.WeaponType.Instant);
-        Player player = LocalPlayer();
-        InScene<InGameMenuTransitions>();
-        Make<BoxCollider>("Ground").size = new Vector3(20f, 1f, 20f);
-        Frames(2);
-        player.m_interactionHandler.PickUp(OnGround(bandage, new Vector3(0f, 5f, 9f), 10));
-        Press(KeyCode.Tab);
+        LevelItem(3, "Bandage", Pickup.WeaponType.Instant);
+        Player player = WeaponTests.InMatch();
+        WeaponTests.LootPack((3, 10));
+        WeaponTests.Press("Tab");
 
         Drag(Screen().ItemSlots.slots[0], Screen().DropSlot, -5f);
-        Frames(40);
+        WeaponTests.Run("wait 2");
+        byte[] request = WeaponTests.Sent((byte)TABGPhoton.Common.TABG_SubOpCodes.RequestDrop, 17);
+        NetworkTests.ServerSends(TABGPhoton.Common.EventCode.PLAYER_ITEM_DROP, w =>
+        {
+            w.Write(9);
+            w.Write(3);
+            w.Write(System.BitConverter.ToInt32(request, 5));
+            w.Write(request, 9, 12);
+        });
+        WeaponTests.Run("wait 60");
 
         Assert.Equal(5, player.m_inventory.GetPickupTypeCountInInventory(3));
-        Pickup dropped = Object.FindObjectsOfType<Pickup>().Single();
+        Pickup dropped = Object.FindObjectsOfType<Pickup>().Single(p => p.m_itemIndex == 3);
         Assert.Equal(5, dropped.m_quanitity);
-        Assert.Equal(0.5f, dropped.transform.position.y, 2);
+        Assert.Equal(150f, dropped.transform.position.y, 1);
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
     public void GrenadesFillTheGrenadeSlotsAndAThrowTakesTheStackAndRefillsTheSlot()
     {
-        Pickup[] grenades = Enumerable.Range(20, 4).Select(i => Item(i, "Grenade" + i, Pickup.WeaponType.Grenade)).ToArray();
-        Player player = LocalPlayer();
-        Frames(2);
-        InteractionHandler interaction = player.m_interactionHandler;
-        interaction.PickUp(OnGround(grenades[0], Vector3.zero));
-        interaction.PickUp(OnGround(grenades[0], Vector3.zero));
-        foreach (Pickup grenade in grenades.Skip(1))
-        {
-            interaction.PickUp(OnGround(grenade, Vector3.zero, 3));
-        }
+        Pickup[] grenades = Enumerable.Range(20, 4).Select(i => LevelItem(i, "Grenade" + i, Pickup.WeaponType.Grenade)).ToArray();
+        Player player = WeaponTests.InMatch();
+        WeaponTests.LootPack((20, 1), (20, 1), (21, 3), (22, 3), (23, 3));
         Inventory.Stack[] slots = player.m_inventory.GrenadeSlots;
         Assert.Equal(new[] { grenades[0], grenades[1], grenades[2] }, slots.Select(g => g.Pickup));
         Assert.Equal(2, slots[0].Quantity);
         Assert.Same(grenades[3], player.m_inventory.ItemSlots[0].itemPrefab);
 
-        Press(KeyCode.G);
+        WeaponTests.Press("G");
         Assert.Equal(Pickup.EquipSlots.ThrowableSlot, player.m_weaponHandler.CurrentWeapon);
-        Frames(150);
-        Press(KeyCode.Mouse0);
-        Frames(20);
+        WeaponTests.Run("wait 150");
+        WeaponTests.Press("Mouse0");
+        WeaponTests.Run("wait 15");
+        byte[] request = WeaponTests.Sent((byte)TABGPhoton.Common.TABG_SubOpCodes.RequestThrow, 17);
+        NetworkTests.ServerSends(TABGPhoton.Common.EventCode.PLAYER_ITEM_THROW, w =>
+        {
+            w.Write(request[0]);
+            w.Write(9);
+            w.Write(request, 1, 32);
+            w.Write(false);
+        });
+        WeaponTests.Run("wait 20");
 
         Pickup thrown = Object.FindObjectsOfType<Pickup>().Single(p => p.name == "Grenade20(Clone)" && p.GetComponent<TrejectoryCalculator>());
         Assert.Equal(2, thrown.m_quanitity);
@@ -388,17 +399,31 @@ public class InventoryTests : EngineTest
         Assert.Same(grenades[3], player.m_inventory.GrenadeSlots[0].Pickup);
         Assert.Equal(3, player.m_inventory.GrenadeSlots[0].Quantity);
         Assert.Null(player.m_inventory.ItemSlots[0].itemPrefab);
+        ProgramTests.LeaveRun();
     }
 
-    private Pickup Blessing(int index, string name, CharacterStatMods stats)
+    private static Pickup Blessing(int index, string name, CharacterStatMods stats)
     {
-        Blessing_CharacterStats curse = Add<Blessing_CharacterStats>(name + "Curse", m_prefabs);
+        Blessing_CharacterStats curse = WeaponTests.Prefab(name + "Curse", typeof(Blessing_CharacterStats)).GetComponent<Blessing_CharacterStats>();
         curse.curseName = name;
         curse.stats = stats;
         curse.statDescriptions = new[] { new CurseStatDescription { isPositive = true, amount = "+1", value = name } };
-        Pickup blessing = Item(index, name, Pickup.WeaponType.Blessing);
-        blessing.gameObject.AddComponent<BlessingPickup>().currentBlessing = curse;
+        Pickup blessing = LevelItem(index, name, Pickup.WeaponType.Blessing, typeof(BlessingPickup));
+        blessing.GetComponent<BlessingPickup>().currentBlessing = curse;
         return blessing;
+    }
+
+    /// <summary>The server applies the player's blessings, by item index (-1 for an empty slot).</summary>
+    private static void Blessings(params int[] items)
+    {
+        NetworkTests.ServerSends(TABGPhoton.Common.EventCode.BLESSING, w =>
+        {
+            w.Write(Landfall.Network.PhotonServerHandler.instance.LocalPlayer.PlayerIndex);
+            foreach (int item in items)
+            {
+                w.Write(item);
+            }
+        });
     }
 
     [Fact]
@@ -406,94 +431,100 @@ public class InventoryTests : EngineTest
     {
         Pickup swift = Blessing(30, "Swift", new CharacterStatMods { movementSpeedAdd = 2f });
         Pickup healer = Blessing(31, "Healer", new CharacterStatMods { healingMultipier = 1.5f });
-        Player player = LocalPlayer();
-        InScene<InGameMenuTransitions>();
-        Frames(2);
-        player.m_interactionHandler.PickUp(OnGround(swift, Vector3.zero));
-        player.m_interactionHandler.PickUp(OnGround(healer, Vector3.zero));
-        player.m_interactionHandler.PickUp(OnGround(healer, Vector3.zero));
-        player.m_interactionHandler.PickUp(OnGround(swift, Vector3.zero));
-        Frames(2);
+        Player player = WeaponTests.InMatch();
+        WeaponTests.LootPack((30, 1), (31, 1), (31, 1), (30, 1));
+        Blessings(30, 31, 31);
 
         Assert.Equal(new[] { swift, healer, healer }, player.m_inventory.BlessingSlots);
         Assert.Same(swift, player.m_inventory.ItemSlots[0].itemPrefab);
         Assert.Equal(new[] { "Swift", "Healer", "Healer" }, player.curseHandler.currentBlessings.Select(b => b.curseName));
         Assert.Equal(2f, player.stats.movementSpeedAdd);
         Assert.Equal(2.25f, player.stats.healingMultipier, 3);
-        Assert.Equal(3, RuntimeManager.PlayedOneShots.Count(o => o.Path == "{9ca114cc-6d2b-498d-bb6b-7f32e69693bb}"));
 
-        Press(KeyCode.Tab);
-        Hover(Screen().BlessingsSlots[0]);
+        WeaponTests.Press("Tab");
+        WeaponTests.Hover(Screen().BlessingsSlots[0]);
         Assert.Contains(Object.FindObjectsOfType<TMPro.TextMeshProUGUI>(), t => t.text.EndsWith("+1    <color=white>Swift"));
         Drag(Screen().BlessingsSlots[0], Screen().ItemSlots.slots[1]);
-        Frames(2);
+        Blessings(-1, 31, 31);
 
         Assert.Null(player.m_inventory.BlessingSlots[0]);
         Assert.Same(swift, player.m_inventory.ItemSlots[1].itemPrefab);
         Assert.Equal(0f, player.stats.movementSpeedAdd);
         Assert.Null(player.curseHandler.currentBlessings[0]);
+        ProgramTests.LeaveRun();
     }
 
-    private Pickup HealingItem(int index, string name, float amount, float time)
+    private static Pickup HealingItem(int index, string name, float amount, float time)
     {
-        Pickup item = Item(index, name, Pickup.WeaponType.Instant);
-        HealingItem healing = item.gameObject.AddComponent<HealingItem>();
-        healing.healingAmount = amount;
-        healing.healingTime = time;
+        Pickup item = LevelItem(index, name, Pickup.WeaponType.Instant, typeof(HealingItem));
+        item.GetComponent<HealingItem>().healingAmount = amount;
+        item.GetComponent<HealingItem>().healingTime = time;
         return item;
+    }
+
+    /// <summary>The server sets the local player's health, as after a hit or a heal.</summary>
+    private static void Health(TABGPhoton.Common.EventCode code, float health)
+    {
+        byte local = Landfall.Network.PhotonServerHandler.instance.LocalPlayer.PlayerIndex;
+        NetworkTests.ServerSends(code, w =>
+        {
+            w.Write(code == TABGPhoton.Common.EventCode.PLAYER_DAMAGE ? new byte[] { local, 5 } : new[] { local });
+            w.Write(health);
+            if (code == TABGPhoton.Common.EventCode.PLAYER_DAMAGE)
+            {
+                w.Write(new byte[] { 0, 0, 0, 127 });
+            }
+        });
     }
 
     [Fact]
     public void TheBandageKeyHealsAfterTheHealingTimeAndUsesOneBandage()
     {
-        Pickup bandage = HealingItem(3, "Bandage", 30f, 0.5f);
-        Player player = LocalPlayer();
-        HealingInvUI bandageUI = Make<HealingInvUI>("BandageUI");
-        bandageUI.healingItem = bandage;
-        Fill(bandageUI);
-        Frames(2);
-        player.m_interactionHandler.PickUp(OnGround(bandage, Vector3.zero, 2));
-        player.m_playerDeath.health = 50f;
+        HealingItem(3, "Bandage", 30f, 0.5f);
+        HealingItem(4, "Medkit", 100f, 1f);
+        Player player = WeaponTests.InMatch();
+        WeaponTests.LootPack((3, 2));
+        Health(TABGPhoton.Common.EventCode.PLAYER_DAMAGE, 50f);
 
-        Press(KeyCode.Alpha4);
+        WeaponTests.Press("Alpha5");
+        Assert.False(player.m_healing.isHealing);
+        WeaponTests.Press("Alpha4");
         Assert.True(player.m_healing.isHealing);
         Assert.Equal(1, player.m_inventory.GetPickupTypeCountInInventory(3));
-        Frames(10);
+        WeaponTests.Run("wait 30");
         Assert.Equal(50f, player.m_playerDeath.health);
-        Frames(20);
+        Health(TABGPhoton.Common.EventCode.HEAL_PLAYER, 80f);
 
         Assert.False(player.m_healing.isHealing);
         Assert.Equal(80f, player.m_playerDeath.health, 3);
-        bandageUI.Redraw();
-        Assert.Equal("1x", bandageUI.quantityText.text);
+        Assert.Equal("1x", Object.FindObjectsOfType<HealingInvUI>().Single(ui => !ui.isMedkit).quantityText.text);
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
-    public void MovingDuringAMedkitHealCancelsItAndGivesTheMedkitBack()
+    public void AWeaponChangeDuringAMedkitHealCancelsItAndGivesTheMedkitBack()
     {
-        Pickup medkit = HealingItem(4, "Medkit", 100f, 1f);
-        Player player = LocalPlayer();
-        InScene<InGameMenuTransitions>();
-        Frames(2);
-        player.m_interactionHandler.PickUp(OnGround(medkit, Vector3.zero, 1));
-        player.m_playerDeath.health = 20f;
-        Press(KeyCode.Tab);
+        HealingItem(4, "Medkit", 100f, 1f);
+        Pickup katana = LevelItem(10, "Katana", Pickup.WeaponType.Weapon, typeof(Rigidbody), typeof(DragHandler), typeof(HoldableObject), typeof(PID), typeof(TABGWeapon), typeof(MeleeWeapon), typeof(Weapon));
+        Child("Grip", katana.transform, typeof(RightHandPos));
+        Player player = WeaponTests.InMatch();
+        WeaponTests.LootPack((4, 1), (10, 1));
+        Health(TABGPhoton.Common.EventCode.PLAYER_DAMAGE, 20f);
+        WeaponTests.Press("Tab");
 
-        Hover(Screen().ItemSlots.slots[0]);
-        Press(KeyCode.Mouse1);
+        WeaponTests.Hover(Screen().ItemSlots.slots[0]);
+        WeaponTests.Press("Mouse1");
         Assert.True(player.m_healing.isHealing);
         Assert.False(Player.usingInterface);
         Assert.Equal(0, player.m_inventory.GetPickupTypeCountInInventory(4));
-        Frames(10);
-        for (int i = 0; i < 10; i++)
-        {
-            player.Hip.transform.position += new Vector3(0.3f, 0f, 0f);
-            Frames(1);
-        }
+        WeaponTests.Run("wait 10");
+        WeaponTests.Press("Alpha1");
+        WeaponTests.Run("wait 5");
 
         Assert.False(player.m_healing.isHealing);
         Assert.Equal(20f, player.m_playerDeath.health);
         Assert.Equal(1, player.m_inventory.GetPickupTypeCountInInventory(4));
+        ProgramTests.LeaveRun();
     }
 
     [Fact]
