@@ -3,10 +3,12 @@
  * game loads, each as the root objects (their classes) that the scene carries, loads scene 0 and runs the
  * frame loop while typed commands on standard input stand in for the player:
  *   key <KeyCode> down|up, mouse <x> <y>, button <0|1|2> down|up, scroll <amount>, type <text>,
- *   click <object name>, wait <frames>, quit
+ *   click <object name>, wait <frames>, quit,
+ *   friend <name> invite|join|leave|lobbydata <key> <value>|data <key> <value>|message <byte>...
  * The loop ends on Application.Quit, on `quit` or at the end of the input. No scene files exist:
  * each unassigned serialized reference of an engine-object type on a scene's objects points at the
- * scene's root object of that class if there is one, else gets a blank placeholder, as missing art does;
+ * scene's root object of that class if there is one (or the part of a root that the scene links it to), else gets a
+ * blank placeholder, as missing art does;
  * a list gets the scene's roots of its class, else as many placeholders as the code indexes.
  * Roots and placeholders carry the children that the code finds on them, the buttons that the scene
  * wires call their methods, and the prefabs that the code instantiates are built from their parts,
@@ -26,6 +28,9 @@ using UnityEngine.StandIn;
 public static class Program
 {
     private const int PlaceholderDepth = 3;
+
+    /// <summary>The main menu's canvas under its camera, where the menu camera's intro, pages and tabs are.</summary>
+    private const string MenuCanvas = "MainMenuCam/UICAM/Canvas";
 
     private static List<Component> s_sceneRoots;
 
@@ -54,17 +59,54 @@ public static class Program
             new[] { typeof(CharacterGearHandler) },
             new[] { typeof(ReloadScene) },
             new[] { typeof(Landfall.Network.PhotonServerConnector) },
-            new[] { typeof(Landfall.TABG.UI.MainMenu.MainMenuManager) }),
+            new[] { typeof(Landfall.TABG.UI.MainMenu.MainMenuManager) },
+            new[] { typeof(ACDeinitialize) },
+            new[] { typeof(MenuCamSequence) },
+            new[] { typeof(GoToScene) },
+            new[] { typeof(Landfall.TABG.UI.MainMenu.DripMenu) },
+            new[] { typeof(Landfall.TABG.UI.MainMenu.EquipableMenu) },
+            new[] { typeof(Landfall.TABG.UI.ItemPopup) },
+            new[] { typeof(Landfall.TABG.UI.PlayfabStoreUIHandler), typeof(FMODUnity.StudioEventEmitter) },
+            new[] { typeof(Landfall.TABG.UI.MainMenu.BattlepassUI), typeof(EnableIfNotPremiumPass) },
+            new[] { typeof(DripCamera) },
+            new[] { typeof(BattlepassUIInfoWindow) },
+            new[] { typeof(LeaderboardUI) },
+            new[] { typeof(Landfall.StockMarket.StockMarketHandler), typeof(Landfall.StockMarket.StockMarketNavigation) },
+            new[] { typeof(Landfall.TABG.UI.MainMenu.ResultScreen), typeof(Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline) },
+            new[] { typeof(Landfall.TABG.UI.MainMenu.ResultsScreenReportPopup) }),
         Scene("BattleRoyale", MatchRoots(
             new[] { typeof(GlobalTextureSystem), typeof(OceanShoreSystem), typeof(TerrainColorSystem) },
-            new[] { typeof(DepthCacheMover) })),
+            new[] { typeof(DepthCacheMover) },
+            new[] { typeof(BossParent) },
+            new[] { typeof(SoltanixStreaming) })),
         Scene("DevTest", MatchRoots()),
         Scene("TABG_CS", MatchRoots(
-            new[] { typeof(GM_Timer), typeof(GM_Money), typeof(GM_PointCounter) })),
+            new[] { typeof(GM_Timer), typeof(GM_Money), typeof(GM_PointCounter) },
+            new[] { typeof(CA_BuyMenu) },
+            new[] { typeof(GM_RoundStart) },
+            new[] { typeof(GM_ActionStart) },
+            new[] { typeof(GM_CustomEvent) },
+            new[] { typeof(GM_WinRound) },
+            new[] { typeof(GM_LoseRound) },
+            new[] { typeof(GM_WinGame) },
+            new[] { typeof(GM_LoseGame) },
+            new[] { typeof(GM_MoneyText), typeof(TMPro.TextMeshProUGUI) },
+            new[] { typeof(GM_UI_Toggler) })),
         Scene("Deception_Network", MatchRoots()),
         Scene("Brawl", MatchRoots(
             new[] { typeof(BattleCameraTAG) },
-            new[] { typeof(ScorePodiumHandler) })),
+            new[] { typeof(ScorePodiumHandler) },
+            new[] { typeof(BrawlLootSelector) })),
+        Scene("TrainingRange", MatchRoots().Where(root => root[0] != typeof(Landfall.Network.PhotonServerHandler)).Concat(new[]
+        {
+            new[] { typeof(Player) },
+            new[] { typeof(SlowMotion) },
+            new[] { typeof(DebugGun) },
+            new[] { typeof(DebugWeaponSpawner) },
+            new[] { typeof(PlayerDummySpawner) },
+            new[] { typeof(TargetLauncher), typeof(AddScreenShake) },
+            new[] { typeof(TimeTrail), typeof(ShowKill) },
+        }).ToArray()),
     };
 
     /// <summary>
@@ -75,7 +117,6 @@ public static class Program
     private static readonly Dictionary<string, (string Path, Type[] Components)[]> PlaceholderParts = new Dictionary<string, (string, Type[])[]>
     {
         { "TMP_Dropdown", new[] { ("Template", new[] { typeof(RectTransform) }), ("Template/Viewport/Content", new[] { typeof(RectTransform) }) } },
-        { "PhotonServerConnector.m_StartButton", new[] { ("ReadyImage", new[] { typeof(UnityEngine.UI.Image), typeof(CodeAnimationTABG) }) } },
         { "GameUIHandler.m_CountdownObject", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "GameUIHandler.m_CustomTextObject", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "GameUIHandler.m_PlayersAliveObject", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
@@ -94,6 +135,36 @@ public static class Program
         { "MapHandler.markerBalls", new[] { ("Ball", new[] { typeof(UnityEngine.UI.Image) }) } },
         { "MapHandler.playerBalls", new[] { ("Ball", new[] { typeof(UnityEngine.UI.Image) }), ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "WaitingForMatchmakingUIHandler", new[] { ("Holder/Text", new[] { typeof(TMPro.TextMeshProUGUI) }), ("Holder/Cancel", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "MenuCamSequence", new[] { ("Logo", new[] { typeof(CodeAnimationTABG), typeof(InactivePart) }),
+            (MenuCanvas, new[] { typeof(MenuTransitions), typeof(EnableUIAfterTime), typeof(InputEvent) }),
+            (MenuCanvas + "/Tabs", new[] { typeof(Landfall.TABG.UI.TABS) }), (MenuCanvas + "/Tabs/PlayTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
+            (MenuCanvas + "/Tabs/DripTab", new[] { typeof(Landfall.TABG.UI.TabButton) }), (MenuCanvas + "/Tabs/EquipablesTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
+            (MenuCanvas + "/Tabs/StoreTab", new[] { typeof(Landfall.TABG.UI.TabButton) }), (MenuCanvas + "/Tabs/BattlepassTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
+            (MenuCanvas + "/Tabs/LeaderboardTab", new[] { typeof(Landfall.TABG.UI.TabButton) }), (MenuCanvas + "/Tabs/StockMarketTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
+            (MenuCanvas + "/Tabs/PartyTab", new[] { typeof(Landfall.TABG.UI.TabButton) }), (MenuCanvas + "/Tabs/OptionsTab", new[] { typeof(Landfall.TABG.UI.TabButton) }),
+            (MenuCanvas + "/MainScreen/LowerLeftButtons/Ready", new[] { typeof(UnityEngine.UI.Button) }),
+            (MenuCanvas + "/MainScreen/LowerLeftButtons/Ready/ReadyImage", new[] { typeof(UnityEngine.UI.Image), typeof(CodeAnimationTABG) }),
+            (MenuCanvas + "/MainScreen/Catchphrase", new[] { typeof(CatchPhraseUI), typeof(PlayCatchphrase) }),
+            (MenuCanvas + "/MainScreen/Catchphrase/VoiceButton", new[] { typeof(Landfall.TABG.UI.Catchphrase.CatchphraseVoiceButtonUI) }),
+            (MenuCanvas + "/MainScreen/Catchphrase/VoiceButton/Dropdown", new[] { typeof(Landfall.TABG.UI.Catchphrase.CatchphraseVoiceButtonDropdown) }),
+            (MenuCanvas + "/MainScreen/Catchphrase/VoiceButton/Dropdown/Cell", new[] { typeof(Landfall.TABG.UI.Catchphrase.CatchphraseVoiceCell), typeof(InactivePart) }),
+            (MenuCanvas + "/Party", new[] { typeof(Landfall.Network.InviteHandler), typeof(InactivePart) }),
+            (MenuCanvas + "/Options", new[] { typeof(OptionsApplyScreen), typeof(InactivePart) }),
+            (MenuCanvas + "/Options/Resolution", new[] { typeof(OptionsButton), typeof(OptionsResolution) }),
+            (MenuCanvas + "/Options/Screen", new[] { typeof(OptionsButton), typeof(OptionsScreen) }),
+            (MenuCanvas + "/Options/Display", new[] { typeof(OptionsButton), typeof(OptionsDisplay) }),
+            (MenuCanvas + "/Options/Apply", new[] { typeof(UnityEngine.UI.Button) }),
+            (MenuCanvas + "/ResultScreen", new[] { typeof(TransistionResultScreen) }) } },
+        { "UpdateNotificationPage.m_PatchNotePrefab", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI), typeof(InactivePart) }) } },
+        { "UpdateNotificationPage.m_ReadMoreButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button), typeof(InactivePart) }) } },
+        { "UpdateNotificationPage.m_ConfirmationButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "ItemPopup", new[] { ("backgroundBG", new[] { typeof(CanvasGroup) }) } },
+        { "CA_BuyMenu", new[] { ("Canvas/Shop", new[] { typeof(InactivePart) }), ("Canvas/Shop/Rows", new[] { typeof(CA_ShopGunRow) }) } },
+        { "BossParent", new[] { ("Arena", new[] { typeof(InactivePart) }), ("Arena/Fight", new[] { typeof(BossFightHandler) }) } },
+        { "BossFightHandler.challengeObject", new[] { ("", new[] { typeof(InactivePart) }) } },
+        { "WorldDrop.rareSpawns", new[] { ("Spawn", new Type[0]) } },
+        { "WorldDrop.epicSpawns", new[] { ("Spawn", new Type[0]) } },
+        { "WorldDrop.legendarySpawns", new[] { ("Spawn", new Type[0]) } },
         { "PlayerLootArm.armObject", new[] { ("", new[] { typeof(KeepRelativePos) }) } },
         { "BlessingsMenu.cleanseObject", new[] { ("", new[] { typeof(InactivePart), typeof(CleansingMenuUI) }) } },
         { "BlessingsMenu.reviveObject", new[] { ("", new[] { typeof(InactivePart), typeof(RessurcetPlayerMenuUI) }) } },
@@ -101,12 +172,45 @@ public static class Program
         { "RessurcetPlayerMenuUI.m_cell", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }), ("Text", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "BlessingsMenu.gridObject", BlessingCells("RolledCell") },
         { "BlessingsMenu.slotsGrid", BlessingCells("SlotCell") },
+        { "BlessingsMenu.m_BlessButton", new[] { ("", new Type[0]) } },
+        { "BlessingsMenu.m_CleanseButton", new[] { ("", new Type[0]) } },
+        { "BlessingsMenu.m_ReviveButton", new[] { ("", new Type[0]) } },
+        { "GoToScene", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "TargetLauncher", new[] { ("Barrel", new[] { typeof(Animator) }), ("Barrel/ShootPosition", new[] { typeof(ShootPosition) }),
+            ("Fire", new[] { typeof(UnityEngine.UI.Button) }) } },
         { "TeamMateNames.playerNamePrefab", new[] { ("", new[] { typeof(InactivePart), typeof(TeamMateNameUI) }) } },
         { "TeamPortraitsHandler.portraitPrefab", new[] { ("", new[] { typeof(HealthBarHandler) }), ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }),
             ("Death", new[] { typeof(InactivePart) }) } },
         { "HitmarkInstance.trans", new[] { ("", new[] { typeof(InactivePart), typeof(Animator), typeof(UnityEngine.UI.Image) }), ("Damage", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "MenuTransitions", new[] { ("EscapePage", new[] { typeof(GenericTransistion) }) } },
         { "GenericTransistion.obj", new[] { ("Quit", new[] { typeof(QuitButton), typeof(UnityEngine.UI.Button) }) } },
+        { "DripMenu", new[] { ("", new[] { typeof(InactivePart) }) }.Concat(Enum.GetNames(typeof(Gear.GearType)).SelectMany(type => new[]
+            { (type, new[] { typeof(Landfall.TABG.UI.MainMenu.DripEquipSlot) }), (type + "/Remove", new[] { typeof(Landfall.TABG.UI.MainMenu.DripEquipSlotRemoveButton) }) })).ToArray() },
+        { "EquipableMenu", new[] { ("", new[] { typeof(InactivePart) }), ("Parrot", new[] { typeof(Landfall.TABG.UI.MainMenu.GenericEquipSlot) }), ("Parrot/Remove", new Type[0]),
+            ("Music", new[] { typeof(Landfall.TABG.UI.MainMenu.GenericEquipSlot) }), ("Music/Remove", new Type[0]) } },
+        { "SlotEquipList.cellPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.SlotEquipListCell), typeof(InactivePart) }) } },
+        { "CatchPhraseWordButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "CatchPhraseUI.playButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "ItemPopup.confirmButtons", new[] { ("ConfirmPurchase", new[] { typeof(UnityEngine.UI.Button) }), ("CancelPurchase", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "ItemPopup.okButtons", new[] { ("ClosePurchase", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "PlayfabStoreUIHandler", new[] { ("", new[] { typeof(InactivePart) }), ("CoinPacksButton", new[] { typeof(UnityEngine.UI.Button) }),
+            ("MainStoreButton", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "BattlepassUI", new[] { ("", new[] { typeof(InactivePart) }), ("BuyBattlePass", new[] { typeof(UnityEngine.UI.Button), typeof(BuyBattlePassUIHandler) }) } },
+        { "BattlepassUI.leftButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "BattlepassUI.rightButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "BattlepassUIInfoWindow", new[] { ("", new[] { typeof(CurveAnimation), typeof(RectTransform) }) } },
+        { "BattlepassBoughtPopup", new[] { ("", new[] { typeof(InactivePart) }), ("BoughtPassOk", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "LeaderboardUI", new[] { ("", new[] { typeof(InactivePart) }), ("Top", new[] { typeof(UnityEngine.UI.Button) }), ("Adjecent", new[] { typeof(UnityEngine.UI.Button) }),
+            ("Friends", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "StockMarketHandler", new[] { ("", new[] { typeof(InactivePart) }), ("Ownership", new[] { typeof(Landfall.StockMarket.UI.Stock_Ownership_UI) }),
+            ("Ownership/ViewStock", new[] { typeof(UnityEngine.UI.Button) }), ("Stock", new[] { typeof(Landfall.StockMarket.Stock_Page_UI), typeof(InactivePart) }),
+            ("Page2", new[] { typeof(InactivePart) }), ("Page3", new[] { typeof(InactivePart) }), ("Done", new[] { typeof(InactivePart) }) } },
+        { "ResultScreen", new[] { ("", new[] { typeof(InactivePart) }), ("Back", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "ReslutsScreenTimeline.eventPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.ResultsScreenTimelineEventUI), typeof(RectTransform), typeof(InactivePart) }) } },
+        { "ResultsScreenTimelineEventUI.iconPrefab", new[] { ("", new[] { typeof(UnityEngine.UI.Image), typeof(Landfall.TABG.UI.MainMenu.ReslutScreenTimelineEventIconUI), typeof(InactivePart) }) } },
+        { "ResultsScreenReportPopup", new[] { ("", new[] { typeof(InactivePart) }) } },
+        { "ReportPopupUI", new[] { ("SubmitReport", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "Stock_Ownership_UI.m_StockCell", new[] { ("", new[] { typeof(Landfall.StockMarket.UI.Stock_Owned_Cell_UI), typeof(UnityEngine.UI.Button), typeof(InactivePart) }) } },
     };
 
     /// <summary>
@@ -132,6 +236,7 @@ public static class Program
             ("Inventory/Nearby", new[] { typeof(Landfall.TABG.UI.InventoryNearbyList) }),
             ("Inventory/SlotFlash", new[] { typeof(Landfall.TABG.UI.InventorySlotVisualiser) }), ("Inventory/Curses", new[] { typeof(Landfall.TABG.UI.CurseUI) }),
             ("Chat", new[] { typeof(PhysicsScaler) }), ("Chat/Input", new[] { typeof(TABGInputTag), typeof(TMPro.TMP_InputField) }),
+            ("SpecialRound", new[] { typeof(SpecialRoundUI) }), ("SpecialRound/Panel", new[] { typeof(Animator), typeof(InactivePart) }),
             ("Health", new[] { typeof(HealthBarHandler) }), ("Names", new[] { typeof(Landfall.Network.TeamMateNames) }),
             ("Portraits", new[] { typeof(Landfall.Network.TeamPortraitsHandler) }), ("Portraits/List", new[] { typeof(RectTransform) }),
             ("Inventory/Tooltip/List", new Type[0]), ("Inventory/Tooltip/Empty", new[] { typeof(Landfall.TABG.UI.Tooltip.TextfieldTooltipComponent) }),
@@ -144,8 +249,36 @@ public static class Program
         { "TeamStandingScoreboardUIHandler.m_PlayerCell", new[] { ("", new[] { typeof(Landfall.Network.PlayerStandingScoreboardHandler), typeof(UnityEngine.UI.Image) }) } },
         { "ItemSlots.itemSlotPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.ItemSlot) }) } },
         { "TABGChat.m_preChatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
+        { "InviteHandler.m_CellPrefab", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }), ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "CA_ShopGunRow.categoryItem", new[] { ("", new[] { typeof(UnityEngine.UI.Image) }), ("Text", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "CA_ShopGunRow.itemItem", new[] { ("", new[] { typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button), typeof(CA_ItemButton) }),
+            ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }), ("Icon", new[] { typeof(UnityEngine.UI.Image) }), ("Cost", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "BossFightHandler.m_BossPlayer", OfflinePlayerPrefab() },
+        { "BossFightHandler.timerObj", new[] { ("", new[] { typeof(DeathTimer) }) } },
+        { "PhotonServerHandler.m_SpellDrop", new[] { ("", new[] { typeof(WorldDrop) }) } },
+        { "PhotonServerHandler.m_BombPlantedDrop", new[] { ("", new[] { typeof(BoxCollider), typeof(BombDefuseInteractable) }) } },
+        { "Player", PlayerPrefab().Select(p => (p.Path, p.Components.Select(c => c == typeof(Landfall.Network.NetworkPlayer) ? typeof(DefuseBombBehaviour) : c).ToArray())).ToArray() },
+        { "PlayerDummySpawner.player", OfflinePlayerPrefab() },
+        { "TargetLauncher.dummy", OfflinePlayerPrefab() },
         { "TABGChat.m_rock", new[] { ("", new[] { typeof(TalkingRock) }), ("Dust", new[] { typeof(InactivePart), typeof(ParticleSystem) }) } },
         { "TalkingRock.m_chatPopup", new[] { ("", new[] { typeof(TABGChatPopup), typeof(FollowTransform), typeof(PhysicsScaler) }), ("Text", new[] { typeof(TMPro.TextMeshPro) }) } },
+        { "DripGearList.gearEntryPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.DripGearListButton) }) } },
+        { "DripColorSelection.prefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.DripColorButton), typeof(UnityEngine.UI.Image) }) } },
+        { "CatchPhraseUI.wordPrefab", new[] { ("", new[] { typeof(CatchPhraseListButton), typeof(UnityEngine.UI.Button) }) } },
+        { "CatchPhraseUI.categoryPrefab", new[] { ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
+        { "ItemPopup.itemPrefab", new[] { ("", new[] { typeof(StorePopupItem) }) } },
+        { "ItemPopup.itemRecievedPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.RecievedItemUI) }) } },
+        { "PlayfabStoreUIHandler.m_gearPlayerPrefab", new[] { ("", new[] { typeof(CharacterGearHandler) }), ("Camera", new[] { typeof(Camera) }),
+            ("Turntable", new[] { typeof(ThriftShopCharacter) }) } },
+        { "PlayfabStoreUIHandler.m_ThriftShopPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.StoreItem), typeof(RectTransform) }) } },
+        { "PlayfabStoreUIHandler.m_moneyCoinsPackPrefab", new[] { ("", new[] { typeof(MoneyCoinPack) }) } },
+        { "BattlepassUI.m_levelParentPrefab", new[] { ("", new[] { typeof(BattlepassLevelUI) }) } },
+        { "BattlepassUI.m_clothingItemPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.BattlePassClothingItemUI), typeof(RectTransform) }) } },
+        { "BattlepassUI.m_moneyCoinsItemPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.BattlePassMCItemUI), typeof(RectTransform) }) } },
+        { "BattlepassUI.m_itemPackPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.BattlePassItemPackUI), typeof(RectTransform) }) } },
+        { "BattlepassUI.m_equipablePrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.BattlepassEquipableUI), typeof(RectTransform) }) } },
+        { "BattlepassUI.m_voicePrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.BattlePassVoicePackUI), typeof(RectTransform) }) } },
+        { "LeaderboardUI.cellPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.LeaderboardUICell) }) } },
         { "WeaponHUD.weaponObjectPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.WeaponHUDObject) }) } },
         { "InventoryNearbyList.catagoryPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.NearbyCatagory) }) } },
         { "InventoryNearbyList.weaponCatagoryPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.NearbyCatagory) }) } },
@@ -214,6 +347,12 @@ public static class Program
         };
     }
 
+    /// <summary>A player with no network part, as the boss arena's and the training range's are: the defuse that the network part adds is its own.</summary>
+    private static (string Path, Type[] Components)[] OfflinePlayerPrefab()
+    {
+        return PlayerPrefab().Select(p => (p.Path, p.Components.Select(c => c == typeof(Landfall.Network.NetworkPlayer) ? typeof(DefuseBombBehaviour) : c).ToArray())).ToArray();
+    }
+
     /// <summary>The three cells of the altar menu's blessing grid, each with its colour, ball, rarity and name.</summary>
     private static (string Path, Type[] Components)[] BlessingCells(string name)
     {
@@ -227,15 +366,22 @@ public static class Program
     }
 
     /// <summary>
-    /// Values that the scenes' and prefabs' objects hold in place of their defaults, by "Class.field", or by "Object/Class.field"
-    /// for that object's component (the engine's own too); a path given to a reference points it at that part. A match's menu
-    /// rests on the game page; the player's hip carries the body parts, held still on it as joints would hold them, and the
-    /// camera rig follows the hip at eye height. A function gives each holder its own value (the healing keys' items, by the
-    /// part's name).
+    /// Values that the scenes' and prefabs' objects hold in place of their defaults, by "Class.field", by "Scene/Class.field" in
+    /// that scene alone, or by "Object/Class.field" for that object's component (the engine's own too); a path given to a
+    /// reference points it at that part. A match's menu rests on the game page, the main menu's on the main page; the player's
+    /// hip carries the body parts, held still on it as joints would hold them, and the camera rig follows the hip at eye height.
+    /// Paths given to an array point it at those parts, and a path that no parent holds names the scene's root of that
+    /// name; "Class.field" with an index is the value that the list's element of that index starts from. The slots hold
+    /// their gear and equipable types, and the store's second page shows the coin packs. A function gives each holder its own
+    /// value (the healing keys' items, by the part's name).
     /// </summary>
     private static readonly Dictionary<string, object> Values = new Dictionary<string, object>
     {
         { "MenuTransitions.mainState", MenuState.TABGMenuState.Game },
+        { "MainMenu/MenuTransitions.mainState", MenuState.TABGMenuState.Main },
+        { "MenuCamSequence.slowDownCurve", AnimationCurve.Linear(0f, 0f, 0.1f, 1f) },
+        { "OptionsButton.valueNames", new[] { "WINDOWED", "FULLSCREEN" } },
+        { "OptionsButton.specificDefault", 1 },
         { "Hip/Rigidbody.m_drag", 4f },
         { "Hip/Rigidbody.m_angularDrag", 10f },
         { "Torso/Rigidbody.m_isKinematic", true },
@@ -249,12 +395,37 @@ public static class Program
         { "CameraRecoil.xRotation", "CameraRig/RotationX" },
         { "CameraRig/FollowTransform.target", "Hip" },
         { "CameraRig/FollowTransform.offset", new Vector3(0f, 0.8f, 0f) },
+        { "GoToScene.sceneName", "TrainingRange" },
+        { "GoToScene.goOffline", true },
+        { "player/HasControl.hasControl", false },
+        { "dummy/HasControl.hasControl", false },
         { "FadeToBlack.image", "Black" },
         { "WobbleShake.movementMultiplier", 1f },
         { "Health/HealthBarHandler.m_IsMainHealth", true },
         { "TeamPortraitsHandler.m_ShowFriendly", true },
         { "MarkerRaycaster.mask", (LayerMask)LayerMask.GetMask("Terrain", "Map") },
         { "EscapePage/GenericTransistion.menuState", MenuState.TABGMenuState.Escape },
+        { "HEAD/DripEquipSlot.GearType", Gear.GearType.HEAD },
+        { "TORSO/DripEquipSlot.GearType", Gear.GearType.TORSO },
+        { "LEGS/DripEquipSlot.GearType", Gear.GearType.LEGS },
+        { "FEET/DripEquipSlot.GearType", Gear.GearType.FEET },
+        { "ARMOR/DripEquipSlot.GearType", Gear.GearType.ARMOR },
+        { "HELMET/DripEquipSlot.GearType", Gear.GearType.HELMET },
+        { "EquipSlot.removeButton", "Remove" },
+        { "Parrot/GenericEquipSlot.EquipableType", EquipableType.Parrot },
+        { "Music/GenericEquipSlot.EquipableType", EquipableType.Music },
+        { "CatchPhraseUI.voiceButton", "VoiceButton" },
+        { "CatchphraseVoiceButtonUI.dropdown", "Dropdown" },
+        { "CatchphraseVoiceButtonDropdown.prefab", "Cell" },
+        { "PlayfabStoreUIHandler.storeStates1", new Landfall.TABG.UI.PlayfabStoreUIHandler.StoreStateWrapper { storeState = Landfall.TABG.UI.PlayfabStoreUIHandler.StoreState.MoneyCoins } },
+        { "BattlepassUI/EnableIfNotPremiumPass.target", "BuyBattlePass" },
+        { "ReportPopupUI.ReportTypes", Enum.GetValues(typeof(IncidentType)).Cast<IncidentType>()
+            .Select(type => new Landfall.TABG.UI.ReportPopupUI.ReportType { incidentType = type, displayName = type.ToString() }).ToArray() },
+        { "ResultsScreenTimelineEventUI.EventColor", new Dictionary<Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType, Color>
+            { { Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType.Kill, Color.white }, { Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType.Death, Color.white } } },
+        { "ResultsScreenTimelineEventUI.EventSprite", new Dictionary<Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType, Sprite>
+            { { Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType.Kill, null }, { Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType.Death, null } } },
+        { "StockMarketNavigation.pages", new[] { "Ownership", "Stock", "Page2", "Page3", "Done" } },
         { "InventorySlotVisualiser.pickupCurve", AnimationCurve.Linear(0f, 0f, 0.2f, 1f) },
         { "Medkit/HealingInvUI.isMedkit", true },
         { "HealingInvUI.healingItem", (Func<Component, object>)(ui => LootItem("HealingInvUI.healingItem", ui.name)) },
@@ -278,18 +449,68 @@ public static class Program
         { "MapHandler.markerBalls", 4 },
         { "MapHandler.playerBalls", 4 },
         { "InventorySlotVisualiser.slots", 16 },
+        { "GM_Timer.testsToUpdate", 1 },
+        { "GM_PointCounter.bluePointCounterTexts", 1 },
+        { "GM_PointCounter.redPointCounterTexts", 1 },
+        { "ScorePodiumHandler.m_PlayerNames", 4 },
+        { "BrawlLootSelector.lootPresets", 1 },
         { "Hitmark.markObject", 1 },
+        { "PlayfabStoreUIHandler.storeStates", 2 },
+        { "PlayfabStoreUIHandler.m_FeaturedSlots", 1 },
         { "NearbyCatagory.catagoryName", 1 },
     };
 
     /// <summary>
     /// The buttons that the scene wires to a method, by the part's key ("Class/path" under a root or placeholder of the
     /// class, "Class.field/" for a field's placeholder): the button calls the method of that class on the part or its
-    /// parents, else on the scene's object of that class.
+    /// parents, else on the scene's object of that class; calls separated by "; " run in turn.
     /// </summary>
     private static readonly Dictionary<string, string> Clicks = new Dictionary<string, string>
     {
+        { "MenuCamSequence/" + MenuCanvas + "/Options/Apply", "OptionsApplyScreen.ApplySettings" },
+        { "UpdateNotificationPage.m_ReadMoreButton/", "UpdateNotificationPage.ReadMore" },
+        { "UpdateNotificationPage.m_ConfirmationButton/", "UpdateNotificationPage.Close" },
+        { "CA_ShopGunRow.itemItem/", "CA_ItemButton.Buy" },
+        { "BlessingsMenu.m_BlessButton/", "BlessingsMenu.GoToBlessings" },
+        { "BlessingsMenu.m_CleanseButton/", "BlessingsMenu.GoToCleanse" },
+        { "BlessingsMenu.m_ReviveButton/", "BlessingsMenu.GoToRevive" },
+        { "GoToScene/", "GoToScene.GoToSceneByName" },
+        { "TargetLauncher/Fire", "TargetLauncher.StartShooting" },
         { "GenericTransistion.obj/Quit", "QuitButton.GoToMenuScene" },
+        { "CatchPhraseWordButton/", "CatchPhraseWordButton.Go" },
+        { "CatchPhraseUI.playButton/", "CatchPhraseUI.PlayCatchphrase" },
+        { "CatchPhraseUI.wordPrefab/", "CatchPhraseListButton.Go" },
+        { "ItemPopup.confirmButtons/ConfirmPurchase", "ItemPopup.ConfirmPurchase" },
+        { "ItemPopup.confirmButtons/CancelPurchase", "ItemPopup.Close" },
+        { "ItemPopup.okButtons/ClosePurchase", "ItemPopup.Close" },
+        { "PlayfabStoreUIHandler/CoinPacksButton", "PlayfabStoreUIHandler.GoToMoneyCoinsPacks" },
+        { "PlayfabStoreUIHandler/MainStoreButton", "PlayfabStoreUIHandler.GoToMainStore" },
+        { "BattlepassUI.leftButton/", "BattlepassUI.ChangePage(-1)" },
+        { "BattlepassUI.rightButton/", "BattlepassUI.ChangePage(1)" },
+        { "BattlepassBoughtPopup/BoughtPassOk", "BattlepassBoughtPopup.Ok" },
+        { "LeaderboardUI/Top", "LeaderboardUI.SetLeaderboardVision(0)" },
+        { "LeaderboardUI/Adjecent", "LeaderboardUI.SetLeaderboardVision(1)" },
+        { "LeaderboardUI/Friends", "LeaderboardUI.SetLeaderboardVision(2)" },
+        { "ReportPopupUI/SubmitReport", "ReportPopupUI.SubmitReport" },
+        { "ResultScreen/Back", "MenuTransitions.GoToMain" },
+        { "StockMarketHandler/Ownership/ViewStock", "StockMarketNavigation.GoToPageWithID(1); Stock_Page_UI.Init" },
+    };
+
+    /// <summary>
+    /// References that point at parts of the scene's roots, by "Class.field": each as "RootClass/path" of the part; a
+    /// list gets all the parts, in order.
+    /// </summary>
+    private static readonly Dictionary<string, string[]> Links = new Dictionary<string, string[]>
+    {
+        { "PhotonServerConnector.m_StartButton", new[] { "MenuCamSequence/" + MenuCanvas + "/MainScreen/LowerLeftButtons/Ready" } },
+        { "MainMenuManager.catchPhraseUI", new[] { "MenuCamSequence/" + MenuCanvas + "/MainScreen/Catchphrase" } },
+        { "TABS.tabObjects", new[] { "MenuCamSequence/" + MenuCanvas + "/MainScreen", "DripMenu", "EquipableMenu", "PlayfabStoreUIHandler", "BattlepassUI",
+            "LeaderboardUI", "StockMarketHandler", "MenuCamSequence/" + MenuCanvas + "/Party", "MenuCamSequence/" + MenuCanvas + "/Options" } },
+        { "TransistionResultScreen.obj", new[] { "ResultScreen" } },
+        { "OptionsApplyScreen.m_resolution", new[] { "MenuCamSequence/" + MenuCanvas + "/Options/Resolution" } },
+        { "OptionsApplyScreen.m_screen", new[] { "MenuCamSequence/" + MenuCanvas + "/Options/Screen" } },
+        { "OptionsApplyScreen.m_display", new[] { "MenuCamSequence/" + MenuCanvas + "/Options/Display" } },
+        { "ItemPopup.backgroundBG", new[] { "ItemPopup/backgroundBG" } },
     };
 
     /// <summary>Behaviours that a prefab holds disabled until the game turns them on.</summary>
@@ -390,6 +611,9 @@ public static class Program
             case "quit":
                 Application.Quit();
                 break;
+            case "friend":
+                Friend(words);
+                break;
             default:
                 Console.Error.WriteLine("Unknown command: " + command);
                 break;
@@ -414,6 +638,40 @@ public static class Program
         ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
         ExecuteEvents.Execute(target, data, ExecuteEvents.pointerUpHandler);
         ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
+    }
+
+    /// <summary>
+    /// A friend of the Steam settings acts as their own client would: makes a lobby and invites the user to it, joins
+    /// the user's lobby, leaves, or sets lobby data, member data or sends a message (its bytes) in the friend's lobby.
+    /// </summary>
+    private static void Friend(string[] words)
+    {
+        Steamworks.CSteamID friend = Steamworks.SteamFriendStandIn.Friend(words[0]);
+        Steamworks.CSteamID lobby = Steamworks.SteamFriendStandIn.CurrentLobby(friend);
+        string value = words.Length > 3 ? words[3] : "";
+        switch (words[1])
+        {
+            case "invite":
+                Steamworks.SteamFriendStandIn.LeaveLobby(friend, lobby);
+                lobby = Steamworks.SteamFriendStandIn.CreateLobby(friend, 4);
+                Steamworks.SteamFriendStandIn.InviteUserToLobby(friend, lobby, Steamworks.SteamUser.GetSteamID());
+                break;
+            case "join":
+                Steamworks.SteamFriendStandIn.JoinLobby(friend, Steamworks.SteamFriendStandIn.CurrentLobby(Steamworks.SteamUser.GetSteamID()));
+                break;
+            case "leave":
+                Steamworks.SteamFriendStandIn.LeaveLobby(friend, lobby);
+                break;
+            case "lobbydata":
+                Steamworks.SteamFriendStandIn.SetLobbyData(friend, lobby, words[2], value);
+                break;
+            case "data":
+                Steamworks.SteamFriendStandIn.SetLobbyMemberData(friend, lobby, words[2], value);
+                break;
+            case "message":
+                Steamworks.SteamFriendStandIn.SendLobbyChatMsg(friend, lobby, words.Skip(2).Select(byte.Parse).ToArray());
+                break;
+        }
     }
 
     /// <summary>Types the text into the selected input field, a character at a time, as the keyboard does.</summary>
@@ -493,6 +751,11 @@ public static class Program
         List<Component> parts = new List<Component>();
         foreach (Type[] components in Scenes[index].Value)
         {
+            if (Prefabs.ContainsKey(components[0].Name))
+            {
+                UnityEngine.Object.Instantiate(Prefab(components[0].Name, components[0].Name)).name = components[0].Name;
+                continue;
+            }
             GameObject root = new GameObject(components[0].Name);
             rootComponents.AddRange(components.Select(type => root.AddComponent(type)));
             AddParts(root.transform, PlaceholderParts, components[0].Name);
@@ -522,10 +785,17 @@ public static class Program
                 continue;
             }
             object value = field.GetValue(target);
-            if (Values.TryGetValue(key, out object setting) || Values.TryGetValue(root.name + "/" + key, out setting))
+            object linked = Linked(field.FieldType, key);
+            if (Values.TryGetValue(SceneManager.GetActiveScene().name + "/" + key, out object setting) || Values.TryGetValue(root.name + "/" + key, out setting)
+                || Values.TryGetValue(key, out setting))
             {
                 field.SetValue(target, setting is string && field.FieldType != typeof(string) ? Part(root, (string)setting, field.FieldType)
+                    : setting is string[] && field.FieldType != typeof(string[]) ? Parts(root, (string[])setting, field.FieldType.GetElementType())
                     : setting is Func<Component, object> valueOf ? valueOf((Component)target) : setting);
+            }
+            else if (linked != null)
+            {
+                field.SetValue(target, linked);
             }
             else if (typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType))
             {
@@ -539,11 +809,39 @@ public static class Program
             {
                 field.SetValue(target, ListOf(field.FieldType, (IList)value, key, root, depth - 1));
             }
-            else if (value != null && !(value is string) && !(value is IList) && !field.FieldType.IsValueType)
+            else if (value != null && !(value is string) && !(value is IList) && !field.FieldType.IsPrimitive && !field.FieldType.IsEnum)
             {
                 FillSerializedFields(value, root, depth - 1);
+                if (field.FieldType.IsValueType)
+                {
+                    field.SetValue(target, value);
+                }
             }
         }
+    }
+
+    /// <summary>The scene's parts that Links gives the field, as the field's type; null where the scene has not their root.</summary>
+    private static object Linked(Type fieldType, string fieldKey)
+    {
+        string[] paths;
+        Type type = fieldType.IsArray ? fieldType.GetElementType() : fieldType;
+        if (!Links.TryGetValue(fieldKey, out paths) || s_sceneRoots == null)
+        {
+            return null;
+        }
+        Array parts = Array.CreateInstance(type, paths.Length);
+        for (int i = 0; i < paths.Length; i++)
+        {
+            string rootName = paths[i].Split('/')[0];
+            Component root = s_sceneRoots.FirstOrDefault(r => r.GetType().Name == rootName);
+            Transform part = root == null || paths[i] == rootName ? root?.transform : root.transform.Find(paths[i].Substring(rootName.Length + 1));
+            if (part == null)
+            {
+                return null;
+            }
+            parts.SetValue(type == typeof(GameObject) ? (object)part.gameObject : part.GetComponent(type), i);
+        }
+        return fieldType.IsArray ? parts : parts.GetValue(0);
     }
 
     /// <summary>
@@ -560,7 +858,7 @@ public static class Program
             for (int i = 0; i < count; i++)
             {
                 object element = typeof(UnityEngine.Object).IsAssignableFrom(elementType)
-                    ? Placeholder(elementType, fieldKey, root, depth, i) : Activator.CreateInstance(elementType);
+                    ? Placeholder(elementType, fieldKey, root, depth, i) : Values.TryGetValue(fieldKey + i, out object start) ? start : Activator.CreateInstance(elementType);
                 if (!(element is UnityEngine.Object))
                 {
                     FillSerializedFields(element, root, depth);
@@ -615,7 +913,7 @@ public static class Program
             bool gameType = type.Assembly == typeof(Program).Assembly;
             Transform named = s_inPrefab ? root.Find(fieldName) : null;
             Component inScene = index >= 0 ? null : (named != null ? named.GetComponent(type) : null)
-                ?? (gameType ? (s_inPrefab ? root.GetComponentInChildren(type, true) : root.GetComponentInParent(type)) : null)
+                ?? (gameType ? (s_inPrefab ? root.GetComponentInChildren(type, true) : root.gameObject.GetComponentInParent(type, true)) : null)
                 ?? (gameType || !s_inPrefab ? s_sceneRoots.FirstOrDefault(type.IsInstanceOfType) : null);
             if (inScene != null)
             {
@@ -633,6 +931,10 @@ public static class Program
             if (component is TMPro.TMP_Dropdown)
             {
                 ((TMPro.TMP_Dropdown)component).template = (RectTransform)child.transform.Find("Template");
+            }
+            if (component is Renderer)
+            {
+                ((Renderer)component).sharedMaterial = (Material)BlankAsset(typeof(Material));
             }
             if (component != null)
             {
@@ -698,9 +1000,10 @@ public static class Program
         {
             return;
         }
+        GameObject holder = placeholder.gameObject;
         foreach ((string path, Type[] components) in parts)
         {
-            Transform part = placeholder;
+            Transform part = holder.transform;
             foreach (string name in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
             {
                 part = part.Find(name) ?? Child(name, part).transform;
@@ -719,14 +1022,17 @@ public static class Program
             string call;
             if (Clicks.TryGetValue(key + "/" + path, out call))
             {
-                Wire(part.GetComponent<UnityEngine.UI.Button>() ?? part.gameObject.AddComponent<UnityEngine.UI.Button>(), call);
+                foreach (string each in call.Split("; "))
+                {
+                    Wire(part.GetComponent<UnityEngine.UI.Button>() ?? part.gameObject.AddComponent<UnityEngine.UI.Button>(), each);
+                }
             }
         }
     }
 
     /// <summary>
-    /// Wires the button to "Class.Method" or "Class.Method(argument)" of the class's component on the button or its parents,
-    /// else the scene's object of that class, as the scene's persistent call does.
+    /// Wires the button to "Class.Method" or "Class.Method(argument)" of the class's component on the button or its parents
+    /// as the scene's persistent call does (a prefab's copies call their own part), else of the scene's object of that class.
     /// </summary>
     private static void Wire(UnityEngine.UI.Button button, string call)
     {
@@ -734,6 +1040,12 @@ public static class Program
         Type owner = typeof(Program).Assembly.GetTypes().First(t => t.Name == names[0]);
         MethodInfo method = owner.GetMethod(names[1], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
         object[] arguments = method.GetParameters().Select(p => Convert.ChangeType(call.Split('(', ')')[1], p.ParameterType)).ToArray();
+        Component target = method.IsStatic ? null : button.gameObject.GetComponentInParent(owner, true);
+        if (target != null)
+        {
+            button.onClick.AddPersistentListener(target, method.Name, arguments);
+            return;
+        }
         button.onClick.AddListener(() => method.Invoke(method.IsStatic ? null : (object)button.GetComponentInParent(owner) ?? UnityEngine.Object.FindObjectOfType(owner), arguments));
     }
 
@@ -741,12 +1053,23 @@ public static class Program
     private static UnityEngine.Object Part(Transform from, string path, Type type)
     {
         Transform holder = from;
-        while (holder.Find(path) == null)
+        while (holder != null && holder.Find(path) == null)
         {
             holder = holder.parent;
         }
-        Transform part = holder.Find(path);
+        Transform part = holder != null ? holder.Find(path) : s_sceneRoots.First(c => c.name == path).transform;
         return type == typeof(GameObject) ? part.gameObject : (UnityEngine.Object)part.GetComponent(type);
+    }
+
+    /// <summary>The parts at the paths, as Part finds each, in an array of the type.</summary>
+    private static Array Parts(Transform from, string[] paths, Type type)
+    {
+        Array parts = Array.CreateInstance(type, paths.Length);
+        for (int i = 0; i < paths.Length; i++)
+        {
+            parts.SetValue(Part(from, paths[i], type), i);
+        }
+        return parts;
     }
 
     private static GameObject Child(string name, Transform parent)

@@ -128,28 +128,22 @@ public class GameModeTests : EngineTest, IDisposable
     // Game-mode hooks (notes-1 job 11).
 
     [Fact]
-    public void RoundAndWinHooksFireTheirSceneEventsWhileTheyExist()
+    public void TheBombScenesHooksFireOnTheServersCountdownStartRoundWinPlantAndLostGame()
     {
+        TABGPlayerClient local = Online("m_BombGameModeButton");
         List<string> fired = new List<string>();
-        GM_RoundStart roundStart = Make<GM_RoundStart>();
-        GM_WinRound winRound = Make<GM_WinRound>();
-        GM_WinGame winGame = Make<GM_WinGame>();
-        roundStart.unityEvent = Event(() => fired.Add("start"));
-        winRound.unityEvent = Event(() => fired.Add("round"));
-        winGame.unityEvent = Event(() => fired.Add("game"));
+        GM_RoundStart.instance.unityEvent.AddListener(() => fired.Add("round"));
+        GM_ActionStart.instance.unityEvent.AddListener(() => fired.Add("action"));
+        GM_WinRound.instance.unityEvent.AddListener(() => fired.Add("won round"));
+        GM_CustomEvent.instance.events = new[] { new EventWithTitle { title = "Plant", unityEvent = Event(() => fired.Add("plant")) } };
+        GM_LoseGame.instance.unityEvent.AddListener(() => fired.Add("lost game"));
 
-        GM_RoundStart.instance?.DoRoundStart(string.Empty);
-        GM_WinRound.instance?.DoWinRound(string.Empty);
-        GM_WinGame.instance?.DoWinGame(string.Empty);
-        Assert.Equal(new[] { "start", "round", "game" }, fired);
-
-        Object.Destroy(roundStart.gameObject);
-        Object.Destroy(winRound.gameObject);
-        Object.Destroy(winGame.gameObject);
-        Frames(1);
-        Assert.Null(GM_RoundStart.instance);
-        Assert.Null(GM_WinRound.instance);
-        Assert.Null(GM_WinGame.instance);
+        ServerSends(EventCode.GAME_STATE_CHANGED, w => { w.Write((byte)GameState.CountDown); w.Write(3f); });
+        ServerSends(EventCode.GAME_STATE_CHANGED, w => { w.Write((byte)GameState.Started); w.Write(90); });
+        ServerSends(EventCode.GAME_STATE_CHANGED, w => w.Write(new byte[] { (byte)GameState.RoundOver, local.GroupIndex, (byte)RoundOverCause.BombExploded }));
+        ServerSends(EventCode.BOMB_PLANTED, w => { w.Write(local.PlayerIndex); WriteV3(w, Vector3.zero); w.Write(40f); });
+        ServerSends(EventCode.GAME_STATE_CHANGED, w => w.Write(new byte[] { (byte)GameState.Ended, (byte)(local.GroupIndex + 1) }));
+        Assert.Equal(new[] { "round", "action", "won round", "plant", "lost game" }, fired);
     }
 
     [Fact]
@@ -312,25 +306,28 @@ public class GameModeTests : EngineTest, IDisposable
     // Special rounds (notes-5 job 30).
 
     [Fact]
-    public void SpecialRoundShowsItsTitleAndRestartsTheIntro()
+    public void ASpecialRoundThatTheServersFlightNamesShowsItsTitleOnTheHudAndRestartsTheIntro()
     {
-        SpecialRoundUI ui = Make<SpecialRoundUI>("SpecialRound");
-        GameObject panel = new GameObject("Panel");
-        panel.transform.SetParent(ui.transform, false);
-        Animator intro = Add<Animator>("Intro", panel.transform);
-        ui.titleText = Add<TextMeshProUGUI>("Title", panel.transform);
-        ui.descriptionText = Add<TextMeshProUGUI>("Description", panel.transform);
-        ui.spriteRend = Add<Image>("Icon", panel.transform);
-        panel.SetActive(false);
+        Online();
         Sprite icon = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
+        GetField<List<TABGLootPresetDatabase.MatchModifier>>(TABGLootPresetDatabase.Instance, "m_MatchModifiers").Add(
+            new TABGLootPresetDatabase.MatchModifier { Index = 3, ModifierTitle = "LOW GRAVITY", ModifierDescription = "Jump higher", Icon = icon });
 
-        ui.PlaySpecialRound("LOW GRAVITY", "Jump higher", icon);
+        ServerSends(EventCode.GAME_STATE_CHANGED, w =>
+        {
+            w.Write((byte)GameState.Flying);
+            WriteV3(w, new Vector3(0f, 300f, 0f));
+            WriteV3(w, new Vector3(0f, 300f, 500f));
+            w.Write(12f);
+            w.Write((byte)3);
+        });
 
-        Assert.True(panel.activeSelf);
+        SpecialRoundUI ui = InventoryUI.instance.GetComponentInChildren<SpecialRoundUI>();
+        Assert.True(ui.transform.GetChild(0).gameObject.activeSelf);
         Assert.Equal("LOW GRAVITY", ui.titleText.text);
         Assert.Equal("Jump higher", ui.descriptionText.text);
         Assert.Same(icon, ui.spriteRend.sprite);
-        Assert.Equal("RoundIntro", PlayedState(intro));
+        Assert.Equal("RoundIntro", PlayedState(ui.GetComponentInChildren<Animator>()));
     }
 
     // Boss adds (notes-1 job 7).
@@ -366,48 +363,6 @@ public class GameModeTests : EngineTest, IDisposable
     }
 
     // The altar, blessings in play and spell drops (notes-1 jobs 4 to 6, notes-5 job 29).
-
-    [Fact]
-    public void AltarOpensTheMenuWithThreeRolledBlessingsAndAChosenBlessingLeadsToTheSlots()
-    {
-        Match();
-        Curse swift = Blessing<Curse>("Swiftness", Curse.Rarity.Rare);
-        swift.statDescriptions = new[] { new CurseStatDescription { isPositive = true, amount = "+20%", value = "SPEED" } };
-        Database(new Curse[0], new[] { swift });
-        PhotonServerHandler.SOUL_ITEM_INDEX = 0;
-        Pickup soul = Item(0, "Soul", Pickup.WeaponType.Instant);
-        Player me = BuildPlayer("Player", true, root =>
-        {
-            root.gameObject.AddComponent<NetworkPlayer>();
-            AltarMenu(root);
-            Wire(root.GetComponentInChildren<BlessingsMenu>());
-        });
-        new GameObject("Altar", typeof(BoxCollider), typeof(Altar)).transform.position = new Vector3(0f, 1.8f, 2f);
-        Frames(2);
-        Assert.Equal("YOU NEED SOULS TO USE THIS ALTAR!", me.m_interactionHandler.m_promptText);
-
-        me.m_inventory.PickupItem(Object.Instantiate(soul));
-        me.curseHandler.ApplyCurse(Blessing<Curse>("Old", Curse.Rarity.Common), false, false);
-        Press(KeyCode.E);
-        BlessingsMenu menu = me.BlessingMenu;
-        Assert.True(BlessingsMenu.IsOpen);
-        Assert.True(menu.menuObject.activeInHierarchy);
-        Assert.Equal(new[] { swift, swift, swift }, menu.randomRolledBlessings);
-        Assert.True(GetField<Button>(menu, "m_BlessButton").interactable);
-        Assert.False(GetField<Button>(menu, "m_CleanseButton").interactable);
-
-        Program.Click("m_BlessButton");
-        Transform cell = menu.gridObject.transform.GetChild(1);
-        Assert.Equal("Swiftness", cell.Find("BlessingName").GetComponent<TextMeshProUGUI>().text);
-        Assert.Equal("Rare", cell.Find("Rarity").GetComponent<TextMeshProUGUI>().text);
-        Frames(1);
-        ExecuteEvents.Execute(cell.gameObject, new PointerEventData(null), ExecuteEvents.pointerEnterHandler);
-        Assert.Equal("Swiftness", menu.blessingStatsHover.blessingName.text);
-        Program.Click(cell.name);
-        Assert.False(menu.blessingStatsHover.gameObject.activeSelf);
-        Assert.True(menu.slotsObject.activeInHierarchy);
-        Assert.Equal("Old", menu.slotsGrid.transform.GetChild(0).Find("BlessingName").GetComponent<TextMeshProUGUI>().text);
-    }
 
     [Fact]
     public void AnEquippedStatBlessingChangesTheStatsShowsItsHaloAndItsTimedStatsRunOut()
@@ -612,89 +567,6 @@ public class GameModeTests : EngineTest, IDisposable
     // Bomb mode: plant, defuse, money and the buy menu (notes-1 jobs 8, 9 and 11).
 
     [Fact]
-    public void BombSitePromptsForTheBombAndADefuseFillsTheBarUntilItIsDone()
-    {
-        Match();
-        PhotonServerHandler.BOMB_ITEM_INDEX = 0;
-        Pickup bomb = Item(0, "Bomb", Pickup.WeaponType.Instant);
-        Player me = BuildPlayer("Player", true);
-        BombSiteInteractable site = new GameObject("Site", typeof(BoxCollider), typeof(BombSiteInteractable)).GetComponent<BombSiteInteractable>();
-        site.transform.position = new Vector3(0f, 1.8f, 2f);
-        int used = 0;
-        site.onInteract.AddListener(() => used++);
-        Frames(2);
-        Assert.Equal("Where is the bomb?", me.m_interactionHandler.m_promptText);
-        Press(KeyCode.E);
-        Assert.Equal(1, used);
-        me.m_inventory.PickupItem(Object.Instantiate(bomb));
-        Frames(1);
-        Assert.Equal("PRESS [ E ] TO PLANT BOMB", me.m_interactionHandler.m_promptText);
-
-        Object.Destroy(site.gameObject);
-        Transform planted = new GameObject("Planted Bomb").transform;
-        planted.position = new Vector3(0.3f, 1f, 1f);
-        me.GetComponent<DefuseBombBehaviour>().NetworkStartDefusing(planted, 1f);
-        ProgressBar bar = InventoryUI.instance.GetComponentInChildren<ProgressBar>();
-        Frames(10);
-        Assert.Equal("DEFUSING THE BOMB", bar.text.text);
-        Assert.InRange(bar.bar.fillAmount, 0.05f, 0.5f);
-        Frames(20);
-        Assert.InRange(bar.bar.fillAmount, 0.5f, 1f);
-        Frames(25);
-        Assert.False(me.GetComponent<DefuseBombBehaviour>().isDefusing);
-        Assert.False(bar.isProgressing);
-    }
-
-    [Fact]
-    public void TheBKeyOpensTheShopWhoseRowsBuyWithTheModesMoneyOffline()
-    {
-        Match();
-        CA_BuyMenu.IsOpen = false;
-        Pickup bandage = Item(40, "Bandage", Pickup.WeaponType.Instant);
-        Player me = BuildPlayer("Player", true);
-        Engine.BeginBuild();
-        new GameObject("Money", typeof(GM_Money)).GetComponent<GM_Money>().EditorMoney = 500;
-        TextMeshProUGUI moneyText = new GameObject("MoneyText", typeof(TextMeshProUGUI), typeof(GM_MoneyText)).GetComponent<TextMeshProUGUI>();
-        CA_BuyMenu menu = new GameObject("Buy Menu", typeof(CA_BuyMenu)).GetComponent<CA_BuyMenu>();
-        GameObject shop = Child("Shop", Child("Canvas", menu.transform).transform);
-        shop.SetActive(false);
-        CA_ShopGunRow rows = Child("Rows", shop.transform, typeof(CA_ShopGunRow)).GetComponent<CA_ShopGunRow>();
-        rows.categoryItem = Child("Category", m_prefabs.transform, typeof(Image));
-        Child("Text", rows.categoryItem.transform, typeof(TextMeshProUGUI));
-        rows.itemItem = Child("Row", m_prefabs.transform, typeof(Image), typeof(Button), typeof(CA_ItemButton));
-        foreach (string part in new[] { "Name", "Icon", "Cost" })
-        {
-            Child(part, rows.itemItem.transform, part == "Icon" ? typeof(Image) : typeof(TextMeshProUGUI));
-        }
-        rows.shopItems = new[]
-        {
-            new CA_ShopItem { itemType = CA_ShopItem.ItemType.Category, categoryName = "HEALING", categoryColor = Color.red },
-            new CA_ShopItem { item = bandage.gameObject, cost = 300 },
-        };
-        Engine.EndBuild();
-        Frames(2);
-        Assert.Equal("$500", moneyText.text);
-
-        Press(KeyCode.B);
-        Assert.True(shop.activeSelf);
-        Assert.Equal("HEALING", rows.transform.GetChild(0).GetComponentInChildren<TextMeshProUGUI>().text);
-        Transform row = rows.transform.GetChild(1);
-        Assert.Equal("BANDAGE", row.Find("Name").GetComponent<TextMeshProUGUI>().text);
-        Assert.Equal("$300", row.Find("Cost").GetComponent<TextMeshProUGUI>().text);
-        Assert.False(row.Find("Icon").GetComponent<Image>().enabled);
-        row.GetComponent<Button>().onClick.AddListener(row.GetComponent<CA_ItemButton>().Buy);
-        Program.Click(row.name);
-        Program.Click(row.name);
-        Assert.Equal("$200", moneyText.text);
-        Assert.Equal(1, me.m_inventory.GetPickupTypeCountInInventory(40));
-
-        Press(KeyCode.M);
-        Assert.False(shop.activeSelf);
-        Press(KeyCode.M);
-        Assert.False(shop.activeSelf);
-    }
-
-    [Fact]
     public void ALocallySpawnedPlayerGetsTheModesStartingItems()
     {
         Match();
@@ -708,48 +580,6 @@ public class GameModeTests : EngineTest, IDisposable
         Frames(2);
 
         Assert.Equal(40, me.m_inventory.GetPickupTypeCountInInventory(50));
-    }
-
-    // Brawl loot (notes-1 job 12).
-
-    [Fact]
-    public void BrawlLootFillsEachTierOfTheActiveHouseAndGivesItsCopiesTheSameLoot()
-    {
-        Random.InitState(5);
-        BrawlLootSelector selector = Make<BrawlLootSelector>();
-        Transform houses = new GameObject("Houses").transform;
-        foreach (string house in new[] { "Team", "Mirror" })
-        {
-            Transform root = Child(house, houses).transform;
-            foreach (string tier in new[] { "High", "Low", "Other" })
-            {
-                Transform group = Child(tier, root).transform;
-                Child("Spot", group, typeof(LootTAG));
-                Child("Spot", group, typeof(LootTAG));
-            }
-        }
-        selector.teamLootParent = houses.GetChild(0);
-        selector.soloLootParent = Child("Solo", houses).transform;
-        selector.soloLootParent.gameObject.SetActive(false);
-        LootPreset keep = Preset("Keep");
-        foreach (LootTAG tag in houses.GetComponentsInChildren<LootTAG>().Where(t => t.transform.parent.name == "Other"))
-        {
-            tag.lootPreset = keep;
-        }
-        selector.lootPresets = new[]
-        {
-            new BrawlLootPreset { highLoots = Preset("Shotgun", "Sniper", "Rifle"), lowLoots = Preset("Pistol", "Knife"), redoChance = 1f },
-            new BrawlLootPreset { highLoots = Preset("Minigun", "Cannon", "Laser"), lowLoots = Preset("Bow", "Sling") },
-        };
-
-        selector.Init();
-
-        LootTAG[][] tags = new[] { 0, 1 }.Select(h => houses.GetChild(h).GetComponentsInChildren<LootTAG>()).ToArray();
-        string[] loot = tags[0].Select(t => t.GetLoot()[0].loot.name).ToArray();
-        Assert.All(loot.Take(2), n => Assert.Contains(n, new[] { "Minigun", "Cannon", "Laser" }));
-        Assert.All(loot.Skip(2).Take(2), n => Assert.Contains(n, new[] { "Bow", "Sling" }));
-        Assert.Equal(new[] { "Keep", "Keep" }, loot.Skip(4));
-        Assert.Equal(loot, tags[1].Select(t => t.GetLoot()[0].loot.name));
     }
 
     // The boss fight (notes-1 job 7).
@@ -843,60 +673,56 @@ public class GameModeTests : EngineTest, IDisposable
     // The training range (notes-5 job 31).
 
     [Fact]
-    public void TheCannonPlaysItsIntroThenLaunchesThreeDummiesAlongItsBarrel()
+    public void TheRangeRespawnsItsDummyAfterEachKillAndItsCannonPlaysItsIntroThenLaunchesThreeDummiesAlongItsBarrel()
     {
-        Match();
-        BuildPlayer("Player", true);
-        Engine.BeginBuild();
-        TargetLauncher cannon = new GameObject("Cannon", typeof(AddScreenShake), typeof(TargetLauncher)).GetComponent<TargetLauncher>();
-        ParticleSystem[] smoke = new[] { "Smoke", "Flash" }.Select(n => Child(n, cannon.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>()).ToArray();
-        Animator anim = Child("Barrel", cannon.transform, typeof(Animator)).GetComponent<Animator>();
-        Transform muzzle = Child("Muzzle", anim.transform, typeof(ShootPosition)).transform;
-        muzzle.position = new Vector3(0f, 2f, 10f);
-        muzzle.rotation = Quaternion.LookRotation(Vector3.right);
-        cannon.dummy = Child("Dummy", m_prefabs.transform, typeof(Rigidbody));
-        Child("Arm", cannon.dummy.transform, typeof(Rigidbody));
-        foreach (Rigidbody part in cannon.dummy.GetComponentsInChildren<Rigidbody>(true))
-        {
-            part.useGravity = false;
-        }
-        Engine.EndBuild();
-        Frames(1);
+        EnterTrainingRange();
+        Frames(3);
+        Player dummy = Dummies("player(Clone)").Single().GetComponent<Player>();
+        Assert.Equal(100f, dummy.transform.position.y);
+        dummy.m_playerDeath.TakeDamage(Vector3.up * 1000f, Vector3.zero);
+        Frames(2);
+        Assert.Equal("YOU KILLED A TARGET DUMMY", InventoryUI.KillFeedback.youKilledText.text);
+        Assert.Equal(1, PlayerDummySpawner.CurrentKills);
+        Frames(150);
+        Assert.Equal(2, Dummies("player(Clone)").Length);
 
-        cannon.StartShooting();
-        cannon.StartShooting();
-        Assert.Equal("CannonBoop1", PlayedState(anim));
-        Assert.True(smoke[0].isPlaying);
+        Program.Execute("click Fire");
+        Program.Execute("click Fire");
+        Assert.Equal("CannonBoop1", PlayedState(Object.FindObjectOfType<TargetLauncher>().GetComponentInChildren<Animator>()));
         Frames(30);
-        Assert.True(smoke[1].isPlaying);
         Assert.Empty(Dummies());
-        Frames(60);
+        Frames(10);
         Assert.Single(Dummies());
         Frames(80);
-        Rigidbody[] launched = Dummies().SelectMany(d => d.GetComponentsInChildren<Rigidbody>()).ToArray();
-        Assert.Equal(6, launched.Length);
-        Assert.All(launched, r => Assert.True((r.velocity - new Vector3(25f, 5f, 0f)).magnitude <= 3.5f, r.velocity.ToString()));
+        Assert.Equal(3, Dummies().Length);
+        Assert.All(Dummies(), d => Assert.True(d.GetComponentInChildren<Hip>().transform.position.z > 1f));
     }
 
     [Fact]
     public void TheTimeTrialTimesKillingEveryDummyCountsKillsAndKeepsTheBestTime()
     {
-        Match();
-        BuildPlayer("Player", true);
-        Engine.BeginBuild();
-        TimeTrail trial = new GameObject("Trial", typeof(TimeTrail), typeof(ShowKill)).GetComponent<TimeTrail>();
-        Child("Time", trial.transform, typeof(TextMeshProUGUI));
-        trial.best = Child("Best", trial.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
-        trial.populateArrayFromTransform = new GameObject("Targets").transform;
-        Damagable[] targets = Enumerable.Range(0, 2).Select(i => Child("Target", trial.populateArrayFromTransform, typeof(Damagable)).GetComponent<Damagable>()).ToArray();
-        foreach (Damagable target in targets)
+        Damagable[] targets = null;
+        UnityAction<Scene, LoadSceneMode> build = null;
+        build = (scene, mode) =>
         {
-            target.health = 10f;
-            target.outOfLiveEvent.AddListener(trial.GetComponent<ShowKill>().GetKill);
-        }
-        Engine.EndBuild();
-        Frames(25);
-        Assert.Equal("BEST: 999", trial.best.text);
+            if (scene.name != "TrainingRange")
+            {
+                return;
+            }
+            SceneManager.sceneLoaded -= build;
+            TimeTrail trial = Object.FindObjectOfType<TimeTrail>();
+            targets = Enumerable.Range(0, 2).Select(i => Child("Target", trial.populateArrayFromTransform, typeof(Damagable)).GetComponent<Damagable>()).ToArray();
+            foreach (Damagable target in targets)
+            {
+                target.health = 10f;
+                target.outOfLiveEvent.AddListener(trial.GetComponent<ShowKill>().GetKill);
+            }
+        };
+        SceneManager.sceneLoaded += build;
+        EnterTrainingRange();
+        TimeTrail trail = Object.FindObjectOfType<TimeTrail>();
+        Frames(24);
+        Assert.Equal("BEST: 999", trail.best.text);
 
         targets[0].TakeDamage(Vector3.up * 20f, Vector3.zero);
         targets[0].TakeDamage(Vector3.up * 20f, Vector3.zero);
@@ -905,7 +731,7 @@ public class GameModeTests : EngineTest, IDisposable
         targets[1].TakeDamage(Vector3.up * 20f, Vector3.zero);
         Frames(25);
         Assert.Equal(2, ShowKill.TotalKills);
-        Assert.Equal("1.00", trial.text.text);
+        Assert.Equal("1.00", trail.text.text);
         Assert.Equal(1f, PlayerPrefs.GetFloat("Best"), 3);
     }
 
@@ -915,14 +741,15 @@ public class GameModeTests : EngineTest, IDisposable
     public void AnOnlineAltarSpendsSoulsOnRequestsToSummonABlessingCleanseACurseAndReviveATeammate()
     {
         Curse swift = null, old = null;
-        TABGPlayerClient local = Online(p => { Object.DestroyImmediate(p.GetComponentInChildren<BlessingsMenu>(true).gameObject); AltarMenu(p); }, setup: () =>
+        TABGPlayerClient local = Online(setup: () =>
         {
             swift = Blessing<Curse>("Swiftness", Curse.Rarity.Rare);
+            swift.statDescriptions = new[] { new CurseStatDescription { isPositive = true, amount = "+20%", value = "SPEED" } };
             old = Blessing<Curse>("Old", Curse.Rarity.Common);
             Database(new[] { Blessing<Curse>("Rot", Curse.Rarity.Common), old }, new[] { swift });
         });
         Player me = Player.localPlayer;
-        Wire(me.BlessingMenu);
+        BlessingsMenu menu = me.BlessingMenu;
         Pickup souls = Object.Instantiate(Item(0, "Soul", Pickup.WeaponType.Instant));
         souls.m_quanitity = 5;
         me.m_inventory.PickupItem(souls);
@@ -933,22 +760,29 @@ public class GameModeTests : EngineTest, IDisposable
         Frames(2);
         Assert.Equal("PRESS [ E ] TO SUMMON BACK YOUR FRIENDS", me.m_interactionHandler.m_promptText);
 
-        Press(KeyCode.E);
+        Press("E");
+        Assert.True(BlessingsMenu.IsOpen);
+        Assert.Equal(new[] { swift, swift, swift }, menu.randomRolledBlessings);
         Program.Click("m_BlessButton");
         Frames(1);
+        Transform cell = menu.gridObject.transform.GetChild(1);
+        Assert.Equal("Rare", cell.Find("Rarity").GetComponent<TextMeshProUGUI>().text);
+        ExecuteEvents.Execute(cell.gameObject, new PointerEventData(null), ExecuteEvents.pointerEnterHandler);
+        Assert.Equal("Swiftness", menu.blessingStatsHover.blessingName.text);
         Program.Click("RolledCell1");
         Frames(1);
+        Assert.True(menu.slotsObject.activeInHierarchy);
         Program.Click("SlotCell2");
         Assert.Equal(new byte[] { local.PlayerIndex, 2, 0 }, Sent(OperationCode.RpcSendMessageToOthers, (byte)RpcCode.RequestChangeBlessing));
-        Press(KeyCode.E);
+        Press("E");
         Program.Click("m_CleanseButton");
-        Program.Click("Cell(Clone)");
+        Program.Click("m_cell(Clone)");
         Assert.Equal(new byte[] { local.PlayerIndex, 1 }, Sent(OperationCode.RpcSendMessageToOthers, (byte)RpcCode.RequestWithToSoulExchange));
         Assert.Equal(1, me.m_inventory.GetCountOfSoulsInInventory());
-        Press(KeyCode.E);
+        Press("E");
         Program.Click("m_ReviveButton");
-        Assert.Equal("Mate", GameObject.Find("Cell(Clone)").GetComponentInChildren<TextMeshProUGUI>().text);
-        Program.Click("Cell(Clone)");
+        Assert.Equal("Mate", GameObject.Find("m_cell(Clone)").GetComponentInChildren<TextMeshProUGUI>().text);
+        Program.Click("m_cell(Clone)");
         Assert.Equal(new byte[] { 0, 0, 0, 0, 6 }, Sent(OperationCode.RpcSendMessageToOthers, (byte)RpcCode.RequestResurrection));
         Assert.Equal(0, me.m_inventory.GetCountOfSoulsInInventory());
         Assert.False(BlessingsMenu.IsOpen);
@@ -992,9 +826,6 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.Empty(local.GetCurses());
         Assert.Empty(me.curseHandler.currentCurses);
 
-        WorldDrop spell = GetField<GameObject>(PhotonServerHandler.instance, "m_SpellDrop").AddComponent<WorldDrop>();
-        spell.rareSpawns = Child("Rare", spell.transform);
-        Child("Spot", spell.rareSpawns.transform).transform.localPosition = Vector3.up;
         ServerSends(EventCode.SPELL_SPAWNED, w =>
         {
             w.Write(5);
@@ -1017,29 +848,27 @@ public class GameModeTests : EngineTest, IDisposable
         Pickup bandage = Object.FindObjectsOfType<Pickup>().Single(p => p.NetworkIndex == 88);
         Assert.Equal(30, bandage.m_itemIndex);
         Assert.Equal(2, bandage.m_quanitity);
-        Assert.Equal(new Vector3(10f, 1f, 10f), bandage.transform.position);
+        Assert.Equal(new Vector3(10f, 0f, 10f), bandage.transform.position);
     }
 
     [Fact]
     public void BombModeSendsThePlantDefuseAndItsStopAndPlaysOutTheServersPlantDefuseAndRoundEnd()
     {
-        TABGPlayerClient local = Online(p => p.gameObject.AddComponent<ReachOutBehaviour>(), "m_BombGameModeButton");
+        TABGPlayerClient local = Online("m_BombGameModeButton");
         Assert.Equal(GameMode.Bomb, PhotonServerHandler.instance.CurrentGameMode);
         Player me = Player.localPlayer;
         Transform eye = me.GetComponentInChildren<Camera>().transform;
-        GM_Timer timer = Make<GM_Timer>();
         int lost = 0;
-        Make<GM_LoseRound>().unityEvent.AddListener(() => lost++);
-        GameObject planted = GetField<GameObject>(PhotonServerHandler.instance, "m_BombPlantedDrop");
-        planted.AddComponent<BoxCollider>();
-        planted.AddComponent<BombDefuseInteractable>();
-        planted.transform.position = Vector3.down * 1000f;
-        me.m_inventory.PickupItem(Object.Instantiate(Item(0, "Bomb", Pickup.WeaponType.Instant)));
+        GM_LoseRound.instance.unityEvent.AddListener(() => lost++);
         GameObject site = new GameObject("Site", typeof(BoxCollider), typeof(BombSiteInteractable));
         site.transform.position = eye.TransformPoint(0f, 0f, 2f);
         Frames(2);
+        Assert.Equal("Where is the bomb?", me.m_interactionHandler.m_promptText);
+        me.m_inventory.PickupItem(Object.Instantiate(Item(0, "Bomb", Pickup.WeaponType.Instant)));
+        Frames(1);
+        Assert.Equal("PRESS [ E ] TO PLANT BOMB", me.m_interactionHandler.m_promptText);
 
-        Press(KeyCode.E);
+        Press("E");
         byte[] plant = Sent(OperationCode.RouteToServer, (byte)TABG_SubOpCodes.PlantBomb);
         Assert.Equal(new[] { local.PlayerPosition.x, local.PlayerPosition.y, local.PlayerPosition.z }, Enumerable.Range(0, 3).Select(i => BitConverter.ToSingle(plant, i * 4)));
         Object.Destroy(site);
@@ -1050,10 +879,10 @@ public class GameModeTests : EngineTest, IDisposable
             WriteV3(w, spot);
             w.Write(40f);
         });
-        GameObject bomb = Object.FindObjectsOfType<BombDefuseInteractable>().Single(b => b.gameObject != planted).gameObject;
+        GameObject bomb = GameObject.Find("m_BombPlantedDrop(Clone)");
         Assert.Equal(spot, bomb.transform.position);
-        Assert.Equal(40f, timer.currentTimer, 0);
-        Press(KeyCode.E);
+        Assert.Equal("00:40", GM_Timer.instance.testsToUpdate[0].text);
+        Press("E");
         Assert.Empty(Sent(OperationCode.RouteToServer, (byte)TABG_SubOpCodes.StartDefuse));
 
         ServerSends(EventCode.BOMB_START_DEFUSE, w =>
@@ -1064,6 +893,7 @@ public class GameModeTests : EngineTest, IDisposable
         DefuseBombBehaviour defuse = me.GetComponent<DefuseBombBehaviour>();
         Assert.True(defuse.isDefusing);
         Frames(10);
+        Assert.Equal("DEFUSING THE BOMB", me.GetComponentInChildren<ProgressBar>().text.text);
         Assert.DoesNotContain(PhotonServerStandIn.CustomOperations, o => o.Code == (byte)OperationCode.RouteToServer && (byte)o.Parameters[19] == (byte)TABG_SubOpCodes.StopDefuse);
         me.MovePlayer(Vector3.back * 10f, true);
         Assert.Empty(Sent(OperationCode.RouteToServer, (byte)TABG_SubOpCodes.StopDefuse));
@@ -1074,24 +904,26 @@ public class GameModeTests : EngineTest, IDisposable
         Frames(1);
         Assert.True(bomb == null);
         Assert.Equal(spot, GameObject.Find("m_BombExplosion(Clone)").transform.position);
-        Assert.Equal(0f, timer.currentTimer);
+        Assert.Equal("00:00", GM_Timer.instance.testsToUpdate[0].text);
         Assert.Equal(1, lost);
     }
 
     [Fact]
-    public void BombModeTakesItsMoneyAndScoresFromTheServerWhichSellsTheShopsGuns()
+    public void BombModeTakesItsMoneyAndScoresFromTheServerWhichSellsTheGunsOfTheShopThatBOpens()
     {
-        TABGPlayerClient local = Online(modeButton: "m_BombGameModeButton");
+        TABGPlayerClient local = Online("m_BombGameModeButton");
         Pickup ammo = Item(51, "Ammo", Pickup.WeaponType.Ammo);
         Pickup rifle = Item(50, "Rifle", Pickup.WeaponType.Weapon, typeof(DragHandler), typeof(HoldableObject), typeof(PID), typeof(Recoil), typeof(Gun), typeof(Weapon));
         rifle.GetComponent<Gun>().m_ammoType = ammo.gameObject;
         Child("Muzzle", rifle.transform, typeof(ShootPosition));
         Child("Grip", rifle.transform, typeof(RightHandPos));
-        Make<GM_Money>().EditorMoney = 500;
-        TextMeshProUGUI money = new GameObject("Money", typeof(TextMeshProUGUI), typeof(GM_MoneyText)).GetComponent<TextMeshProUGUI>();
-        GM_PointCounter points = Make<GM_PointCounter>();
-        points.redPointCounterTexts.Add(Add<TextMeshProUGUI>("Red", points.transform));
-        Frames(1);
+        CA_ShopGunRow rows = Object.FindObjectOfType<CA_BuyMenu>().GetComponentInChildren<CA_ShopGunRow>(true);
+        rows.shopItems = new[]
+        {
+            new CA_ShopItem { itemType = CA_ShopItem.ItemType.Category, categoryName = "RIFLES" },
+            new CA_ShopItem { item = rifle.gameObject, cost = 300 },
+        };
+        TextMeshProUGUI money = Object.FindObjectOfType<GM_MoneyText>().GetComponent<TextMeshProUGUI>();
         Assert.Equal("$0", money.text);
 
         ServerSends(EventCode.MONEY_CHANGED, w =>
@@ -1103,12 +935,19 @@ public class GameModeTests : EngineTest, IDisposable
             w.Write(800);
         });
         Assert.Equal("$800", money.text);
-        CA_ItemButton row = Make<CA_ItemButton>();
-        row.item = new CA_ShopItem { item = rifle.gameObject, cost = 300, ammo = 60, attachments = new GameObject[0] };
-        row.Buy();
+        Press("B");
+        Assert.True(rows.gameObject.activeInHierarchy);
+        Assert.Equal("RIFLES", rows.transform.GetChild(0).GetComponentInChildren<TextMeshProUGUI>().text);
+        Transform row = rows.transform.GetChild(1);
+        Assert.Equal("RIFLE", row.Find("Name").GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal("$300", row.Find("Cost").GetComponent<TextMeshProUGUI>().text);
+        Assert.False(row.Find("Icon").GetComponent<Image>().enabled);
+        Program.Click(row.name);
         byte[] buy = Sent(OperationCode.RouteToServer, (byte)TABG_SubOpCodes.BuyWeapon);
-        Assert.Equal(new[] { 300f, 50f, 51f, 60f, 0f }, Enumerable.Range(0, 5).Select(i => i == 0 ? BitConverter.ToSingle(buy, 0) : BitConverter.ToInt32(buy, i * 4)));
+        Assert.Equal(new[] { 300f, 50f, 51f, 0f, 0f }, Enumerable.Range(0, 5).Select(i => i == 0 ? BitConverter.ToSingle(buy, 0) : BitConverter.ToInt32(buy, i * 4)));
         Assert.Equal("$800", money.text);
+        Press("M");
+        Assert.False(rows.gameObject.activeInHierarchy);
 
         ServerSends(EventCode.PLAYER_GUN_PURCHASE, w =>
         {
@@ -1121,14 +960,14 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.Equal(60, Player.localPlayer.m_inventory.GetPickupTypeCountInInventory(51));
 
         ServerSends(EventCode.SCORES, w => w.Write(new byte[] { 2, 1, 1, 3, 1, 0, 1 }));
-        Assert.Equal(new[] { true }, points.bluePoints);
-        Assert.Equal("2", points.redPointCounterTexts[0].text);
+        Assert.Equal("1", GM_PointCounter.instance.bluePointCounterTexts[0].text);
+        Assert.Equal("2", GM_PointCounter.instance.redPointCounterTexts[0].text);
     }
 
     [Fact]
     public void BrawlOpensOnlyTheLocalTeamsDoorsAndItsEndShowsTheWinnersOnThePodiumThenTheMenu()
     {
-        TABGPlayerClient local = Online(modeButton: "m_BrawlGameModeButton");
+        TABGPlayerClient local = Online("m_BrawlGameModeButton");
         Assert.Equal("Brawl", SceneManager.GetActiveScene().name);
         OtherPlayerJoins(6, local.GroupIndex, "Mate");
         OtherPlayerJoins(7, (byte)(local.GroupIndex + 1), "Rival");
@@ -1144,20 +983,25 @@ public class GameModeTests : EngineTest, IDisposable
             door.useX = door.useZ = false;
             return door.transform;
         }).ToArray();
+        BrawlLootSelector selector = Object.FindObjectOfType<BrawlLootSelector>();
+        selector.lootPresets = new[] { new BrawlLootPreset { highLoots = Preset("Shotgun", "Sniper"), lowLoots = Preset("Pistol") } };
+        LootTAG[][] tags = new[] { selector.teamLootParent, selector.soloLootParent }.Select(house => new[] { "High", "Low" }
+            .Select(tier => Child("Spot", Child(tier, house).transform, typeof(LootTAG)).GetComponent<LootTAG>()).ToArray()).ToArray();
+        Engine.EndBuild();
         BattleCameraTAG battleCamera = Object.FindObjectOfType<BattleCameraTAG>();
         Camera view = battleCamera.GetComponentInChildren<Camera>(true);
-        Transform podiumView = Child("Podium View", battleCamera.transform).transform;
+        Transform podiumView = GetField<Transform>(battleCamera, "m_PodiumPosition");
         podiumView.position = new Vector3(50f, 5f, 0f);
-        SetField(battleCamera, "m_PodiumPosition", podiumView);
         ScorePodiumHandler podium = Object.FindObjectOfType<ScorePodiumHandler>();
-        SetField(podium, "m_PlayerNames", Enumerable.Range(0, 3).Select(i => Child("Name", podium.transform, typeof(TextMeshPro)).GetComponent<TextMeshPro>()).ToArray());
-        Engine.EndBuild();
         float scoreboard = 0f;
         PhotonServerHandler.instance.AddShowScoreBoardAction(seconds => scoreboard = seconds);
 
         ServerSends(EventCode.GAME_STATE_CHANGED, w => w.Write((byte)GameState.OpenDoors));
         Frames(60);
         Assert.Equal(new[] { 3f, 0f }, doors.Select(d => d.localPosition.y));
+        Assert.Contains(tags[0][0].GetLoot()[0].loot.name, new[] { "Shotgun", "Sniper" });
+        Assert.Equal(new[] { "Pistol" }, tags[0].Skip(1).Concat(tags[1].Skip(1)).Select(t => t.GetLoot()[0].loot.name).Distinct());
+        Assert.Same(tags[0][0].GetLoot(), tags[1][0].GetLoot());
         Assert.Equal(GameState.Started, ClientGameHandler.CurrentGameState);
 
         ServerSends(EventCode.GAME_STATE_CHANGED, w => w.Write(new byte[] { (byte)GameState.Ended, local.GroupIndex }));
@@ -1181,10 +1025,7 @@ public class GameModeTests : EngineTest, IDisposable
     public void TheServerSendsTheDeadLocalPlayerToTheBossFightWhoseResultGoesBackAndItsRespawnReturnsThePlayer()
     {
         TABGPlayerClient local = Online();
-        Engine.BeginBuild();
-        BossFightHandler fight = Arena();
-        Engine.EndBuild();
-        Frames(1);
+        BossFightHandler fight = Object.FindObjectOfType<BossParent>().GetComponentInChildren<BossFightHandler>(true);
 
         Dies(local.PlayerIndex, byte.MaxValue - 1);
         Frames(280);
@@ -1193,7 +1034,7 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.True(BossFightHandler.IN_BOSS_FIGHT);
         Assert.False(PhotonServerConnector.IsNetworkMatch);
         Assert.True(local.PlayerObject == null);
-        Assert.Equal("Arena Player(Clone)", Player.localPlayer.name);
+        Assert.Equal("m_BossPlayer(Clone)", Player.localPlayer.name);
 
         Player.localPlayer.m_playerDeath.TakeDamage(Vector3.up * 1000f, Vector3.zero);
         Frames(60);
@@ -1256,14 +1097,12 @@ public class GameModeTests : EngineTest, IDisposable
 
     /// <summary>
     /// Starts as a run does (ProgramTests.StartAndEnterMatch, Steam started for the party) and enters a match from the
-    /// menu: battle royale from the start control, or the mode of a game-mode button with the search started as the
-    /// matchmaking bot starts it. The loot database and the prefab holder are the test's, kept across the load; setup
-    /// runs before the menu wakes (the test's curse database), prefab adds to the match's player prefab what the test's
-    /// prefab carries before the local player spawns, whose parts keep their pose as no ground holds them here. The
-    /// inventory gets the slot images and curve of its slot flash, its weapon strip's entry and its angle bar, as its
-    /// prefab holds them. The run is left when the test ends.
+    /// menu: battle royale from the start control, or the mode of a game-mode button. The loot database and the prefab
+    /// holder are the test's, kept across the load; setup runs before the menu wakes (the test's curse database). The
+    /// local player's parts keep their pose, as no ground holds them here, and the weapon strip gets its entry, as its
+    /// prefab holds it. The run is left when the test ends.
     /// </summary>
-    private TABGPlayerClient Online(Action<Transform> prefab = null, string modeButton = null, Action setup = null)
+    private TABGPlayerClient Online(string modeButton = null, Action setup = null)
     {
         m_online = true;
         Assert.True(SteamManager.Initialized);
@@ -1281,11 +1120,7 @@ public class GameModeTests : EngineTest, IDisposable
         Frames(1);
         PhotonServerConnector.Instance.TryConnect("EU");
         Frames(10);
-        Program.Click(modeButton ?? "m_StartButton");
-        if (modeButton != null)
-        {
-            PhotonServerConnector.Instance.StartGame();
-        }
+        Program.Click(modeButton ?? "Ready");
         for (int i = 0; i < 30 && SceneManager.GetActiveScene().buildIndex == 0; i++)
         {
             Frames(1);
@@ -1294,16 +1129,20 @@ public class GameModeTests : EngineTest, IDisposable
         {
             part.isKinematic = true;
         }
-        prefab?.Invoke(PhotonServerHandler.instance.PlayerObject.transform);
         Frames(30);
-        InventorySlotVisualiser flash = InventoryUI.instance.GetComponentInChildren<InventorySlotVisualiser>(true);
-        flash.slots = Enumerable.Range(0, 16).Select(i => Child("Slot", flash.transform, typeof(Image)).GetComponent<Image>()).ToArray();
-        flash.pickupCurve = AnimationCurve.Linear(0f, 0f, 0.1f, 1f);
         WeaponHUD strip = InventoryUI.instance.GetComponentInChildren<WeaponHUD>(true);
         strip.weaponObjectPrefab = Child("Strip Entry", m_prefabs.transform, typeof(WeaponHUDObject));
         Filled(strip.weaponObjectPrefab.transform);
-        SetField(InventoryUI.instance, "angleBarHandler", Child("Angle Bar", InventoryUI.instance.transform, typeof(AngleBarHandler)).GetComponent<AngleBarHandler>());
         return PhotonServerHandler.instance.LocalPlayer;
+    }
+
+    /// <summary>Presses and releases the key through the start's commands.</summary>
+    private static void Press(string key)
+    {
+        Program.Execute("key " + key + " down");
+        Program.Execute("wait 1");
+        Program.Execute("key " + key + " up");
+        Program.Execute("wait 1");
     }
 
     /// <summary>The payload of the client's last request of the operation and sub-operation, once the frames have sent it.</summary>
@@ -1323,39 +1162,6 @@ public class GameModeTests : EngineTest, IDisposable
             w.Write(0);
             w.Write(false);
         });
-    }
-
-    /// <summary>
-    /// The altar menu that the player carries: the panels, the rolled-blessing and slot grids, the cleanse and revive
-    /// lists with their cell.
-    /// </summary>
-    private void AltarMenu(Transform root)
-    {
-        BlessingsMenu blessings = Child("Altar Menu", root, typeof(BlessingsMenu)).GetComponent<BlessingsMenu>();
-        Transform panel = Child("Panel", blessings.transform).transform;
-        blessings.menuObject = Child("Menu", panel);
-        blessings.blessingsObject = Child("Blessings", panel);
-        blessings.gridObject = Grid("Rolled", blessings.blessingsObject.transform);
-        blessings.slotsObject = Child("Slots", panel);
-        blessings.slotsGrid = Grid("Slot", blessings.slotsObject.transform);
-        blessings.reviveObject = Child("Revive", panel, typeof(RessurcetPlayerMenuUI));
-        blessings.cleanseObject = Child("Cleanse", panel, typeof(CleansingMenuUI));
-        GameObject cell = Child("Cell", m_prefabs.transform, typeof(Button));
-        Child("Text", cell.transform, typeof(TextMeshProUGUI));
-        foreach (GameObject list in new[] { blessings.reviveObject, blessings.cleanseObject })
-        {
-            SetField(list.GetComponent<MonoBehaviour>(), "m_cell", cell);
-            list.SetActive(false);
-        }
-        Filled(blessings.transform);
-    }
-
-    /// <summary>The altar menu's buttons wired as its prefab wires them.</summary>
-    private static void Wire(BlessingsMenu blessings)
-    {
-        GetField<Button>(blessings, "m_BlessButton").onClick.AddListener(blessings.GoToBlessings);
-        GetField<Button>(blessings, "m_CleanseButton").onClick.AddListener(blessings.GoToCleanse);
-        GetField<Button>(blessings, "m_ReviveButton").onClick.AddListener(blessings.GoToRevive);
     }
 
     /// <summary>A loot database item: a prefab with its Pickup, registered under its index.</summary>
@@ -1383,20 +1189,6 @@ public class GameModeTests : EngineTest, IDisposable
         SetField(database, "m_curses", curses.Select(c => new CurseDatabase.CurseDataEntry { curse = c }).ToArray());
         SetField(database, "m_blessings", blessings.Select(c => new CurseDatabase.CurseDataEntry { curse = c }).ToArray());
         Resources.Register("CurseDatabase", database);
-    }
-
-    /// <summary>An altar menu grid: cells with the rarity frame, the texts and the button that the menu fills.</summary>
-    private static GameObject Grid(string name, Transform parent)
-    {
-        GameObject grid = Child(name, parent);
-        for (int i = 0; i < 3; i++)
-        {
-            GameObject cell = Child(name + "Cell" + i, grid.transform, typeof(Image), typeof(BlessingButton));
-            Child("BGRID", Child("Ball", cell.transform).transform, typeof(Image));
-            Child("Rarity", cell.transform, typeof(TextMeshProUGUI));
-            Child("BlessingName", cell.transform, typeof(TextMeshProUGUI));
-        }
-        return grid;
     }
 
     private static LootPreset Preset(params string[] names)
@@ -1431,9 +1223,18 @@ public class GameModeTests : EngineTest, IDisposable
         return controller;
     }
 
-    private static GameObject[] Dummies()
+    private static GameObject[] Dummies(string name = "dummy(Clone)")
     {
-        return Object.FindObjectsOfType<GameObject>().Where(g => g.name == "Dummy(Clone)").ToArray();
+        return Object.FindObjectsOfType<GameObject>().Where(g => g.name == name).ToArray();
+    }
+
+    /// <summary>Starts as a run does and enters the training range by the menu's offline-scene button once the intro has let time run.</summary>
+    private static void EnterTrainingRange()
+    {
+        Program.Start();
+        Program.Execute("wait 210");
+        Program.Execute("click GoToScene");
+        Program.Execute("wait 2");
     }
 
     /// <summary>

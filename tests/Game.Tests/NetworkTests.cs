@@ -202,19 +202,21 @@ public class NetworkTests : EngineTest
     }
 
     [Fact]
-    public void MatchModeIsKeptForTheNextMenuAndGameModeButtonsPickTheMode()
+    public void MatchModeIsKeptForTheNextMenuAndAGameModeButtonFindsAMatchInItsMode()
     {
-        Program.Start();
-        Frames(10);
+        ProgramTests.MenuConnected();
         PhotonServerConnector connector = PhotonServerConnector.Instance;
         TMPro.TMP_Dropdown matchModes = GameObject.Find("m_MatchModeDropdown").GetComponent<TMPro.TMP_Dropdown>();
         Assert.Equal(new[] { "SOLO", "SQUAD", "DUO" }, matchModes.options.Select(o => o.text));
 
         matchModes.value = 2;
         Program.Click("m_BombGameModeButton");
+        Program.Execute("wait 30");
         Assert.Equal(MatchMode.DUO, connector.CurrentMatchMode);
         Assert.Equal(GameMode.Bomb, connector.CurrentGameMode);
         Assert.Equal("DUO", PlayerPrefs.GetString(TABGKeys.MATCHMODE_KEY));
+        Assert.Equal((byte)GameMode.Bomb, PhotonServerConnector.Client.CurrentRoom.CustomProperties[TABGKeys.GAMEMODE_KEY]);
+        Assert.Equal("TABG_CS", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 
         UnityEngine.SceneManagement.SceneManager.LoadScene(0);
         Frames(2);
@@ -255,6 +257,7 @@ public class NetworkTests : EngineTest
     public void ThePlaneFliesTheJumpIsAskedForAndThePlayersDropAndLand()
     {
         ProgramTests.StartAndEnterMatch();
+        Frames(50);
         PhotonServerHandler handler = PhotonServerHandler.instance;
         TABGPlayerClient local = handler.LocalPlayer;
         TABGPlayerClient rival = OtherPlayerJoins(5, 3, "Rival");
@@ -517,7 +520,7 @@ public class NetworkTests : EngineTest
         Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
         box.Close();
         Assert.False(box.transform.Find("m_Holder").gameObject.activeSelf);
-        ProgramTests.LeaveRun();
+        Assert.Contains("[ACClient] Deinitialized.", Logged(ProgramTests.LeaveRun));
     }
 
     [Fact]
@@ -611,7 +614,7 @@ public class NetworkTests : EngineTest
             ProgramTests.MenuConnected();
             PhotonServerConnector connector = PhotonServerConnector.Instance;
             int before = InitRequests();
-            Program.Click("m_StartButton");
+            Program.Click("Ready");
             UntilNextInitRequest(20);
             string firstRoom = PhotonServerConnector.Client.CurrentRoom.Name;
 
@@ -669,7 +672,6 @@ public class NetworkTests : EngineTest
         Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
         Assert.Contains(room, MessageBoxText());
         Program.Click("m_CloseButton");
-        PhotonServerConnector.Instance.TryConnect("EU");
         Frames(40, other);
         Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
         Assert.Equal(room, PhotonServerConnector.Client.CurrentRoom.Name);
@@ -678,9 +680,7 @@ public class NetworkTests : EngineTest
 
         other.Disconnect();
         PhotonServerConnector.Client.Disconnect();
-        Frames(3, other);
-        PhotonServerConnector.Instance.TryConnect("EU");
-        Frames(40, other);
+        Frames(43, other);
         Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
         Assert.StartsWith(ErrorMessages.DISCONNECTED_BY_SERVER, MessageBoxText());
         Program.Click("m_CloseButton");
@@ -695,15 +695,8 @@ public class NetworkTests : EngineTest
         PlayerPrefs.SetInt(TABGKeys.AUTO_REGION_KEY, 1);
         PhotonServerConnector.GoOffline();
         Program.Start();
-        Frames(10);
+        Frames(20);
         TMPro.TMP_Dropdown regions = GameObject.Find("m_RegionDropdown").GetComponent<TMPro.TMP_Dropdown>();
-        if (regions.options.Count == 0)
-        {
-            PhotonServerConnector.Instance.RequestSteamTicket(ticket => { }, out uint handle);
-            Frames(1);
-            PlayFabManager.InvokeKeyAction(PlayfabKeys.IP_REFRESH);
-        }
-        Frames(10);
         PhotonServerConnector connector = PhotonServerConnector.Instance;
         Assert.Equal(new[] { "US_WEST", "US_EAST", "EU", "AS", "Test" }, regions.options.Select(o => o.text));
         Assert.Equal(3, regions.value);
@@ -718,7 +711,7 @@ public class NetworkTests : EngineTest
         Frames(10);
 
         GameObject.Find("m_FillUpSquadToggle").GetComponent<UnityEngine.UI.Toggle>().isOn = true;
-        Program.Click("m_StartButton");
+        Program.Click("Ready");
         Frames(5);
         Assert.True(LastInitRequest().FillSquad);
         Assert.False(LastInitRequest().Rejoining);
@@ -736,7 +729,7 @@ public class NetworkTests : EngineTest
         try
         {
             ProgramTests.MenuConnected();
-            Program.Click("m_StartButton");
+            Program.Click("Ready");
             UntilNextInitRequest(20);
         }
         finally
@@ -935,7 +928,8 @@ public class NetworkTests : EngineTest
         prefabs.SetActive(false);
         GameObject bullet = Child("Bullet", prefabs.transform, typeof(MoveTransform), typeof(RaycastTrail), typeof(ProjectileHit), typeof(SpawnerHolder));
         bullet.GetComponent<MoveTransform>().gravity = 0f;
-        GameObject rifle = Child("Rifle", prefabs.transform, typeof(Pickup), typeof(Rigidbody), typeof(BoxCollider), typeof(DragHandler), typeof(HoldableObject), typeof(PID), typeof(Recoil), typeof(Gun), typeof(Weapon));
+        GameObject rifle = Child("Rifle", prefabs.transform, typeof(Pickup), typeof(Rigidbody), typeof(BoxCollider), typeof(DragHandler), typeof(HoldableObject), typeof(PID), typeof(Recoil), typeof(Gun), typeof(GunSFX), typeof(Weapon));
+        rifle.GetComponent<GunSFX>().shootSound = "event:/Guns/Rifle";
         Child("Muzzle", rifle.transform, typeof(ShootPosition));
         Child("Grip", rifle.transform, typeof(RightHandPos));
         rifle.GetComponent<Gun>().projectile = bullet;
@@ -972,6 +966,7 @@ public class NetworkTests : EngineTest
             w.Write((byte)7);
         });
         Transform bullet = GameObject.Find("Bullet(Clone)").transform;
+        Assert.True(GetField<FMOD.Studio.EventInstance>(mate.PlayerObject.GetComponent<WeaponHandler>().rightWeapon.GetComponent<GunSFX>(), "shootEventInstance").isValid());
         Assert.Equal(1f, bullet.position.x, 3);
         Assert.True(bullet.position.z > 12f);
 

@@ -100,7 +100,7 @@ public class WeaponTests : EngineTest, IDisposable
         ProgramTests.MenuConnected();
         SetField(LootDatabase.Instance, "m_items", s_loot);
         LootDatabase.Instance.Init();
-        Run("click m_StartButton", "wait 30");
+        Run("click Ready", "wait 30");
         BoxCollider ground = new GameObject("Ground").AddComponent<BoxCollider>();
         ground.gameObject.layer = LayerMask.NameToLayer("Map");
         ground.size = new Vector3(200f, 1f, 200f);
