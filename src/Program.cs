@@ -241,7 +241,8 @@ public static class Program
             ("Portraits", new[] { typeof(Landfall.Network.TeamPortraitsHandler) }), ("Portraits/List", new[] { typeof(RectTransform) }),
             ("Inventory/Tooltip/List", new Type[0]), ("Inventory/Tooltip/Empty", new[] { typeof(Landfall.TABG.UI.Tooltip.TextfieldTooltipComponent) }),
             ("Inventory/Tooltip/Curse", new[] { typeof(CurseTooltip) }), ("Healing/Bandage", new[] { typeof(HealingInvUI) }), ("Healing/Medkit", new[] { typeof(HealingInvUI) }),
-            ("GrenadeWheel", new[] { typeof(GrenadeWheel), typeof(CanvasGroup) }), ("ProgressBar", new[] { typeof(ProgressBar) }) } },
+            ("GrenadeWheel", new[] { typeof(GrenadeWheel), typeof(CanvasGroup) }), ("ProgressBar", new[] { typeof(ProgressBar) }),
+            ("Inventory/Grenades1", new[] { typeof(Landfall.TABG.UI.GrenadeSlot) }), ("Inventory/Grenades2", new[] { typeof(Landfall.TABG.UI.GrenadeSlot) }) } },
         { "PhotonServerHandler.m_Plane", new[] { ("", new[] { typeof(Dropper) }), ("Body/Seat", new[] { typeof(Seat) }), ("Body/Seat/Exit", new[] { typeof(SeatExit) }) } },
         { "PhotonServerHandler.m_TheRing", new[] { ("", new[] { typeof(TheRing) }) } },
         { "InventoryUI.lockedOutScreen", new[] { ("", new[] { typeof(Landfall.Network.UILockedOutScreen) }) } },
@@ -432,6 +433,8 @@ public static class Program
         { "Torso/Damagable.isMainDamagableOnBody", true },
         { "InteractionHandler.groundLayerMask", (LayerMask)LayerMask.GetMask("Map", "Terrain") },
         { "InteractionHandler.m_throwingMask", (LayerMask)LayerMask.GetMask("Map", "Terrain") },
+        { "Grenades1/GrenadeSlot.grenadeIndex", 1 },
+        { "Grenades2/GrenadeSlot.grenadeIndex", 2 },
     };
 
     /// <summary>

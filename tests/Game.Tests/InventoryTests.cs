@@ -377,6 +377,7 @@ public class InventoryTests : EngineTest
         Assert.Equal(new[] { grenades[0], grenades[1], grenades[2] }, slots.Select(g => g.Pickup));
         Assert.Equal(2, slots[0].Quantity);
         Assert.Same(grenades[3], player.m_inventory.ItemSlots[0].itemPrefab);
+        Assert.Equal(grenades.Take(3), Screen().GrenadeSlots.Select(slot => slot.GetItemInSlot()));
 
         WeaponTests.Press("G");
         Assert.Equal(Pickup.EquipSlots.ThrowableSlot, player.m_weaponHandler.CurrentWeapon);
