@@ -374,7 +374,7 @@ public static class Program
     /// Paths given to an array point it at those parts, and a path that no parent holds names the scene's root of that
     /// name; "Class.field" with an index is the value that the list's element of that index starts from. The slots hold
     /// their gear and equipable types, and the store's second page shows the coin packs. A function gives each holder its own
-    /// value (the healing keys' items, by the part's name).
+    /// value (the healing keys' items, by the part's name; a weapon sub-slot's own weapon slot).
     /// </summary>
     private static readonly Dictionary<string, object> Values = new Dictionary<string, object>
     {
@@ -435,6 +435,11 @@ public static class Program
         { "InteractionHandler.m_throwingMask", (LayerMask)LayerMask.GetMask("Map", "Terrain") },
         { "Grenades1/GrenadeSlot.grenadeIndex", 1 },
         { "Grenades2/GrenadeSlot.grenadeIndex", 2 },
+        { "Inventory/InventoryUIManager.WeaponSlot02", "Weapon2" },
+        { "Weapon1/WeaponSlot.subSlot02", "subSlot02" },
+        { "Weapon2/WeaponSlot.subSlot02", "subSlot02" },
+        { "subSlot01/WeaponSubSlot.wp", (Func<Component, object>)(subSlot => subSlot.transform.parent.GetComponent<Landfall.TABG.UI.WeaponSlot>()) },
+        { "subSlot02/WeaponSubSlot.wp", (Func<Component, object>)(subSlot => subSlot.transform.parent.GetComponent<Landfall.TABG.UI.WeaponSlot>()) },
     };
 
     /// <summary>

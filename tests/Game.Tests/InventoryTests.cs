@@ -312,12 +312,14 @@ public class InventoryTests : EngineTest
     }
 
     [Fact]
-    public void DraggingInTheBackpackSplitsWithTheWheelMergesAndSwapsStacks()
+    public void DraggingInTheBackpackSplitsWithTheWheelMergesAndSwapsStacksAndWeapons()
     {
         Pickup bandage = LevelItem(3, "Bandage", Pickup.WeaponType.Instant);
         Pickup ammo = LevelItem(7, "Ammo", Pickup.WeaponType.Ammo);
+        Pickup[] weapons = new[] { "Axe", "Katana" }.Select((name, i) => LevelItem(10 + i, name, Pickup.WeaponType.Weapon, typeof(Rigidbody), typeof(DragHandler),
+            typeof(HoldableObject), typeof(PID), typeof(TABGWeapon), typeof(MeleeWeapon), typeof(Weapon))).ToArray();
         Player player = WeaponTests.InMatch();
-        WeaponTests.LootPack((3, 10), (7, 30));
+        WeaponTests.LootPack((3, 10), (7, 30), (10, 1), (11, 1));
         WeaponTests.Press("Tab");
         ItemSlot[] slots = Screen().ItemSlots.slots;
         Inventory.ItemSlot[] backpack = player.m_inventory.ItemSlots;
@@ -337,6 +339,9 @@ public class InventoryTests : EngineTest
         WeaponTests.Run("wait 1");
         Assert.Equal("INVENTORY", Object.FindObjectOfType<InventoryTooltip>().m_headerText.text);
         Assert.Contains(Object.FindObjectsOfType<TMPro.TextMeshProUGUI>(), t => t.text == "Ammo");
+        Drag(Screen().WeaponSlot01, Screen().WeaponSlot02);
+        Assert.Equal(new[] { weapons[1], weapons[0] }, new[] { player.m_inventory.WeaponSlot01, player.m_inventory.WeaponSlot02 }.Select(w => w.Slot01.WeaponInSlot));
+        Assert.Same(weapons[0], Screen().WeaponSlot02.GetItemInSlot());
         ProgramTests.LeaveRun();
     }
 
