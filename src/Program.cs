@@ -222,7 +222,8 @@ public static class Program
     /// The prefab assets that scenes' fields hold, by "Class.field", each as its parts: a path under the prefab's root
     /// ("" for the root itself) and the components there. A prefab is kept out of the scene under an inactive holder, so
     /// it is neither woken nor found, and Instantiate makes live copies of it. A scene root whose class names an entry
-    /// here is a copy of that prefab placed in the scene (the offline scene's player).
+    /// here is a copy of that prefab placed in the scene (the offline scene's player). "*.field" gives the prefab that a
+    /// field of that name holds on any class (the slots' tooltip parts).
     /// </summary>
     private static readonly Dictionary<string, (string Path, Type[] Components)[]> Prefabs = new Dictionary<string, (string, Type[])[]>
     {
@@ -243,7 +244,11 @@ public static class Program
             ("Chat", new[] { typeof(PhysicsScaler) }), ("Chat/Input", new[] { typeof(TABGInputTag), typeof(TMPro.TMP_InputField) }),
             ("SpecialRound", new[] { typeof(SpecialRoundUI) }), ("SpecialRound/Panel", new[] { typeof(Animator), typeof(InactivePart) }),
             ("Health", new[] { typeof(HealthBarHandler) }), ("Names", new[] { typeof(Landfall.Network.TeamMateNames) }),
-            ("Portraits", new[] { typeof(Landfall.Network.TeamPortraitsHandler) }), ("Portraits/List", new[] { typeof(RectTransform) }) } },
+            ("Portraits", new[] { typeof(Landfall.Network.TeamPortraitsHandler) }), ("Portraits/List", new[] { typeof(RectTransform) }),
+            ("Inventory/Tooltip/List", new Type[0]), ("Inventory/Tooltip/Empty", new[] { typeof(Landfall.TABG.UI.Tooltip.TextfieldTooltipComponent) }),
+            ("Inventory/Tooltip/Curse", new[] { typeof(CurseTooltip) }), ("Healing/Bandage", new[] { typeof(HealingInvUI) }), ("Healing/Medkit", new[] { typeof(HealingInvUI) }),
+            ("GrenadeWheel", new[] { typeof(GrenadeWheel), typeof(CanvasGroup) }), ("ProgressBar", new[] { typeof(ProgressBar) }),
+            ("Inventory/Grenades1", new[] { typeof(Landfall.TABG.UI.GrenadeSlot) }), ("Inventory/Grenades2", new[] { typeof(Landfall.TABG.UI.GrenadeSlot) }) } },
         { "PhotonServerHandler.m_Plane", new[] { ("", new[] { typeof(Dropper) }), ("Body/Seat", new[] { typeof(Seat) }), ("Body/Seat/Exit", new[] { typeof(SeatExit) }) } },
         { "PhotonServerHandler.m_TheRing", new[] { ("", new[] { typeof(TheRing) }) } },
         { "InventoryUI.lockedOutScreen", new[] { ("", new[] { typeof(Landfall.Network.UILockedOutScreen) }) } },
@@ -281,6 +286,20 @@ public static class Program
         { "BattlepassUI.m_equipablePrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.BattlepassEquipableUI), typeof(RectTransform) }) } },
         { "BattlepassUI.m_voicePrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.BattlePassVoicePackUI), typeof(RectTransform) }) } },
         { "LeaderboardUI.cellPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.LeaderboardUICell) }) } },
+        { "WeaponHUD.weaponObjectPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.WeaponHUDObject) }) } },
+        { "InventoryNearbyList.catagoryPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.NearbyCatagory) }) } },
+        { "InventoryNearbyList.weaponCatagoryPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.NearbyCatagory) }) } },
+        { "InventoryNearbyList.itemPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.NearbyItem) }) } },
+        { "InventoryNearbyList.weaponPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.NearbyItem) }) } },
+        { "*.ItemNameTooltip", new[] { ("", new[] { typeof(Landfall.TABG.UI.Tooltip.WeaponNameTooltipComponent) }) } },
+        { "*.WeaponNameTooltip", new[] { ("", new[] { typeof(Landfall.TABG.UI.Tooltip.WeaponNameTooltipComponent) }) } },
+        { "*.ItemIconTooltip", new[] { ("", new[] { typeof(Landfall.TABG.UI.Tooltip.WeaponIconTooltipComponent) }) } },
+        { "*.WeaponIconTooltip", new[] { ("", new[] { typeof(Landfall.TABG.UI.Tooltip.WeaponIconTooltipComponent) }) } },
+        { "*.WeaponAmmoTooltip", new[] { ("", new[] { typeof(Landfall.TABG.UI.Tooltip.WeaponAmmoTooltipComponent) }) } },
+        { "*.BlessingDescriptionTooltip", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI), typeof(Landfall.TABG.UI.Tooltip.BlessingDescriptionTooltipComponent) }) } },
+        { "*.NotUsedTooltip", new[] { ("", new[] { typeof(Landfall.TABG.UI.Tooltip.DummyTooltipComponent) }) } },
+        { "HealingInvUI.healingItem", new[] { ("", new[] { typeof(Pickup) }) } },
+        { "GrenadeWheel.shardPrefab", new[] { ("", new[] { typeof(UnityEngine.UI.Image) }) } },
     };
 
     /// <summary>The player: the body's parts, the look rotators with the camera, and the hands, holders and handlers that its code finds.</summary>
@@ -330,6 +349,8 @@ public static class Program
             ("CameraRig/RotationX/RotationY/PlayerCamera/Black", new[] { typeof(UnityEngine.UI.Image) }),
             ("CameraRig", new[] { typeof(TABG.CameraRecoil), typeof(FollowTransform), typeof(WobbleShake) }),
             ("Hitmarks", new[] { typeof(Hitmark) }),
+            ("Hip", new[] { typeof(Damagable) }), ("Hip/Torso", new[] { typeof(Damagable) }), ("Hip/Torso/Head", new[] { typeof(Damagable) }),
+            ("", new[] { typeof(BlessingCooldownHandler) }), ("CastingTimer", new[] { typeof(CastingTimer) }),
         };
     }
 
@@ -358,7 +379,8 @@ public static class Program
     /// hip carries the body parts, held still on it as joints would hold them, and the camera rig follows the hip at eye height.
     /// Paths given to an array point it at those parts, and a path that no parent holds names the scene's root of that
     /// name; "Class.field" with an index is the value that the list's element of that index starts from. The slots hold
-    /// their gear and equipable types, and the store's second page shows the coin packs.
+    /// their gear and equipable types, and the store's second page shows the coin packs. A function gives each holder its own
+    /// value (the healing keys' items, by the part's name; a weapon sub-slot's own weapon slot).
     /// </summary>
     private static readonly Dictionary<string, object> Values = new Dictionary<string, object>
     {
@@ -414,6 +436,19 @@ public static class Program
             { { Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType.Kill, null }, { Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType.Death, null } } },
         { "StockMarketNavigation.pages", new[] { "Ownership", "Stock", "Page2", "Page3", "Done" } },
         { "Player2dSFX.layer", (LayerMask)LayerMask.GetMask("Terrain", "Map") },
+        { "InventorySlotVisualiser.pickupCurve", AnimationCurve.Linear(0f, 0f, 0.2f, 1f) },
+        { "Medkit/HealingInvUI.isMedkit", true },
+        { "HealingInvUI.healingItem", (Func<Component, object>)(ui => LootItem("HealingInvUI.healingItem", ui.name)) },
+        { "Torso/Damagable.isMainDamagableOnBody", true },
+        { "InteractionHandler.groundLayerMask", (LayerMask)LayerMask.GetMask("Map", "Terrain") },
+        { "InteractionHandler.m_throwingMask", (LayerMask)LayerMask.GetMask("Map", "Terrain") },
+        { "Grenades1/GrenadeSlot.grenadeIndex", 1 },
+        { "Grenades2/GrenadeSlot.grenadeIndex", 2 },
+        { "Inventory/InventoryUIManager.WeaponSlot02", "Weapon2" },
+        { "Weapon1/WeaponSlot.subSlot02", "subSlot02" },
+        { "Weapon2/WeaponSlot.subSlot02", "subSlot02" },
+        { "subSlot01/WeaponSubSlot.wp", (Func<Component, object>)(subSlot => subSlot.transform.parent.GetComponent<Landfall.TABG.UI.WeaponSlot>()) },
+        { "subSlot02/WeaponSubSlot.wp", (Func<Component, object>)(subSlot => subSlot.transform.parent.GetComponent<Landfall.TABG.UI.WeaponSlot>()) },
     };
 
     /// <summary>
@@ -439,6 +474,7 @@ public static class Program
         { "Hitmark.markObject", 1 },
         { "PlayfabStoreUIHandler.storeStates", 2 },
         { "PlayfabStoreUIHandler.m_FeaturedSlots", 1 },
+        { "NearbyCatagory.catagoryName", 1 },
     };
 
     /// <summary>
@@ -709,6 +745,15 @@ public static class Program
         parrot.GetComponent<DatabaseEntry>().itemID = PlayfabKeys.STANDARD_PARROT;
     }
 
+    /// <summary>The level's item of that name in the loot database, else a blank item built from the prefab table, as a missing asset is.</summary>
+    private static Pickup LootItem(string prefabKey, string name)
+    {
+        Dictionary<int, PickupDataEntry> items = (Dictionary<int, PickupDataEntry>)typeof(LootDatabase).GetField("m_items", BindingFlags.NonPublic | BindingFlags.Instance)
+            .GetValue(LootDatabase.Instance);
+        GameObject item = items.Values.Select(entry => entry.prefab).FirstOrDefault(prefab => prefab.name == name);
+        return (item != null ? item : Prefab(prefabKey, name)).GetComponent<Pickup>();
+    }
+
     private static T DataAsset<T>(string path) where T : ScriptableObject
     {
         T asset = ScriptableObject.CreateInstance<T>();
@@ -762,7 +807,8 @@ public static class Program
                 || Values.TryGetValue(key, out setting))
             {
                 field.SetValue(target, setting is string && field.FieldType != typeof(string) ? Part(root, (string)setting, field.FieldType)
-                    : setting is string[] && field.FieldType != typeof(string[]) ? Parts(root, (string[])setting, field.FieldType.GetElementType()) : setting);
+                    : setting is string[] && field.FieldType != typeof(string[]) ? Parts(root, (string[])setting, field.FieldType.GetElementType())
+                    : setting is Func<Component, object> valueOf ? valueOf((Component)target) : setting);
             }
             else if (linked != null)
             {
@@ -866,9 +912,10 @@ public static class Program
         string fieldName = fieldKey.Substring(fieldKey.IndexOf('.') + 1) + (index >= 0 ? index.ToString() : "");
         if (type == typeof(GameObject))
         {
-            if (Prefabs.ContainsKey(fieldKey))
+            string prefabKey = Prefabs.ContainsKey(fieldKey) ? fieldKey : "*" + fieldKey.Substring(fieldKey.IndexOf('.'));
+            if (Prefabs.ContainsKey(prefabKey))
             {
-                return Prefab(fieldKey, fieldName);
+                return Prefab(prefabKey, fieldName);
             }
             GameObject placeholder = Child(fieldName, root);
             AddParts(placeholder.transform, PlaceholderParts, fieldKey);
