@@ -30,6 +30,9 @@ public static class Program
 {
     private const int PlaceholderDepth = 3;
 
+    /// <summary>The project's physics settings: the layer of holstered items (HolsterWobble's), which touches no other.</summary>
+    private const int HolsteredLayer = 28;
+
     /// <summary>The main menu's canvas under its camera, where the menu camera's intro, pages and tabs are.</summary>
     private const string MenuCanvas = "MainMenuCam/UICAM/Canvas";
 
@@ -574,10 +577,14 @@ public static class Program
         return 0;
     }
 
-    /// <summary>Sets up the scene table and loads scene 0, as the engine does when the game starts.</summary>
+    /// <summary>Sets up the project's physics settings and the scene table and loads scene 0, as the engine does when the game starts.</summary>
     public static void Start()
     {
         RegisterResources();
+        for (int layer = 0; layer < 32; layer++)
+        {
+            Physics.IgnoreLayerCollision(HolsteredLayer, layer);
+        }
         SceneManager.SetBuildScenes(Scenes.Select(s => s.Key), BuildScene);
         SceneManager.LoadNow(0, LoadSceneMode.Single);
     }

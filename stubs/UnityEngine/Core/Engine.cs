@@ -580,6 +580,7 @@ namespace UnityEngine.StandIn
             s_posted.Clear();
             s_deferDepth = 0;
             Input.ResetState();
+            PhysicsWorld.ResetLayerCollisions();
             PlayerPrefs.Unload();
             QuitRequested = false;
         }

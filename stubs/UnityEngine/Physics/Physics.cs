@@ -22,6 +22,12 @@ namespace UnityEngine
         internal const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
         internal const int AllLayers = ~0;
 
+        /// <summary>The project's layer collision settings: colliders on the two layers make no contact (queries still see them).</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            PhysicsWorld.IgnoreLayerCollision(layer1, layer2, ignore);
+        }
+
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);

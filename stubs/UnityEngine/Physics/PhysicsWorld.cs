@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): the physics step that the frame loop runs after
 // FixedUpdate. It integrates every awake Rigidbody (forces, gravity, drag, constraints), finds the
-// collider pairs that overlap, pushes moving bodies out of the solid colliders that it does not move
-// (no friction, no joints) and sends the trigger and collision messages, made from the contacts as they
+// collider pairs that overlap (but for the layers that the project's settings keep apart), pushes
+// moving bodies out of the solid colliders that it does not move (no friction, no joints) and sends the trigger and collision messages, made from the contacts as they
 // were found (Enter when a pair starts overlapping, Stay while it does, Exit when it stops or a side is
 // gone), to the scripts on both objects and on their rigidbodies' objects.
 using System;
@@ -32,6 +32,18 @@ namespace UnityEngine.StandIn
         private static readonly List<Collider> s_colliders = new List<Collider>();
         private static readonly List<Rigidbody> s_bodies = new List<Rigidbody>();
         private static Dictionary<(int, int), Contact> s_contacts = new Dictionary<(int, int), Contact>();
+        private static readonly bool[,] s_ignoredLayers = new bool[32, 32];
+
+        internal static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
+        {
+            s_ignoredLayers[layer1, layer2] = ignore;
+            s_ignoredLayers[layer2, layer1] = ignore;
+        }
+
+        internal static void ResetLayerCollisions()
+        {
+            Array.Clear(s_ignoredLayers, 0, s_ignoredLayers.Length);
+        }
 
         internal static void Register(Collider collider)
         {
@@ -208,7 +220,7 @@ namespace UnityEngine.StandIn
                 {
                     LiveCollider b = live[j];
                     bool isTrigger = a.Collider.isTrigger || b.Collider.isTrigger;
-                    if (!Interacts(a.Body, b.Body, isTrigger) || !a.Bounds.Intersects(b.Bounds) || !ColliderShape.Overlaps(a.Shape, b.Shape))
+                    if (!Interacts(a.Body, b.Body, isTrigger) || s_ignoredLayers[a.Collider.gameObject.layer, b.Collider.gameObject.layer] || !a.Bounds.Intersects(b.Bounds) || !ColliderShape.Overlaps(a.Shape, b.Shape))
                     {
                         continue;
                     }
@@ -350,10 +362,12 @@ namespace UnityEngine.StandIn
         }
 
         // A body that is not kinematic is pushed out of a solid collider that the physics does not move
-        // (one without a body, or a kinematic one) along the penetration, and loses its velocity into it,
-        // as on the engine's default material (no bounce, no friction). Two moving bodies, or two parts
-        // of one object (under one root), do not push each other: in the engine the project's layer
-        // settings and the joints keep the game's parts and held items apart, and the stand-in has neither.
+        // (one without a body, or a kinematic one that no moving body carries) along the penetration, and
+        // loses its velocity into it, as on the engine's default material (no bounce, no friction). Two
+        // moving bodies (a kinematic part carried by a moving body moves with it, as a jointed part
+        // would), or two parts of one object (under one root), do not push each other: in the engine the
+        // project's layer settings and the joints keep the game's parts and held items apart, and the
+        // stand-in has neither.
         private static void SolveContacts()
         {
             foreach (Contact contact in s_contacts.Values)
@@ -362,13 +376,17 @@ namespace UnityEngine.StandIn
                 {
                     continue;
                 }
-                bool firstMoves = InverseMass(contact.First.attachedRigidbody) > 0f;
-                if (firstMoves == InverseMass(contact.Second.attachedRigidbody) > 0f)
+                bool firstMoves = Moves(contact.First.attachedRigidbody);
+                if (firstMoves == Moves(contact.Second.attachedRigidbody))
                 {
                     continue;
                 }
                 Collider moving = firstMoves ? contact.First : contact.Second;
                 Collider solid = firstMoves ? contact.Second : contact.First;
+                if (InverseMass(moving.attachedRigidbody) == 0f)
+                {
+                    continue;
+                }
                 ColliderShape movingShape;
                 ColliderShape solidShape;
                 Vector3 normal;
@@ -393,6 +411,19 @@ namespace UnityEngine.StandIn
                 below[i].transform.position = positions[i];
             }
             body.velocity -= normal * Mathf.Min(Vector3.Dot(body.velocity, normal), 0f);
+        }
+
+        private static bool Moves(Rigidbody body)
+        {
+            for (Transform t = body == null ? null : body.transform; t != null; t = t.m_parent)
+            {
+                Rigidbody carrier = t.GetComponent<Rigidbody>();
+                if (carrier != null && !carrier.isKinematic)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private static float InverseMass(Rigidbody body)
