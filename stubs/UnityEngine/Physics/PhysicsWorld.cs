@@ -1,9 +1,10 @@
 // Stand-in for the Unity engine (UnityEngine): the physics step that the frame loop runs after
 // FixedUpdate. It integrates every awake Rigidbody (forces, gravity, drag, constraints), finds the
 // collider pairs that overlap (but for the layers that the project's settings keep apart), pushes
-// moving bodies out of the solid colliders that it does not move (no friction, no joints) and sends the trigger and collision messages, made from the contacts as they
-// were found (Enter when a pair starts overlapping, Stay while it does, Exit when it stops or a side is
-// gone), to the scripts on both objects and on their rigidbodies' objects.
+// moving bodies out of the solid colliders that it does not move (no friction, no joints) and sends
+// the trigger and collision messages, made from the contacts as they were found (Enter when a pair
+// starts overlapping, Stay while it does, Exit when it stops or a side is gone), to the scripts on
+// both objects and on their rigidbodies' objects.
 using System;
 using System.Collections.Generic;
 using System.Linq;
