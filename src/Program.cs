@@ -267,7 +267,7 @@ public static class Program
         { "BossFightHandler.timerObj", new[] { ("", new[] { typeof(DeathTimer) }) } },
         { "PhotonServerHandler.m_SpellDrop", new[] { ("", new[] { typeof(WorldDrop) }) } },
         { "PhotonServerHandler.m_BombPlantedDrop", new[] { ("", new[] { typeof(BoxCollider), typeof(BombDefuseInteractable) }) } },
-        { "Player", PlayerPrefab().Select(p => (p.Path, p.Components.Select(c => c == typeof(Landfall.Network.NetworkPlayer) ? typeof(DefuseBombBehaviour) : c).ToArray())).ToArray() },
+        { "Player", OfflinePlayerPrefab() },
         { "PlayerDummySpawner.player", OfflinePlayerPrefab() },
         { "TargetLauncher.dummy", OfflinePlayerPrefab() },
         { "TABGChat.m_rock", new[] { ("", new[] { typeof(TalkingRock) }), ("Dust", new[] { typeof(InactivePart), typeof(ParticleSystem) }) } },
