@@ -809,7 +809,6 @@ public static class Program
                 continue;
             }
             object value = field.GetValue(target);
-            object linked = Linked(field.FieldType, key);
             if (Values.TryGetValue(SceneManager.GetActiveScene().name + "/" + key, out object setting) || Values.TryGetValue(root.name + "/" + key, out setting)
                 || Values.TryGetValue(key, out setting))
             {
@@ -817,7 +816,7 @@ public static class Program
                     : setting is string[] && field.FieldType != typeof(string[]) ? Parts(root, (string[])setting, field.FieldType.GetElementType())
                     : setting is Func<Component, object> valueOf ? valueOf((Component)target) : setting);
             }
-            else if (linked != null)
+            else if (Linked(field.FieldType, key) is object linked)
             {
                 field.SetValue(target, linked);
             }

@@ -1228,13 +1228,11 @@ public class GameModeTests : EngineTest, IDisposable
         return Object.FindObjectsOfType<GameObject>().Where(g => g.name == name).ToArray();
     }
 
-    /// <summary>Starts as a run does and enters the training range by the menu's offline-scene button once the intro has let time run.</summary>
+    /// <summary>Enters the training range, the menu's offline scene, as a run does, and lets its objects start.</summary>
     private static void EnterTrainingRange()
     {
-        Program.Start();
-        Program.Execute("wait 210");
-        Program.Execute("click GoToScene");
-        Program.Execute("wait 2");
+        EditorToolTests.EnterOfflineScene();
+        Program.Execute("wait 1");
     }
 
     /// <summary>
