@@ -60,6 +60,12 @@ namespace welverio
             return (byte[])m_data.Clone();
         }
 
+        internal void set_send_request(byte[] data)
+        {
+            m_id = welverio_event_id.send_request;
+            m_data = data;
+        }
+
         internal void clear()
         {
             m_id = welverio_event_id.none;

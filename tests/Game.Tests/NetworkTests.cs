@@ -495,7 +495,6 @@ public class NetworkTests : EngineTest
     public void AntiCheatDataIsRelayedBothWaysAndAKickShowsItsReasonInsteadOfTheDisconnectError()
     {
         ProgramTests.StartAndEnterMatch();
-        PhotonServerHandler handler = PhotonServerHandler.instance;
 
         string log = Logged(() => ServerSends(EventCode.PLAYER_AC, w =>
         {
@@ -503,12 +502,10 @@ public class NetworkTests : EngineTest
             w.Write(new byte[] { 9, 8, 7 });
         }));
         Assert.Contains("new byte[] { 9, 8, 7, }", log);
-
-        handler.ClientSendACDataChannelRequest(new byte[] { 1, 2 });
-        Frames(1);
         var relayed = PhotonServerStandIn.CustomOperations.Last(o => o.Code == (byte)OperationCode.RouteToServer);
         Assert.Equal((byte)TABG_SubOpCodes.DataRequest, relayed.Parameters[(byte)ParameterCode.SubOperation]);
-        Assert.Equal(new byte[] { 2, 0, 0, 0, 1, 2 }, relayed.Parameters[(byte)ParameterCode.Data]);
+        byte[] answer = System.Security.Cryptography.SHA256.HashData(new byte[] { 9, 8, 7 });
+        Assert.Equal(new byte[] { 32, 0, 0, 0 }.Concat(answer), (byte[])relayed.Parameters[(byte)ParameterCode.Data]);
 
         PhotonServerStandIn.SendEvent((byte)EventCode.THROW_KICK, new Dictionary<byte, object> { { 9, (byte)KickMessage.Kick_Ban }, { 12, (byte)0 } });
         Frames(2);
