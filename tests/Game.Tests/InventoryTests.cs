@@ -361,7 +361,9 @@ public class InventoryTests : EngineTest
             w.Write(9);
             w.Write(3);
             w.Write(System.BitConverter.ToInt32(request, 5));
-            w.Write(request, 9, 12);
+            w.Write(request, 9, 4);
+            w.Write(150f);
+            w.Write(request, 17, 4);
         });
         WeaponTests.Run("wait 60");
 

@@ -153,7 +153,8 @@ namespace UnityEngine.StandIn
 
         /// <summary>
         /// Casts a ray (direction of unit length) against the shape. As in the engine, a ray that starts
-        /// inside the shape does not hit it.
+        /// inside the shape does not hit it, and one that starts on its face (to the precision of the
+        /// origin's coordinates) and points into it hits it at distance 0.
         /// </summary>
         public bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, out float distance, out Vector3 normal)
         {
@@ -161,7 +162,10 @@ namespace UnityEngine.StandIn
             normal = Vector3.zero;
             if (Contains(origin))
             {
-                return false;
+                float step = Math.Max(2f * Tolerance, origin.magnitude * 1e-6f);
+                Vector3 before = origin - direction * step;
+                float entry;
+                return !Contains(before) && Raycast(before, direction, 2f * step, out entry, out normal);
             }
             float best = float.PositiveInfinity;
             Vector3 boxNormal = Vector3.zero;

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): Physics, the scene queries. Rays, sphere sweeps and
 // overlaps are tested against the world shapes of the enabled colliders on active objects, honour the
 // layer mask and the trigger setting, and give their hits nearest first. As in the engine, a cast does
-// not hit a collider that holds its starting point.
+// not hit a collider that holds its starting point, but a ray that starts on a collider's face and
+// points into it hits it at distance 0.
 using System;
 using System.Collections.Generic;
 using System.Linq;
