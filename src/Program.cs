@@ -136,7 +136,6 @@ public static class Program
         { "ScoreboardUIHandler.m_BoxGridObject", new[] { ("", new[] { typeof(UnityEngine.UI.VerticalLayoutGroup) }) } },
         { "BattleCameraTAG", new[] { ("Camera", new[] { typeof(Camera) }) } },
         { "SetMC", new[] { ("", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
-        { "InventoryUI.inventoryObject", new[] { ("", new[] { typeof(InactivePart) }) } },
         { "KillFeedUI.sourceItem", new[] { ("", new[] { typeof(KillFeedItem), typeof(InactivePart) }) } },
         { "PlayerVisibility.players", new[] { ("", new[] { typeof(CharacterGearHandler) }) } },
         { "Marker.markerObject", new[] { ("Visuals", new[] { typeof(MarkerVisuals), typeof(ScaleShake), typeof(TMPro.TextMeshPro) }) } },
@@ -231,9 +230,10 @@ public static class Program
     private static readonly Dictionary<string, (string Path, Type[] Components)[]> Prefabs = new Dictionary<string, (string, Type[])[]>
     {
         { "PhotonServerHandler.m_PlayerObject", PlayerPrefab() },
-        { "Player.m_inventoryPrefab", new[] { ("", new[] { typeof(InventoryUI), typeof(Landfall.Network.GameUIHandler) }), ("Map", new[] { typeof(Landfall.Network.MapHandler) }),
+        { "Player.m_inventoryPrefab", new[] { ("", new[] { typeof(InventoryUI), typeof(Landfall.Network.GameUIHandler), typeof(Landfall.TABG.UI.InventoryUIManager) }),
+            ("Map", new[] { typeof(Landfall.Network.MapHandler) }),
             ("Map/Images", new[] { typeof(InactivePart) }), ("AngleBar", new[] { typeof(AngleBarHandler) }), ("KillFeed", new[] { typeof(Landfall.Network.KillFeedUI) }),
-            ("WeaponHUD", new[] { typeof(Landfall.TABG.UI.WeaponHUD) }), ("GrenadeHUD", new[] { typeof(GrenadeSlotVisualiser) }), ("Inventory", new[] { typeof(Landfall.TABG.UI.InventoryUIManager) }),
+            ("WeaponHUD", new[] { typeof(Landfall.TABG.UI.WeaponHUD) }), ("GrenadeHUD", new[] { typeof(GrenadeSlotVisualiser) }), ("Inventory", new[] { typeof(InactivePart) }),
             ("Inventory/Tooltip", new[] { typeof(RectTransform), typeof(Landfall.TABG.UI.InventoryTooltip) }),
             ("Inventory/Weapon1", new[] { typeof(Landfall.TABG.UI.WeaponSlot) }), ("Inventory/Weapon1/subSlot01", new[] { typeof(Landfall.TABG.UI.WeaponSubSlot) }),
             ("Inventory/Weapon1/subSlot02", new[] { typeof(Landfall.TABG.UI.WeaponSubSlot) }), ("Inventory/Weapon2", new[] { typeof(Landfall.TABG.UI.WeaponSlot) }),
@@ -243,7 +243,7 @@ public static class Program
             ("Inventory/Blessing3", new[] { typeof(Landfall.TABG.UI.BlessingSlot) }), ("Inventory/Grenades", new[] { typeof(Landfall.TABG.UI.GrenadeSlot) }),
             ("Inventory/Drop", new[] { typeof(Landfall.TABG.UI.DropSlot), typeof(CanvasGroup) }), ("Inventory/Dragged", new[] { typeof(Landfall.TABG.UI.DraggedItem) }),
             ("Inventory/Nearby", new[] { typeof(Landfall.TABG.UI.InventoryNearbyList) }),
-            ("Inventory/SlotFlash", new[] { typeof(Landfall.TABG.UI.InventorySlotVisualiser) }), ("Inventory/Curses", new[] { typeof(Landfall.TABG.UI.CurseUI) }),
+            ("SlotFlash", new[] { typeof(Landfall.TABG.UI.InventorySlotVisualiser) }), ("Inventory/Curses", new[] { typeof(Landfall.TABG.UI.CurseUI) }),
             ("Chat", new[] { typeof(PhysicsScaler) }), ("Chat/Input", new[] { typeof(TABGInputTag), typeof(TMPro.TMP_InputField) }),
             ("SpecialRound", new[] { typeof(SpecialRoundUI) }), ("SpecialRound/Panel", new[] { typeof(Animator), typeof(InactivePart) }),
             ("Health", new[] { typeof(HealthBarHandler) }), ("Names", new[] { typeof(Landfall.Network.TeamMateNames) }),
@@ -251,7 +251,9 @@ public static class Program
             ("Inventory/Tooltip/List", new Type[0]), ("Inventory/Tooltip/Empty", new[] { typeof(Landfall.TABG.UI.Tooltip.TextfieldTooltipComponent) }),
             ("Inventory/Tooltip/Curse", new[] { typeof(CurseTooltip) }), ("Healing/Bandage", new[] { typeof(HealingInvUI) }), ("Healing/Medkit", new[] { typeof(HealingInvUI) }),
             ("GrenadeWheel", new[] { typeof(GrenadeWheel), typeof(CanvasGroup) }), ("ProgressBar", new[] { typeof(ProgressBar) }),
-            ("Inventory/Grenades1", new[] { typeof(Landfall.TABG.UI.GrenadeSlot) }), ("Inventory/Grenades2", new[] { typeof(Landfall.TABG.UI.GrenadeSlot) }) } },
+            ("Inventory/Grenades1", new[] { typeof(Landfall.TABG.UI.GrenadeSlot) }), ("Inventory/Grenades2", new[] { typeof(Landfall.TABG.UI.GrenadeSlot) }) }
+            .Concat(new[] { "Weapon1", "Weapon2", "Offhand" }.SelectMany(slot => new[] { "Muzzle", "Scope", "Utility" }
+                .Select(type => ("Inventory/" + slot + "/" + type, new[] { typeof(Landfall.TABG.UI.AttatchmentSlot) })))).ToArray() },
         { "PhotonServerHandler.m_Plane", new[] { ("", new[] { typeof(Dropper) }), ("Body/Seat", new[] { typeof(Seat) }), ("Body/Seat/Exit", new[] { typeof(SeatExit) }) } },
         { "PhotonServerHandler.m_TheRing", new[] { ("", new[] { typeof(TheRing) }) } },
         { "InventoryUI.lockedOutScreen", new[] { ("", new[] { typeof(Landfall.Network.UILockedOutScreen) }) } },
@@ -383,7 +385,7 @@ public static class Program
     /// Paths given to an array point it at those parts, and a path that no parent holds names the scene's root of that
     /// name; "Class.field" with an index is the value that the list's element of that index starts from. The slots hold
     /// their gear and equipable types, and the store's second page shows the coin packs. A function gives each holder its own
-    /// value (the healing keys' items, by the part's name; a weapon sub-slot's own weapon slot).
+    /// value (the healing keys' items, by the part's name; a weapon sub-slot's or attachment slot's own weapon slot).
     /// </summary>
     private static readonly Dictionary<string, object> Values = new Dictionary<string, object>
     {
@@ -447,11 +449,19 @@ public static class Program
         { "InteractionHandler.m_throwingMask", (LayerMask)LayerMask.GetMask("Map", "Terrain") },
         { "Grenades1/GrenadeSlot.grenadeIndex", 1 },
         { "Grenades2/GrenadeSlot.grenadeIndex", 2 },
-        { "Inventory/InventoryUIManager.WeaponSlot02", "Weapon2" },
+        { "m_inventoryPrefab/InventoryUIManager.WeaponSlot02", "Inventory/Weapon2" },
+        { "m_inventoryPrefab/InventoryUI.inventoryObject", "Inventory" },
         { "Weapon1/WeaponSlot.subSlot02", "subSlot02" },
         { "Weapon2/WeaponSlot.subSlot02", "subSlot02" },
         { "subSlot01/WeaponSubSlot.wp", (Func<Component, object>)(subSlot => subSlot.transform.parent.GetComponent<Landfall.TABG.UI.WeaponSlot>()) },
         { "subSlot02/WeaponSubSlot.wp", (Func<Component, object>)(subSlot => subSlot.transform.parent.GetComponent<Landfall.TABG.UI.WeaponSlot>()) },
+        { "Weapon1/WeaponSlot.attatchmentSlots", new[] { "Muzzle", "Scope", "Utility" } },
+        { "Weapon2/WeaponSlot.attatchmentSlots", new[] { "Muzzle", "Scope", "Utility" } },
+        { "Offhand/OffhandWeaponSlot.attatchmentSlots", new[] { "Muzzle", "Scope", "Utility" } },
+        { "Muzzle/AttatchmentSlot.attatchmentType", AttatchmentType.Muzzle },
+        { "Scope/AttatchmentSlot.attatchmentType", AttatchmentType.Scope },
+        { "Utility/AttatchmentSlot.attatchmentType", AttatchmentType.Utlity },
+        { "AttatchmentSlot.weaponSlot", (Func<Component, object>)(slot => slot.transform.parent.GetComponent<Landfall.TABG.UI.Slot>()) },
     };
 
     /// <summary>

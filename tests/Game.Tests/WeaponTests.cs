@@ -447,11 +447,18 @@ public class WeaponTests : EngineTest, IDisposable
         LootPack((201, 1), (202, 1));
 
         Press("Tab");
-        foreach (ItemSlot slot in InventoryUI.instance.GetComponentInChildren<ItemSlots>().slots.Take(2))
-        {
-            Hover(slot);
-            Press("Mouse1");
-        }
+        ItemSlot[] slots = InventoryUI.instance.GetComponentInChildren<ItemSlots>().slots;
+        Hover(slots[0]);
+        Run("button 0 down", "wait 1");
+        Hover(InventoryUI.instance.GetComponentInChildren<InventoryUIManager>().WeaponSlot01);
+        Run("wait 1", "button 0 up", "wait 1");
+        Press("Tab");
+        Hover(slots[1]);
+        Press("Mouse1");
+        Pickup mountedWhileClosed = me.m_inventory.WeaponSlot01.MuzzleAttatchment;
+        Press("Tab");
+        Hover(slots[1]);
+        Press("Mouse1");
         Press("Tab");
         Run("wait 20");
         Gun gun = me.m_weaponHandler.rightWeapon.gun;
@@ -462,6 +469,7 @@ public class WeaponTests : EngineTest, IDisposable
         Run("wait 3");
 
         Assert.Same(redDot, me.m_inventory.WeaponSlot01.ScopeAttatchment);
+        Assert.Null(mountedWhileClosed);
         Assert.Equal("Red Dot(Clone)", gun.transform.Find("Scope Mount").GetChild(0).name);
         Assert.Equal(30f, me.m_weaponHandler.ADSFOV);
         Assert.True(gun.GetComponentInChildren<RedDot>().dot.activeSelf);
