@@ -251,7 +251,9 @@ public static class Program
             ("Inventory/Tooltip/List", new Type[0]), ("Inventory/Tooltip/Empty", new[] { typeof(Landfall.TABG.UI.Tooltip.TextfieldTooltipComponent) }),
             ("Inventory/Tooltip/Curse", new[] { typeof(CurseTooltip) }), ("Healing/Bandage", new[] { typeof(HealingInvUI) }), ("Healing/Medkit", new[] { typeof(HealingInvUI) }),
             ("GrenadeWheel", new[] { typeof(GrenadeWheel), typeof(CanvasGroup) }), ("ProgressBar", new[] { typeof(ProgressBar) }),
-            ("Inventory/Grenades1", new[] { typeof(Landfall.TABG.UI.GrenadeSlot) }), ("Inventory/Grenades2", new[] { typeof(Landfall.TABG.UI.GrenadeSlot) }) }
+            ("Inventory/Grenades1", new[] { typeof(Landfall.TABG.UI.GrenadeSlot) }), ("Inventory/Grenades2", new[] { typeof(Landfall.TABG.UI.GrenadeSlot) }),
+            ("GrenadeHUD/Slot0", new[] { typeof(GrenadeSlotVisualiserSlot), typeof(CanvasGroup) }), ("GrenadeHUD/Slot1", new[] { typeof(GrenadeSlotVisualiserSlot), typeof(CanvasGroup) }),
+            ("GrenadeHUD/Slot2", new[] { typeof(GrenadeSlotVisualiserSlot), typeof(CanvasGroup) }) }
             .Concat(new[] { "Weapon1", "Weapon2", "Offhand" }.SelectMany(slot => new[] { "Muzzle", "Scope", "Utility" }
                 .Select(type => ("Inventory/" + slot + "/" + type, new[] { typeof(Landfall.TABG.UI.AttatchmentSlot) })))).ToArray() },
         { "PhotonServerHandler.m_Plane", new[] { ("", new[] { typeof(Dropper) }), ("Body/Seat", new[] { typeof(Seat) }), ("Body/Seat/Exit", new[] { typeof(SeatExit) }) } },

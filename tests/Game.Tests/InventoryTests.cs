@@ -376,6 +376,10 @@ public class InventoryTests : EngineTest
     public void GrenadesFillTheGrenadeSlotsAndAThrowTakesTheStackAndRefillsTheSlot()
     {
         Pickup[] grenades = Enumerable.Range(20, 4).Select(i => LevelItem(i, "Grenade" + i, Pickup.WeaponType.Grenade)).ToArray();
+        foreach (Pickup grenade in grenades)
+        {
+            grenade.icon = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+        }
         Player player = WeaponTests.InMatch();
         WeaponTests.LootPack((20, 1), (20, 1), (21, 3), (22, 3), (23, 3));
         Inventory.Stack[] slots = player.m_inventory.GrenadeSlots;
@@ -383,6 +387,8 @@ public class InventoryTests : EngineTest
         Assert.Equal(2, slots[0].Quantity);
         Assert.Same(grenades[3], player.m_inventory.ItemSlots[0].itemPrefab);
         Assert.Equal(grenades.Take(3), Screen().GrenadeSlots.Select(slot => slot.GetItemInSlot()));
+        GrenadeSlotVisualiserSlot[] strip = InventoryUI.instance.GetComponentInChildren<GrenadeSlotVisualiser>().grenadeSlots;
+        Assert.Equal(grenades.Take(3).Select(g => g.icon), strip.Select(slot => slot.icon.enabled ? slot.icon.sprite : null));
 
         WeaponTests.Press("G");
         Assert.Equal(Pickup.EquipSlots.ThrowableSlot, player.m_weaponHandler.CurrentWeapon);
@@ -403,6 +409,7 @@ public class InventoryTests : EngineTest
         Assert.Equal(2, thrown.m_quanitity);
         Assert.True(thrown.transform.position.z > 2f);
         Assert.Same(grenades[3], player.m_inventory.GrenadeSlots[0].Pickup);
+        Assert.Same(grenades[3].icon, strip[0].icon.sprite);
         Assert.Equal(3, player.m_inventory.GrenadeSlots[0].Quantity);
         Assert.Null(player.m_inventory.ItemSlots[0].itemPrefab);
         ProgramTests.LeaveRun();
