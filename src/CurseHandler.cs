@@ -26,11 +26,19 @@ public class CurseHandler : MonoBehaviour
     /// <summary>
     /// A blessing goes into the given slot, or the first free slot when index is negative. visual
     /// shows the change: the blessing's halo for that slot and, for the local player, an inventory
-    /// redraw.
+    /// redraw. In a network match the copy's sync watchers register with the server handler under
+    /// a negative index of their own, as a locally fired projectile's does.
     /// </summary>
     public void ApplyCurse(Curse curse, bool visual, bool isCurse, int index = -1)
     {
         Curse spawned = Instantiate(curse, transform);
+        if (Landfall.Network.PhotonServerConnector.IsNetworkMatch)
+        {
+            foreach (Landfall.Network.ProjectileSyncWatcher watcher in spawned.GetComponentsInChildren<Landfall.Network.ProjectileSyncWatcher>(true))
+            {
+                watcher.Init(Random.Range(int.MinValue, 0), player == Player.localPlayer);
+            }
+        }
         if (isCurse)
         {
             currentCurses.Add(spawned);

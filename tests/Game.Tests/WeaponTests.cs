@@ -772,12 +772,16 @@ public class WeaponTests : EngineTest, IDisposable
         Press("Mouse0");
         Press("M");
         byte[] sync = Sent((byte)RpcCode.ProjectileSyncEvent, 18);
+        NetworkTests.ServerSends(EventCode.PROJECTILE, w => w.Write(sync));
+        GameObject spawned = GameObject.Find("Strike(Clone)");
         MoveTransform flying = UnityEngine.Object.Instantiate(volley.gameObject, new Vector3(-20f, 160f, 0f), Quaternion.identity).GetComponentInChildren<MoveTransform>();
         UnityEngine.Object.Instantiate(taser.gameObject, them.m_torso.transform.position + Vector3.right, Quaternion.identity);
         Run("wait 200");
 
         Assert.Equal("Air Strike(Clone)", me.curseHandler.currentBlessings[0].name);
         Assert.Equal(new Vector3(50f, 150f, 20f), new Vector3(BitConverter.ToSingle(sync, 9), BitConverter.ToSingle(sync, 13), BitConverter.ToSingle(sync, 17)));
+        Assert.NotNull(spawned);
+        Assert.Equal(new Vector3(50f, 150f, 20f), spawned.transform.position);
         Assert.True(flying.enabled && flying.transform.position.y > 250f);
         Assert.True(them.GetComponent<RagdollHandler>().timeToFall > 0f);
         Assert.DoesNotContain("[Exception]", Log());
