@@ -447,11 +447,18 @@ public class WeaponTests : EngineTest, IDisposable
         LootPack((201, 1), (202, 1));
 
         Press("Tab");
-        foreach (ItemSlot slot in InventoryUI.instance.GetComponentInChildren<ItemSlots>().slots.Take(2))
-        {
-            Hover(slot);
-            Press("Mouse1");
-        }
+        ItemSlot[] slots = InventoryUI.instance.GetComponentInChildren<ItemSlots>().slots;
+        Hover(slots[0]);
+        Run("button 0 down", "wait 1");
+        Hover(InventoryUI.instance.GetComponentInChildren<InventoryUIManager>().WeaponSlot01);
+        Run("wait 1", "button 0 up", "wait 1");
+        Press("Tab");
+        Hover(slots[1]);
+        Press("Mouse1");
+        Pickup mountedWhileClosed = me.m_inventory.WeaponSlot01.MuzzleAttatchment;
+        Press("Tab");
+        Hover(slots[1]);
+        Press("Mouse1");
         Press("Tab");
         Run("wait 20");
         Gun gun = me.m_weaponHandler.rightWeapon.gun;
@@ -462,6 +469,7 @@ public class WeaponTests : EngineTest, IDisposable
         Run("wait 3");
 
         Assert.Same(redDot, me.m_inventory.WeaponSlot01.ScopeAttatchment);
+        Assert.Null(mountedWhileClosed);
         Assert.Equal("Red Dot(Clone)", gun.transform.Find("Scope Mount").GetChild(0).name);
         Assert.Equal(30f, me.m_weaponHandler.ADSFOV);
         Assert.True(gun.GetComponentInChildren<RedDot>().dot.activeSelf);
@@ -764,12 +772,16 @@ public class WeaponTests : EngineTest, IDisposable
         Press("Mouse0");
         Press("M");
         byte[] sync = Sent((byte)RpcCode.ProjectileSyncEvent, 18);
+        NetworkTests.ServerSends(EventCode.PROJECTILE, w => w.Write(sync));
+        GameObject spawned = GameObject.Find("Strike(Clone)");
         MoveTransform flying = UnityEngine.Object.Instantiate(volley.gameObject, new Vector3(-20f, 160f, 0f), Quaternion.identity).GetComponentInChildren<MoveTransform>();
         UnityEngine.Object.Instantiate(taser.gameObject, them.m_torso.transform.position + Vector3.right, Quaternion.identity);
         Run("wait 200");
 
         Assert.Equal("Air Strike(Clone)", me.curseHandler.currentBlessings[0].name);
         Assert.Equal(new Vector3(50f, 150f, 20f), new Vector3(BitConverter.ToSingle(sync, 9), BitConverter.ToSingle(sync, 13), BitConverter.ToSingle(sync, 17)));
+        Assert.NotNull(spawned);
+        Assert.Equal(new Vector3(50f, 150f, 20f), spawned.transform.position);
         Assert.True(flying.enabled && flying.transform.position.y > 250f);
         Assert.True(them.GetComponent<RagdollHandler>().timeToFall > 0f);
         Assert.DoesNotContain("[Exception]", Log());
