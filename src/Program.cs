@@ -174,8 +174,6 @@ public static class Program
         { "WorldDrop.epicSpawns", new[] { ("Spawn", new Type[0]) } },
         { "WorldDrop.legendarySpawns", new[] { ("Spawn", new Type[0]) } },
         { "PlayerLootArm.armObject", new[] { ("", new[] { typeof(KeepRelativePos) }) } },
-        { "BlessingsMenu.cleanseObject", new[] { ("", new[] { typeof(InactivePart), typeof(CleansingMenuUI) }) } },
-        { "BlessingsMenu.reviveObject", new[] { ("", new[] { typeof(InactivePart), typeof(RessurcetPlayerMenuUI) }) } },
         { "CleansingMenuUI.m_cell", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }), ("Text", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "RessurcetPlayerMenuUI.m_cell", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }), ("Text", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "BlessingsMenu.gridObject", BlessingCells("RolledCell") },
@@ -183,12 +181,15 @@ public static class Program
         { "BlessingsMenu.m_BlessButton", new[] { ("", new Type[0]) } },
         { "BlessingsMenu.m_CleanseButton", new[] { ("", new Type[0]) } },
         { "BlessingsMenu.m_ReviveButton", new[] { ("", new Type[0]) } },
+        { "BlessingsMenu.menuObject", new[] { ("Close", new Type[0]) } },
+        { "BlessingsMenu.blessingsObject", new[] { ("Back", new Type[0]) } },
+        { "BlessingsMenu.slotsObject", new[] { ("Back", new Type[0]) } },
+        { "BlessingsMenu.cleanseObject", new[] { ("", new[] { typeof(InactivePart), typeof(CleansingMenuUI) }), ("Back", new Type[0]) } },
+        { "BlessingsMenu.reviveObject", new[] { ("", new[] { typeof(InactivePart), typeof(RessurcetPlayerMenuUI) }), ("Back", new Type[0]) } },
         { "GoToScene", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
         { "TargetLauncher", new[] { ("Barrel", new[] { typeof(Animator) }), ("Barrel/ShootPosition", new[] { typeof(ShootPosition) }),
             ("Fire", new[] { typeof(UnityEngine.UI.Button) }) } },
         { "TeamMateNames.playerNamePrefab", new[] { ("", new[] { typeof(InactivePart), typeof(TeamMateNameUI) }) } },
-        { "TeamPortraitsHandler.portraitPrefab", new[] { ("", new[] { typeof(HealthBarHandler) }), ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }),
-            ("Death", new[] { typeof(InactivePart) }) } },
         { "HitmarkInstance.trans", new[] { ("", new[] { typeof(InactivePart), typeof(Animator), typeof(UnityEngine.UI.Image) }), ("Damage", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "MenuTransitions", new[] { ("EscapePage", new[] { typeof(GenericTransistion) }) } },
         { "GenericTransistion.obj", new[] { ("Quit", new[] { typeof(QuitButton), typeof(UnityEngine.UI.Button) }) } },
@@ -231,7 +232,7 @@ public static class Program
     private static readonly Dictionary<string, (string Path, Type[] Components)[]> Prefabs = new Dictionary<string, (string, Type[])[]>
     {
         { "PhotonServerHandler.m_PlayerObject", PlayerPrefab() },
-        { "Player.m_inventoryPrefab", new[] { ("", new[] { typeof(InventoryUI), typeof(Landfall.Network.GameUIHandler) }), ("Map", new[] { typeof(Landfall.Network.MapHandler) }),
+        { "Player.m_inventoryPrefab", new[] { ("", new[] { typeof(InventoryUI), typeof(Landfall.Network.GameUIHandler), typeof(PickupManager) }), ("Map", new[] { typeof(Landfall.Network.MapHandler) }),
             ("Map/Images", new[] { typeof(InactivePart) }), ("AngleBar", new[] { typeof(AngleBarHandler) }), ("KillFeed", new[] { typeof(Landfall.Network.KillFeedUI) }),
             ("WeaponHUD", new[] { typeof(Landfall.TABG.UI.WeaponHUD) }), ("GrenadeHUD", new[] { typeof(GrenadeSlotVisualiser) }), ("Inventory", new[] { typeof(Landfall.TABG.UI.InventoryUIManager) }),
             ("Inventory/Tooltip", new[] { typeof(RectTransform), typeof(Landfall.TABG.UI.InventoryTooltip) }),
@@ -265,7 +266,9 @@ public static class Program
             ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }), ("Icon", new[] { typeof(UnityEngine.UI.Image) }), ("Cost", new[] { typeof(TMPro.TextMeshProUGUI) }) } },
         { "BossFightHandler.m_BossPlayer", OfflinePlayerPrefab() },
         { "BossFightHandler.timerObj", new[] { ("", new[] { typeof(DeathTimer) }) } },
-        { "PhotonServerHandler.m_SpellDrop", new[] { ("", new[] { typeof(WorldDrop) }) } },
+        { "PhotonServerHandler.m_SpellDrop", new[] { ("", new[] { typeof(WorldDrop), typeof(BoxCollider), typeof(InteractableEvent) }) } },
+        { "TeamPortraitsHandler.portraitPrefab", new[] { ("", new[] { typeof(HealthBarHandler) }), ("Name", new[] { typeof(TMPro.TextMeshProUGUI) }),
+            ("Death", new[] { typeof(InactivePart) }) } },
         { "PhotonServerHandler.m_BombPlantedDrop", new[] { ("", new[] { typeof(BoxCollider), typeof(BombDefuseInteractable) }) } },
         { "Player", OfflinePlayerPrefab() },
         { "PlayerDummySpawner.player", OfflinePlayerPrefab() },
@@ -363,6 +366,12 @@ public static class Program
         return PlayerPrefab().Select(p => (p.Path, p.Components.Select(c => c == typeof(Landfall.Network.NetworkPlayer) ? typeof(DefuseBombBehaviour) : c).ToArray())).ToArray();
     }
 
+    /// <summary>The body's part at the path under the holder (the player's), else a blank child named after the field, as a character with no body has.</summary>
+    private static Func<Component, object> BodyPart(string path, string field)
+    {
+        return holder => holder.transform.Find(path) ?? Child(field, holder.transform).transform;
+    }
+
     /// <summary>The three cells of the altar menu's blessing grid, each with its colour, ball, rarity and name.</summary>
     private static (string Path, Type[] Components)[] BlessingCells(string name)
     {
@@ -383,7 +392,7 @@ public static class Program
     /// Paths given to an array point it at those parts, and a path that no parent holds names the scene's root of that
     /// name; "Class.field" with an index is the value that the list's element of that index starts from. The slots hold
     /// their gear and equipable types, and the store's second page shows the coin packs. A function gives each holder its own
-    /// value (the healing keys' items, by the part's name; a weapon sub-slot's own weapon slot).
+    /// value (the healing keys' items, by the part's name; a weapon sub-slot's own weapon slot; the gear bones of a character, its body's parts).
     /// </summary>
     private static readonly Dictionary<string, object> Values = new Dictionary<string, object>
     {
@@ -452,6 +461,16 @@ public static class Program
         { "Weapon2/WeaponSlot.subSlot02", "subSlot02" },
         { "subSlot01/WeaponSubSlot.wp", (Func<Component, object>)(subSlot => subSlot.transform.parent.GetComponent<Landfall.TABG.UI.WeaponSlot>()) },
         { "subSlot02/WeaponSubSlot.wp", (Func<Component, object>)(subSlot => subSlot.transform.parent.GetComponent<Landfall.TABG.UI.WeaponSlot>()) },
+        { "Holding.soundEvent", "event:/Holding/soundEvent" },
+        { "InteractableEvent.promt", "{0}" },
+        { "reverbSnapshotSwitcher_Indoor/StudioEventEmitter.Event", "event:/SoundAreas/reverbSnapshotSwitcher_Indoor" },
+        { "reverbSnapshotSwitcher_Outdoor/StudioEventEmitter.Event", "event:/SoundAreas/reverbSnapshotSwitcher_Outdoor" },
+        { "ambSwitcher_Indoor/StudioEventEmitter.Event", "event:/SoundAreas/ambSwitcher_Indoor" },
+        { "ambSwitcher_Outdoor/StudioEventEmitter.Event", "event:/SoundAreas/ambSwitcher_Outdoor" },
+        { "CharacterGearHandler.m_transformHead", BodyPart("Hip/Torso/Head", "m_transformHead") },
+        { "CharacterGearHandler.m_transformTorso", BodyPart("Hip/Torso", "m_transformTorso") },
+        { "CharacterGearHandler.m_transformFootLeft", BodyPart("Hip/FootLeft", "m_transformFootLeft") },
+        { "CharacterGearHandler.m_transformFootRight", BodyPart("Hip/FootRight", "m_transformFootRight") },
     };
 
     /// <summary>
@@ -481,9 +500,9 @@ public static class Program
     };
 
     /// <summary>
-    /// The buttons that the scene wires to a method, by the part's key ("Class/path" under a root or placeholder of the
-    /// class, "Class.field/" for a field's placeholder): the button calls the method of that class on the part or its
-    /// parents, else on the scene's object of that class; calls separated by "; " run in turn.
+    /// The buttons (or interactables) that the scene wires to a method, by the part's key ("Class/path" under a root or
+    /// placeholder of the class, "Class.field/" for a field's placeholder or prefab): the button calls the method of that
+    /// class on the part or its parents, else on the scene's object of that class; calls separated by "; " run in turn.
     /// </summary>
     private static readonly Dictionary<string, string> Clicks = new Dictionary<string, string>
     {
@@ -494,6 +513,12 @@ public static class Program
         { "BlessingsMenu.m_BlessButton/", "BlessingsMenu.GoToBlessings" },
         { "BlessingsMenu.m_CleanseButton/", "BlessingsMenu.GoToCleanse" },
         { "BlessingsMenu.m_ReviveButton/", "BlessingsMenu.GoToRevive" },
+        { "BlessingsMenu.menuObject/Close", "BlessingsMenu.Close" },
+        { "BlessingsMenu.blessingsObject/Back", "BlessingsMenu.GoToMenu" },
+        { "BlessingsMenu.slotsObject/Back", "BlessingsMenu.GoToMenu" },
+        { "BlessingsMenu.cleanseObject/Back", "BlessingsMenu.GoToMenu" },
+        { "BlessingsMenu.reviveObject/Back", "BlessingsMenu.GoToMenu" },
+        { "PhotonServerHandler.m_SpellDrop/", "WorldDrop.ClickToOpen" },
         { "GoToScene/", "GoToScene.GoToSceneByName" },
         { "TargetLauncher/Fire", "TargetLauncher.StartShooting" },
         { "GenericTransistion.obj/Quit", "QuitButton.GoToMenuScene" },
@@ -531,6 +556,16 @@ public static class Program
         { "OptionsApplyScreen.m_screen", new[] { "MenuCamSequence/" + MenuCanvas + "/Options/Screen" } },
         { "OptionsApplyScreen.m_display", new[] { "MenuCamSequence/" + MenuCanvas + "/Options/Display" } },
         { "ItemPopup.backgroundBG", new[] { "ItemPopup/backgroundBG" } },
+    };
+
+    /// <summary>
+    /// References that the code fills itself when they are empty (a fallback in Awake or Start, or a value set at run time),
+    /// by "Class.field": the start leaves them empty, as the scene does.
+    /// </summary>
+    private static readonly string[] FilledByCode =
+    {
+        "InteractionHandler.m_Camera", "Holding.baseTransform", "Holding.leftHandJoint", "Holding.rightHandJoint", "WeaponHandler.gunADS",
+        "WeaponHandler.m_throwingObjectPreview", "Player.m_SpawnedInventory", "Seat.occupant", "DefuseBombBehaviour.ressHip",
     };
 
     /// <summary>Behaviours that a prefab holds disabled until the game turns them on.</summary>
@@ -750,6 +785,12 @@ public static class Program
         UnityEngine.Object.DontDestroyOnLoad(parrot);
         Resources.Load<EquipableDatabase>("EquipableDatabase").Parrots = new[] { parrot.AddComponent<DatabaseEntry>() };
         parrot.GetComponent<DatabaseEntry>().itemID = PlayfabKeys.STANDARD_PARROT;
+        GameObject music = new GameObject("Music");
+        music.SetActive(false);
+        UnityEngine.Object.DontDestroyOnLoad(music);
+        Resources.Load<EquipableDatabase>("EquipableDatabase").MusicKits = new[] { music.AddComponent<MusicKit>() };
+        music.GetComponent<MusicKit>().itemID = PlayfabKeys.STANDARD_MUSIC;
+        music.GetComponent<MusicKit>().soundEvent = "event:/Music/Standard";
     }
 
     /// <summary>The level's item of that name in the loot database, else a blank item built from the prefab table, as a missing asset is.</summary>
@@ -804,7 +845,7 @@ public static class Program
         foreach (FieldInfo field in Serialization.SerializedFields(target.GetType()))
         {
             string key = field.DeclaringType.Name + "." + field.Name;
-            if (field.DeclaringType.Assembly != typeof(Program).Assembly && !Values.ContainsKey(root.name + "/" + key))
+            if (field.DeclaringType.Assembly != typeof(Program).Assembly && !Values.ContainsKey(root.name + "/" + key) || FilledByCode.Contains(key))
             {
                 continue;
             }
@@ -1052,29 +1093,31 @@ public static class Program
             {
                 foreach (string each in call.Split("; "))
                 {
-                    Wire(part.GetComponent<UnityEngine.UI.Button>() ?? part.gameObject.AddComponent<UnityEngine.UI.Button>(), each);
+                    Wire(part.GetComponent<Interactable>()?.onInteract ?? (part.GetComponent<UnityEngine.UI.Button>() ?? part.gameObject.AddComponent<UnityEngine.UI.Button>()).onClick,
+                        part.gameObject, each);
                 }
             }
         }
     }
 
     /// <summary>
-    /// Wires the button to "Class.Method" or "Class.Method(argument)" of the class's component on the button or its parents
-    /// as the scene's persistent call does (a prefab's copies call their own part), else of the scene's object of that class.
+    /// Wires the part's event (a button's click, an interactable's interaction) to "Class.Method" or "Class.Method(argument)"
+    /// of the class's component on the part or its parents as the scene's persistent call does (a prefab's copies call their
+    /// own part), else of the scene's object of that class.
     /// </summary>
-    private static void Wire(UnityEngine.UI.Button button, string call)
+    private static void Wire(UnityEngine.Events.UnityEvent unityEvent, GameObject part, string call)
     {
         string[] names = call.Split('(')[0].Split('.');
         Type owner = typeof(Program).Assembly.GetTypes().First(t => t.Name == names[0]);
         MethodInfo method = owner.GetMethod(names[1], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
         object[] arguments = method.GetParameters().Select(p => Convert.ChangeType(call.Split('(', ')')[1], p.ParameterType)).ToArray();
-        Component target = method.IsStatic ? null : button.gameObject.GetComponentInParent(owner, true);
+        Component target = method.IsStatic ? null : part.GetComponentInParent(owner, true);
         if (target != null)
         {
-            button.onClick.AddPersistentListener(target, method.Name, arguments);
+            unityEvent.AddPersistentListener(target, method.Name, arguments);
             return;
         }
-        button.onClick.AddListener(() => method.Invoke(method.IsStatic ? null : (object)button.GetComponentInParent(owner) ?? UnityEngine.Object.FindObjectOfType(owner), arguments));
+        unityEvent.AddListener(() => method.Invoke(method.IsStatic ? null : (object)part.GetComponentInParent(owner) ?? UnityEngine.Object.FindObjectOfType(owner), arguments));
     }
 
     /// <summary>The part at the path under the object or its nearest parent that has it: its GameObject or its component of the type.</summary>

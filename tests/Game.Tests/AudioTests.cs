@@ -415,15 +415,20 @@ public class AudioTests : EngineTest
         return tag;
     }
 
-    /// <summary>The values that the manager sends its reverb and ambience switchers (indoor, outdoor), then the global indoor and reflection parameters.</summary>
+    /// <summary>The parameters of the manager's playing reverb and ambience switchers (indoor, outdoor), then the global indoor and reflection parameters.</summary>
     private static float[] AreaValues(SonigonSoundAreaManager manager)
     {
         float indoor;
         float reflection;
         RuntimeManager.StudioSystem.getParameterByName("GlobalIndoor", out indoor);
         RuntimeManager.StudioSystem.getParameterByName("GlobalReflectionType", out reflection);
-        return new[] { "currentReverbParamVal_Indoor", "currentReverbParamVal_Outdoor", "currentAmbParamVal_Indoor", "currentAmbParamVal_Outdoor" }
-            .Select(f => (float)GetField<int>(manager, f)).Concat(new[] { indoor, reflection }).ToArray();
+        return new[] { ("reverbSnapshotSwitcher_Indoor", "ReverbZone_Indoor"), ("reverbSnapshotSwitcher_Outdoor", "ReverbZone_Outdoor"), ("ambSwitcher_Indoor", "Ambience_Indoor"),
+            ("ambSwitcher_Outdoor", "Ambience_Outdoor") }.Select(s =>
+            {
+                float value;
+                Assert.Equal(FMOD.RESULT.OK, GetField<StudioEventEmitter>(manager, s.Item1).EventInstance.getParameterByName(s.Item2, out value));
+                return value;
+            }).Concat(new[] { indoor, reflection }).ToArray();
     }
 
     [Fact]
@@ -569,7 +574,6 @@ public class AudioTests : EngineTest
         EquipableDatabase.SetItems(EquipableType.Music, new[] { funk });
         PlayFabManager.SetLocalPlayerTitleData(PlayfabKeys.EQUIPED_MUSIC_KEY, funk.itemID);
         Player player = Object.FindObjectOfType<Player>();
-        player.m_holding.soundEvent = "event:/Music/Holding";
         Program.Execute("wait 1");
         EventInstance music = Instances(funk.soundEvent).Single();
         Assert.False(SonigonFmodHelper.IsEventInstancePlaying(music));

@@ -675,8 +675,11 @@ public class GameModeTests : EngineTest, IDisposable
     [Fact]
     public void TheRangeRespawnsItsDummyAfterEachKillAndItsCannonPlaysItsIntroThenLaunchesThreeDummiesAlongItsBarrel()
     {
-        EnterTrainingRange();
-        Frames(3);
+        string log = Logged(() =>
+        {
+            EnterTrainingRange();
+            Frames(3);
+        });
         Player dummy = Dummies("player(Clone)").Single().GetComponent<Player>();
         Assert.Equal(100f, dummy.transform.position.y);
         dummy.m_playerDeath.TakeDamage(Vector3.up * 1000f, Vector3.zero);
@@ -696,6 +699,7 @@ public class GameModeTests : EngineTest, IDisposable
         Frames(80);
         Assert.Equal(3, Dummies().Length);
         Assert.All(Dummies(), d => Assert.True(d.GetComponentInChildren<Hip>().transform.position.z > 1f));
+        Assert.DoesNotContain("[Exception]", log);
     }
 
     [Fact]
@@ -764,6 +768,12 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.True(BlessingsMenu.IsOpen);
         Assert.Equal(new[] { swift, swift, swift }, menu.randomRolledBlessings);
         Program.Click("m_BlessButton");
+        Program.Click("Back");
+        Assert.True(menu.menuObject.activeSelf);
+        Program.Click("Close");
+        Assert.False(BlessingsMenu.IsOpen);
+        Press("E");
+        Program.Click("m_BlessButton");
         Frames(1);
         Transform cell = menu.gridObject.transform.GetChild(1);
         Assert.Equal("Rare", cell.Find("Rarity").GetComponent<TextMeshProUGUI>().text);
@@ -826,14 +836,18 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.Empty(local.GetCurses());
         Assert.Empty(me.curseHandler.currentCurses);
 
+        Vector3 ahead = me.GetComponentInChildren<Camera>().transform.TransformPoint(0f, 0f, 2f);
         ServerSends(EventCode.SPELL_SPAWNED, w =>
         {
             w.Write(5);
-            WriteV3(w, new Vector3(10f, 0f, 10f));
+            WriteV3(w, ahead);
             w.Write((byte)Curse.Rarity.Epic);
         });
         WorldDrop drop = Object.FindObjectsOfType<WorldDrop>().Single(d => d.NetworkIndex == 5);
-        Assert.Equal(new Vector3(10f, 0f, 10f), drop.transform.position);
+        Assert.Equal(ahead, drop.transform.position);
+        Frames(1);
+        Press("E");
+        Assert.Equal(new byte[] { local.PlayerIndex, 5, 0, 0, 0 }, Sent(OperationCode.RpcSendMessageToOthers, (byte)RpcCode.TrapMessage));
         int opened = 0;
         drop.openEvent.AddListener(() => opened++);
         ServerSends(EventCode.SPELL_PICKED, w =>
@@ -845,10 +859,10 @@ public class GameModeTests : EngineTest, IDisposable
             w.Write(2);
         });
         Assert.Equal(1, opened);
-        Pickup bandage = Object.FindObjectsOfType<Pickup>().Single(p => p.NetworkIndex == 88);
+        Pickup bandage = Object.FindObjectsOfType<Pickup>(true).Single(p => p.NetworkIndex == 88);
         Assert.Equal(30, bandage.m_itemIndex);
         Assert.Equal(2, bandage.m_quanitity);
-        Assert.Equal(new Vector3(10f, 0f, 10f), bandage.transform.position);
+        Assert.Equal(ahead, bandage.transform.position);
     }
 
     [Fact]

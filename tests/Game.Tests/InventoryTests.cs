@@ -225,8 +225,10 @@ public class InventoryTests : EngineTest
         Pickup bandage = LevelItem(3, "Bandage", Pickup.WeaponType.Instant);
         Pickup ammo = LevelItem(7, "Ammo", Pickup.WeaponType.Ammo);
         Player player = WeaponTests.InMatch();
+        WeaponTests.Run("mouse 900 0", "wait 1");
         Transform view = player.m_playerCamera.transform;
         List<bool> left = new List<bool>();
+        List<int> requested = new List<int>();
 
         foreach ((int index, int item, int quantity) in new[] { (1, 3, 2), (2, 7, 20) })
         {
@@ -234,11 +236,14 @@ public class InventoryTests : EngineTest
             Pickup onGround = Object.FindObjectsOfType<Pickup>().Single(p => p.m_itemIndex == item);
             WeaponTests.Press("E");
             WeaponTests.Run("wait 20");
+            requested.Add(System.BitConverter.ToInt32(WeaponTests.Sent((byte)TABGPhoton.Common.TABG_SubOpCodes.RequestPickupEquip, 17), 1));
             WeaponTests.PickedUp(index, item, quantity);
             WeaponTests.Run("wait 20");
             left.Add(onGround == null);
         }
 
+        Assert.Equal(90f, view.eulerAngles.y, 1);
+        Assert.Equal(new[] { 1, 2 }, requested);
         Assert.Equal(new[] { true, true }, left);
         Assert.Equal(new[] { bandage, ammo }, player.m_inventory.ItemSlots.Take(2).Select(s => s.itemPrefab));
         Assert.Equal(new[] { 2, 20 }, player.m_inventory.ItemSlots.Take(2).Select(s => s.quantity));
@@ -615,19 +620,20 @@ public class InventoryTests : EngineTest
     [Fact]
     public void LootFarFromThePlayerIsCulledUntilThePlayerComesNear()
     {
-        Pickup ammo = Item(7, "Ammo", Pickup.WeaponType.Ammo);
-        Player player = LocalPlayer();
-        Frames(2);
-        Pickup near = OnGround(ammo, new Vector3(2f, 0f, 0f));
-        Pickup far = OnGround(ammo, new Vector3(30f, 0f, 0f));
-        Frames(10);
+        LevelItem(7, "Ammo", Pickup.WeaponType.Ammo);
+        Player player = WeaponTests.InMatch();
+        WeaponTests.ChunkLoot((1, 7, 20, new Vector3(2f, 150.2f, 0f)), (2, 7, 20, new Vector3(30f, 150.2f, 0f)));
+        WeaponTests.Run("wait 10");
+        Pickup near = Object.FindObjectsOfType<Pickup>(true).Single(p => p.NetworkIndex == 1);
+        Pickup far = Object.FindObjectsOfType<Pickup>(true).Single(p => p.NetworkIndex == 2);
 
         Assert.True(near.gameObject.activeSelf);
         Assert.False(far.gameObject.activeSelf);
-        player.transform.position = new Vector3(25f, 0f, 0f);
-        Frames(10);
+        player.MovePlayer(new Vector3(25f, 151f, 0f));
+        WeaponTests.Run("wait 10");
         Assert.True(far.gameObject.activeSelf);
         Assert.False(near.gameObject.activeSelf);
+        ProgramTests.LeaveRun();
     }
 
     private LootPreset Preset(params GameObject[] items)

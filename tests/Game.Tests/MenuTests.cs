@@ -1236,7 +1236,7 @@ public class MenuTests : EngineTest
             w.Write((byte)6);
             w.Write(40f);
         });
-        Assert.Equal(40f, portraits.GetComponentsInChildren<HealthBarHandler>()[1].hpToDistplay);
+        Assert.Equal(new[] { 100f, 40f }, portraits.GetComponentsInChildren<HealthBarHandler>().Select(h => h.hpToDistplay));
         ServerSends(EventCode.PLAYER_DEAD, w =>
         {
             w.Write(new byte[] { 6, byte.MaxValue, byte.MaxValue, 0 });

@@ -723,7 +723,7 @@ public class NetworkTests : EngineTest
     /// group 0), lets the match scene load, readies what the scene's assets hold, then hands over the world state, with the
     /// local player standing at the spawn and the cars that the writer lists.
     /// </summary>
-    private static void EnterMatchAnswering(Vector3 spawn, Action ready, Action<BinaryWriter> cars)
+    internal static void EnterMatchAnswering(Vector3 spawn, Action ready, Action<BinaryWriter> cars)
     {
         PhotonServerStandIn.AnswersInitRequests = false;
         try

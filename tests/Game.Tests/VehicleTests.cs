@@ -129,26 +129,54 @@ public class VehicleTests : EngineTest
         return instance.isValid() && state == PLAYBACK_STATE.PLAYING;
     }
 
+    /// <summary>The server seats the local player in car 7's driver seat, or lets them out of it.</summary>
+    private static void SeatAccepted(SeatAction action)
+    {
+        NetworkTests.ServerSends(TABGPhoton.Common.EventCode.SEAT_ACCEPTED, w =>
+        {
+            w.Write(Landfall.Network.PhotonServerHandler.instance.LocalPlayer.PlayerIndex);
+            w.Write(7);
+            w.Write(0);
+            w.Write((byte)action);
+            if (action == SeatAction.GetIn)
+            {
+                NetworkTests.WriteV3(w, Object.FindObjectsOfType<Car>().Single(c => c.name == "Car(Clone)").mainRig.position);
+                w.Write((byte)7);
+            }
+        });
+    }
+
     [Fact]
     public void PlayerEntersRidesAndLeavesASeat()
     {
-        Ground();
-        Car car = MakeCar(Vector3.zero);
+        NetworkTests.EnterMatchAnswering(new Vector3(0f, 151f, 0f),
+            () => SetField(CarDatabase.Instance, "m_Cars", new System.Collections.Generic.List<GameObject> { MakeCar(new Vector3(500f, 0f, 500f)).gameObject }),
+            w => { w.Write(1); w.Write(0); w.Write(7); w.Write(1); w.Write(0); w.Write((byte)0); });
+        BoxCollider ground = Make<BoxCollider>("Ground");
+        ground.gameObject.layer = LayerMask.NameToLayer("Map");
+        ground.size = new Vector3(200f, 1f, 200f);
+        ground.transform.position = new Vector3(0f, 149.5f, 0f);
+        Program.Execute("wait 20");
+        NetworkTests.ServerSends(TABGPhoton.Common.EventCode.CHUNK_ENTRY, w =>
+        {
+            w.Write(new byte[] { Landfall.Network.PhotonServerHandler.instance.LocalPlayer.PlayerIndex, 0, 0, 0, 1, 0 });
+            w.Write(7);
+            w.Write(100f);
+            NetworkTests.WriteV3(w, new Vector3(2.5f, 150.55f, 0f));
+            w.Write(new byte[] { 7, byte.MaxValue });
+        });
+        Car car = Object.FindObjectsOfType<Car>().Single(c => c.name == "Car(Clone)");
         Seat seat = car.GetComponentInChildren<Seat>();
-        Player player = MakePlayer(new Vector3(-0.5f, -0.5f, -2f));
-        Frames(2);
+        Player player = Player.localPlayer;
+        PlayerTests.Run("mouse 900 -206", "wait 30", "key E down", "wait 1", "key E up", "wait 1");
 
-        Press(KeyCode.E, 1);
-
+        Assert.Equal(new byte[] { 0, 7, 0, 0, 0, 0, 0, 0, 0, (byte)SeatAction.GetIn }, WeaponTests.Sent((byte)TABGPhoton.Common.TABG_SubOpCodes.RequestSeat, 17));
+        SeatAccepted(SeatAction.GetIn);
         Assert.Same(player.transform, seat.occupant);
         Assert.True(car.input.hasControl);
         Assert.Equal(1, Played("startSound"));
         Assert.Equal(1, Played("enter"));
-        Press(KeyCode.E, 1);
-        Assert.True(player.m_sitting.isSeated);
-
-        Input.SetKey(KeyCode.W, true);
-        Frames(50);
+        PlayerTests.Run("key W down", "wait 50");
 
         Assert.True(car.mainRig.position.z > 1f);
         Assert.True(Vector3.Distance(player.Hip.transform.position, seat.transform.position) < 0.5f);
@@ -156,9 +184,11 @@ public class VehicleTests : EngineTest
         Loop(car, "sfx").getParameterByName("Speed", out speed);
         Assert.True(Playing(Loop(car, "sfx")) && speed > 0f);
 
-        Input.SetKey(KeyCode.W, false);
-        Press(KeyCode.E, 1);
-        Frames(20);
+        PlayerTests.Run("key W up", "key E down", "wait 1", "key E up", "wait 1");
+        Assert.Equal(SeatAction.GetOut, (SeatAction)WeaponTests.Sent((byte)TABGPhoton.Common.TABG_SubOpCodes.RequestSeat, 17)[9]);
+        SeatAccepted(SeatAction.GetOut);
+        Assert.True(Vector3.Distance(player.Hip.transform.position, seat.exit.transform.position) < 1f);
+        Program.Execute("wait 20");
 
         Assert.False(player.m_sitting.isSeated);
         Assert.Null(seat.occupant);
@@ -167,7 +197,7 @@ public class VehicleTests : EngineTest
         Assert.Equal(1, Played("exit"));
         Assert.False(Playing(Loop(car, "sfx")));
         Assert.True(Quaternion.Angle(Quaternion.identity, seat.door.transform.localRotation) > 30f);
-        Assert.True(Vector3.Distance(player.Hip.transform.position, seat.exit.transform.position) < 1f);
+        ProgramTests.LeaveRun();
     }
 
     [Fact]

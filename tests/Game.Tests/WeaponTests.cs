@@ -217,6 +217,8 @@ public class WeaponTests : EngineTest, IDisposable
         GameObject gun = Prefab(name, typeof(Pickup), typeof(Rigidbody), typeof(BoxCollider), typeof(DragHandler), typeof(HoldableObject), typeof(PID), typeof(Recoil), typeof(Gun), typeof(Weapon));
         Child("Muzzle", gun.transform, new Vector3(0f, 0f, 0.4f), typeof(ShootPosition));
         Child("Grip", gun.transform, new Vector3(0f, -0.1f, 0f), typeof(RightHandPos));
+        gun.GetComponent<HoldableObject>().holdingRotation = Vector3.forward;
+        gun.GetComponent<HoldableObject>().holdingUpRotation = Vector3.up;
         Gun g = gun.GetComponent<Gun>();
         g.projectile = bullet;
         g.m_ammoType = Prefab(name + " Ammo");
@@ -246,7 +248,8 @@ public class WeaponTests : EngineTest, IDisposable
         };
         Player me = Armed(GunPrefab(1, bullet));
         Gun gun = me.m_weaponHandler.rightWeapon.gun;
-        Player them = Joins(5, new Vector3(0f, 151f, 10f));
+        Player them = Joins(5, new Vector3(10f, 151f, 0f));
+        Run("mouse 900 0", "wait 30");
 
         Press("Mouse0");
         Run("wait 3");
@@ -256,13 +259,13 @@ public class WeaponTests : EngineTest, IDisposable
         Assert.NotNull(GameObject.Find("Blood(Clone)"));
         Assert.Null(GameObject.Find("Bullet(Clone)"));
 
-        Stands(5, new Vector3(0f, 151f, 10f));
-        Wall(new Vector3(0f, 151f, 5f));
+        Stands(5, new Vector3(10f, 151f, 0f));
+        Wall(new Vector3(5f, 151f, 0f)).transform.rotation = Quaternion.Euler(0f, 90f, 0f);
         Press("Mouse0");
         Run("wait 3");
 
         Assert.Equal(100f - 25f * 0.65f, them.m_playerDeath.health, 3);
-        Assert.Equal(5f - 0.1f, GameObject.Find("Hole(Clone)").transform.position.z, 3);
+        Assert.Equal(5f - 0.1f, GameObject.Find("Hole(Clone)").transform.position.x, 3);
         Assert.Equal(28, gun.bullets);
         Assert.DoesNotContain("[Exception]", Log());
         ProgramTests.LeaveRun();
@@ -397,7 +400,12 @@ public class WeaponTests : EngineTest, IDisposable
         ScopeModelSwitcher scope = Child("Scope", prefab.transform, typeof(ScopeModelSwitcher)).GetComponent<ScopeModelSwitcher>();
         scope.onModel = Child("Lens", scope.transform);
         scope.offModel = Child("Cap", scope.transform);
-        Player me = Armed(prefab);
+        Player me = InMatch();
+        Run("button 1 down", "wait 40");
+        Vector3 emptyHanded = me.m_playerCamera.transform.localPosition;
+        Run("button 1 up", "wait 1");
+        LootPack((1, 1), (101, 30));
+        Run("wait 60");
         Gun gun = me.m_weaponHandler.rightWeapon.gun;
         List<bool> events = new List<bool>();
         gun.startADSEvent.AddListener(() => events.Add(true));
@@ -406,6 +414,7 @@ public class WeaponTests : EngineTest, IDisposable
 
         Run("button 1 down", "wait 40");
 
+        Assert.Equal(Vector3.zero, emptyHanded);
         Assert.Equal(40f, camera.fieldOfView, 1);
         Assert.True(gun.transform.Find("Scope/Lens").gameObject.activeSelf);
         Assert.False(gun.transform.Find("Scope/Cap").gameObject.activeSelf);
@@ -501,8 +510,8 @@ public class WeaponTests : EngineTest, IDisposable
         GameObject wall = Surface<ProjectileHitWallbang>("Wall", new Vector3(0f, 151f, 5f)).gameObject;
         wall.layer = LayerMask.NameToLayer("Map");
         Damagable dummy = new GameObject("Dummy", typeof(BoxCollider)).AddComponent<Damagable>();
-        dummy.transform.position = new Vector3(0f, 151f, 8f);
         Run("wait 50");
+        dummy.transform.position = me.m_playerCamera.transform.position + me.m_playerCamera.transform.forward * 8f;
         Press("Mouse0");
         Run("wait 5");
         float pierced = dummy.CurrentHealth;
@@ -511,7 +520,7 @@ public class WeaponTests : EngineTest, IDisposable
         Run("wait 50");
         Press("Mouse0");
         Run("wait 2");
-        Transform slowed = GameObject.Find("Bullet(Clone)").transform;
+        Transform slowed = UnityEngine.Object.FindObjectsOfType<ProjectileHit>().Select(b => b.transform).Single(b => b.position.z < 10f);
         Vector3 slowedAt = slowed.position;
         Run("wait 10");
         Vector3 slowedLater = slowed.position;

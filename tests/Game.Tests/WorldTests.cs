@@ -1306,8 +1306,12 @@ public class WorldTests : EngineTest
         Assert.True(cars[1].isOpen);
         Vector3 riding = rider.transform.position;
         Vector3 standing = waiting.PlayerObject.transform.position;
+        Transform view = rider.m_playerCamera.transform;
+        GameObject button = MakeChild(cars[1].transform, "Button", view.position + view.forward * 1.5f);
+        button.AddComponent<BoxCollider>().size = Vector3.one * 0.2f;
+        button.AddComponent<InteractableEvent>().onInteract.AddListener(() => cars[1].ButtonPress(0));
 
-        cars[1].ButtonPress(0);
+        PlayerTests.Run("key E down", "wait 1", "key E up");
         handler.GoToFloor(1);
 
         Assert.False(cars[1].isOpen);

@@ -96,7 +96,7 @@ namespace Landfall.Network
         {
             // During warmup and countdown labels show for every nearby player; otherwise only for
             // teammates.
-            bool teamGame = ClientGameHandler.CurrentGameState == GameState.WaitingForPlayers || ClientGameHandler.CurrentGameState == GameState.CountDown;
+            bool teamGame = PhotonServerConnector.IsNetworkMatch && (ClientGameHandler.CurrentGameState == GameState.WaitingForPlayers || ClientGameHandler.CurrentGameState == GameState.CountDown);
             List<PlayerNameSpot> nameSpots = new List<PlayerNameSpot>();
             if (!teamGame)
             {
@@ -177,7 +177,7 @@ namespace Landfall.Network
 
                 // Outside warmup and countdown, a teammate is labelled only after they have
                 // dropped.
-                if (!(ClientGameHandler.CurrentGameState == GameState.WaitingForPlayers || ClientGameHandler.CurrentGameState == GameState.CountDown) && !teamMates[i].HasDropped)
+                if (!(PhotonServerConnector.IsNetworkMatch && (ClientGameHandler.CurrentGameState == GameState.WaitingForPlayers || ClientGameHandler.CurrentGameState == GameState.CountDown)) && !teamMates[i].HasDropped)
                 {
                     teamMateUI[i].gameObject.SetActive(false);
                     continue;
