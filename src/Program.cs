@@ -5,12 +5,13 @@
  *   key <KeyCode> down|up, mouse <x> <y>, button <0|1|2> down|up, scroll <amount>, type <text>,
  *   click <object name>, wait <frames>, quit,
  *   friend <name> invite|join|leave|lobbydata <key> <value>|data <key> <value>|message <byte>...
- * The loop ends on Application.Quit, on `quit` or at the end of the input. No scene files exist:
+ * (the left button's press over a slider presses it and the mouse then drags it). The loop ends on Application.Quit, on
+ * `quit` or at the end of the input. No scene files exist:
  * each unassigned serialized reference of an engine-object type on a scene's objects points at the
  * scene's root object of that class if there is one (or the part of a root that the scene links it to), else gets a
  * blank placeholder, as missing art does;
  * a list gets the scene's roots of its class, else as many placeholders as the code indexes.
- * Roots and placeholders carry the children that the code finds on them, the buttons that the scene
+ * Roots and placeholders carry the children that the code finds on them, the controls that the scene
  * wires call their methods, and the prefabs that the code instantiates are built from their parts,
  * out of the scene.
  */
@@ -199,6 +200,8 @@ public static class Program
         { "SlotEquipList.cellPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.SlotEquipListCell), typeof(InactivePart) }) } },
         { "CatchPhraseWordButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
         { "CatchPhraseUI.playButton", new[] { ("", new[] { typeof(UnityEngine.UI.Button) }) } },
+        { "CatchPhraseUI.pitchSlider", new[] { ("", new Type[0]) } },
+        { "DripGearList.searchField", new[] { ("", new Type[0]) } },
         { "ItemPopup.confirmButtons", new[] { ("ConfirmPurchase", new[] { typeof(UnityEngine.UI.Button) }), ("CancelPurchase", new[] { typeof(UnityEngine.UI.Button) }) } },
         { "ItemPopup.okButtons", new[] { ("ClosePurchase", new[] { typeof(UnityEngine.UI.Button) }) } },
         { "PlayfabStoreUIHandler", new[] { ("", new[] { typeof(InactivePart) }), ("CoinPacksButton", new[] { typeof(UnityEngine.UI.Button) }),
@@ -209,10 +212,13 @@ public static class Program
         { "BattlepassUIInfoWindow", new[] { ("", new[] { typeof(CurveAnimation), typeof(RectTransform) }) } },
         { "BattlepassBoughtPopup", new[] { ("", new[] { typeof(InactivePart) }), ("BoughtPassOk", new[] { typeof(UnityEngine.UI.Button) }) } },
         { "LeaderboardUI", new[] { ("", new[] { typeof(InactivePart) }), ("Top", new[] { typeof(UnityEngine.UI.Button) }), ("Adjecent", new[] { typeof(UnityEngine.UI.Button) }),
-            ("Friends", new[] { typeof(UnityEngine.UI.Button) }) } },
+            ("Friends", new[] { typeof(UnityEngine.UI.Button) }), ("Kills", new[] { typeof(UnityEngine.UI.Button) }), ("Wins", new[] { typeof(UnityEngine.UI.Button) }),
+            ("Deaths", new[] { typeof(UnityEngine.UI.Button) }), ("Losses", new[] { typeof(UnityEngine.UI.Button) }), ("Level", new[] { typeof(UnityEngine.UI.Button) }),
+            ("AllTime", new[] { typeof(UnityEngine.UI.Button) }), ("Monthly", new[] { typeof(UnityEngine.UI.Button) }) } },
         { "StockMarketHandler", new[] { ("", new[] { typeof(InactivePart) }), ("Ownership", new[] { typeof(Landfall.StockMarket.UI.Stock_Ownership_UI) }),
             ("Ownership/ViewStock", new[] { typeof(UnityEngine.UI.Button) }), ("Stock", new[] { typeof(Landfall.StockMarket.Stock_Page_UI), typeof(InactivePart) }),
-            ("Page2", new[] { typeof(InactivePart) }), ("Page3", new[] { typeof(InactivePart) }), ("Done", new[] { typeof(InactivePart) }) } },
+            ("Page2", new[] { typeof(InactivePart) }), ("Page3", new[] { typeof(InactivePart) }), ("Done", new[] { typeof(InactivePart) }),
+            ("Done/Continue", new[] { typeof(UnityEngine.UI.Button) }) } },
         { "ResultScreen", new[] { ("", new[] { typeof(InactivePart) }), ("Back", new[] { typeof(UnityEngine.UI.Button) }) } },
         { "ReslutsScreenTimeline.eventPrefab", new[] { ("", new[] { typeof(Landfall.TABG.UI.MainMenu.ResultsScreenTimelineEventUI), typeof(RectTransform), typeof(InactivePart) }) } },
         { "ResultsScreenTimelineEventUI.iconPrefab", new[] { ("", new[] { typeof(UnityEngine.UI.Image), typeof(Landfall.TABG.UI.MainMenu.ReslutScreenTimelineEventIconUI), typeof(InactivePart) }) } },
@@ -438,6 +444,7 @@ public static class Program
         { "ResultsScreenTimelineEventUI.EventSprite", new Dictionary<Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType, Sprite>
             { { Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType.Kill, null }, { Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType.Death, null } } },
         { "StockMarketNavigation.pages", new[] { "Ownership", "Stock", "Page2", "Page3", "Done" } },
+        { "LeaderboardUI.levelButton", "Level" },
         { "Player2dSFX.layer", (LayerMask)LayerMask.GetMask("Terrain", "Map") },
         { "InventorySlotVisualiser.pickupCurve", AnimationCurve.Linear(0f, 0f, 0.2f, 1f) },
         { "Medkit/HealingInvUI.isMedkit", true },
@@ -481,9 +488,10 @@ public static class Program
     };
 
     /// <summary>
-    /// The buttons that the scene wires to a method, by the part's key ("Class/path" under a root or placeholder of the
-    /// class, "Class.field/" for a field's placeholder): the button calls the method of that class on the part or its
-    /// parents, else on the scene's object of that class; calls separated by "; " run in turn.
+    /// The controls that the scene wires to a method, by the part's key ("Class/path" under a root or placeholder of the
+    /// class, "Class.field/" for a field's placeholder): a button's click, or a slider's, input field's, toggle's or
+    /// dropdown's value change, calls the method of that class on the part or its parents, else (a button) on the scene's
+    /// object of that class; calls separated by "; " run in turn.
     /// </summary>
     private static readonly Dictionary<string, string> Clicks = new Dictionary<string, string>
     {
@@ -511,9 +519,19 @@ public static class Program
         { "LeaderboardUI/Top", "LeaderboardUI.SetLeaderboardVision(0)" },
         { "LeaderboardUI/Adjecent", "LeaderboardUI.SetLeaderboardVision(1)" },
         { "LeaderboardUI/Friends", "LeaderboardUI.SetLeaderboardVision(2)" },
+        { "LeaderboardUI/Kills", "LeaderboardUI.ShowLeaderboard(0)" },
+        { "LeaderboardUI/Wins", "LeaderboardUI.ShowLeaderboard(1)" },
+        { "LeaderboardUI/Deaths", "LeaderboardUI.ShowLeaderboard(2)" },
+        { "LeaderboardUI/Losses", "LeaderboardUI.ShowLeaderboard(3)" },
+        { "LeaderboardUI/Level", "LeaderboardUI.ShowLeaderboard(4)" },
+        { "LeaderboardUI/AllTime", "LeaderboardUI.ShowLeaderboard(false)" },
+        { "LeaderboardUI/Monthly", "LeaderboardUI.ShowLeaderboard(true)" },
         { "ReportPopupUI/SubmitReport", "ReportPopupUI.SubmitReport" },
         { "ResultScreen/Back", "MenuTransitions.GoToMain" },
         { "StockMarketHandler/Ownership/ViewStock", "StockMarketNavigation.GoToPageWithID(1); Stock_Page_UI.Init" },
+        { "StockMarketHandler/Done/Continue", "StockMarketNavigation.GoToPageWithID(0)" },
+        { "CatchPhraseUI.pitchSlider/", "CatchPhraseUI.UpdatePitch" },
+        { "DripGearList.searchField/", "DripGearList.Filter" },
     };
 
     /// <summary>
@@ -616,9 +634,14 @@ public static class Program
                 break;
             case "button":
                 Input.SetKey(KeyCode.Mouse0 + int.Parse(words[0]), words[1] == "down");
+                if (words[0] == "0")
+                {
+                    Press(words[1] == "down");
+                }
                 break;
             case "mouse":
                 Input.SetMousePosition(new Vector2(float.Parse(words[0]), float.Parse(words[1])));
+                ExecuteEvents.Execute(s_pressed, Pointer(), ExecuteEvents.dragHandler);
                 break;
             case "scroll":
                 Input.AddScroll(new Vector2(0f, float.Parse(argument)));
@@ -644,6 +667,29 @@ public static class Program
         }
     }
 
+    /// <summary>The object that the left button pressed and drags while it is held.</summary>
+    private static GameObject s_pressed;
+
+    /// <summary>
+    /// Delivers the left button's press to the active control under the mouse that handles drags (a slider; a rect lies on
+    /// the screen at its position's x and y), as the event system does, so that the mouse's moves drag it until the release.
+    /// </summary>
+    private static void Press(bool down)
+    {
+        s_pressed = down ? UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().LastOrDefault(c => c is IDragHandler && c.transform is RectTransform
+            && RectTransformUtility.RectangleContainsScreenPoint((RectTransform)c.transform, Input.mousePosition))?.gameObject : null;
+        ExecuteEvents.Execute(s_pressed, Pointer(), ExecuteEvents.pointerDownHandler);
+    }
+
+    private static PointerEventData Pointer()
+    {
+        return new PointerEventData(EventSystem.current)
+        {
+            button = PointerEventData.InputButton.Left,
+            position = Input.mousePosition
+        };
+    }
+
     /// <summary>Delivers a click to the active object of that name: its pointer handlers run, as the event system runs them.</summary>
     public static void Click(string objectName)
     {
@@ -653,11 +699,7 @@ public static class Program
             Console.Error.WriteLine("No active object named " + objectName);
             return;
         }
-        PointerEventData data = new PointerEventData(EventSystem.current)
-        {
-            button = PointerEventData.InputButton.Left,
-            position = Input.mousePosition
-        };
+        PointerEventData data = Pointer();
         ExecuteEvents.Execute(target, data, ExecuteEvents.pointerEnterHandler);
         ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
         ExecuteEvents.Execute(target, data, ExecuteEvents.pointerUpHandler);
@@ -1052,29 +1094,46 @@ public static class Program
             {
                 foreach (string each in call.Split("; "))
                 {
-                    Wire(part.GetComponent<UnityEngine.UI.Button>() ?? part.gameObject.AddComponent<UnityEngine.UI.Button>(), each);
+                    Wire(part.GetComponent<UnityEngine.UI.Selectable>() ?? part.gameObject.AddComponent<UnityEngine.UI.Button>(), each);
                 }
             }
         }
     }
 
     /// <summary>
-    /// Wires the button to "Class.Method" or "Class.Method(argument)" of the class's component on the button or its parents
-    /// as the scene's persistent call does (a prefab's copies call their own part), else of the scene's object of that class.
+    /// Wires the control to "Class.Method" or "Class.Method(argument)" of the class's component on the control or its parents
+    /// as the scene's persistent call does (a prefab's copies call their own part), else, for a button, of the scene's object
+    /// of that class: a button's click, or the value change of a slider, input field, toggle or dropdown, which passes its
+    /// value on to a method that takes it. The method is the overload that takes the argument's type (a bool, else an int,
+    /// else a string), or the value's.
     /// </summary>
-    private static void Wire(UnityEngine.UI.Button button, string call)
+    private static void Wire(UnityEngine.UI.Selectable control, string call)
     {
         string[] names = call.Split('(')[0].Split('.');
         Type owner = typeof(Program).Assembly.GetTypes().First(t => t.Name == names[0]);
-        MethodInfo method = owner.GetMethod(names[1], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-        object[] arguments = method.GetParameters().Select(p => Convert.ChangeType(call.Split('(', ')')[1], p.ParameterType)).ToArray();
-        Component target = method.IsStatic ? null : button.gameObject.GetComponentInParent(owner, true);
+        UnityEngine.Events.UnityEventBase onEvent = control is UnityEngine.UI.Button ? ((UnityEngine.UI.Button)control).onClick
+            : (UnityEngine.Events.UnityEventBase)(control.GetType().GetProperty("onValueChanged")?.GetValue(control) ?? control.GetType().GetField("onValueChanged").GetValue(control));
+        Type[] valueTypes = onEvent.GetType().GetMethod("Invoke").GetParameters().Select(p => p.ParameterType).ToArray();
+        object[] arguments = call.Contains('(') ? new[] { Argument(call.Split('(', ')')[1]) } : new object[0];
+        BindingFlags flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+        MethodInfo method = arguments.Length == 0 && valueTypes.Length > 0 ? owner.GetMethod(names[1], flags, null, valueTypes, null) : null;
+        bool passesValue = method != null;
+        method = method ?? owner.GetMethod(names[1], flags, null, arguments.Select(a => a.GetType()).ToArray(), null);
+        Component target = method.IsStatic ? null : control.gameObject.GetComponentInParent(owner, true);
         if (target != null)
         {
-            button.onClick.AddPersistentListener(target, method.Name, arguments);
+            onEvent.AddPersistentListener(target, method.Name, passesValue ? null : arguments);
             return;
         }
-        button.onClick.AddListener(() => method.Invoke(method.IsStatic ? null : (object)button.GetComponentInParent(owner) ?? UnityEngine.Object.FindObjectOfType(owner), arguments));
+        ((UnityEngine.UI.Button)control).onClick.AddListener(() => method.Invoke(method.IsStatic ? null : (object)control.GetComponentInParent(owner) ?? UnityEngine.Object.FindObjectOfType(owner), arguments));
+    }
+
+    /// <summary>A call's argument, typed as the scene stores it: a bool, else an int, else a string.</summary>
+    private static object Argument(string text)
+    {
+        bool flag;
+        int number;
+        return bool.TryParse(text, out flag) ? flag : int.TryParse(text, out number) ? number : (object)text;
     }
 
     /// <summary>The part at the path under the object or its nearest parent that has it: its GameObject or its component of the type.</summary>

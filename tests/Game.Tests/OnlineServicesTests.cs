@@ -82,6 +82,10 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Program.Execute("click DripTab");
         Program.Execute("click HEAD");
         Assert.False(drip.dripColorSelection.gridParent.gameObject.activeSelf);
+        Program.Execute("click searchField");
+        Program.Execute("type zzz");
+        Assert.Empty(drip.gearList.GetComponentsInChildren<DripGearListButton>());
+        Program.Execute("click HEAD");
         DripGearListButton[] buttons = drip.gearList.GetComponentsInChildren<DripGearListButton>();
         Assert.Equal(new[] { "CLOTHING_HAT_01" }, buttons.Select(b => b.itemName));
         Program.Execute("click " + buttons[0].name);
@@ -168,8 +172,10 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Assert.Equal("Ryan-Verb-DANCE", voice.clip.name);
         Assert.Equal("I|DANCE|ALIVE|Voice:Ryan|1", ServiceData(PlayfabKeys.EQUIPED_CATCHPHRASE_KEY));
 
-        phrase.pitchSlider.value = 0.5f;
-        phrase.UpdatePitch();
+        Program.Execute("mouse -25 0");
+        Program.Execute("button 0 down");
+        Program.Execute("mouse 0 0");
+        Program.Execute("button 0 up");
         phrase.aaahEventInstance.getParameterByName("CatchPhraseMenuPitchSlider", out float pitch);
         Assert.Equal(0.5f, pitch);
         Program.Execute("click VoiceButton");
@@ -355,16 +361,16 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Assert.Equal(new[] { "1 <noparse>Friend</noparse> 40", "2 <noparse>Player</noparse> 12", "3 <noparse>ExampleTrader</noparse> 3" }, Rows(board));
         Assert.Equal(new[] { false, true, false }, board.contentParent.GetComponentsInChildren<LeaderboardUICell>().Select(c => c.valueText.color == c.localPlayerColor));
 
-        board.ShowLeaderboard((int)LeaderboardUI.LeaderboardType.Level);
+        Program.Execute("click Level");
         Program.Execute("click Friends");
         Program.Execute("wait 1");
         Assert.Equal(new[] { "1 <noparse>Friend</noparse> 6", "2 <noparse>Player</noparse> 3" }, Rows(board));
 
-        board.ShowLeaderboard(true);
-        Frames(2);
+        Program.Execute("click Monthly");
+        Program.Execute("wait 2");
         Assert.Equal("Kills", board.leaderboardHeaderText.text);
         Assert.Empty(Rows(board));
-        Assert.False(board.levelButton.activeSelf);
+        Assert.False(board.transform.Find("Level").gameObject.activeSelf);
     }
 
     // The stock market (notes-3 job 32).
@@ -393,6 +399,9 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Program.Execute("wait 1");
         Assert.Equal(new[] { false, false, false, false, true }, navigation.pages.Select(p => p.activeSelf));
         Assert.Equal(new[] { "buyStock", "sellStock" }, PlayFabStandIn.CloudScriptCalls.Select(c => c.FunctionName).Where(n => n.EndsWith("Stock")));
+        Program.Execute("click Continue");
+        Program.Execute("wait 1");
+        Assert.Equal(new[] { true, false, false, false, false }, navigation.pages.Select(p => p.activeSelf));
     }
 
     // Report a player (notes-2 job 30, notes-4 job 10).

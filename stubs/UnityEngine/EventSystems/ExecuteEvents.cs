@@ -14,6 +14,7 @@ namespace UnityEngine.EventSystems
         private static readonly EventFunction<IPointerDownHandler> s_pointerDownHandler = (handler, eventData) => handler.OnPointerDown(ValidateEventData<PointerEventData>(eventData));
         private static readonly EventFunction<IPointerUpHandler> s_pointerUpHandler = (handler, eventData) => handler.OnPointerUp(ValidateEventData<PointerEventData>(eventData));
         private static readonly EventFunction<IPointerClickHandler> s_pointerClickHandler = (handler, eventData) => handler.OnPointerClick(ValidateEventData<PointerEventData>(eventData));
+        private static readonly EventFunction<IDragHandler> s_dragHandler = (handler, eventData) => handler.OnDrag(ValidateEventData<PointerEventData>(eventData));
 
         public static EventFunction<IPointerEnterHandler> pointerEnterHandler
         {
@@ -38,6 +39,11 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerClickHandler> pointerClickHandler
         {
             get { return s_pointerClickHandler; }
+        }
+
+        public static EventFunction<IDragHandler> dragHandler
+        {
+            get { return s_dragHandler; }
         }
 
         private static T ValidateEventData<T>(BaseEventData data) where T : class

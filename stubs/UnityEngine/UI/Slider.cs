@@ -1,12 +1,14 @@
 // Stand-in for the Unity engine's UI system (UnityEngine.UI): Slider. The value is kept between the
-// minimum and maximum (rounded when wholeNumbers is set); a change invokes onValueChanged. Dragging
-// the handle is not simulated.
+// minimum and maximum (rounded when wholeNumbers is set); a change invokes onValueChanged. Pressing
+// or dragging it with the left button sets the value from the pointer's place across its rect, from
+// left to right (it has no separate handle or fill rect here).
 using System;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Slider : Selectable
+    public class Slider : Selectable, IDragHandler
     {
         [Serializable]
         public class SliderEvent : UnityEvent<float>
@@ -82,6 +84,40 @@ namespace UnityEngine.UI
         public virtual void SetValueWithoutNotify(float input)
         {
             Set(input, false);
+        }
+
+        private bool MayDrag(PointerEventData eventData)
+        {
+            return IsActive() && IsInteractable() && eventData.button == PointerEventData.InputButton.Left;
+        }
+
+        private void UpdateDrag(PointerEventData eventData)
+        {
+            RectTransform clickRect = (RectTransform)transform;
+            Vector2 localCursor;
+            if (clickRect.rect.size.x > 0f && RectTransformUtility.ScreenPointToLocalPointInRectangle(clickRect, eventData.position, null, out localCursor))
+            {
+                localCursor -= clickRect.rect.position;
+                normalizedValue = Mathf.Clamp01(localCursor.x / clickRect.rect.size.x);
+            }
+        }
+
+        public override void OnPointerDown(PointerEventData eventData)
+        {
+            if (!MayDrag(eventData))
+            {
+                return;
+            }
+            base.OnPointerDown(eventData);
+            UpdateDrag(eventData);
+        }
+
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            if (MayDrag(eventData))
+            {
+                UpdateDrag(eventData);
+            }
         }
 
         private float ClampValue(float input)
