@@ -774,9 +774,12 @@ public static class Program
         DataAsset<FeaturedStoreDatabase>("FeaturedStoreDatabase");
         CatchPhraseBank phrases = DataAsset<CatchPhraseBank>("CatchPhraseBankDatabase");
         phrases.blank = new AudioClip { name = "blank" };
-        phrases.voices = new[] { ScriptableObject.CreateInstance<CatchPhraseVoice>() };
+        phrases.voices = new[] { ScriptableObject.CreateInstance<CatchPhraseVoice>(), ScriptableObject.CreateInstance<CatchPhraseVoice>() };
         phrases.voices[0].ItemID = CatchPhraseBank.currentVoiceID;
-        DataAsset<ItemSetDatabase>("ItemSetDatabase");
+        phrases.voices[1].ItemID = "VOICE_PACK_01";
+        ItemSetDatabase sets = DataAsset<ItemSetDatabase>("ItemSetDatabase");
+        sets.allSets = new[] { ScriptableObject.CreateInstance<ItemSet>() };
+        sets.allSets[0].m_itemID = "ITEM_SET_01";
         DataAsset<MoneyCoinPackCatalog>("Money Coin Pack Catalog");
         DataAsset<LootDatabase>("LootDatabase");
         DataAsset<CurseDatabase>("CurseDatabase");
@@ -786,7 +789,14 @@ public static class Program
         typeof(TABGMaterialDatabase).GetField("m_DeceptionMaterials", BindingFlags.NonPublic | BindingFlags.Instance)
             .SetValue(DataAsset<TABGMaterialDatabase>("TABGMaterialDatabase"), colours.Select(c => (Material)BlankAsset(typeof(Material))).ToArray());
         DataAsset<AprilGearList>("AprilGearList");
-        DataAsset<GearDatabase>("Gear Database");
+        GameObject gear = new GameObject("Gear");
+        gear.SetActive(false);
+        UnityEngine.Object.DontDestroyOnLoad(gear);
+        Gear hat = Child("CLOTHING_HAT_01", gear.transform).AddComponent<Gear>();
+        hat.GearT = Gear.GearType.HEAD;
+        hat.gameObject.AddComponent<MeshRenderer>().sharedMaterials = new[] { (Material)BlankAsset(typeof(Material)) };
+        typeof(GearDatabase).GetField("m_items", BindingFlags.NonPublic | BindingFlags.Instance)
+            .SetValue(DataAsset<GearDatabase>("Gear Database"), new Dictionary<int, GearDataEntry> { { 0, new GearDataEntry(hat.gameObject, 0) } });
         GameObject parrot = new GameObject("Parrot");
         parrot.SetActive(false);
         UnityEngine.Object.DontDestroyOnLoad(parrot);
