@@ -5,8 +5,8 @@
  *   key <KeyCode> down|up, mouse <x> <y>, button <0|1|2> down|up, scroll <amount>, type <text>,
  *   click <object name>, wait <frames>, quit,
  *   friend <name> invite|join|leave|lobbydata <key> <value>|data <key> <value>|message <byte>...
- * (the left button's press over a slider presses it and the mouse then drags it). The loop ends on Application.Quit, on
- * `quit` or at the end of the input. No scene files exist:
+ * (the left button's press over a slider presses it and the mouse then drags it; a bad argument is refused as an
+ * unknown command is). The loop ends on Application.Quit, on `quit` or at the end of the input. No scene files exist:
  * each unassigned serialized reference of an engine-object type on a scene's objects points at the
  * scene's root object of that class if there is one (or the part of a root that the scene links it to), else gets a
  * blank placeholder, as missing art does;
@@ -445,6 +445,7 @@ public static class Program
             { { Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType.Kill, null }, { Landfall.TABG.UI.MainMenu.ReslutsScreenTimeline.TimelineEvent.EventType.Death, null } } },
         { "StockMarketNavigation.pages", new[] { "Ownership", "Stock", "Page2", "Page3", "Done" } },
         { "LeaderboardUI.levelButton", "Level" },
+        { "Ready/Selectable.m_Interactable", false },
         { "Player2dSFX.layer", (LayerMask)LayerMask.GetMask("Terrain", "Map") },
         { "InventorySlotVisualiser.pickupCurve", AnimationCurve.Linear(0f, 0f, 0.2f, 1f) },
         { "Medkit/HealingInvUI.isMedkit", true },
@@ -627,39 +628,49 @@ public static class Program
         }
         string argument = parts.Length > 1 ? parts[1].Trim() : "";
         string[] words = argument.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        bool downOrUp = words.Length == 2 && (words[1] == "down" || words[1] == "up");
         switch (parts[0])
         {
-            case "key":
-                Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), words[0], true), words[1] == "down");
+            case "key" when downOrUp && Enum.TryParse(words[0], true, out KeyCode key):
+                Input.SetKey(key, words[1] == "down");
                 break;
-            case "button":
-                Input.SetKey(KeyCode.Mouse0 + int.Parse(words[0]), words[1] == "down");
-                if (words[0] == "0")
+            case "button" when downOrUp && int.TryParse(words[0], out int button) && button >= 0 && button <= 2:
+                Input.SetKey(KeyCode.Mouse0 + button, words[1] == "down");
+                if (button == 0)
                 {
                     Press(words[1] == "down");
                 }
                 break;
-            case "mouse":
-                Input.SetMousePosition(new Vector2(float.Parse(words[0]), float.Parse(words[1])));
+            case "mouse" when words.Length == 2 && float.TryParse(words[0], out float x) && float.TryParse(words[1], out float y):
+                Input.SetMousePosition(new Vector2(x, y));
                 ExecuteEvents.Execute(s_pressed, Pointer(), ExecuteEvents.dragHandler);
                 break;
-            case "scroll":
-                Input.AddScroll(new Vector2(0f, float.Parse(argument)));
+            case "scroll" when float.TryParse(argument, out float amount):
+                Input.AddScroll(new Vector2(0f, amount));
                 break;
-            case "type":
+            case "type" when parts.Length > 1:
                 TypeText(parts[1]);
                 break;
             case "click":
                 Click(argument);
                 break;
-            case "wait":
-                Engine.RunFrames(int.Parse(argument));
+            case "wait" when int.TryParse(argument, out int frames):
+                Engine.RunFrames(frames);
                 break;
             case "quit":
                 Application.Quit();
                 break;
-            case "friend":
+            case "friend" when words.Length > 1 && Steamworks.SteamFriendStandIn.Friend(words[0]).m_SteamID != 0:
                 Friend(words);
+                break;
+            case "key":
+            case "button":
+            case "mouse":
+            case "scroll":
+            case "type":
+            case "wait":
+            case "friend":
+                Console.Error.WriteLine("Bad argument: " + command);
                 break;
             default:
                 Console.Error.WriteLine("Unknown command: " + command);
@@ -728,14 +739,17 @@ public static class Program
             case "leave":
                 Steamworks.SteamFriendStandIn.LeaveLobby(friend, lobby);
                 break;
-            case "lobbydata":
+            case "lobbydata" when words.Length > 2:
                 Steamworks.SteamFriendStandIn.SetLobbyData(friend, lobby, words[2], value);
                 break;
-            case "data":
+            case "data" when words.Length > 2:
                 Steamworks.SteamFriendStandIn.SetLobbyMemberData(friend, lobby, words[2], value);
                 break;
-            case "message":
+            case "message" when words.Skip(2).All(w => byte.TryParse(w, out byte b)):
                 Steamworks.SteamFriendStandIn.SendLobbyChatMsg(friend, lobby, words.Skip(2).Select(byte.Parse).ToArray());
+                break;
+            default:
+                Console.Error.WriteLine("Bad argument: friend " + string.Join(" ", words));
                 break;
         }
     }

@@ -28,6 +28,18 @@ public class ProgramTests : EngineTest
     public void KeyCommandHoldsTheKeyForTheFollowingFrames()
     {
         Program.Start();
+        StringWriter error = new StringWriter();
+        TextWriter standardError = System.Console.Error;
+        System.Console.SetError(error);
+        try
+        {
+            Program.Execute("key Foo down");
+        }
+        finally
+        {
+            System.Console.SetError(standardError);
+        }
+        Assert.Equal("Bad argument: key Foo down", error.ToString().Trim());
         Program.Execute("key W down");
         Frames(1);
         Assert.True(Input.GetKey(KeyCode.W));
