@@ -568,14 +568,10 @@ public class AudioTests : EngineTest
     public void GModeKeyPlaysTheEquippedMusicKitAtThePlayersHipUntilToggledOff()
     {
         EditorToolTests.EnterOfflineScene();
-        MusicKit funk = Make<MusicKit>("Funk");
-        funk.itemID = "Music:AudioTests";
-        funk.soundEvent = "event:/Music/AudioTestsFunk";
-        EquipableDatabase.SetItems(EquipableType.Music, new[] { funk });
-        PlayFabManager.SetLocalPlayerTitleData(PlayfabKeys.EQUIPED_MUSIC_KEY, funk.itemID);
+        MusicKit equipped = (MusicKit)EquipableDatabase.GetItem(PlayFabManager.GetPlayerTitleData(PlayfabKeys.EQUIPED_MUSIC_KEY), EquipableType.Music);
         Player player = Object.FindObjectOfType<Player>();
         Program.Execute("wait 1");
-        EventInstance music = Instances(funk.soundEvent).Single();
+        EventInstance music = Instances(equipped.soundEvent).Single();
         Assert.False(SonigonFmodHelper.IsEventInstancePlaying(music));
 
         Program.Execute("key F down");

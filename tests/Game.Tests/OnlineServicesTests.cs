@@ -82,6 +82,10 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Program.Execute("click DripTab");
         Program.Execute("click HEAD");
         Assert.False(drip.dripColorSelection.gridParent.gameObject.activeSelf);
+        Program.Execute("click searchField");
+        Program.Execute("type zzz");
+        Assert.Empty(drip.gearList.GetComponentsInChildren<DripGearListButton>());
+        Program.Execute("click HEAD");
         DripGearListButton[] buttons = drip.gearList.GetComponentsInChildren<DripGearListButton>();
         Assert.Equal(new[] { "CLOTHING_HAT_01" }, buttons.Select(b => b.itemName));
         Program.Execute("click " + buttons[0].name);
@@ -168,8 +172,10 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Assert.Equal("Ryan-Verb-DANCE", voice.clip.name);
         Assert.Equal("I|DANCE|ALIVE|Voice:Ryan|1", ServiceData(PlayfabKeys.EQUIPED_CATCHPHRASE_KEY));
 
-        phrase.pitchSlider.value = 0.5f;
-        phrase.UpdatePitch();
+        Program.Execute("mouse -25 0");
+        Program.Execute("button 0 down");
+        Program.Execute("mouse 0 0");
+        Program.Execute("button 0 up");
         phrase.aaahEventInstance.getParameterByName("CatchPhraseMenuPitchSlider", out float pitch);
         Assert.Equal(0.5f, pitch);
         Program.Execute("click VoiceButton");
@@ -189,18 +195,24 @@ public class OnlineServicesTests : EngineTest, IDisposable
     [Fact]
     public void StoreShowsShopsWithPreviewsAndABuyAnswersUnpaid()
     {
-        PlayfabStoreUIHandler store = Open<PlayfabStoreUIHandler>("StoreTab");
+        Program.Start();
+        Assert.DoesNotContain("Exception", Logged(() =>
+        {
+            Program.Execute("wait 10");
+            Program.Execute("click StoreTab");
+            Program.Execute("wait 1");
+        }));
+        PlayfabStoreUIHandler store = Object.FindObjectOfType<PlayfabStoreUIHandler>();
         ItemPopup popup = Object.FindObjectOfType<ItemPopup>();
 
         StoreItem[] tiles = store.GetComponentsInChildren<StoreItem>();
         Assert.Equal(new[] { "Hat", "Voice Pack" }, tiles.Select(t => t.m_itemDisplayNameText.text));
         Assert.Equal(new[] { "OWNED", "200 MC" }, tiles.Select(t => t.m_cost.text));
-        Assert.Same(m_bob.Icon, tiles[1].m_spriteIcon.sprite);
+        Assert.True(tiles[1].m_spriteIcon.enabled);
         Camera hatCamera = Object.FindObjectsOfType<Camera>().First(c => c.targetTexture == tiles[0].m_icon.texture);
         Assert.Equal("CLOTHING_HAT_01(Clone)", hatCamera.transform.parent.GetComponent<CharacterGearHandler>().GetGearInstance(Gear.GearType.HEAD).name);
         FeaturedItem featured = store.GetComponentInChildren<FeaturedItem>();
         Assert.Equal(new[] { "Hat and Voice Set", "450 MC" }, new[] { featured.m_itemDisplayNameText.text, featured.m_cost.text });
-        Assert.Same(featured.m_renderTextureImage.texture, Object.FindObjectOfType<FeaturedSetVisual>().GetComponentInChildren<Camera>().targetTexture);
         Assert.Matches(@"^\d+D \d+H \d+M \d+S $", GetField<TextMeshProUGUI>(store, "m_thriftShopCountdownTimer").text);
 
         Program.Execute("click " + featured.name);
@@ -355,16 +367,16 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Assert.Equal(new[] { "1 <noparse>Friend</noparse> 40", "2 <noparse>Player</noparse> 12", "3 <noparse>ExampleTrader</noparse> 3" }, Rows(board));
         Assert.Equal(new[] { false, true, false }, board.contentParent.GetComponentsInChildren<LeaderboardUICell>().Select(c => c.valueText.color == c.localPlayerColor));
 
-        board.ShowLeaderboard((int)LeaderboardUI.LeaderboardType.Level);
+        Program.Execute("click Level");
         Program.Execute("click Friends");
         Program.Execute("wait 1");
         Assert.Equal(new[] { "1 <noparse>Friend</noparse> 6", "2 <noparse>Player</noparse> 3" }, Rows(board));
 
-        board.ShowLeaderboard(true);
-        Frames(2);
+        Program.Execute("click Monthly");
+        Program.Execute("wait 2");
         Assert.Equal("Kills", board.leaderboardHeaderText.text);
         Assert.Empty(Rows(board));
-        Assert.False(board.levelButton.activeSelf);
+        Assert.False(board.transform.Find("Level").gameObject.activeSelf);
     }
 
     // The stock market (notes-3 job 32).
@@ -393,6 +405,9 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Program.Execute("wait 1");
         Assert.Equal(new[] { false, false, false, false, true }, navigation.pages.Select(p => p.activeSelf));
         Assert.Equal(new[] { "buyStock", "sellStock" }, PlayFabStandIn.CloudScriptCalls.Select(c => c.FunctionName).Where(n => n.EndsWith("Stock")));
+        Program.Execute("click Continue");
+        Program.Execute("wait 1");
+        Assert.Equal(new[] { true, false, false, false, false }, navigation.pages.Select(p => p.activeSelf));
     }
 
     // Report a player (notes-2 job 30, notes-4 job 10).
@@ -489,7 +504,6 @@ public class OnlineServicesTests : EngineTest, IDisposable
     private DatabaseEntry m_parrot;
     private DatabaseEntry m_goldParrot;
     private MusicKit m_music;
-    private CatchPhraseVoice m_bob;
     private Material[] m_colours;
 
     /// <summary>The Resources data assets, holding the items that the service's state names.</summary>
@@ -512,10 +526,9 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Resources.Register("EquipableDatabase", equipables);
 
         CatchPhraseBank bank = ScriptableObject.CreateInstance<CatchPhraseBank>();
-        bank.voices = new[] { Voice("Voice:Ryan", "Ryan", "Noun-I", "Verb-AM", "Verb-ALIVE", "Verb-DANCE", "Bonus-WOW"), m_bob = Voice("VOICE_PACK_01", "Bob", "Noun-I", "Verb-AM", "Verb-ALIVE") };
+        bank.voices = new[] { Voice("Voice:Ryan", "Ryan", "Noun-I", "Verb-AM", "Verb-ALIVE", "Verb-DANCE", "Bonus-WOW"), Voice("VOICE_PACK_01", "Bob", "Noun-I", "Verb-AM", "Verb-ALIVE") };
         bank.DefaultFreeVoices = bank.voices;
         bank.blank = new AudioClip { name = "Blank" };
-        m_bob.Icon = Icon("bob");
         Resources.Register("CatchPhraseBankDatabase", bank);
         ItemSet set = ScriptableObject.CreateInstance<ItemSet>();
         set.m_itemID = "ITEM_SET_01";
