@@ -832,7 +832,7 @@ public static class Program
         BrawlSceneDatabase brawlScenes = DataAsset<BrawlSceneDatabase>("BrawlSceneDatabase");
         brawlScenes.SetScenes(new List<string> { "Brawl" });
         DataAsset<Landfall.TABG.ClientInformation>("ClientInformation");
-        DataAsset<EquipableDatabase>("EquipableDatabase");
+        EquipableDatabase equipables = DataAsset<EquipableDatabase>("EquipableDatabase");
         DataAsset<FeaturedStoreDatabase>("FeaturedStoreDatabase");
         CatchPhraseBank phrases = DataAsset<CatchPhraseBank>("CatchPhraseBankDatabase");
         phrases.blank = new AudioClip { name = "blank" };
@@ -851,25 +851,27 @@ public static class Program
         typeof(TABGMaterialDatabase).GetField("m_DeceptionMaterials", BindingFlags.NonPublic | BindingFlags.Instance)
             .SetValue(DataAsset<TABGMaterialDatabase>("TABGMaterialDatabase"), colours.Select(c => (Material)BlankAsset(typeof(Material))).ToArray());
         DataAsset<AprilGearList>("AprilGearList");
-        GameObject gear = new GameObject("Gear");
-        gear.SetActive(false);
-        UnityEngine.Object.DontDestroyOnLoad(gear);
-        Gear hat = Child("CLOTHING_HAT_01", gear.transform).AddComponent<Gear>();
+        Gear hat = Child("CLOTHING_HAT_01", KeptAsset("Gear").transform).AddComponent<Gear>();
         hat.GearT = Gear.GearType.HEAD;
         hat.gameObject.AddComponent<MeshRenderer>().sharedMaterials = new[] { (Material)BlankAsset(typeof(Material)) };
         typeof(GearDatabase).GetField("m_items", BindingFlags.NonPublic | BindingFlags.Instance)
             .SetValue(DataAsset<GearDatabase>("Gear Database"), new Dictionary<int, GearDataEntry> { { 0, new GearDataEntry(hat.gameObject, 0) } });
-        GameObject parrot = new GameObject("Parrot");
-        parrot.SetActive(false);
-        UnityEngine.Object.DontDestroyOnLoad(parrot);
-        Resources.Load<EquipableDatabase>("EquipableDatabase").Parrots = new[] { parrot.AddComponent<DatabaseEntry>() };
-        parrot.GetComponent<DatabaseEntry>().itemID = PlayfabKeys.STANDARD_PARROT;
-        GameObject music = new GameObject("Music");
-        music.SetActive(false);
-        UnityEngine.Object.DontDestroyOnLoad(music);
-        Resources.Load<EquipableDatabase>("EquipableDatabase").MusicKits = new[] { music.AddComponent<MusicKit>() };
-        music.GetComponent<MusicKit>().itemID = PlayfabKeys.STANDARD_MUSIC;
-        music.GetComponent<MusicKit>().soundEvent = "event:/Music/Standard";
+        DatabaseEntry parrot = KeptAsset("Parrot").AddComponent<DatabaseEntry>();
+        parrot.itemID = PlayfabKeys.STANDARD_PARROT;
+        equipables.Parrots = new[] { parrot };
+        MusicKit music = KeptAsset("Music").AddComponent<MusicKit>();
+        music.itemID = PlayfabKeys.STANDARD_MUSIC;
+        music.soundEvent = "event:/Music/Standard";
+        equipables.MusicKits = new[] { music };
+    }
+
+    /// <summary>An asset's object out of the scenes: inactive, so it is neither woken nor found, and kept over scene loads.</summary>
+    private static GameObject KeptAsset(string name)
+    {
+        GameObject asset = new GameObject(name);
+        asset.SetActive(false);
+        UnityEngine.Object.DontDestroyOnLoad(asset);
+        return asset;
     }
 
     /// <summary>The level's item of that name in the loot database, else a blank item built from the prefab table, as a missing asset is.</summary>
