@@ -399,6 +399,9 @@ public static class Program
     /// that scene alone, or by "Object/Class.field" for that object's component (the engine's own too); a path given to a
     /// reference points it at that part. A match's menu rests on the game page, the main menu's on the main page; the player's
     /// hip carries the body parts, held still on it as joints would hold them, and the camera rig follows the hip at eye height.
+    /// "Object/Transform.localPosition" places that part: the hands and the holding base sit ahead of the body, so that what
+    /// they hold stays out of it, and the rotation target ahead of the view, which the body turns to; the camera shows every
+    /// layer, aiming or not.
     /// Paths given to an array point it at those parts, and a path that no parent holds names the scene's root of that
     /// name; "Class.field" with an index is the value that the list's element of that index starts from. The slots hold
     /// their gear and equipable types, and the store's second page shows the coin packs. A function gives each holder its own
@@ -460,6 +463,13 @@ public static class Program
         { "StockMarketNavigation.pages", new[] { "Ownership", "Stock", "Page2", "Page3", "Done" } },
         { "LeaderboardUI.levelButton", "Level" },
         { "Ready/Selectable.m_Interactable", false },
+        { "RotationTarget/Transform.localPosition", new Vector3(0f, 0f, 1f) },
+        { "HoldingBase/Transform.localPosition", new Vector3(0f, -0.3f, 0.8f) },
+        { "HandRight/Transform.localPosition", new Vector3(0.3f, 0.5f, 0.8f) },
+        { "HandLeft/Transform.localPosition", new Vector3(-0.3f, 0.5f, 0.8f) },
+        { "RotationHandler.rotationTorque", 50f },
+        { "WeaponHandler.m_fullMask", (LayerMask)(-1) },
+        { "WeaponHandler.m_adsMask", (LayerMask)(-1) },
         { "Player2dSFX.layer", (LayerMask)LayerMask.GetMask("Terrain", "Map") },
         { "InventorySlotVisualiser.pickupCurve", AnimationCurve.Linear(0f, 0f, 0.2f, 1f) },
         { "Medkit/HealingInvUI.isMedkit", true },
@@ -1157,6 +1167,10 @@ public static class Program
             foreach (string name in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
             {
                 part = part.Find(name) ?? Child(name, part).transform;
+            }
+            if (Values.TryGetValue(part.name + "/Transform.localPosition", out object position))
+            {
+                part.localPosition = (Vector3)position;
             }
             foreach (Type type in components)
             {

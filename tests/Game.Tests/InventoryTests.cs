@@ -227,6 +227,7 @@ public class InventoryTests : EngineTest
         Player player = WeaponTests.InMatch();
         WeaponTests.Run("mouse 900 0", "wait 1");
         Transform view = player.m_playerCamera.transform;
+        Vector3 stood = player.m_hip.transform.position;
         List<bool> left = new List<bool>();
         List<int> requested = new List<int>();
 
@@ -243,6 +244,7 @@ public class InventoryTests : EngineTest
         }
 
         Assert.Equal(90f, view.eulerAngles.y, 1);
+        Assert.Equal(0f, Vector3.Distance(stood, player.m_hip.transform.position), 2);
         Assert.Equal(new[] { 1, 2 }, requested);
         Assert.Equal(new[] { true, true }, left);
         Assert.Equal(new[] { bandage, ammo }, player.m_inventory.ItemSlots.Take(2).Select(s => s.itemPrefab));

@@ -256,8 +256,7 @@ public class NetworkTests : EngineTest
     [Fact]
     public void ThePlaneFliesTheJumpIsAskedForAndThePlayersDropAndLand()
     {
-        ProgramTests.StartAndEnterMatch();
-        Frames(50);
+        Player me = WeaponTests.Armed(WeaponTests.GunPrefab(1, WeaponTests.Bullet()));
         PhotonServerHandler handler = PhotonServerHandler.instance;
         TABGPlayerClient local = handler.LocalPlayer;
         TABGPlayerClient rival = OtherPlayerJoins(5, 3, "Rival");
@@ -305,6 +304,13 @@ public class NetworkTests : EngineTest
             WriteV3(w, new Vector3(12f, 3f, 4f));
         });
         Assert.False(rivalSkydiving.enabled);
+
+        for (int i = 0; i < 60 && me.GetComponent<Skydiving>().enabled; i++)
+        {
+            Frames(10);
+        }
+        Assert.NotNull(me.m_weaponHandler.rightWeapon);
+        Assert.Equal(151f, BitConverter.ToSingle(WeaponTests.Sent((byte)TABG_SubOpCodes.RequestSkydiveLand, (byte)ParameterCode.Data), 5), 0);
         ProgramTests.LeaveRun();
     }
 

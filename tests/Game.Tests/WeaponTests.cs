@@ -204,7 +204,7 @@ public class WeaponTests : EngineTest, IDisposable
         return wall.gameObject;
     }
 
-    private static GameObject Bullet(string name = "Bullet")
+    internal static GameObject Bullet(string name = "Bullet")
     {
         GameObject bullet = Prefab(name, typeof(MoveTransform), typeof(RaycastTrail), typeof(ProjectileHit), typeof(SpawnerHolder));
         bullet.GetComponent<MoveTransform>().gravity = 0f;
@@ -212,7 +212,7 @@ public class WeaponTests : EngineTest, IDisposable
     }
 
     /// <summary>A gun with its ammo under the index plus 100, both in the loot database.</summary>
-    private static Gun GunPrefab(int index, GameObject bullet, string name = "Rifle")
+    internal static Gun GunPrefab(int index, GameObject bullet, string name = "Rifle")
     {
         GameObject gun = Prefab(name, typeof(Pickup), typeof(Rigidbody), typeof(BoxCollider), typeof(DragHandler), typeof(HoldableObject), typeof(PID), typeof(Recoil), typeof(Gun), typeof(Weapon));
         Child("Muzzle", gun.transform, new Vector3(0f, 0f, 0.4f), typeof(ShootPosition));
@@ -228,7 +228,7 @@ public class WeaponTests : EngineTest, IDisposable
     }
 
     /// <summary>In the match, the server gives the gun with a full magazine and its ammo; the player holds it.</summary>
-    private static Player Armed(Gun prefab, int ammo = 0)
+    internal static Player Armed(Gun prefab, int ammo = 0)
     {
         Player me = InMatch();
         int item = s_loot.First(entry => entry.Value.prefab == prefab.gameObject).Key;
@@ -249,13 +249,17 @@ public class WeaponTests : EngineTest, IDisposable
         Player me = Armed(GunPrefab(1, bullet));
         Gun gun = me.m_weaponHandler.rightWeapon.gun;
         Player them = Joins(5, new Vector3(10f, 151f, 0f));
-        Run("mouse 900 0", "wait 30");
+        Run("mouse 900 0", "wait 60");
 
-        Press("Mouse0");
-        Run("wait 3");
+        for (int shot = 0; shot < 5; shot++)
+        {
+            Press("Mouse0");
+            Run("wait 10");
+        }
 
-        Assert.Equal(100f - 25f * 0.65f, them.m_playerDeath.health, 3);
-        Assert.Equal(29, me.m_inventory.GetWeaponAmmo(Pickup.EquipSlots.WeaponSlot01));
+        Assert.Equal(1f, me.Torso.transform.forward.x, 2);
+        Assert.Equal(100f - 5 * 25f * 0.65f, them.m_playerDeath.health, 3);
+        Assert.Equal(25, me.m_inventory.GetWeaponAmmo(Pickup.EquipSlots.WeaponSlot01));
         Assert.NotNull(GameObject.Find("Blood(Clone)"));
         Assert.Null(GameObject.Find("Bullet(Clone)"));
 
@@ -264,9 +268,9 @@ public class WeaponTests : EngineTest, IDisposable
         Press("Mouse0");
         Run("wait 3");
 
-        Assert.Equal(100f - 25f * 0.65f, them.m_playerDeath.health, 3);
+        Assert.Equal(100f - 5 * 25f * 0.65f, them.m_playerDeath.health, 3);
         Assert.Equal(5f - 0.1f, GameObject.Find("Hole(Clone)").transform.position.x, 3);
-        Assert.Equal(28, gun.bullets);
+        Assert.Equal(24, gun.bullets);
         Assert.DoesNotContain("[Exception]", Log());
         ProgramTests.LeaveRun();
     }
@@ -411,9 +415,11 @@ public class WeaponTests : EngineTest, IDisposable
         gun.startADSEvent.AddListener(() => events.Add(true));
         gun.stopADSEvent.AddListener(() => events.Add(false));
         Camera camera = me.m_playerCamera.GetComponent<Camera>();
+        int world = LayerMask.GetMask("Default", "Map", "Terrain");
 
         Run("button 1 down", "wait 40");
 
+        Assert.Equal(world, camera.cullingMask & world);
         Assert.Equal(Vector3.zero, emptyHanded);
         Assert.Equal(40f, camera.fieldOfView, 1);
         Assert.True(gun.transform.Find("Scope/Lens").gameObject.activeSelf);
@@ -421,6 +427,7 @@ public class WeaponTests : EngineTest, IDisposable
 
         Run("button 1 up", "wait 40");
 
+        Assert.Equal(world, camera.cullingMask & world);
         Assert.Equal(60f, camera.fieldOfView, 1);
         Assert.False(gun.transform.Find("Scope/Lens").gameObject.activeSelf);
         Assert.Equal(new[] { true, false }, events);
