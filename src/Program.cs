@@ -5,8 +5,10 @@
  *   key <KeyCode> down|up, mouse <x> <y>, button <0|1|2> down|up, scroll <amount>, type <text>,
  *   click <object name>, wait <frames>, quit,
  *   friend <name> invite|join|leave|lobbydata <key> <value>|data <key> <value>|message <byte>...
- * (the left button's press over a slider presses it and the mouse then drags it; a bad argument is refused as an
- * unknown command is). The loop ends on Application.Quit, on `quit` or at the end of the input. No scene files exist:
+ * (the left button's press over a slider presses it and the mouse then drags it; a click on a dropdown opens its list,
+ * whose items are named by the options, and a click outside an open list, or the left button's press and release,
+ * closes it; a bad argument is refused as an unknown command is). The loop ends on Application.Quit, on `quit` or at
+ * the end of the input. No scene files exist:
  * each unassigned serialized reference of an engine-object type on a scene's objects points at the
  * scene's root object of that class if there is one (or the part of a root that the scene links it to), else gets a
  * blank placeholder, as missing art does;
@@ -735,6 +737,16 @@ public static class Program
     /// </summary>
     private static void Press(bool down)
     {
+        TMPro.TMP_Dropdown open = OpenDropdown();
+        if (open != null)
+        {
+            s_pressed = null;
+            if (!down)
+            {
+                open.Hide();
+            }
+            return;
+        }
         s_pressed = down ? UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().LastOrDefault(c => c is IDragHandler && c.transform is RectTransform
             && RectTransformUtility.RectangleContainsScreenPoint((RectTransform)c.transform, Input.mousePosition))?.gameObject : null;
         ExecuteEvents.Execute(s_pressed, Pointer(), ExecuteEvents.pointerDownHandler);
@@ -749,13 +761,30 @@ public static class Program
         };
     }
 
-    /// <summary>Delivers a click to the active object of that name: its pointer handlers run, as the event system runs them.</summary>
+    /// <summary>The dropdown whose list is open: the blocker under its list covers the rest of the screen, as the engine's does.</summary>
+    private static TMPro.TMP_Dropdown OpenDropdown()
+    {
+        return UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Dropdown>().FirstOrDefault(d => d.IsExpanded);
+    }
+
+    /// <summary>
+    /// Delivers a click to the active object of that name: its pointer handlers run, as the event system runs them. While a
+    /// dropdown's list is open, a click on anything outside the list lands on its blocker, which closes the list.
+    /// </summary>
     public static void Click(string objectName)
     {
-        GameObject target = UnityEngine.Object.FindObjectsOfType<GameObject>().FirstOrDefault(g => g.name == objectName);
-        if (target == null)
+        GameObject[] named = UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.name == objectName).ToArray();
+        if (named.Length == 0)
         {
             Console.Error.WriteLine("No active object named " + objectName);
+            return;
+        }
+        TMPro.TMP_Dropdown open = OpenDropdown();
+        bool InList(Transform part) => part != null && (part == open.template || InList(part.parent));
+        GameObject target = named.FirstOrDefault(g => open == null || InList(g.transform));
+        if (target == null)
+        {
+            open.Hide();
             return;
         }
         PointerEventData data = Pointer();

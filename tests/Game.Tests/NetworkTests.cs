@@ -209,7 +209,8 @@ public class NetworkTests : EngineTest
         TMPro.TMP_Dropdown matchModes = GameObject.Find("m_MatchModeDropdown").GetComponent<TMPro.TMP_Dropdown>();
         Assert.Equal(new[] { "SOLO", "SQUAD", "DUO" }, matchModes.options.Select(o => o.text));
 
-        matchModes.value = 2;
+        Program.Execute("click m_MatchModeDropdown");
+        Program.Execute("click DUO");
         Program.Click("m_BombGameModeButton");
         Program.Execute("wait 30");
         Assert.Equal(MatchMode.DUO, connector.CurrentMatchMode);
@@ -701,7 +702,12 @@ public class NetworkTests : EngineTest
         Assert.Equal("CONNECTED TO REGION", GameObject.Find("m_NumberOfPlayersOnRegionText").GetComponent<TMPro.TextMeshProUGUI>().text);
 
         PhotonLoadBalancingClient before = PhotonServerConnector.Client;
-        regions.value = 2;
+        Program.Execute("click m_RegionDropdown");
+        Program.Execute("click Ready");
+        Program.Execute("click EU");
+        Assert.Equal("AS", connector.CurrentRegion);
+        Program.Execute("click m_RegionDropdown");
+        Program.Execute("click EU");
         Assert.Equal("EU", connector.CurrentRegion);
         Assert.Equal("EU", PlayerPrefs.GetString(TABGKeys.REGION_KEY));
         Assert.NotSame(before, PhotonServerConnector.Client);

@@ -447,6 +447,8 @@ public class OnlineServicesTests : EngineTest, IDisposable
         ReportPopupUI report = Object.FindObjectOfType<ReportPopupUI>();
         Assert.Equal("REPORT PLAYER: Cheater", report.reportPlayerHeader.text);
         Assert.Equal(Enum.GetNames(typeof(IncidentType)), report.typeDropdown.options.Select(o => o.text));
+        Program.Execute("click typeDropdown");
+        Program.Execute("click misconduct__griefing");
         Program.Execute("click commentField");
         Program.Execute("type aimbot");
         Program.Execute("click SubmitReport");
@@ -455,7 +457,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Assert.False(report.gameObject.activeInHierarchy);
         (string name, object parameter) = PlayFabStandIn.CloudScriptCalls.Last();
         Assert.Equal("reportPlayer", name);
-        Assert.Equal("{\"playerID\":\"76561198000000009\",\"userID\":\"76561198000000001\",\"matchID\":\"" + PhotonServerConnector.LastRoom + "\",\"type\":\"cheating__tool_assist\",\"comment\":\"aimbot\"}", Newtonsoft.Json.JsonConvert.SerializeObject(parameter));
+        Assert.Equal("{\"playerID\":\"76561198000000009\",\"userID\":\"76561198000000001\",\"matchID\":\"" + PhotonServerConnector.LastRoom + "\",\"type\":\"misconduct__griefing\",\"comment\":\"aimbot\"}", Newtonsoft.Json.JsonConvert.SerializeObject(parameter));
         ProgramTests.LeaveRun();
     }
 
