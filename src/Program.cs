@@ -583,7 +583,7 @@ public static class Program
     {
         { "PhotonServerConnector.m_StartButton", new[] { "MenuCamSequence/" + MenuCanvas + "/MainScreen/LowerLeftButtons/Ready" } },
         { "MainMenuManager.catchPhraseUI", new[] { "MenuCamSequence/" + MenuCanvas + "/MainScreen/Catchphrase" } },
-        { "TABS.tabObjects", new[] { "MenuCamSequence/" + MenuCanvas + "/MainScreen", "DripMenu", "EquipableMenu", "PlayfabStoreUIHandler", "BattlepassUI",
+        { "TABS.tabObjects", new[] { "MenuCamSequence/" + MenuCanvas + "/MainScreen/Catchphrase", "DripMenu", "EquipableMenu", "PlayfabStoreUIHandler", "BattlepassUI",
             "LeaderboardUI", "StockMarketHandler", "MenuCamSequence/" + MenuCanvas + "/Party", "MenuCamSequence/" + MenuCanvas + "/Options" } },
         { "TransistionResultScreen.obj", new[] { "ResultScreen" } },
         { "OptionsApplyScreen.m_resolution", new[] { "MenuCamSequence/" + MenuCanvas + "/Options/Resolution" } },

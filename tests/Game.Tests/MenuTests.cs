@@ -149,16 +149,16 @@ public class MenuTests : EngineTest
         Program.Execute("key Escape up");
         Program.Execute("wait 100");
         Assert.Equal(1f, Time.timeScale);
-        Assert.True(canvas.Find("MainScreen").gameObject.activeSelf);
+        Assert.True(canvas.Find("MainScreen/Catchphrase").gameObject.activeSelf);
         Program.Execute("click PartyTab");
-        Assert.Equal(new[] { false, true }, new[] { "MainScreen", "Party" }.Select(p => canvas.Find(p).gameObject.activeSelf));
+        Assert.Equal(new[] { false, true, true }, new[] { "MainScreen/Catchphrase", "Party", "MainScreen/LowerLeftButtons/Ready" }.Select(p => canvas.Find(p).gameObject.activeInHierarchy));
         Program.Execute("click OptionsTab");
         Program.Execute("wait 1");
         Assert.Equal(new[] { false, true }, new[] { "Party", "Options" }.Select(p => canvas.Find(p).gameObject.activeSelf));
         Assert.Equal(new[] { false, true }, new[] { "PartyTab", "OptionsTab" }.Select(t => canvas.Find("Tabs/" + t).GetComponent<TabButton>().selected));
         Assert.Equal(0.65f, canvas.Find("Tabs/OptionsTab").GetComponent<TabButton>().selectionImage.color.a);
         Program.Execute("click PlayTab");
-        Assert.True(canvas.Find("MainScreen").gameObject.activeSelf);
+        Assert.True(canvas.Find("MainScreen/Catchphrase").gameObject.activeSelf);
         ProgramTests.LeaveRun();
     }
 

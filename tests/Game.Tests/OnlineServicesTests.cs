@@ -91,6 +91,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Program.Execute("click " + buttons[0].name);
         Program.Execute("click HEAD");
         Click(drip.dripColorSelection.gridParent.GetChild(2));
+        Assert.DoesNotContain("[Exception]", Logged(() => new[] { "click PlayTab", "click BattlepassTab", "click LeaderboardTab", "wait 1" }.ToList().ForEach(Program.Execute)));
         Program.Execute("click PlayTab");
         Program.Execute("wait 2");
 
