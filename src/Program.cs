@@ -33,8 +33,8 @@ public static class Program
 {
     private const int PlaceholderDepth = 3;
 
-    /// <summary>The project's physics settings: the layer of holstered items (HolsterWobble's), which touches no other.</summary>
-    private const int HolsteredLayer = 28;
+    /// <summary>The project's physics settings: the layers of holstered items (HolsterWobble's) and of items held while seated (SetRigidbodySettings'), which touch no other.</summary>
+    private static readonly int[] ApartLayers = { 28, 21 };
 
     /// <summary>The main menu's canvas under its camera, where the menu camera's intro, pages and tabs are.</summary>
     private const string MenuCanvas = "MainMenuCam/UICAM/Canvas";
@@ -334,8 +334,8 @@ public static class Program
             ("Hip", new[] { typeof(Hip), typeof(Rigidbody), typeof(CapsuleCollider), typeof(Balance), typeof(AnimationObject), typeof(CollisionChecker) }),
             ("Hip/Torso", new[] { typeof(Torso), typeof(Rigidbody), typeof(CapsuleCollider), typeof(Balance), typeof(AnimationObject) }),
             ("Hip/Torso/Head", new[] { typeof(Head), typeof(Rigidbody), typeof(SphereCollider), typeof(Balance) }),
-            ("Hip/Torso/HandLeft", new[] { typeof(HandLeft), typeof(Rigidbody), typeof(MeleeWeapon), typeof(AnimationObject) }),
-            ("Hip/Torso/HandRight", new[] { typeof(HandRight), typeof(Rigidbody), typeof(MeleeWeapon), typeof(AnimationObject) }),
+            ("Hip/Torso/HandLeft", new[] { typeof(HandLeft), typeof(Rigidbody), typeof(MeleeWeapon), typeof(AnimationObject), typeof(ConfigurableJoint) }),
+            ("Hip/Torso/HandRight", new[] { typeof(HandRight), typeof(Rigidbody), typeof(MeleeWeapon), typeof(AnimationObject), typeof(ConfigurableJoint) }),
             ("Hip/FootLeft", new[] { typeof(FootLeft), typeof(Rigidbody), typeof(AnimationObject), typeof(CollisionChecker) }),
             ("Hip/FootRight", new[] { typeof(FootRight), typeof(Rigidbody), typeof(AnimationObject), typeof(CollisionChecker) }),
             ("CameraRig", new[] { typeof(CameraMovement) }),
@@ -400,7 +400,8 @@ public static class Program
     /// Values that the scenes' and prefabs' objects hold in place of their defaults, by "Class.field", by "Scene/Class.field" in
     /// that scene alone, or by "Object/Class.field" for that object's component (the engine's own too); a path given to a
     /// reference points it at that part. A match's menu rests on the game page, the main menu's on the main page; the player's
-    /// hip carries the body parts, held still on it as joints would hold them, and the camera rig follows the hip at eye height.
+    /// hip carries the body parts, held still on it as joints would hold them, the hands each hang on the torso by a joint that
+    /// lets them reach 1 m from their place, and the camera rig follows the hip at eye height.
     /// "Object/Transform.localPosition" places that part: the hands and the holding base sit ahead of the body, so that what
     /// they hold stays out of it, and the rotation target ahead of the view, which the body turns to; the camera shows every
     /// layer, aiming or not.
@@ -427,6 +428,16 @@ public static class Program
         { "HandRight/Rigidbody.m_isKinematic", true },
         { "FootLeft/Rigidbody.m_isKinematic", true },
         { "FootRight/Rigidbody.m_isKinematic", true },
+        { "HandLeft/Joint.m_connectedBody", "Torso" },
+        { "HandLeft/ConfigurableJoint.m_xMotion", ConfigurableJointMotion.Limited },
+        { "HandLeft/ConfigurableJoint.m_yMotion", ConfigurableJointMotion.Limited },
+        { "HandLeft/ConfigurableJoint.m_zMotion", ConfigurableJointMotion.Limited },
+        { "HandLeft/ConfigurableJoint.m_linearLimit", new SoftJointLimit { limit = 1f } },
+        { "HandRight/Joint.m_connectedBody", "Torso" },
+        { "HandRight/ConfigurableJoint.m_xMotion", ConfigurableJointMotion.Limited },
+        { "HandRight/ConfigurableJoint.m_yMotion", ConfigurableJointMotion.Limited },
+        { "HandRight/ConfigurableJoint.m_zMotion", ConfigurableJointMotion.Limited },
+        { "HandRight/ConfigurableJoint.m_linearLimit", new SoftJointLimit { limit = 1f } },
         { "Swimming.curve", AnimationCurve.Linear(-1f, 1f, 0.5f, 0f) },
         { "PlayerHoverEffect.upForce", 30f },
         { "CameraRecoil.xRotation", "CameraRig/RotationX" },
@@ -662,7 +673,10 @@ public static class Program
         RegisterResources();
         for (int layer = 0; layer < 32; layer++)
         {
-            Physics.IgnoreLayerCollision(HolsteredLayer, layer);
+            foreach (int apart in ApartLayers)
+            {
+                Physics.IgnoreLayerCollision(apart, layer);
+            }
         }
         SceneManager.SetBuildScenes(Scenes.Select(s => s.Key), BuildScene);
         SceneManager.LoadNow(0, LoadSceneMode.Single);

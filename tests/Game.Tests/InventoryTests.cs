@@ -224,8 +224,11 @@ public class InventoryTests : EngineTest
     {
         Pickup bandage = LevelItem(3, "Bandage", Pickup.WeaponType.Instant);
         Pickup ammo = LevelItem(7, "Ammo", Pickup.WeaponType.Ammo);
+        WeaponTests.GunPrefab(1, WeaponTests.Bullet());
         Player player = WeaponTests.InMatch();
         WeaponTests.Run("mouse 900 0", "wait 1");
+        WeaponTests.PickedUp(9, 1, 1);
+        WeaponTests.Run("wait 30");
         Transform view = player.m_playerCamera.transform;
         Vector3 stood = player.m_hip.transform.position;
         List<bool> left = new List<bool>();

@@ -258,6 +258,7 @@ public class NetworkTests : EngineTest
     public void ThePlaneFliesTheJumpIsAskedForAndThePlayersDropAndLand()
     {
         Player me = WeaponTests.Armed(WeaponTests.GunPrefab(1, WeaponTests.Bullet()));
+        WeaponTests.Run("mouse 900 0");
         PhotonServerHandler handler = PhotonServerHandler.instance;
         TABGPlayerClient local = handler.LocalPlayer;
         TABGPlayerClient rival = OtherPlayerJoins(5, 3, "Rival");
@@ -287,6 +288,7 @@ public class NetworkTests : EngineTest
             WriteV3(w, new Vector3(0f, 195f, 0f));
             WriteV3(w, Vector3.forward);
         });
+        Input.SetKey(KeyCode.W, true);
         Assert.True(local.HasDropped);
         Assert.True(local.PlayerObject.GetComponent<Skydiving>().enabled);
         Assert.False(local.PlayerObject.GetComponent<Skydiving>().isOnTruck);
@@ -310,8 +312,16 @@ public class NetworkTests : EngineTest
         {
             Frames(10);
         }
+        Input.SetKey(KeyCode.W, false);
         Assert.NotNull(me.m_weaponHandler.rightWeapon);
         Assert.Equal(151f, BitConverter.ToSingle(WeaponTests.Sent((byte)TABG_SubOpCodes.RequestSkydiveLand, (byte)ParameterCode.Data), 5), 0);
+        ServerSends(EventCode.PLAYER_LAND, w =>
+        {
+            w.Write(local.PlayerIndex);
+            WriteV3(w, new Vector3(60f, 151f, 0f));
+        });
+        Frames(30);
+        Assert.All(new Component[] { me.m_rightHand, me.GetComponentInChildren<HandLeft>() }, hand => Assert.True(Vector3.Distance(me.m_hip.transform.position, hand.transform.position) < 1.5f));
         ProgramTests.LeaveRun();
     }
 

@@ -149,9 +149,13 @@ public class VehicleTests : EngineTest
     [Fact]
     public void PlayerEntersRidesAndLeavesASeat()
     {
-        NetworkTests.EnterMatchAnswering(new Vector3(0f, 151f, 0f),
-            () => SetField(CarDatabase.Instance, "m_Cars", new System.Collections.Generic.List<GameObject> { MakeCar(new Vector3(500f, 0f, 500f)).gameObject }),
-            w => { w.Write(1); w.Write(0); w.Write(7); w.Write(1); w.Write(0); w.Write((byte)0); });
+        WeaponTests.GunPrefab(1, WeaponTests.Bullet());
+        NetworkTests.EnterMatchAnswering(new Vector3(0f, 151f, 0f), () =>
+        {
+            SetField(CarDatabase.Instance, "m_Cars", new System.Collections.Generic.List<GameObject> { MakeCar(new Vector3(500f, 0f, 500f)).gameObject });
+            SetField(LootDatabase.Instance, "m_items", WeaponTests.s_loot);
+            LootDatabase.Instance.Init();
+        }, w => { w.Write(1); w.Write(0); w.Write(7); w.Write(1); w.Write(0); w.Write((byte)0); });
         BoxCollider ground = Make<BoxCollider>("Ground");
         ground.gameObject.layer = LayerMask.NameToLayer("Map");
         ground.size = new Vector3(200f, 1f, 200f);
@@ -168,6 +172,7 @@ public class VehicleTests : EngineTest
         Car car = Object.FindObjectsOfType<Car>().Single(c => c.name == "Car(Clone)");
         Seat seat = car.GetComponentInChildren<Seat>();
         Player player = Player.localPlayer;
+        WeaponTests.LootPack((1, 1));
         PlayerTests.Run("mouse 900 -206", "wait 30", "key E down", "wait 1", "key E up", "wait 1");
 
         Assert.Equal(new byte[] { 0, 7, 0, 0, 0, 0, 0, 0, 0, (byte)SeatAction.GetIn }, WeaponTests.Sent((byte)TABGPhoton.Common.TABG_SubOpCodes.RequestSeat, 17));
@@ -178,7 +183,8 @@ public class VehicleTests : EngineTest
         Assert.Equal(1, Played("enter"));
         PlayerTests.Run("key W down", "wait 50");
 
-        Assert.True(car.mainRig.position.z > 1f);
+        Assert.Equal(21, player.m_weaponHandler.rightWeapon.gameObject.layer);
+        Assert.True(car.mainRig.position.z > 5f && Mathf.Abs(car.mainRig.position.x - 2.5f) < 0.1f);
         Assert.True(Vector3.Distance(player.Hip.transform.position, seat.transform.position) < 0.5f);
         float speed;
         Loop(car, "sfx").getParameterByName("Speed", out speed);

@@ -18,7 +18,7 @@ using Xunit;
 public class WeaponTests : EngineTest, IDisposable
 {
     private static GameObject s_prefabs;
-    private static Dictionary<int, PickupDataEntry> s_loot;
+    internal static Dictionary<int, PickupDataEntry> s_loot;
     private static int s_networkIndex;
     private readonly StringWriter m_log = new StringWriter();
     private readonly TextWriter m_out = Console.Out;

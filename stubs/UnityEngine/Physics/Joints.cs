@@ -1,6 +1,12 @@
 // Stand-in for the Unity engine (UnityEngine): Joint and ConfigurableJoint with the settings the game
-// gives them (connected body, anchor, motions, limits, springs). They are held only; the stand-in's
-// physics does not solve joints.
+// gives them (connected body, anchor, motions, limits, springs). The stand-in's physics step keeps the
+// body of a joint whose linear motions are locked at the pose that it had on the connected body when
+// that was connected (the angular limits are held at that pose too), or, where they are limited, within
+// the linear limit of that place, moving the joint's own body as the engine's projection does; it makes
+// no contact between the two objects that a joint connects.
+using System;
+using UnityEngine.StandIn;
+
 namespace UnityEngine
 {
     public enum ConfigurableJointMotion
@@ -43,17 +49,52 @@ namespace UnityEngine
     {
         private Rigidbody m_connectedBody;
         private Vector3 m_anchor = Vector3.zero;
+        [NonSerialized] internal bool m_hasPose;
+        [NonSerialized] internal Vector3 m_connectedPosition;
+        [NonSerialized] internal Quaternion m_connectedRotation;
 
         public Rigidbody connectedBody
         {
             get { return m_connectedBody; }
-            set { m_connectedBody = value; }
+            set
+            {
+                m_connectedBody = value;
+                m_hasPose = false;
+                if (value != null)
+                {
+                    KeepPose();
+                }
+            }
         }
 
         public Vector3 anchor
         {
             get { return m_anchor; }
             set { m_anchor = value; }
+        }
+
+        internal bool IsLive
+        {
+            get { return !m_destroyed && m_gameObject != null && m_gameObject.activeInHierarchy && m_connectedBody != null && m_connectedBody.IsLive; }
+        }
+
+        /// <summary>The body's pose on the connected body as it stands now, which the joint keeps from then on.</summary>
+        internal void KeepPose()
+        {
+            Transform connected = m_connectedBody.transform;
+            m_connectedPosition = connected.InverseTransformPoint(transform.position);
+            m_connectedRotation = Quaternion.Inverse(connected.rotation) * transform.rotation;
+            m_hasPose = true;
+        }
+
+        internal override void OnEngineAwake()
+        {
+            PhysicsWorld.Register(this);
+        }
+
+        internal override void OnEngineDestroy()
+        {
+            PhysicsWorld.Unregister(this);
         }
     }
 

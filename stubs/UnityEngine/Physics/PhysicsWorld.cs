@@ -1,10 +1,11 @@
 // Stand-in for the Unity engine (UnityEngine): the physics step that the frame loop runs after
-// FixedUpdate. It integrates every awake Rigidbody (forces, gravity, drag, constraints), finds the
-// collider pairs that overlap (but for the layers that the project's settings keep apart), pushes
-// moving bodies out of the solid colliders that it does not move (no friction, no joints) and sends
-// the trigger and collision messages, made from the contacts as they were found (Enter when a pair
-// starts overlapping, Stay while it does, Exit when it stops or a side is gone), to the scripts on
-// both objects and on their rigidbodies' objects.
+// FixedUpdate. It integrates every awake Rigidbody (forces, gravity, drag, constraints), puts the
+// bodies of the locked joints back at their poses on their connected bodies (the limited ones within
+// their limits), finds the collider pairs that overlap (but for the layers that the project's
+// settings keep apart and the objects that a joint connects), pushes moving bodies out of the solid
+// colliders that it does not move (no friction) and sends the trigger and collision messages, made
+// from the contacts as they were found (Enter when a pair starts overlapping, Stay while it does, Exit
+// when it stops or a side is gone), to the scripts on both objects and on their rigidbodies' objects.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -32,6 +33,7 @@ namespace UnityEngine.StandIn
 
         private static readonly List<Collider> s_colliders = new List<Collider>();
         private static readonly List<Rigidbody> s_bodies = new List<Rigidbody>();
+        private static readonly List<Joint> s_joints = new List<Joint>();
         private static Dictionary<(int, int), Contact> s_contacts = new Dictionary<(int, int), Contact>();
         private static readonly bool[,] s_ignoredLayers = new bool[32, 32];
 
@@ -72,6 +74,19 @@ namespace UnityEngine.StandIn
             s_bodies.RemoveAll(b => ReferenceEquals(b, body));
         }
 
+        internal static void Register(Joint joint)
+        {
+            if (!s_joints.Any(j => ReferenceEquals(j, joint)))
+            {
+                s_joints.Add(joint);
+            }
+        }
+
+        internal static void Unregister(Joint joint)
+        {
+            s_joints.RemoveAll(j => ReferenceEquals(j, joint));
+        }
+
         /// <summary>The colliders that have woken, in the order they woke (callers filter by IsLive).</summary>
         internal static IReadOnlyList<Collider> Colliders()
         {
@@ -81,7 +96,53 @@ namespace UnityEngine.StandIn
         internal static void Step(float deltaTime)
         {
             Integrate(deltaTime);
+            SolveJoints();
             UpdateContacts();
+        }
+
+        // A joint whose linear motions are locked puts its body back at the pose that it had on the
+        // connected body, and one whose linear motions are limited brings it back within the limit of
+        // that place, as the engine's projection does; they are solved in the order they were made.
+        private static void SolveJoints()
+        {
+            foreach (ConfigurableJoint joint in s_joints.OfType<ConfigurableJoint>().ToList())
+            {
+                ConfigurableJointMotion motion = joint.xMotion;
+                if (!joint.IsLive || motion == ConfigurableJointMotion.Free || joint.yMotion != motion || joint.zMotion != motion)
+                {
+                    continue;
+                }
+                if (!joint.m_hasPose)
+                {
+                    joint.KeepPose();
+                }
+                Transform connected = joint.connectedBody.transform;
+                Vector3 place = connected.TransformPoint(joint.m_connectedPosition);
+                if (motion == ConfigurableJointMotion.Locked)
+                {
+                    joint.transform.SetPositionAndRotation(place, connected.rotation * joint.m_connectedRotation);
+                }
+                else if ((joint.transform.position - place).magnitude > joint.linearLimit.limit)
+                {
+                    joint.transform.position = place + Vector3.ClampMagnitude(joint.transform.position - place, joint.linearLimit.limit);
+                }
+            }
+        }
+
+        // As the engine makes no contact between two bodies that a joint connects, the stand-in, whose
+        // objects stand for their jointed parts (see SolveContacts), makes none between two objects.
+        private static HashSet<(Transform, Transform)> JoinedObjects()
+        {
+            HashSet<(Transform, Transform)> joined = new HashSet<(Transform, Transform)>();
+            foreach (Joint joint in s_joints)
+            {
+                if (joint.IsLive && joint.transform.root != joint.connectedBody.transform.root)
+                {
+                    joined.Add((joint.transform.root, joint.connectedBody.transform.root));
+                    joined.Add((joint.connectedBody.transform.root, joint.transform.root));
+                }
+            }
+            return joined;
         }
 
         private static int Depth(Transform transform)
@@ -210,6 +271,7 @@ namespace UnityEngine.StandIn
                 }
             }
             live = live.OrderBy(l => l.Bounds.min.x).ToList();
+            HashSet<(Transform, Transform)> joined = JoinedObjects();
 
             Dictionary<(int, int), Contact> current = new Dictionary<(int, int), Contact>();
             List<KeyValuePair<Contact, string>> messages = new List<KeyValuePair<Contact, string>>();
@@ -221,7 +283,7 @@ namespace UnityEngine.StandIn
                 {
                     LiveCollider b = live[j];
                     bool isTrigger = a.Collider.isTrigger || b.Collider.isTrigger;
-                    if (!Interacts(a.Body, b.Body, isTrigger) || s_ignoredLayers[a.Collider.gameObject.layer, b.Collider.gameObject.layer] || !a.Bounds.Intersects(b.Bounds) || !ColliderShape.Overlaps(a.Shape, b.Shape))
+                    if (!Interacts(a.Body, b.Body, isTrigger) || joined.Contains((a.Collider.transform.root, b.Collider.transform.root)) || s_ignoredLayers[a.Collider.gameObject.layer, b.Collider.gameObject.layer] || !a.Bounds.Intersects(b.Bounds) || !ColliderShape.Overlaps(a.Shape, b.Shape))
                     {
                         continue;
                     }
@@ -367,8 +429,7 @@ namespace UnityEngine.StandIn
         // loses its velocity into it, as on the engine's default material (no bounce, no friction). Two
         // moving bodies (a kinematic part carried by a moving body moves with it, as a jointed part
         // would), or two parts of one object (under one root), do not push each other: in the engine the
-        // project's layer settings and the joints keep the game's parts and held items apart, and the
-        // stand-in has neither.
+        // joints between the game's parts keep them apart, and the stand-in's objects have none.
         private static void SolveContacts()
         {
             foreach (Contact contact in s_contacts.Values)
