@@ -94,6 +94,8 @@ public class AltarReviveHandler : MonoBehaviour
             // Cancel thresholds: decayed movement above 0.5 or hand reach distance above 4.
             if (movementAmount > 0.5f || handDistance > 4f)
             {
+                isSummoning = false;
+                progress = 0;
                 progressBar.StopAllProgress("Canceled");
                 yield break;
             }
