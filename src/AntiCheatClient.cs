@@ -44,7 +44,7 @@ public class AntiCheatClient
         // Wait for WELVERIO to determine if anti cheat engine is present or not.
         while(true)
         {
-            // Blocks the calling thread until WELVERIO reports no early error.
+            // Blocks the calling thread until WELVERIO reports no early error or a detected cheat tool.
             res = welverio.client.get_early_error();
 
             if(res.is_ok()) {
@@ -60,6 +60,7 @@ public class AntiCheatClient
                 string msg = string.Format("Cheat Engine Running, Please Terminate Or Uninstall Before Continuing");
                 System.Action onError = Application.Quit;
                 Singleton<GlobalCanvasSingleton>.Instance.UIMessageBox.QueueMessage(msg, onError);
+                return;
             }
         }
     }
