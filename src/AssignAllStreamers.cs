@@ -25,9 +25,11 @@ public class AssignAllStreamers : MonoBehaviour
 
     void OnDestroy()
     {
-        // Clears the static instance unconditionally, even if this object was never the registered
-        // instance.
-        m_instance = null;
+        // Clears the static instance only if this object is the registered instance.
+        if (m_instance == this)
+        {
+            m_instance = null;
+        }
     }
     // Start is called before the first frame update
     void Start()
