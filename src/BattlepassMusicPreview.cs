@@ -13,6 +13,10 @@ public class BattlepassMusicPreview : MonoBehaviour
 	{
 		base.gameObject.SetActive(true);
 		// Each Setup call creates a new instance.
+		if (this.soundInstance.isValid())
+		{
+			this.ReleaseSound();
+		}
 		this.soundInstance = RuntimeManager.CreateInstance(musicKit.soundEvent);
 		this.Play();
 	}
