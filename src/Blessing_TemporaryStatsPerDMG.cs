@@ -83,7 +83,7 @@ public class Blessing_TemporaryStatsPerDMG : MonoBehaviour
 			player.stats.movementSpeedAdd -= stats[num].dmg * movementSpeedPerDMG;
 			Remove(stats[num]);
 			// The chase audio stops only once the last stacked entry has run out.
-			if (stats.Count == 0) {
+			if (stats.Count == 0 && chaseSoundIsPlaying) {
 				chaseActiveEventInstance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
 				FMODUnity.RuntimeManager.PlayOneShot("{1fe7caab-22db-412e-88ff-e46bdff3b72f}");
 				chaseSoundIsPlaying = false;
