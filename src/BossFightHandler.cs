@@ -38,8 +38,11 @@ public class BossFightHandler : MonoBehaviour
         currentTimer = Instantiate(timerObj);
         currentTimer.SetActive(true);
         SpawnBosses();
-        // Called without the null check used above, so a missing TheRing instance throws here.
-        TheRing.Instance.ToggleLayers(18);
+        // Uses the same null check as above, so a missing TheRing instance is skipped here.
+        if (TheRing.Instance)
+        {
+            TheRing.Instance.ToggleLayers(18);
+        }
 
     }
 
