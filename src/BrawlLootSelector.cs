@@ -61,11 +61,11 @@ public class BrawlLootSelector : MonoBehaviour
         }
 
         // Each sibling copy gets the same loot, matched by index, so every copy needs the same tag
-        // order and at least as many tags as the source.
+        // order; tags past the shorter list are skipped.
         for (int c = 0; c < copyTarget.childCount; c++)
         {
             LootTAG[] copyLootTag = copyTarget.GetChild(c).gameObject.GetComponentsInChildren<LootTAG>();
-            for (int i = 0; i < copyLootTag.Length; i++)
+            for (int i = 0; i < Mathf.Min(copyLootTag.Length, lootTag.Length); i++)
             {
                 if (copyLootTag[i] == null) continue;
                 if (lootTag[i] == null) continue;
