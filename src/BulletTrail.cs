@@ -33,16 +33,20 @@ public class BulletTrail : MonoBehaviour
     /// </summary>
     internal void AddColor(Color color)
     {
-        for (int i = 0; i < gradient.colorKeys.Length; i++)
+        GradientColorKey[] keys = gradient.colorKeys;
+        for (int i = 0; i < keys.Length; i++)
         {
             Color c = color;
-            gradient.colorKeys[i].color = c;
+            keys[i].color = c;
         }
-        for (int i = 0; i < gradient2.colorKeys.Length; i++)
+        gradient.colorKeys = keys;
+        GradientColorKey[] keys2 = gradient2.colorKeys;
+        for (int i = 0; i < keys2.Length; i++)
         {
             Color c = color;
-            gradient2.colorKeys[i].color = c;
+            keys2[i].color = c;
         }
+        gradient2.colorKeys = keys2;
         trailRenderer.startColor = color;
         trailRenderer.endColor = color;
     }
@@ -76,34 +80,38 @@ public class BulletTrail : MonoBehaviour
         // one step out of 255, so they stay almost invisible.
         if (supressed)
         {
-            for (int i = 0; i < gradient.colorKeys.Length; i++)
+            GradientAlphaKey[] alphaKeys = gradient.alphaKeys;
+            for (int i = 0; i < alphaKeys.Length; i++)
             {
-                Color c = gradient.colorKeys[i].color;
-                c.a *= 0.01f;
-                gradient.colorKeys[i].color=c;
+                alphaKeys[i].alpha *= 0.01f;
             }
-            for (int i = 0; i < gradient2.colorKeys.Length; i++)
+            gradient.alphaKeys = alphaKeys;
+            GradientAlphaKey[] alphaKeys2 = gradient2.alphaKeys;
+            for (int i = 0; i < alphaKeys2.Length; i++)
             {
-                Color c = gradient2.colorKeys[i].color;
-                c.a *= 0.01f;
-                gradient2.colorKeys[i].color = c;
+                alphaKeys2[i].alpha *= 0.01f;
             }
+            gradient2.alphaKeys = alphaKeys2;
 
             trailRenderer.startColor = new Color(trailRenderer.startColor.r, trailRenderer.startColor.g, trailRenderer.startColor.b, 1f / 255f);
             trailRenderer.endColor = new Color(trailRenderer.endColor.r, trailRenderer.endColor.g, trailRenderer.endColor.b, 1f / 255f);
         }
-        // Runs after the suppression step, so the copied end colour replaces the dimmed gradient
-        // colours.
+        // Runs after the suppression step, so the copied end colour replaces the gradient colours
+        // and the dimmed alpha stays.
         if (mimicEndColorKey)
         {
-            for (int i = 0; i < gradient.colorKeys.Length; i++)
+            GradientColorKey[] mimicKeys = gradient.colorKeys;
+            for (int i = 0; i < mimicKeys.Length; i++)
             {
-                gradient.colorKeys[i].color = trailRenderer.colorGradient.colorKeys[trailRenderer.colorGradient.colorKeys.Length-1].color;
+                mimicKeys[i].color = trailRenderer.colorGradient.colorKeys[trailRenderer.colorGradient.colorKeys.Length-1].color;
             }
-            for (int i = 0; i < gradient2.colorKeys.Length; i++)
+            gradient.colorKeys = mimicKeys;
+            GradientColorKey[] mimicKeys2 = gradient2.colorKeys;
+            for (int i = 0; i < mimicKeys2.Length; i++)
             {
-                gradient2.colorKeys[i].color = trailRenderer.colorGradient.colorKeys[trailRenderer.colorGradient.colorKeys.Length - 1].color;
+                mimicKeys2[i].color = trailRenderer.colorGradient.colorKeys[trailRenderer.colorGradient.colorKeys.Length - 1].color;
             }
+            gradient2.colorKeys = mimicKeys2;
         }
         if (supressed)
         {
