@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Sirenix.OdinInspector;
 using UnityEngine;
 
@@ -68,7 +69,7 @@ public class CatchPhraseBank : SerializedScriptableObject
 
     /// <summary>
     /// Expected format is three words, voice ID and pitch, joined by '|'. Fewer than five parts
-    /// throws, and pitch uses float.Parse with the current culture.
+    /// throws, and pitch uses float.Parse with the invariant culture.
     /// </summary>
     public static void ParseCatchphrasePlayfabString(string playfabString, out string[] words, out string voice, out float pitch)
     {
@@ -81,7 +82,7 @@ public class CatchPhraseBank : SerializedScriptableObject
         words[1] = catchphraseParts[1];
         words[2] =  catchphraseParts[2];
         voice = catchphraseParts[3];
-        pitch = float.Parse(catchphraseParts[4]);
+        pitch = float.Parse(catchphraseParts[4], CultureInfo.InvariantCulture);
     }
 
     public CatchPhraseVoice[] voices = new CatchPhraseVoice[0];

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using PlayFab;
@@ -1623,7 +1624,7 @@ public static class PlayFabManager
     /// </summary>
     public static void SaveCatchphrase(string[] currentPhrases, string currentVoiceID, float currentPitch)
     {
-        string saveData = $"{currentPhrases[0]}|{currentPhrases[1]}|{currentPhrases[2]}|{currentVoiceID}|{currentPitch}";
+        string saveData = $"{currentPhrases[0]}|{currentPhrases[1]}|{currentPhrases[2]}|{currentVoiceID}|{currentPitch.ToString(CultureInfo.InvariantCulture)}";
         SetLocalPlayerTitleData(PlayfabKeys.EQUIPED_CATCHPHRASE_KEY, saveData);
         SendTitleData(PlayfabKeys.EQUIPED_CATCHPHRASE_KEY, PlayfabKeys.STANDARD_CATCHPHRASE);
     }
