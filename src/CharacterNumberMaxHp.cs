@@ -20,15 +20,16 @@ public class CharacterNumberMaxHp : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (last != num.GetNumber())
+        float current = num.GetNumber();
+        if (last != current)
         {
             // The old value is removed before the new one is added, so only this component's
             // latest value stays in healthAdd.
             player.stats.healthAdd -= last;
-            player.stats.healthAdd += num.GetNumber();
+            player.stats.healthAdd += current;
             player.StatsChanged();
         }
-        last = num.GetNumber();
+        last = current;
     }
 
     private void OnDestroy()

@@ -23,10 +23,10 @@ public class CharacterNumberMoveSpeed : MonoBehaviour
             return;
         
         player.stats.movementSpeedAdd -= last;
-        // GetNumber is called twice here, so sources like DistanceTravelled or stacking mode give
-        // different values for last and the amount added.
+        // GetNumber is called once here, so sources like DistanceTravelled or stacking mode give
+        // the same value for last and the amount added.
         last = num.GetNumber();
-        player.stats.movementSpeedAdd += num.GetNumber();
+        player.stats.movementSpeedAdd += last;
     }
 
     private void OnDestroy()
