@@ -47,7 +47,7 @@ public class CollisionKillTree : MonoBehaviour
                 rig.angularVelocity = lastAngVel2;
                 // The saved velocity is pushed again over several frames and physics steps,
                 // because the solver may still be taking speed off.
-                StartCoroutine(SetValues(lastVel, lastAngVel2));
+                StartCoroutine(SetValues(lastVel2, lastAngVel2));
                 GameObject dObj = Instantiate(destrObj, comp.transform.position, Quaternion.identity);
                 // The copy is cloned from the tree before it is hidden, so it starts out active.
                 GameObject spawnedTree = Instantiate(comp.gameObject);
