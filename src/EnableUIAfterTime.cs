@@ -132,7 +132,6 @@ public class EnableUIAfterTime : MonoBehaviour
 			if (lineRenderer.material.color.a < 0.8f)
 			{
 				lineRenderer.material.color = new Color(lineRenderer.material.color.r, lineRenderer.material.color.g, lineRenderer.material.color.b, lineRenderer.material.color.a + Time.unscaledDeltaTime * num);
-				lineRenderer.material.color = new Color(lineRenderer.material.color.r, lineRenderer.material.color.g, lineRenderer.material.color.b, lineRenderer.material.color.a + Time.unscaledDeltaTime * num);
 			}
 		}
 	}
