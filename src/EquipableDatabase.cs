@@ -76,6 +76,8 @@ public class EquipableDatabase : ScriptableObject
     {
         // Only Parrot and Music give an array; any other type leaves items null before the loop.
         var items = GetItemsOfType(equipableType);
+        if (items == null)
+            return null;
 
         for (int j = 0; j < items.Length; j++)
         {
