@@ -288,7 +288,7 @@ public class Explosion : MonoBehaviour
 										{
 											Player.localPlayer.m_player2dSFX.PlayHit(damagable.transform.position, this.damage * falloff, damagable.multiplier, damagable, 0f, null);
 										}
-										if (!PhotonServerConnector.IsNetworkMatch)
+										else if (!PhotonServerConnector.IsNetworkMatch)
 										{
 											Player.localPlayer.m_player2dSFX.PlayHit(damagable.transform.position, this.damage * falloff, damagable.multiplier, damagable, 0f, null);
 										}
