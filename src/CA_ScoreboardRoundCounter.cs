@@ -17,6 +17,7 @@ public class CA_ScoreboardRoundCounter : MonoBehaviour
     }
     public void Go(bool[] bluePoints, bool[] redPoints)
     {
+        if (this == null) return;
         for (int i = transform.childCount - 1; i >= 0; i--)
         {
             DestroyImmediate(transform.GetChild(0).gameObject);

@@ -14,6 +14,7 @@ public class GM_MoneyText : MonoBehaviour
 
     void MoneyUpdated(int newMoney)
     {
+        if (this == null) return;
         GetComponent<TextMeshProUGUI>().text = "$" + newMoney;
     }
 }
