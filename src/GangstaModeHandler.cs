@@ -71,7 +71,11 @@ public class GangstaModeHandler : GlobalInstance<GangstaModeHandler>
             return;
         }
 
-        // The kit is assumed non-null here; a failed lookup reaches this line as null.
+        // A failed kit lookup gets no instance.
+        if (musicKit == null)
+        {
+            return;
+        }
         EventInstance t_soundInstance = RuntimeManager.CreateInstance(musicKit.soundEvent);
 
         if (!string.IsNullOrEmpty(player.m_holding.soundEvent))
