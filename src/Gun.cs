@@ -808,7 +808,7 @@ public class Gun : TABGWeapon
         }
 
         ProjectileSyncWatcher projectileSyncWatcher = null;
-        if(networkSyncProjectile) {
+        if(networkSyncProjectile && bullet != null) {
             // The sync index is negative for locally started projectiles. int.MaxValue in a
             // direction wrapper means no sync data, and then Init is skipped.
             int syncIndex = UnityEngine.Random.Range(int.MinValue, 0);
