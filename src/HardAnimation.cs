@@ -68,5 +68,14 @@ public class HardAnimation : MonoBehaviour
         velocity += (currentTargetGoal - currentTarget) * Time.deltaTime;
         velocity -= velocity * friction * Time.deltaTime;
         currentTarget += velocity * movementAmount * Time.deltaTime;
+
+        if (joint != null)
+        {
+            joint.targetRotation = Quaternion.Euler(currentTarget);
+        }
+        else
+        {
+            transform.localRotation = startRotLocal * Quaternion.Euler(currentTarget);
+        }
     }
 }

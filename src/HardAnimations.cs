@@ -67,6 +67,15 @@ public class HardAnimations : MonoBehaviour
         // decays, above 1 grows.
         velocity *= animations[animHandler.animationState].friction;
         currentTarget += velocity * animations[animHandler.animationState].movementAmount * Time.deltaTime;
+
+        if (joint != null)
+        {
+            joint.targetRotation = Quaternion.Euler(currentTarget);
+        }
+        else
+        {
+            transform.localRotation = startRotLocal * Quaternion.Euler(currentTarget);
+        }
     }
 
     private void FixedUpdate()

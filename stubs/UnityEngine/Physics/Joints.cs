@@ -1,9 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine): Joint and ConfigurableJoint with the settings the game
-// gives them (connected body, anchor, motions, limits, springs). The stand-in's physics step keeps the
-// body of a joint whose linear motions are locked at the pose that it had on the connected body when
-// that was connected (the angular limits are held at that pose too), or, where they are limited, within
-// the linear limit of that place, moving the joint's own body as the engine's projection does; it makes
-// no contact between the two objects that a joint connects.
+// gives them (connected body, anchor, motions, limits, springs, target rotation). The stand-in's
+// physics step keeps the body of a joint whose linear motions are locked at the pose that it had on
+// the connected body when that was connected (the angular limits are held at that pose too), or, where
+// they are limited, within the linear limit of that place, moving the joint's own body as the engine's
+// projection does; it makes no contact between the two objects that a joint connects.
 using System;
 using UnityEngine.StandIn;
 
@@ -114,6 +114,7 @@ namespace UnityEngine
         private SoftJointLimitSpring m_angularXLimitSpring;
         private SoftJointLimitSpring m_angularYZLimitSpring;
         private JointProjectionMode m_projectionMode;
+        private Quaternion m_targetRotation = Quaternion.identity;
 
         public ConfigurableJointMotion xMotion
         {
@@ -197,6 +198,12 @@ namespace UnityEngine
         {
             get { return m_projectionMode; }
             set { m_projectionMode = value; }
+        }
+
+        public Quaternion targetRotation
+        {
+            get { return m_targetRotation; }
+            set { m_targetRotation = value; }
         }
     }
 }
