@@ -96,7 +96,7 @@ public class HealthBarHandler : MonoBehaviour
             {
                 downedIMG.enabled = false;
             }
-            if (deadObj && deadObj.activeSelf)
+            if (deadObj && deadObj.activeSelf && !(death && death.dead))
             {
                 deadObj.SetActive(false);
             }
