@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Adds a velocity change in local space on physics steps during frames in which the left mouse
+/// Adds a velocity change in local space on the first physics step after the left mouse
 /// button went down.
 /// </summary>
 public class IncForceFromConnected : MonoBehaviour
@@ -21,13 +21,14 @@ public class IncForceFromConnected : MonoBehaviour
         if (!mDoShit)
             return;
         mRigidBody.AddRelativeForce(mForce, ForceMode.VelocityChange);
+        mDoShit = false;
         Debug.Log("Do it");
     }
 
     private void Update()
     {
-        // True only on the press frame, so at most the FixedUpdate steps within that frame apply
-        // the push.
-        mDoShit = Input.GetMouseButtonDown(0);
+        // Set on the press frame and kept until the next FixedUpdate step applies the push.
+        if (Input.GetMouseButtonDown(0))
+            mDoShit = true;
     }
 }
