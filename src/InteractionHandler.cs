@@ -375,7 +375,8 @@ public class InteractionHandler : MonoBehaviour
 
 		}
 		holding.Drop();
-		if (oldobject)
+		bool hadOldObject = oldobject;
+		if (hadOldObject)
 		{
 			DestroyImmediate(oldobject.gameObject);
 		}
@@ -393,7 +394,7 @@ public class InteractionHandler : MonoBehaviour
 		}
 
 
-        if (oldobject)
+        if (hadOldObject)
         {
 			return oldobject;
         }
