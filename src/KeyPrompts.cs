@@ -7,7 +7,10 @@ public class KeyPrompts : MonoBehaviour
 	// Token: 0x060024D4 RID: 9428 RVA: 0x000ADBD8 File Offset: 0x000ABDD8
 	private void Start()
 	{
-		this.sitting = Player.localPlayer.GetComponent<Sitting>();
+		if (Player.localPlayer)
+		{
+			this.sitting = Player.localPlayer.GetComponent<Sitting>();
+		}
 		this.m_playerActions = TABGInput.PlayerActions.Instance;
 	}
 
@@ -18,8 +21,11 @@ public class KeyPrompts : MonoBehaviour
 		this.text.text = "";
 		if (Player.localPlayer)
 		{
-			// sitting is cached in Start from the local player at that time; a new local player
-			// later keeps the old reference.
+			// sitting is cached from the local player and fetched again when the local player changes.
+			if (this.sitting == null || this.sitting.gameObject != Player.localPlayer.gameObject)
+			{
+				this.sitting = Player.localPlayer.GetComponent<Sitting>();
+			}
 			if (this.sitting.isSeated)
 			{
 				this.text.text = string.Format("PRESS [ {0} ] TO GET OUT", TABGInput.PlayerActions.GetCurrentBinds(this.m_playerActions.m_Interact));
