@@ -38,8 +38,9 @@ public static class KudosAPIManager
                 Debug.Log(result.Error.Error + " : " + result.Error.StackTrace);
             }
 
-            // int.Parse throws unless the function result's text is an integer.
-            if (int.Parse(result.FunctionResult.ToString()) == 200)
+            // A missing or non-integer function result counts as an unsuccessful attempt.
+            int code;
+            if (result.FunctionResult != null && int.TryParse(result.FunctionResult.ToString(), out code) && code == 200)
             {
                 Debug.Log("Report Success");
                 OnComplete?.Invoke(true);
@@ -51,9 +52,9 @@ public static class KudosAPIManager
         },
         (error) =>
         {
-            // A request-level error is only logged: there is no retry and OnComplete is not
-            // invoked.
+            // A request-level error is logged and reported as a failure: there is no retry.
             Debug.Log(error.ErrorMessage);
+            OnComplete?.Invoke(false);
             return;
         }
         );
