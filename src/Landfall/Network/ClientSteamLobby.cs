@@ -172,11 +172,10 @@ namespace Landfall.Network
                 return new byte[0];
 
             byte loginstep = (byte)SteamLobbyMessageType.JoinedRoom;
-            // Sized as two bytes per char plus one for the type byte. BinaryWriter writes the
-            // string as a length prefix then UTF-8, so for example "EU01" takes 1 + 1 + 4 = 6
-            // bytes of the 9 reserved. A name whose encoding outgrows the buffer makes the
-            // fixed-size MemoryStream throw.
-            byte[] data = new byte[(sizeof(char) * roomName.Length) + 1];
+            // Sized as the UTF-8 byte count plus one for the type byte and up to five for the
+            // length prefix. BinaryWriter writes the string as a length prefix then UTF-8, so for
+            // example "EU01" takes 1 + 1 + 4 = 6 bytes of the 10 reserved.
+            byte[] data = new byte[System.Text.Encoding.UTF8.GetByteCount(roomName) + 6];
 
             using (MemoryStream memStream = new MemoryStream(data))
             {
