@@ -146,9 +146,9 @@ namespace Landfall.Network
                             if (match != null)
                             {
                                 // Special round index 0 shows no banner.
-                                if (match.Index != 0)
+                                if (match.Index != 0 && UIHandler != null)
                                 {
-                                    // Unlike the other UI calls, UIHandler is not null checked
+                                    // Like the other UI calls, UIHandler is null checked
                                     // here.
                                     UIHandler.GetComponentInChildren<SpecialRoundUI>().PlaySpecialRound(match.ModifierTitle, match.ModifierDescription, match.Icon);
                                 }
