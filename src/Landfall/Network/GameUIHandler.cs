@@ -226,7 +226,7 @@ namespace Landfall.Network
 
         void OnUpdateTeamsAlive()
         {
-            UpdateKillsForTeams();
+            OnTeamScoresChanged();
         }
 
         void OnSpectatorChanged()
@@ -258,7 +258,7 @@ namespace Landfall.Network
             var localTeam = m_ServerHandler.GetLocalTeam();
             var standings = m_ServerHandler.GetTeamStandings();
             // Both texts are cleared before the loop appends to them. Lives are rewritten
-            // afterwards by OnTeamScoresChanged, but not when this runs from OnUpdateTeamsAlive.
+            // afterwards by OnTeamScoresChanged, which OnUpdateTeamsAlive also goes through.
             m_PlayersAliveText.text = string.Empty;
             m_LivesLeftText.text = string.Empty;
 
@@ -590,8 +590,9 @@ namespace Landfall.Network
             m_CustomText.text = textToShow;
             if (!m_CustomTextObject.activeInHierarchy) m_CustomTextObject.SetActive(true);
 
-            // Each call schedules its own clear. An earlier, shorter call can therefore blank a
-            // newer message before its own time is up.
+            // Each call replaces any pending clear with its own, so only the newest message's
+            // time applies.
+            CancelInvoke(nameof(ClearCustomText));
             Invoke(nameof(ClearCustomText),timeToShow);
 
         }
