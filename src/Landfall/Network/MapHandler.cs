@@ -176,7 +176,7 @@ namespace Landfall.Network
         void Update()
         {
             // Once the match has ended the map is closed and stays closed.
-            if (PhotonServerConnector.IsNetworkMatch && m_NetworkManager.GameEnded)
+            if (PhotonServerConnector.IsNetworkMatch && m_NetworkManager && m_NetworkManager.GameEnded)
             {
                 if(images.activeSelf)
                     images.SetActive(false);
@@ -244,7 +244,7 @@ namespace Landfall.Network
                 if (!m_IsSpectating)
                 {
                     int index = 0;
-                    if (PhotonServerConnector.IsNetworkMatch)
+                    if (PhotonServerConnector.IsNetworkMatch && m_NetworkManager)
                     {
                         // In network matches the local ball is picked by team slot, the same index
                         // teammates use; offline it is slot 0.
@@ -255,7 +255,7 @@ namespace Landfall.Network
                     playerBalls[index].transform.localRotation = Quaternion.Euler(0f, 0f, -t2.rotation.eulerAngles.y + 90);
                     Color c = Color.white;
 
-                    if (PhotonServerConnector.IsNetworkMatch)
+                    if (PhotonServerConnector.IsNetworkMatch && m_NetworkManager)
                         c = m_LocalPlayer.Colour;
 
                     playerBalls[index].GetComponentInChildren<Image>().color = c;
@@ -271,7 +271,7 @@ namespace Landfall.Network
                         text.text = playerName;
                     }
                 }
-                if (PhotonServerConnector.IsNetworkMatch)
+                if (PhotonServerConnector.IsNetworkMatch && m_NetworkManager)
                 {
                     for (int i = 0; i < m_TeamMates.Length; i++)
                     {

@@ -96,7 +96,7 @@ namespace Landfall.Network
         {
             // During warmup and countdown labels show for every nearby player; otherwise only for
             // teammates.
-            bool teamGame = PhotonServerConnector.IsNetworkMatch && (ClientGameHandler.CurrentGameState == GameState.WaitingForPlayers || ClientGameHandler.CurrentGameState == GameState.CountDown);
+            bool teamGame = PhotonServerConnector.IsNetworkMatch && m_NetworkManager && (ClientGameHandler.CurrentGameState == GameState.WaitingForPlayers || ClientGameHandler.CurrentGameState == GameState.CountDown);
             List<PlayerNameSpot> nameSpots = new List<PlayerNameSpot>();
             if (!teamGame)
             {
@@ -105,9 +105,8 @@ namespace Landfall.Network
                     nameSpots.Add(new PlayerNameSpot(debugTeammates[i]));
                 }
 
-                // m_TeamMates is only set when Init found a network handler, so this relies on it
-                // being present.
-                if (PhotonServerConnector.IsNetworkMatch)
+                // m_TeamMates is only set when Init found a network handler.
+                if (PhotonServerConnector.IsNetworkMatch && m_TeamMates != null)
                     if (m_TeamMates.Length > 0)
                     {
                         for (int i = 0; i < m_TeamMates.Length; i++)
