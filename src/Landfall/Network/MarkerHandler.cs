@@ -100,7 +100,7 @@ namespace Landfall.Network
                 {
                     // markerVis is only assigned when a slot is first placed, so the object check
                     // alone does not rule out a null markerVis here.
-                    if (markers[i].markerObject)
+                    if (markers[i].markerObject && markers[i].markerVis)
                         markers[i].markerVis.isActive = false;
                 }
             }
@@ -116,7 +116,7 @@ namespace Landfall.Network
                 }
                 else
                 {
-                    if (m_PingMarkers[i].markerObject)
+                    if (m_PingMarkers[i].markerObject && m_PingMarkers[i].markerVis)
                         m_PingMarkers[i].markerVis.isActive = false;
                 }
             }
@@ -148,7 +148,7 @@ namespace Landfall.Network
             {
                 m_NetworkHandler.ClientAddMarker(position, normal, MarkerType.Ping);
             }
-            InventoryUI.instance.GetComponentInChildren<MapHandler>().ReDrawMarkers();
+            InventoryUI.instance.GetComponentInChildren<MapHandler>(true).ReDrawMarkers();
 
             // Stopping earlier coroutines first means a repeated ping restarts the 5-second timer
             // instead of an older timer removing the new ping early.
