@@ -701,6 +701,7 @@ namespace Landfall.Network
                 RefreshRegionIP();
                 PlayerPrefs.SetInt(TABGKeys.AUTO_REGION_KEY, 1);
                 PlayerPrefs.Save();
+                m_RegionDropdown.onValueChanged.AddListener(RegionSwitch);
                 return;
             }
             else 
