@@ -260,12 +260,15 @@ public partial class PhotonServerHandler : MonoBehaviour
         
     }
     /// <summary>
-    /// 255 is the "no curse" marker. The player lookup runs before that check, and the result is
-    /// used without a null check.
+    /// 255 is the "no curse" marker. The player lookup runs before that check, and a player that
+    /// is not found is ignored.
     /// </summary>
     void HandleAddCurse(byte cursedPlayer, byte curseID)
     {
         TABGPlayerClient towedResolver = FindAlivePlayer(cursedPlayer);
+
+        if (towedResolver == null)
+            return;
 
         //no curse
         if (curseID == 255) return;
@@ -289,6 +292,9 @@ public partial class PhotonServerHandler : MonoBehaviour
     void HandleRemoveCurse(byte cleansedPlayer, byte curseToCleanse)
     {
         TABGPlayerClient towedResolver = FindAlivePlayer(cleansedPlayer);
+
+        if (towedResolver == null)
+            return;
 
         //no curse
         if (curseToCleanse == 255) return;
