@@ -179,12 +179,11 @@ namespace Landfall.Network
                 }
             }
 
-            // In Brawl both playerKiller and playerDead are dereferenced without a check, so this
-            // branch relies on both being found; a same-team death costs the team a point but
-            // gives no team a kill.
-            if (CurrentGameMode == GameMode.Brawl)
+            // In Brawl this branch needs the dead player to be found; a same-team death or one
+            // with no player killer costs the team a point but gives no team a kill.
+            if (CurrentGameMode == GameMode.Brawl && playerDead != null)
             {
-                if (playerKiller.GroupIndex == playerDead.GroupIndex)
+                if (playerKiller == null || playerKiller.GroupIndex == playerDead.GroupIndex)
                 {
                     this.m_TeamsAlive.GetTeamWithIndex(playerDead.GroupIndex).AddDeath();
                 }
@@ -387,9 +386,13 @@ namespace Landfall.Network
 
 			TABGPlayerClient tabgplayerClient = this.FindAlivePlayer(playerIndex);
 
-			// The car found here is dereferenced without a null check, so an unknown car index
-			// throws.
+			// An unknown car index is logged and the event is dropped.
 			TABGCarClient tabgcarClient = this.m_Cars.Find((TABGCarClient c) => c.CarIndex == carIndex);
+			if (tabgcarClient == null)
+			{
+				Debug.LogError("Cannot find car with index: " + carIndex.ToString());
+				return;
+			}
 
 			// A car whose visual object was destroyed is respawned before the seat lookup, which
 			// needs the car present.
@@ -408,6 +411,10 @@ namespace Landfall.Network
 			if (tabgclientSeat == null)
 			{
 				Debug.LogError("Cannot find Seat with index: " + seatingIndex.ToString());
+				if (seatAction == SeatAction.GetIn)
+				{
+					return;
+				}
 			}
 
 			if (tabgplayerClient != null)
@@ -421,9 +428,7 @@ namespace Landfall.Network
 
 				if (seatAction == SeatAction.GetIn)
 				{
-					// Only a local player taking the driver seat drives the car locally;
-					// tabgclientSeat is dereferenced here even though a missing seat was only
-					// logged above.
+					// Only a local player taking the driver seat drives the car locally.
 					if (tabgplayerClient == this.LocalPlayer && tabgclientSeat.DriverSeat)
 					{
 						tabgcarClient.CarReference.LocalDrive();
@@ -448,7 +453,7 @@ namespace Landfall.Network
 				NetworkPlayer networkPlayerHandler = tabgplayerClient.NetworkPlayerHandler;
 				if (networkPlayerHandler != null)
 				{
-					networkPlayerHandler.Sit(tabgclientSeat.SeatReference, seatAction, seatPosition, seatRotation);
+					networkPlayerHandler.Sit(tabgclientSeat?.SeatReference, seatAction, seatPosition, seatRotation);
 					return;
 				}
 				Debug.LogError("Cant find NetworkPlayer that wants to sit!!!");
@@ -632,10 +637,14 @@ namespace Landfall.Network
 
 			TABGPlayerClient tabgplayerClient = this.FindAlivePlayer(playerIndex);
 			// The local player may be missing from the alive list, so it is matched by index; any
-			// other unknown index leaves null and throws on the next line.
+			// other unknown index is dropped.
 			if (tabgplayerClient == null && playerIndex == this.LocalPlayer.PlayerIndex)
 			{
 				tabgplayerClient = this.LocalPlayer;
+			}
+			if (tabgplayerClient == null)
+			{
+				return;
 			}
 
 			if (tabgplayerClient.HasDropped)
@@ -786,6 +795,10 @@ namespace Landfall.Network
 				{
                     byte playerId = binaryReader.ReadByte();
                     TABGPlayerClient recipient = FindAlivePlayer(playerId);
+                    if (recipient == null && playerId == LocalPlayer.PlayerIndex)
+                    {
+                        recipient = LocalPlayer;
+                    }
                     
                     byte numWeapons = binaryReader.ReadByte();
                     
@@ -795,7 +808,10 @@ namespace Landfall.Network
                         int identifier = binaryReader.ReadInt32();
                         byte quantity = binaryReader.ReadByte();
                         // Loot packs always go into slot 0.
-                        HandleWeaponPickupSpawn(recipient, index, identifier, quantity, 0);
+                        if (recipient != null)
+                        {
+                            HandleWeaponPickupSpawn(recipient, index, identifier, quantity, 0);
+                        }
                     }
                 }
 			}
@@ -803,7 +819,7 @@ namespace Landfall.Network
 
 		private void HandleWeaponPickupSpawn(TABGPlayerClient player, int index, int identifier, byte quantity, byte slot)
 		{
-			// player is dereferenced immediately, so a recipient not found alive throws here.
+			// player is dereferenced immediately, so callers pass only a found recipient.
 			byte playerIndex = player.PlayerIndex;
 			NetworkGun networkGun = this.FindWeapon(index);
 			Pickup pickup = null;
@@ -879,9 +895,10 @@ namespace Landfall.Network
 			{
 				tabgplayerClient = LocalPlayer;
 			}
-			// Unlike HandleWeaponPickupSpawn this checks for a missing player, but the pickup
-			// chosen above is then left in the world.
+			// Unlike HandleWeaponPickupSpawn this checks for a missing player, and then destroys
+			// the pickup chosen above.
 			if (tabgplayerClient == null) {
+				Object.Destroy(pickup.gameObject);
 				return;
 			}
 

@@ -20,8 +20,12 @@ namespace Landfall.Network
             var playerInstance = LocalPlayer;
             //Get Car Reference
             var tabgCar = m_Cars.Find(new Predicate<TABGCarClient>(c => { return c.CarIndex == carID; }));
-            // Find returns null when no car has this index, and this access then throws;
-            // CarReference is only checked, not the car itself.
+            // An unknown car index is logged and the seating is dropped.
+            if (tabgCar == null)
+            {
+                Debug.LogError("Cannot find car with index: " + carID);
+                return;
+            }
             if (tabgCar.CarReference == null)
             {
                 Debug.LogError("Seat Accept but Car Is Null, Respawning Car...");
@@ -33,10 +37,11 @@ namespace Landfall.Network
                 Debug.LogError("Cannot find local Player: ");
             }
 
-            // A missing seat is only logged; the seat accesses below still run and would throw.
+            // A missing seat is logged and the seating is dropped.
             if (seat == null)
             {
                 Debug.LogError("Cannot find Seat with index: " + seatID);
+                return;
             }
 
             if (playerInstance != null)
