@@ -657,7 +657,9 @@ namespace Landfall.Network
         {
 
             // UTF-16, two bytes per char for most text. The length is sent as a single byte, so
-            // texts over 255 bytes (about 127 characters) get a wrapped length prefix.
+            // texts are cut to 127 characters.
+            if (text.Length > byte.MaxValue / 2)
+                text = text.Substring(0, char.IsHighSurrogate(text[byte.MaxValue / 2 - 1]) ? byte.MaxValue / 2 - 1 : byte.MaxValue / 2);
             byte[] textBytes = System.Text.Encoding.Unicode.GetBytes(text);
             //write data as bytes
             byte[] data = new byte[2 + textBytes.Length];
