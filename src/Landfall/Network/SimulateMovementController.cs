@@ -13,7 +13,7 @@ namespace Landfall.Network
 {
     public class SimulateMovementController : MonoBehaviour
     {
-        private readonly int MSG_PER_SECOND;
+        private readonly int MSG_PER_SECOND = 10;
         private float m_SendRate;
         private float m_Counter;
 
