@@ -153,7 +153,8 @@ namespace Landfall.Network
             // Stored health is updated before it is forwarded, so a later UpdateVisualCar restores
             // this value on the new car.
             damagePart.UpdatePartHealth(newPartHealth);
-            damagePart.DamageObject.NetworkDamage(newPartHealth);
+            if (damagePart.DamageObject != null)
+                damagePart.DamageObject.NetworkDamage(newPartHealth);
         }
     }
 }
