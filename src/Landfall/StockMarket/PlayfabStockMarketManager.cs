@@ -22,16 +22,16 @@ namespace Landfall.StockMarket
         private const string GET_STOCK_DATA_FUNCTION = "getStockData";
 
         /// <summary>
-        /// Only ever appended to by AddOwnedStock, so entries with a repeated ID stay as separate
-        /// items.
+        /// Filled by AddOwnedStock and cleared on each owned-stock change; entries with a repeated
+        /// ID stay as separate items.
         /// </summary>
         private static List<InternalStockDataWrapper> _stocksInPossession = new List<InternalStockDataWrapper>();
         public static List<InternalStockDataWrapper> StocksInPossession => _stocksInPossession;
         public static string CurrentSelectedStock {get; private set;}
 
         /// <summary>
-        /// Guards against registering the title data listener twice, which would add every owned
-        /// stock twice per change.
+        /// Guards against registering the title data listener twice, which would handle every
+        /// change twice.
         /// </summary>
         private static bool m_Inited = false;
         public static void Init()
@@ -97,7 +97,7 @@ namespace Landfall.StockMarket
         }
 
         /// <summary>
-        /// Indexes Leaderboard[0] below, so an empty leaderboard throws here.
+        /// Logs every stock entry on the leaderboard.
         /// </summary>
         private static void OnGetStocks(GetLeaderboardResult obj)
         {
@@ -106,9 +106,6 @@ namespace Landfall.StockMarket
             {
                 Debug.Log("Stock: " + stock.PlayFabId + " Value: " + stock.StatValue);
             }
-
-            //Test code
-            BuyStock(obj.Leaderboard[0].PlayFabId, 1, OnStockBuySucess, OnStockBuyError);
         }
 
         public static void BuyStock(string stockID, int nrOfStocks, Action<ExecuteCloudScriptResult> OnStockBuyAction, Action<PlayFabError> OnStockBuyError)
@@ -163,8 +160,9 @@ namespace Landfall.StockMarket
             // integer makes int.Parse throw and stops the loop.
             var dic = JsonConvert.DeserializeObject<Dictionary<string, string>>(PlayFabManager.GetPlayerTitleData(PlayfabKeys.OWNED_STOCK_KEY));
 
-            // Entries are added without clearing the list first, so every change notification
-            // appends the full set again.
+            // The list is cleared first, so every change notification replaces it with the
+            // full set.
+            _stocksInPossession.Clear();
             foreach(var kpvData in dic)
             {
                 // Every entry gets the fixed name "Stock"; cells show the ID instead.
