@@ -24,6 +24,11 @@ namespace Landfall.TABG.UI {
         /// call, the preview only when the item id changes.
         /// </summary>
         public void Setup(CatalogItem item, int containerIndex) {
+            if (item == null) {
+                itemID = null;
+                gameObject.SetActive(false);
+                return;
+            }
             ItemSet pack = ItemSetDatabase.GetSet(item.ItemId);
 
             bool owned = false;
@@ -48,6 +53,7 @@ namespace Landfall.TABG.UI {
                 // Releasing the old texture before making a new one keeps GPU memory from piling
                 // up across rebuilds.
                 featuredRT.Release();
+                Destroy(featuredRT);
                 featuredRT = null;
             }
             Rect pixelRect = RectTransformUtility.PixelAdjustRect((m_renderTextureImage.GetComponent<RectTransform>()), GetComponentInParent<Canvas>());
