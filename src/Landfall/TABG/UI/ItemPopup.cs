@@ -106,6 +106,11 @@ namespace Landfall.TABG.UI {
                 default:
                     break;
             }
+
+            if (itemsRecieved.Count > 0) {
+                Open(Window.ItemRecieved);
+                ShowNextItems();
+            }
         }
 
         public void EnqueItemsRecieved(Battlepass.Item[] items, string upperHeader, string lowerHeader) {
