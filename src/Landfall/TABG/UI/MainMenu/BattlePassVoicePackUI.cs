@@ -12,6 +12,8 @@ namespace Landfall.TABG.UI.MainMenu
 
         private CatchPhraseVoice voice;
 
+        private bool previewingVoice;
+
         public override void Setup(Battlepass.Item item, int lvl, int clothingIndex, bool free, bool hasReached)
         {
             Setup(item, free, hasReached, lvl);
@@ -31,6 +33,7 @@ namespace Landfall.TABG.UI.MainMenu
             base.Select();
 
             BattlepassUI.PreviewVoice(voice);
+            previewingVoice = true;
         }
 
         public override void Deselect()
@@ -38,6 +41,7 @@ namespace Landfall.TABG.UI.MainMenu
             base.Deselect();
 
             BattlepassUI.StopPreviewingVoice();
+            previewingVoice = false;
         }
 
         /// <summary>
@@ -46,7 +50,10 @@ namespace Landfall.TABG.UI.MainMenu
         /// </summary>
         public void OnDestroy()
         {
-            BattlepassUI.StopPreviewingVoice();
+            if (previewingVoice)
+            {
+                BattlepassUI.StopPreviewingVoice();
+            }
         }
     }
 }

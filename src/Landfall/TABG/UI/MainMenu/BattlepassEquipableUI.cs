@@ -14,6 +14,8 @@ namespace Landfall.TABG.UI.MainMenu
 
         private DatabaseEntry equipable;
 
+        private bool previewingMusicKit;
+
         public override void Setup(Battlepass.Item item, int lvl, int clothingIndex, bool free, bool hasReached)
         {
             Setup(item, free, hasReached, lvl);
@@ -39,6 +41,7 @@ namespace Landfall.TABG.UI.MainMenu
             else
             {
                 BattlepassUI.PreviewMusicKit(equipable);
+                previewingMusicKit = true;
             }
         }
 
@@ -48,11 +51,15 @@ namespace Landfall.TABG.UI.MainMenu
             // Always restores music, even when a pet was previewed; the restore happens only if a
             // volume was cached.
             BattlepassUI.StopPreviewingMusicKit();
+            previewingMusicKit = false;
         }
 
         private void OnDestroy()
         {
-            BattlepassUI.StopPreviewingMusicKit();
+            if (previewingMusicKit)
+            {
+                BattlepassUI.StopPreviewingMusicKit();
+            }
         }
     }
 }
