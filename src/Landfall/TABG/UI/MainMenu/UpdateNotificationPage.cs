@@ -42,8 +42,7 @@ namespace Landfall.TABG.UI.MainMenu
                 spawnedPatchNote.GetComponent<TextMeshProUGUI>().text = patchNotes.Notes[i];
             }
 
-            // The Read More button is only turned on here and never turned off, so it stays active
-            // once set.
+            // The Read More button is shown only when the notes have a link.
             if (!string.IsNullOrEmpty(patchNotes.ReadMoreURL))
             {
                 readMoreURL = patchNotes.ReadMoreURL;
@@ -51,6 +50,11 @@ namespace Landfall.TABG.UI.MainMenu
                 // Sibling order sets layout order: notes come first, then Read More, with the
                 // confirmation button always last.
                 m_ReadMoreButton.transform.SetAsLastSibling();
+            }
+            else
+            {
+                readMoreURL = null;
+                m_ReadMoreButton.SetActive(false);
             }
 
             m_ConfirmationButton.SetAsLastSibling();
