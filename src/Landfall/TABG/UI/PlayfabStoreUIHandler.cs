@@ -119,8 +119,8 @@ namespace Landfall.TABG.UI
 		}
 
 		/// <summary>
-		/// Store items are pooled by index and never destroyed. A new one is spawned only when the
-		/// list grows by exactly one, so slot i reuses m_storeItems[i] and its gear camera i.
+		/// Store items are pooled by index and never destroyed. New ones are spawned only when an
+		/// index is past the end of the pool, so slot i reuses m_storeItems[i] and its gear camera i.
 		/// </summary>
 		void PaintStore()
 		{
@@ -130,13 +130,14 @@ namespace Landfall.TABG.UI
 			if (m_ThriftShop != null) {
 
 				for (int i = 0; i < m_ThriftShop.Count; i++) {
+					if (m_ThriftShop[i] == null) continue;
 					string itemClass = m_ThriftShop[i].ItemClass;
 					if (itemClass == PlayfabKeys.CLOTHING_ITEM_CLASS_KEY) {
 						GearDataEntry gear;
 						if (gearDB.TryGetGearItemFromCatalog(m_ThriftShop[i], out gear)) {
-							// This only appends when i equals Count. Items of other classes skip
-							// their index, so a later index can then be out of range.
-							if (m_storeItems.Count == i)
+							// This appends until the pool covers index i, even when items of other
+							// classes skipped earlier indices.
+							while (m_storeItems.Count <= i)
 								m_storeItems.Add(Instantiate(m_ThriftShopPrefab, m_ThriftShopParent).GetComponent<StoreItem>());
 							m_storeItems[i].Setup(m_ThriftShop[i], gear, i);
 						}
@@ -146,12 +147,15 @@ namespace Landfall.TABG.UI
 						}
 					}
 					else if (itemClass == PlayfabKeys.VOICE_ITEM_CLASS_KEY) {
-						if (m_storeItems.Count == i)
+						while (m_storeItems.Count <= i)
 							m_storeItems.Add(Instantiate(m_ThriftShopPrefab, m_ThriftShopParent).GetComponent<StoreItem>());
 						var b = CatchPhraseBank.Instance.GetVoiceFromItemID(m_ThriftShop[i].ItemId);
 						m_storeItems[i].Setup(m_ThriftShop[i], b, i);
 					}
 				}
+				for (int i = 0; i < m_storeItems.Count; i++)
+					m_storeItems[i].gameObject.SetActive(i < m_ThriftShop.Count && m_ThriftShop[i] != null
+						&& (m_ThriftShop[i].ItemClass == PlayfabKeys.CLOTHING_ITEM_CLASS_KEY || m_ThriftShop[i].ItemClass == PlayfabKeys.VOICE_ITEM_CLASS_KEY));
 			}
 			//Paint Featured Items.
 			if (m_WeeklyShop != null) {
@@ -160,6 +164,8 @@ namespace Landfall.TABG.UI
 					// m_FeaturedSlots.Length throws.
 					m_FeaturedSlots[i].Setup(m_WeeklyShop[i], i);
 				}
+				for (int i = m_WeeklyShop.Count; i < m_FeaturedSlots.Length; i++)
+					m_FeaturedSlots[i].Setup(null, i);
 			}
 		}
 
@@ -176,6 +182,8 @@ namespace Landfall.TABG.UI
 		void PaintMoneyCoinPacks()
 		{
 			ClearSpawnedObjects();
+			if (m_MoneyCoinPacks == null)
+				return;
 			for (int i = 0; i < m_MoneyCoinPacks.Count; i++) {
 				m_spawnedObjects.Add(Instantiate(m_moneyCoinsPackPrefab, m_moneyCoinsPackParent).GetComponent<MoneyCoinPack>().Setup(m_MoneyCoinPacks[i]));
 			}
@@ -348,7 +356,7 @@ namespace Landfall.TABG.UI
 		/// <summary>
 		/// Dresses preview rig `index` in the gear and renders it into textureImage. The texture is
 		/// twice the image's pixel size, for example 128x128 px gives 256x256. A new RenderTexture
-		/// is made on every call.
+		/// is made on every call, and the rig's previous one is destroyed.
 		/// </summary>
 		public static void SetupGearCamera(GearDataEntry gear, int index, RawImage textureImage)
 		{
@@ -361,6 +369,8 @@ namespace Landfall.TABG.UI
 
 			GearCameraWrapper wrapper = Instance.m_gearCameras[index];
 
+			if (wrapper.cam.targetTexture != null)
+				Destroy(wrapper.cam.targetTexture);
 			RenderTexture texture = new RenderTexture(Mathf.RoundToInt(rect.width * 2), Mathf.RoundToInt(rect.height * 2), 24);
 			texture.format = RenderTextureFormat.ARGB32;
 			texture.Create();
@@ -392,6 +402,8 @@ namespace Landfall.TABG.UI
 
 			GearCameraWrapper wrapper = Instance.m_gearCameras[index];
 
+			if (wrapper.cam.targetTexture != null)
+				Destroy(wrapper.cam.targetTexture);
 			RenderTexture texture = new RenderTexture(Mathf.RoundToInt(rect.width * 2), Mathf.RoundToInt(rect.height * 2), 24);
 			texture.format = RenderTextureFormat.ARGB32;
 			texture.Create();
