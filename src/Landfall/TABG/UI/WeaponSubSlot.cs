@@ -94,9 +94,11 @@ namespace Landfall.TABG.UI
                 // weapon moves over to the second half instead of being replaced.
                 if(wp.inventorySlot.Slot01 == weaponSlot && wp.inventorySlot.Slot02.WeaponInSlot == null)
                 {
-                    if(weaponSlot.WeaponInSlot != null)
+                    if(s.Pickup != null && item.Pickup.OneHanded && !o)
                     {
-                        wp.inventorySlot.Slot02.EquipWeapon(wp.inventorySlot.Slot01.WeaponInSlot);
+                        weaponSlot.EquipWeapon(item.Pickup);
+                        wp.inventorySlot.Slot02.EquipWeapon(s.Pickup);
+                        s = new Stack(null, 0);
                     }
                     else if(s.Pickup != null && item.Pickup.OneHanded && o)
                     {
