@@ -39,6 +39,7 @@ public class LeaderboardUI : MonoBehaviour
 	LeaderboardVision vision;
 	LeaderboardType leaderboardType;
 	LeaderboardLength leaderboardLength;
+	int showRequestId;
 
 	ThreeKeyDictionary<LeaderboardType, LeaderboardVision, LeaderboardLength, List<PlayerLeaderboardEntry>> leaderboards = new ThreeKeyDictionary<LeaderboardType, LeaderboardVision, LeaderboardLength, List<PlayerLeaderboardEntry>>();
 
@@ -97,13 +98,15 @@ public class LeaderboardUI : MonoBehaviour
 	{
 		// A monthly level request falls back to the monthly kills board.
 		if (statType == LeaderboardType.Level && length == LeaderboardLength.Monthly) statType = LeaderboardType.Kills;
+		int requestId = ++showRequestId;
 		
-		// A board not cached yet is fetched first and drawn when the result arrives; failures are
-		// only logged and nothing is drawn.
+		// A board not cached yet is fetched first and drawn when the result arrives, unless another
+		// board was chosen meanwhile; failures are only logged and nothing is drawn.
 		if(leaderboards[statType,vision,length] == null)
 		{
 			GetLeaderboard(statType, vision, length, () =>
 			{
+				if (requestId != showRequestId) return;
 				ShowLeaderboard(statType, vision, length, leaderboards[statType, vision, length]);
 			});
 			return;
