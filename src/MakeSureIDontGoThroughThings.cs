@@ -48,7 +48,7 @@ public class MakeSureIDontGoThroughThings : MonoBehaviour
 			base.transform.position = raycastHit.point + raycastHit.normal * 0.1f;
 			this.timesInARow++;
 			// More than 15 pushes in a row means the body is stuck, so the player is killed.
-			if (this.timesInARow > 15)
+			if (this.timesInARow > 15 && !this.hasDied)
 			{
 				this.hasDied = true;
 				if (PhotonServerConnector.IsNetworkMatch && this.m_netPlayer != null)
@@ -67,6 +67,7 @@ public class MakeSureIDontGoThroughThings : MonoBehaviour
 		else
 		{
 			this.timesInARow = 0;
+			this.hasDied = false;
 		}
 		this.lastPosition = base.transform.position;
 	}
