@@ -14,10 +14,9 @@ public class ManagedFixedUpdateHandler : MonoBehaviour
         get { return m_instance; }
     }
 
-    void Start()
+    void Awake()
     {
-        // The instance is set in Start, not Awake, so it is only available after this object's
-        // Start has run.
+        // The instance is set in Awake, so it is ready before any registrant's Start runs.
         m_instance = this;
     }
 

@@ -9,7 +9,7 @@ public abstract class ManagedFixedUpdateObject : MonoBehaviour
 
     protected virtual void Start()
     {
-        // Requires the handler's Start to have run already, otherwise Instance is still null.
+        // Requires the handler to exist already, otherwise Instance is still null.
         ManagedFixedUpdateHandler.Instance.Add(this);
     }
 

@@ -14,9 +14,9 @@ public class ManagedUpdateHandler : MonoBehaviour
         get { return m_instance; }
     }
 
-    void Start()
+    void Awake()
     {
-        // The instance is set in Start, so registrants need this object's Start to have run first.
+        // The instance is set in Awake, so it is ready before any registrant's Start runs.
         m_instance = this;
     }
 
