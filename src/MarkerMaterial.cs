@@ -31,6 +31,10 @@ public class MarkerMaterial : MonoBehaviour
 
     private void Update()
     {
+        if (Player.localPlayer == null)
+        {
+            return;
+        }
         Vector3 normalized = Player.localPlayer.m_playerCamera.transform.forward;
         Vector3 normalized2 = Player.localPlayer.m_playerCamera.transform.position - base.transform.position;
         normalized.y = 0f;
