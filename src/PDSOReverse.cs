@@ -22,7 +22,7 @@ public class PDSOReverse : PDSO
     private System.Collections.IEnumerator DelayStop()
     {
         Vector3 centerPos = GetComponent<Collider>().bounds.center;
-        base.transform.Rotate(base.transform.right, 180f);
+        base.transform.Rotate(base.transform.right, 180f, Space.World);
         // Waits a frame so the collider bounds reflect the rotation before the correction is
         // measured.
         yield return null;
