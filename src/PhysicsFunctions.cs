@@ -59,7 +59,7 @@ public class PhysicsFunctions
 		Collider[] hitColliders = Physics.OverlapBox(box.transform.position, box.transform.localScale / 2.0f);
 		for (int i = 0; i < hitColliders.Length; i++)
 		{
-			if ((bool)(player = hitColliders[i].GetComponentInParent<Player>()))
+			if ((bool)player && hitColliders[i].GetComponentInParent<Player>() == player)
 			{
 				return true;
 			}
