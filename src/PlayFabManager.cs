@@ -1020,28 +1020,28 @@ public static class PlayFabManager
             Debug.Log("Failed to get parrot data");
             Debug.Log("Setting default parrot value because no parrot data got");
             SendTitleData(PlayfabKeys.EQUIPED_PARROT_KEY, PlayfabKeys.STANDARD_PARROT);
-            m_OnKeyUpdatedAction[PlayfabKeys.EQUIPED_PARROT_KEY]?.Invoke();
+            if (m_OnKeyUpdatedAction.TryGetValue(PlayfabKeys.EQUIPED_PARROT_KEY, out Action parrotAction)) parrotAction?.Invoke();
         }
 
         if (!dripData && !m_CurrentPlayerTitleData.ContainsKey(PlayfabKeys.EQUIPED_DRIP_KEY))
         {
             Debug.Log("Failed to get drip data");
             SendTitleData(PlayfabKeys.EQUIPED_DRIP_KEY, PlayfabKeys.STANDARD_DRIP);
-            m_OnKeyUpdatedAction[PlayfabKeys.EQUIPED_DRIP_KEY]?.Invoke();
+            if (m_OnKeyUpdatedAction.TryGetValue(PlayfabKeys.EQUIPED_DRIP_KEY, out Action dripAction)) dripAction?.Invoke();
         }
 
         if (!catchphraseData && !m_CurrentPlayerTitleData.ContainsKey(PlayfabKeys.EQUIPED_CATCHPHRASE_KEY))
         {
             Debug.Log("Failed to get catchphrase data");
             SendTitleData(PlayfabKeys.EQUIPED_CATCHPHRASE_KEY, PlayfabKeys.STANDARD_CATCHPHRASE);
-            m_OnKeyUpdatedAction[PlayfabKeys.EQUIPED_CATCHPHRASE_KEY]?.Invoke();
+            if (m_OnKeyUpdatedAction.TryGetValue(PlayfabKeys.EQUIPED_CATCHPHRASE_KEY, out Action catchphraseAction)) catchphraseAction?.Invoke();
         }
 
         if (!musicData && !m_CurrentPlayerTitleData.ContainsKey(PlayfabKeys.EQUIPED_MUSIC_KEY))
         {
             Debug.Log("Failed to get music data");
             SendTitleData(PlayfabKeys.EQUIPED_MUSIC_KEY, PlayfabKeys.STANDARD_MUSIC);
-            m_OnKeyUpdatedAction[PlayfabKeys.EQUIPED_MUSIC_KEY]?.Invoke();
+            if (m_OnKeyUpdatedAction.TryGetValue(PlayfabKeys.EQUIPED_MUSIC_KEY, out Action musicAction)) musicAction?.Invoke();
         }
     }
 
@@ -1524,8 +1524,8 @@ public static class PlayFabManager
     }
 
     /// <summary>
-    /// Reverses ConvertToDripString into index and colour pairs. "NULL" entries become -1, -1. An
-    /// empty or null input falls back to the standard drip.
+    /// Reverses ConvertToDripString into index and colour pairs. "NULL" entries and unknown ids
+    /// become -1, -1. An empty or null input falls back to the standard drip.
     /// </summary>
     public static int[] ConvertFromDripString(string dripString)
     {
@@ -1545,9 +1545,8 @@ public static class PlayFabManager
             string gearID = colourGearIDSplit[0];
             int colour = int.Parse(colourGearIDSplit[1]);
 
-            if (gearID != "NULL")
+            if (gearID != "NULL" && GearDatabase.Instance.TryGetGearItemFromItemID(gearID, out GearDataEntry gear))
             {
-                GearDatabase.Instance.TryGetGearItemFromItemID(gearID, out GearDataEntry gear);
                 int gearIndex = gear.m_index;
                 ints.Add(gearIndex);
                 ints.Add(colour);
