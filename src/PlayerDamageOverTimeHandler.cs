@@ -73,11 +73,12 @@ public class PlayerDamageOverTimeHandler : MonoBehaviour
                     }
                 }
             });
-            // Removing by value while indexing forward skips the next effect in this frame, but it
-            // still ticks next frame.
+            // Removing at the current index and stepping back keeps the next effect updating in
+            // this frame.
             if (statusEffects[i].duration <= 0f)
             {
-                statusEffects.Remove(statusEffects[i]);
+                statusEffects.RemoveAt(i);
+                i--;
             }
         }
     }
