@@ -92,6 +92,10 @@ public class InventoryUI : MonoBehaviour
     /// </summary>
     public static void PlayLockoutScreen(UILockedOutScreen.LockedDoorMode mode, float delay = 0f)
     {
+        if (instance == null)
+        {
+            return;
+        }
         instance.PlayLockedoutScreenInternal(mode, delay * 0.5f);
     }
 

@@ -434,7 +434,7 @@ public class PlayerDeath : MonoBehaviour
         }
 
         this.debugDeathEvent.Invoke();
-        DebugPrefab debugPrefab = InventoryUI.instance.GetComponent<DebugPrefab>();
+        DebugPrefab debugPrefab = InventoryUI.instance != null ? InventoryUI.instance.GetComponent<DebugPrefab>() : null;
 
         if (debugPrefab)
         {
