@@ -65,7 +65,6 @@ public class PlayerIKHandler : MonoBehaviour
 				if (!holding.heldObjectOffHand && (bool)holding.heldObject.leftHandPos)
 				{
 					handLeft.transform.position = holding.heldObject.leftHandPos.position;
-					DoSimulatedPID(handLeft, player.m_playerCamera.transform.TransformPoint(-0.1f, -0.25f, 0.35f), sitting.currentSeat.hipConnectionRig);
 				}
 				handRight.transform.position = holding.heldObject.rightHandPos.position;
 			}
