@@ -27,8 +27,8 @@ public class PlayerMoveRecorder : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Rebuilds one track per direct child by name. Children sharing a name will each find the
-	/// first matching track when frames are saved.
+	/// Rebuilds one track per direct child by name. Children sharing a name each fill the track
+	/// built at their own index when frames are saved.
 	/// </summary>
 	public void StartRecording()
 	{
@@ -121,7 +121,7 @@ public class PlayerMoveRecorder : MonoBehaviour
 		for (int i = 0; i < recordedRootTransform.childCount; i++)
 		{
 			Transform child = recordedRootTransform.GetChild(i);
-			PlayerMoveKeyFrame animObject = currentTargetAnimation.GetAnimObject(child.name);
+			PlayerMoveKeyFrame animObject = (i < currentTargetAnimation.animationObjects.Count && currentTargetAnimation.animationObjects[i].transformPath == child.name) ? currentTargetAnimation.animationObjects[i] : currentTargetAnimation.GetAnimObject(child.name);
 			animObject.positions.Add(child.position - currentTargetAnimation.relativeStartPos);
 			animObject.rotations.Add(child.rotation);
 		}
