@@ -34,8 +34,9 @@ public class PlayerMovementSlowHandler : MonoBehaviour
 			num = Mathf.Lerp(num, 0f, statusEffects[i].amount);
 			if (statusEffects[i].duration <= 0f)
 			{
-				// Removing while indexing forward skips the next effect this step.
+				// Step the index back after removing so the next effect is still processed this step.
 				statusEffects.Remove(statusEffects[i]);
+				i--;
 			}
 		}
 		player.stats.speedMultiplier = num;
