@@ -119,7 +119,10 @@ public class ProjectileHitGrapple : ProjectileHitEffect
 			this.weaponObject = component.rightWeapon.gameObject;
 		}
 		this.lineEffect = base.GetComponentInChildren<LineEffect>();
-		this.lineEffect.Play(base.transform, component.rightWeapon.transform, 0f);
+		if (component.rightWeapon)
+		{
+			this.lineEffect.Play(base.transform, component.rightWeapon.transform, 0f);
+		}
 		this.syncWatcher = base.GetComponent<ProjectileSyncWatcher>();
 		NetworkOwner component2 = base.GetComponent<NetworkOwner>();
 		// Remote copies wait for the owner's synced hit.
