@@ -37,7 +37,7 @@ public class ProjectileHitSurfaceSlow : ProjectileHitSurface
 				component2.seconds += 50f;
 			}
 		}
-		component.transform.position = hit.point;
+		projectile.transform.position = hit.point;
 		PublicGameObject componentInChildren = projectile.GetComponentInChildren<PublicGameObject>();
 		if (componentInChildren)
 		{
