@@ -129,7 +129,7 @@ public class RingPlayerMaterialHandler : MonoBehaviour
             for (int m = 0; m < playerRenderers[r].sharedMaterials.Length; m++)
             {
                 var mat = playerRenderers[r].sharedMaterials[m];
-                if (!materials.Contains(mat) && mat.shader == standardShader)
+                if (mat != null && !materials.Contains(mat) && mat.shader == standardShader)
                     materials.Add(mat);
             }
         }
