@@ -112,8 +112,9 @@ public class RoadCreator : MonoBehaviour
 		linearLimit.limit = 2f;
 		configurableJoint.linearLimit = linearLimit;
 		SoftJointLimit lowAngularXLimit = configurableJoint.lowAngularXLimit;
-		lowAngularXLimit.limit = 35f;
+		lowAngularXLimit.limit = -35f;
 		configurableJoint.lowAngularXLimit = lowAngularXLimit;
+		lowAngularXLimit.limit = 35f;
 		configurableJoint.highAngularXLimit = lowAngularXLimit;
 		configurableJoint.angularYLimit = lowAngularXLimit;
 		configurableJoint.angularZLimit = lowAngularXLimit;
