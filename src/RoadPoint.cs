@@ -34,13 +34,33 @@ public class RoadPoint : MonoBehaviour
 			List<RoadPoint> list = new List<RoadPoint>();
 			for (int j = 0; j < roadPoint.connections.Length; j++)
 			{
-				list.Add(roadPoint.connections[j]);
+				if (roadPoint.connections[j] != this)
+				{
+					list.Add(roadPoint.connections[j]);
+				}
 			}
 			for (int k = 0; k < connections.Length; k++)
 			{
-				list.Add(connections[k]);
+				if (connections[k] != roadPoint && connections[k] != this)
+				{
+					list.Add(connections[k]);
+				}
 			}
 			roadPoint.connections = list.ToArray();
+			for (int m = 0; m < componentsInChildren.Length; m++)
+			{
+				RoadPoint other = componentsInChildren[m];
+				if (other != this && other != roadPoint)
+				{
+					for (int n = 0; n < other.connections.Length; n++)
+					{
+						if (other.connections[n] == this)
+						{
+							other.connections[n] = roadPoint;
+						}
+					}
+				}
+			}
 			// DestroyImmediate is used because this method can run outside play mode, where the
 			// deferred Destroy is not allowed.
 			Object.DestroyImmediate(base.gameObject);
