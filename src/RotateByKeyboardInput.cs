@@ -100,9 +100,8 @@ public class RotateByKeyboardInput : MonoBehaviour
 			{
 				a2 = base.transform.TransformDirection(a2);
 			}
-			// The Y axis of the rotation is driven by vector.y, but W and S change only z, so
-			// vector.y is always 0 and this rotation never happens.
-			base.transform.Rotate(a2 * vector.y * m * 0.8f, Space.World);
+			// The Y axis of the rotation is driven by vector.z, which W and S change.
+			base.transform.Rotate(a2 * vector.z * m * 0.8f, Space.World);
 		}
 	}
 }
