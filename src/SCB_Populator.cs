@@ -24,6 +24,7 @@ public class SCB_Populator : MonoBehaviour
 			// the same frame.
 			Object.DestroyImmediate(this.spawneds[i]);
 		}
+		this.spawneds.Clear();
 		for (int j = 0; j < regions.Length; j++)
 		{
 			GameObject gameObject = Object.Instantiate<GameObject>(this.baseRegion.gameObject, this.baseRegion.transform.position, this.baseRegion.transform.rotation, this.baseRegion.transform.parent);
