@@ -19,6 +19,7 @@ public class SCB_Region : MonoBehaviour
 		{
 			Object.DestroyImmediate(this.spawneds[i]);
 		}
+		this.spawneds.Clear();
 		string[] array = new string[]
 		{
 			"Solo",
