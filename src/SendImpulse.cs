@@ -11,7 +11,7 @@ public class SendImpulse : MonoBehaviour
 		this.m_scaler = base.GetComponent<PhysicsScaler>();
 		if (Player.localPlayer)
 		{
-			// The local player's PlayerDeath is read once, so it must exist at Start.
+			// The local player's PlayerDeath is read here, or in Update once the player exists.
 			this.m_playerDeath = Player.localPlayer.GetComponent<PlayerDeath>();
 		}
 		this.m_lerper = base.GetComponent<PhysicsLerpToLocalPosition>();
@@ -28,7 +28,11 @@ public class SendImpulse : MonoBehaviour
 		{
 			return;
 		}
-		if (this.m_playerDeath.isDown && !this.m_playerDeath.dead)
+		if (!this.m_playerDeath && Player.localPlayer)
+		{
+			this.m_playerDeath = Player.localPlayer.GetComponent<PlayerDeath>();
+		}
+		if (this.m_playerDeath && this.m_playerDeath.isDown && !this.m_playerDeath.dead)
 		{
 			this.m_lerper.targetPosition = this.m_showPos;
 			return;
