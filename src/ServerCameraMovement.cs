@@ -50,9 +50,9 @@ public class ServerCameraMovement : MonoBehaviour
         {
             movementVector.x += 1 * m_zoom;
         }
-        if (Input.GetKey(KeyCode.O))
+        if (Input.GetKey(KeyCode.O) && m_camera.orthographicSize > 10)
         {
-            // While O is held, every frame shrinks the size by 10, and nothing here clamps it
+            // While O is held, every frame shrinks the size by 10, but only while the result stays
             // above zero.
             m_camera.orthographicSize -= 10;
             m_zoom = m_camera.orthographicSize / 10;
