@@ -33,10 +33,11 @@ public class ServerCheckerBot : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-		// Pressing S starts another DoLoop alongside the one already running, so the two loops
-		// advance the same indices.
+		// Pressing S stops the DoLoop already running and starts a fresh one, so only one loop
+		// advances the indices.
 		if (Input.GetKeyDown(KeyCode.S))
 		{
+			StopAllCoroutines();
 			StartCoroutine(DoLoop());
 		}
     }
