@@ -21,4 +21,8 @@ public class SetMC : MonoBehaviour
         // the key.
         GetComponent<TextMeshProUGUI>().text = PlayFabManager.GetPlayerMoneyCoins().ToString() + " " + PlayfabKeys.MONEYCOINS_CURRENCY_KEY;
     }
+    void OnDestroy()
+    {
+        PlayFabManager.RemoveKeyAction(PlayfabKeys.MONEYCOINS_CURRENCY_KEY, Set);
+    }
 }

@@ -222,6 +222,12 @@ namespace Landfall.TABG.UI
 			}
 		}
 
+		void OnDestroy()
+		{
+			PlayFabManager.RemoveKeyAction(PlayfabKeys.THRIFTSHOP_GOTTEN_KEY, OnStoreGotten);
+			PlayFabManager.RemoveKeyAction(PlayfabKeys.PLAYER_INVENTORY_GOT_KEY, OnStoreGotten);
+		}
+
 		public void GoToMoneyCoinsPacks()
 		{
 			GoToStoreState(StoreState.MoneyCoins);
