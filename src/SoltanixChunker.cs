@@ -10,7 +10,7 @@ using UnityEngine;
 public class SoltanixChunker
 {
     List<SoltanixChunkPiece> loadedChunks = new List<SoltanixChunkPiece>();
-    private Vector2Int lastChunkID = new Vector2Int();
+    private Vector2Int lastChunkID = new Vector2Int(-1000, -1000);
 
     [HideInInspector]
     public float chunksSize;
