@@ -61,14 +61,17 @@ public class SoltanixGearCam : MonoBehaviour
                     DestroyImmediate(search[index].gameObject);
             }
 
-            // A failed attach is swallowed, so a photo is still taken and saved under this entry's
-            // name, possibly showing no gear.
+            // A failed attach is logged and the entry is skipped, so no photo is saved under its
+            // name.
             try
             {
                 characterGear.AttachGear(gears[i].m_gear, true);
             }
-            catch
-            { }
+            catch (System.Exception e)
+            {
+                Debug.LogException(e);
+                continue;
+            }
 
             TakePhoto(gears[i].m_prefab.name);
         }
