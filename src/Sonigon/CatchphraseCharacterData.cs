@@ -18,13 +18,17 @@ namespace Sonigon
         #region combined-functions
         public CatchphraseCategoryData GetCategoryData(string categoryName)
         {
-            // Returns a fresh instance holding a copy of the first category's words, so changing
-            // the result leaves the asset alone; its categoryName stays null, and an empty
-            // categoryDatas array throws IndexOutOfRangeException at AddRange.
+            // Returns a fresh instance holding a copy of the named category's words (the first
+            // category when no name matches), so changing the result leaves the asset alone; an
+            // empty categoryDatas array throws IndexOutOfRangeException.
             CatchphraseCategoryData cData = new CatchphraseCategoryData();
             List<string> words = new List<string>();
 
-            words.AddRange(categoryDatas[0].words);
+            CatchphraseCategoryData source = categoryDatas.FirstOrDefault(c => c != null && c.categoryName == categoryName);
+            if (source == null)
+                source = categoryDatas[0];
+            cData.categoryName = source.categoryName;
+            words.AddRange(source.words);
 
             cData.words = words.ToArray();
 
