@@ -159,6 +159,22 @@ namespace Sonigon
             }
         }
 
+        private void OnEnable()
+        {
+            // Restarts the emitters stopped in OnDisable; on the first enable Awake has already
+            // started them.
+            if (useDontDestroyOnLoad && !isGoingToDelete)
+            {
+                if (!reverbSnapshotSwitcher_Indoor.IsPlaying()) reverbSnapshotSwitcher_Indoor.Play();
+                if (!reverbSnapshotSwitcher_Outdoor.IsPlaying()) reverbSnapshotSwitcher_Outdoor.Play();
+                if (!ambSwitcher_Indoor.IsPlaying()) ambSwitcher_Indoor.Play();
+                if (!ambSwitcher_Outdoor.IsPlaying()) ambSwitcher_Outdoor.Play();
+
+                UpdateReverbSnapshotParameter();
+                UpdateAmbParameter();
+            }
+        }
+
         private void OnDisable()
         {
             // The duplicate skips this, so its destruction stops nothing; the kept manager stops
