@@ -66,8 +66,8 @@ namespace Sonigon
         private string timeOfDayParam = "TimeOfDay";
 
         /// <summary>
-        /// Triggers add themselves from Start and remove themselves in OnDisable; list order sets
-        /// the polling order.
+        /// Triggers add themselves from Start and later enables and remove themselves in OnDisable;
+        /// list order sets the polling order.
         /// </summary>
         private List<SonigonSoundAreaTrigger> soundTriggers = new List<SonigonSoundAreaTrigger>();
 

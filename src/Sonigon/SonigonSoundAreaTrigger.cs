@@ -1,8 +1,9 @@
 /*
  * Sound area volume that, when SonigonSoundAreaManager polls it, tests whether the local player's
  * torso is inside its collider. On entry and exit it passes its reverb and ambience tags to the
- * manager. It registers itself in Start and deregisters in OnDisable. It also stores the player
- * between polls, so each entry and each exit is reported once.
+ * manager. It registers itself in Start and on later enables, and on disable it leaves the zone
+ * and deregisters. It also stores the player between polls, so each entry and each exit is reported
+ * once.
  */
 using UnityEngine;
 
@@ -31,6 +32,8 @@ namespace Sonigon
         //True if colliding Player
         private Player player;
 
+        private bool started;
+
         private void Start()
         {
             // Replaces any inspector assignment with the first Collider on this GameObject.
@@ -38,6 +41,16 @@ namespace Sonigon
             // Needs SonigonSoundAreaManager.Instance to be set by this point, which the manager's
             // Awake does.
             SonigonSoundAreaManager.Instance.RegisterTrigger(this);
+            started = true;
+        }
+
+        private void OnEnable()
+        {
+            // The first registration happens in Start; later enables register again here.
+            if (started)
+            {
+                SonigonSoundAreaManager.Instance.RegisterTrigger(this);
+            }
         }
 
         /// <summary>
@@ -131,6 +144,10 @@ namespace Sonigon
 
         private void OnDisable()
         {
+            if (player)
+            {
+                ExitZone(player);
+            }
             SonigonSoundAreaManager.Instance.DeregisterTrigger(this);
         }
     }
