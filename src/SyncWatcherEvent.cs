@@ -81,11 +81,13 @@ public class SyncWatcherEvent : MonoBehaviour
 
         if (theBool)
         {
-            boolOnEvent.Invoke();
+            if (callBoolOn)
+                boolOnEvent.Invoke();
             return;
         }
 
-        boolOffEvent.Invoke();
+        if (callBoolOff)
+            boolOffEvent.Invoke();
     }
 }
 
