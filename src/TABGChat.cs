@@ -229,7 +229,7 @@ public class TABGChat : MonoBehaviour
 
     private void SelectChat()
     {
-        if (m_event.alreadySelecting && m_event.currentSelectedGameObject.Equals(m_input))
+        if (m_event.alreadySelecting && m_event.currentSelectedGameObject == m_rootInput)
             return;
 
         inChat = true;
