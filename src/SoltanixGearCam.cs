@@ -106,6 +106,7 @@ public class SoltanixGearCam : MonoBehaviour
 
         // ReadPixels copies from RenderTexture.active, so the target must be made active before
         // the read.
+        RenderTexture currentActiveRT = RenderTexture.active;
         RenderTexture.active = RT; // -- Read from the given source texture (the RT)
         tempTex.ReadPixels(new Rect(0, 0, RT.width, RT.height), 0, 0); // -- Readpixels them into tempTex Texture2D
         tempTex.Apply();
@@ -122,6 +123,7 @@ public class SoltanixGearCam : MonoBehaviour
 
         // -- Destroy temporal objects
         DestroyImmediate(tempTex);
+        RenderTexture.active = currentActiveRT;
         RT.Release();
         DestroyImmediate(RT);
     }

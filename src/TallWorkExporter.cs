@@ -55,7 +55,10 @@ public class TallWorkExporter : MonoBehaviour
         File.WriteAllBytes(folderPath + "TallworkLOD" + i.ToString() + ".png", bytes);
 
         cam.targetTexture = null;
+        RenderTexture.active = currentActiveRT;
         rt.Release();
+        DestroyImmediate(image);
+        DestroyImmediate(rt);
     }
 
 
@@ -82,6 +85,9 @@ public class TallWorkExporter : MonoBehaviour
         File.WriteAllBytes(folderPath + "TallworkLODDepth" + i.ToString() + ".png", bytes);
 
         cam.targetTexture = null;
+        RenderTexture.active = currentActiveRT;
         rt.Release();
+        DestroyImmediate(image);
+        DestroyImmediate(rt);
     }
 }
