@@ -9,8 +9,10 @@ public class TempWaterHeight : MonoBehaviour
     /// Disable resets both, so only one such object should be active at once.
     /// </summary>
     private void OnDisable() {
-        MapSettings.ResetWaterHeight();
-        MapSettings.instance.overRideOceanWater = false;
+        if(MapSettings.instance) {
+            MapSettings.ResetWaterHeight();
+            MapSettings.instance.overRideOceanWater = false;
+        }
     }
 
     private void Start() {
