@@ -78,6 +78,10 @@ public class TerrainCollidable : MonoBehaviour
 
                 TerrainCollidable tc = cols[i].GetComponentInParent<TerrainCollidable>();
 
+                // This building's own colliders never count as overlaps.
+                if (tc == this)
+                    continue;
+
                 // Any overlap below height 108 deletes the building outright, whatever its
                 // destruction power.
                 if (transform.position.y < 108)
