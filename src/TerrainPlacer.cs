@@ -81,7 +81,7 @@ public class TerrainPlacer : MonoBehaviour
         if (hit.transform)
         {
             // Shifts the child by the gap, so its lowest point lands on the hit point.
-            currentChild.position += hit.point - position;
+            currentChild.position += Vector3.up * (hit.point.y - minimumYCoord);
         }
     }
 
@@ -159,9 +159,11 @@ public class TerrainPlacer : MonoBehaviour
 
     private void MoveColliderIntoGroup(Collider collider, TerrainPlacerGroup group)
     {
-        // Reparents the collider's own transform, so sibling colliders on other objects are not
-        // moved with it.
-        collider.transform.SetParent(group.transform);
+        // Reparents the top-level object holding the collider, so all of its parts move together.
+        Transform top = collider.transform;
+        while (top.parent != null && top.parent != transform && top.parent != group.transform)
+            top = top.parent;
+        top.SetParent(group.transform);
     }
 
     private void MergeGroups(TerrainPlacerGroup group1, TerrainPlacerGroup group2)

@@ -249,10 +249,10 @@ public class WorldTests : EngineTest
         Assert.Same(placer.transform, group.parent);
         Assert.Same(group, porch.transform.parent);
         Assert.Same(placer.transform, well.transform.parent);
-        Assert.Equal(-0.2f, shed.GetComponent<Collider>().bounds.min.y, 3);
-        Assert.Equal(-0.2f, porch.GetComponent<Collider>().bounds.min.y, 3);
+        Assert.Equal(0f, shed.GetComponent<Collider>().bounds.min.y, 3);
+        Assert.Equal(0f, porch.GetComponent<Collider>().bounds.min.y, 3);
         Assert.Equal(1.5f, porch.transform.position.x, 3);
-        Assert.Equal(-0.2f, well.GetComponent<Collider>().bounds.min.y, 3);
+        Assert.Equal(0f, well.GetComponent<Collider>().bounds.min.y, 3);
         Assert.Equal(0f, foot.transform.position.y, 3);
     }
 
