@@ -100,7 +100,7 @@ public class VehicleSoundHandler : MonoBehaviour
     {
         // While frozen nothing is updated, including collision batching, so pending collisions
         // wait until unfrozen.
-        if(car.isFrozen)
+        if(!car || car.isFrozen)
         {
             return;
         }
@@ -115,8 +115,8 @@ public class VehicleSoundHandler : MonoBehaviour
             sfxSkid.setVolume(car.driveVolume);
         }
 
-        // Everything below needs the rig transform; without a Car in Start this returns every
-        // frame after reading car above.
+        // Everything below needs the rig transform; without a Car in Start the check above
+        // already returns every frame.
         if (!positionTransform)
         {
             return;
@@ -216,6 +216,7 @@ public class VehicleSoundHandler : MonoBehaviour
         // Stops loops so they do not keep playing after the vehicle is gone.
         StopDrive();
         StopSkid();
+        stopBrake();
         smokingInstance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
     }
 
@@ -337,8 +338,8 @@ public class VehicleSoundHandler : MonoBehaviour
 
     public void Crash()
     {
-        // Crash is only heard with a driver in the seat.
-        if (!car.driverSeat.occupant)
+        // Crash is only heard with a car and a driver in the seat.
+        if (!car || !car.driverSeat.occupant)
         {
             return;
         }
@@ -364,6 +365,7 @@ public class VehicleSoundHandler : MonoBehaviour
 
         StopDrive();
         StopSkid();
+        stopBrake();
     }
 
     public void Honk()
@@ -454,6 +456,8 @@ public class VehicleSoundHandler : MonoBehaviour
         }
         // Mathf.Max with an empty array returns 0, so an empty list does not throw here.
         float largestInFrames = Mathf.Max(impulseVelocities.ToArray());
+        impulseVelocities.Clear();
+        magnitudeAndObjectID.Clear();
 
         //Avoid spamming on the same object, mostly sidelift falling over
         if (colliderInstanceID == previousColliderGameObject && magnitude < 25 && countTimeAfterCollision)
