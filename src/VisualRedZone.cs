@@ -25,6 +25,7 @@ public class VisualRedZone : MonoBehaviour
 
     IEnumerator SpawnExplosion()
     {
+        m_camera = Player.localPlayer.m_playerCamera.GetComponent<Camera>();
         Vector3 playerPos = Player.localPlayer.GetComponentInChildren<Torso>().transform.position;
 
         Vector3 explPos = playerPos;
@@ -52,7 +53,7 @@ public class VisualRedZone : MonoBehaviour
 
             Debug.Log("RandDir " + randDir);
 
-            int layerMask = LayerMask.NameToLayer("Terrain");
+            int layerMask = LayerMask.GetMask("Terrain");
             randDir *= Random.Range(m_minRndDist, m_maxRndDist);
 
             // Casts down from m_castHeight above the player; misses do not count, so the loop only
@@ -60,7 +61,7 @@ public class VisualRedZone : MonoBehaviour
             Ray ray = new Ray(explPos + randDir, Vector3.down);
             Debug.Log("randdir " + randDir);
 
-            if (Physics.Raycast(ray, out hit, 1000))
+            if (Physics.Raycast(ray, out hit, 1000, layerMask))
             {
                 ParticlePlayer.PlayEffect(7, hit.point, Vector3.up);
 
