@@ -94,8 +94,15 @@ public class WAFireStop : MonoBehaviour
 
         // Waits for ReloadAction only while the weapon is held, so a dropped gun does not stay
         // stuck.
-        while (releaseWaitForReload && (!reloaded && isHeld))
+        while (releaseWaitForReload && !reloaded)
         {
+            HoldableObject wPickup = GetComponentInParent<HoldableObject>();
+            isHeld = wPickup && wPickup.isHeld;
+            if (!isHeld)
+            {
+                break;
+            }
+
             targetPos = transform.localPosition;
             yield return null;
         }
