@@ -100,7 +100,7 @@ public class WAStop : MonoBehaviour
                     // The push grows with depth: at pos.z = -0.2 and spring 10, velocity gains 2
                     // along forward each fixed step.
                     float distance = Mathf.Abs(pos.z);
-                    waobj[i].velocity += spring * distance * transform.forward;
+                    waobj[i].velocity += spring * distance * transform.parent.InverseTransformDirection(transform.forward);
                 }
             }
         }
