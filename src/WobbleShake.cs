@@ -82,7 +82,7 @@ public class WobbleShake : MonoBehaviour
         {
             position = mainCam.transform.position + mainCam.transform.forward * 2f;
         }
-        shake = mainCam.transform.TransformDirection(shake);
+        shake = mainCam.transform.InverseTransformDirection(shake);
         // The world shake is first turned into camera space. Its vertical and forward parts always
         // pitch in the same direction, and its sideways part yaws.
         Vector3 b = new Vector3(0f - Mathf.Abs(shake.z + shake.y), 0f - shake.x, 0f);
