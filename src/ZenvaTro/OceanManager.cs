@@ -83,7 +83,7 @@ namespace ZenvaTro {
                 offset = GetGerstnerPositon(output);
                 Vector3 delta = offset - worldPos;
                 delta.y = 0;
-                output = worldPos - delta * 0.5f;
+                output -= delta * 0.5f;
             }
 
             // The sample starts at the ocean's own y, so the result is an absolute world height
