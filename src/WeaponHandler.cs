@@ -100,8 +100,9 @@ public class WeaponHandler : MonoBehaviour
             {
                 return;
             }
-            // OnWeaponChanged spawns the new in-hand weapon. For throwable or None, the branch
-            // below tears everything down again and holsters all three slots.
+            // OnWeaponChanged spawns the new in-hand weapon. For throwable or None, it drops the
+            // held weapon and notifies, and the branch below tears everything down and holsters
+            // all three slots.
             OnWeaponChanged(value);
             if (value == Pickup.EquipSlots.ThrowableSlot || value == Pickup.EquipSlots.None)
             {
@@ -189,7 +190,7 @@ public class WeaponHandler : MonoBehaviour
 
     public void OnWeaponChanged(Pickup.EquipSlots newSlot)
     {
-        if (newSlot != Pickup.EquipSlots.ThrowableSlot || newSlot != Pickup.EquipSlots.None)
+        if (newSlot != Pickup.EquipSlots.ThrowableSlot && newSlot != Pickup.EquipSlots.None)
         {
             rightWeapon = null;
             leftWeapon = null;
@@ -257,6 +258,11 @@ public class WeaponHandler : MonoBehaviour
             {
                 player.m_interactionHandler.Equip(null, hasOffhand: false);
             }
+        }
+        else
+        {
+            // Throwable or None: nothing goes into the hand, but the held weapon is still dropped.
+            player.m_interactionHandler.Equip(null, hasOffhand: false);
         }
 
         m_OnChangedWeaponAction?.Invoke(newSlot);
