@@ -705,6 +705,16 @@ public class NetworkTests : EngineTest
     [Fact]
     public void TheSavedRegionIsConnectedWhenTheListArrivesAPickedOneIsSavedAndTheSquadFillGoesWithTheInitRequest()
     {
+        // First launch (no region chosen yet): a region picked as soon as the list arrives is connected and saved.
+        PhotonServerConnector.GoOffline();
+        Program.Start();
+        Frames(3);
+        Program.Execute("click m_RegionDropdown");
+        Program.Execute("click EU");
+        Assert.Equal("EU", PlayerPrefs.GetString(TABGKeys.REGION_KEY));
+        Assert.Equal("EU", PhotonServerConnector.Instance.CurrentRegion);
+        ProgramTests.LeaveRun();
+
         PlayerPrefs.SetString(TABGKeys.REGION_KEY, "AS");
         PlayerPrefs.SetInt(TABGKeys.AUTO_REGION_KEY, 1);
         PhotonServerConnector.GoOffline();
