@@ -1017,6 +1017,9 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.Equal(new[] { "Pistol" }, tags[0].Skip(1).Concat(tags[1].Skip(1)).Select(t => t.GetLoot()[0].loot.name).Distinct());
         Assert.Same(tags[0][0].GetLoot(), tags[1][0].GetLoot());
         Assert.Equal(GameState.Started, ClientGameHandler.CurrentGameState);
+        TextMeshProUGUI lives = InventoryUI.instance.GetComponentsInChildren<TextMeshProUGUI>(true).Single(t => t.name == "m_LivesLeftText");
+        Dies(6);
+        Assert.Equal("Lives Left: 0", lives.text);
 
         ServerSends(EventCode.GAME_STATE_CHANGED, w => w.Write(new byte[] { (byte)GameState.Ended, local.GroupIndex }));
         Assert.True(PhotonServerHandler.instance.GameEnded);
