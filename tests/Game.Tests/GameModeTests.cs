@@ -1018,6 +1018,8 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.Same(tags[0][0].GetLoot(), tags[1][0].GetLoot());
         Assert.Equal(GameState.Started, ClientGameHandler.CurrentGameState);
         TextMeshProUGUI lives = InventoryUI.instance.GetComponentsInChildren<TextMeshProUGUI>(true).Single(t => t.name == "m_LivesLeftText");
+        OtherPlayerJoins(8, (byte)(local.GroupIndex + 2), "Late");
+        Assert.Equal("Lives Left: 1", lives.text);
         Dies(6);
         Assert.Equal("Lives Left: 0", lives.text);
 
