@@ -326,8 +326,9 @@ public class InventoryTests : EngineTest
     {
         Pickup bandage = LevelItem(3, "Bandage", Pickup.WeaponType.Instant);
         Pickup ammo = LevelItem(7, "Ammo", Pickup.WeaponType.Ammo);
-        Pickup[] weapons = new[] { "Axe", "Katana" }.Select((name, i) => LevelItem(10 + i, name, Pickup.WeaponType.Weapon, typeof(Rigidbody), typeof(DragHandler),
+        Pickup[] weapons = new[] { "Axe", "Katana", "Pistol", "Knife" }.Select((name, i) => LevelItem(10 + i, name, Pickup.WeaponType.Weapon, typeof(Rigidbody), typeof(DragHandler),
             typeof(HoldableObject), typeof(PID), typeof(TABGWeapon), typeof(MeleeWeapon), typeof(Weapon))).ToArray();
+        weapons[2].OneHanded = weapons[3].OneHanded = true;
         Player player = WeaponTests.InMatch();
         WeaponTests.LootPack((3, 10), (7, 30), (10, 1), (11, 1));
         WeaponTests.Press("Tab");
@@ -352,6 +353,11 @@ public class InventoryTests : EngineTest
         Drag(Screen().WeaponSlot01, Screen().WeaponSlot02);
         Assert.Equal(new[] { weapons[1], weapons[0] }, new[] { player.m_inventory.WeaponSlot01, player.m_inventory.WeaponSlot02 }.Select(w => w.Slot01.WeaponInSlot));
         Assert.Same(weapons[0], Screen().WeaponSlot02.GetItemInSlot());
+
+        Drag(Screen().WeaponSlot01, Screen().DropSlot);
+        WeaponTests.LootPack((12, 1), (13, 1));
+        Drag(Screen().WeaponSlot03, Screen().WeaponSlot01.transform.Find("subSlot01"));
+        Assert.Equal(new[] { weapons[2], weapons[3] }, new[] { player.m_inventory.WeaponSlot01.Slot01, player.m_inventory.WeaponSlot01.Slot02 }.Select(w => w.WeaponInSlot));
         ProgramTests.LeaveRun();
     }
 
