@@ -73,8 +73,8 @@ namespace Landfall.TABG.UI
         {
             // Whether the second half was filled is read before Remove can change it, because the
             // swap below depends on that earlier state.
-            bool o = wp.inventorySlot.Slot02.WeaponInSlot != null;
-            Stack s = Remove(1,false);
+            bool secondHalfFilled = wp.inventorySlot.Slot02.WeaponInSlot != null;
+            Stack removed = Remove(1,false);
 
             if(item.Pickup)
             {
@@ -94,16 +94,16 @@ namespace Landfall.TABG.UI
                 // weapon moves over to the second half instead of being replaced.
                 if(wp.inventorySlot.Slot01 == weaponSlot && wp.inventorySlot.Slot02.WeaponInSlot == null)
                 {
-                    if(s.Pickup != null && item.Pickup.OneHanded && !o)
+                    if(removed.Pickup != null && item.Pickup.OneHanded && !secondHalfFilled)
                     {
                         weaponSlot.EquipWeapon(item.Pickup);
-                        wp.inventorySlot.Slot02.EquipWeapon(s.Pickup);
-                        s = new Stack(null, 0);
+                        wp.inventorySlot.Slot02.EquipWeapon(removed.Pickup);
+                        removed = new Stack(null, 0);
                     }
-                    else if(s.Pickup != null && item.Pickup.OneHanded && o)
+                    else if(removed.Pickup != null && item.Pickup.OneHanded && secondHalfFilled)
                     {
                         weaponSlot.EquipWeapon(item.Pickup);
-                        wp.inventorySlot.Slot02.EquipWeapon(s.Pickup);
+                        wp.inventorySlot.Slot02.EquipWeapon(removed.Pickup);
                     }
                 }
                 
@@ -117,7 +117,7 @@ namespace Landfall.TABG.UI
             Player.localPlayer.m_weaponHandler.CurrentWeapon = Player.localPlayer.m_weaponHandler.CurrentWeapon;
 
 
-            return s;
+            return removed;
         }
 
         /// <summary>
