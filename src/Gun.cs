@@ -429,7 +429,7 @@ public class Gun : TABGWeapon
         }
         // Burst mode arms the burst counter only on the trigger pull, not on follow-up shots, so a
         // burst cannot re-arm itself.
-        if (burst > 0 && !burstShot && currentFireMode == 1)
+        if (burst > 0 && !burstShot && currentFireMode == WeaponFireMode.burst)
         {
             burstsLeft = burst;
         }
@@ -489,7 +489,7 @@ public class Gun : TABGWeapon
         // A new random burst ID is drawn only for a first burst shot. Every other shot reuses the
         // passed ID, so all projectiles of one burst share an ID for the shot callbacks and the
         // network.
-        if (isFirstShot && currentFireMode == 1)
+        if (isFirstShot && currentFireMode == WeaponFireMode.burst)
         {
             currentBurstID = UnityEngine.Random.Range(0, 1000000000);
             burstID = currentBurstID;
@@ -499,7 +499,7 @@ public class Gun : TABGWeapon
             currentBurstID = burstID;
         }
 
-        if (m_OnBurstStartAction != null && !burstShot && currentFireMode == 1)
+        if (m_OnBurstStartAction != null && !burstShot && currentFireMode == WeaponFireMode.burst)
         {
             m_OnBurstStartAction();
         }
@@ -1067,22 +1067,22 @@ public class Gun : TABGWeapon
         {
             currentFireMode--;
         }
-        if (((currentFireMode == 2 && !hasFullAuto)))
+        if (((currentFireMode == WeaponFireMode.auto && !hasFullAuto)))
         {
             currentFireMode--;
         }
-        if (currentFireMode == 1 && !hasBurst)
+        if (currentFireMode == WeaponFireMode.burst && !hasBurst)
         {
             currentFireMode--;
         }
-        if (currentFireMode == 0 && !hasSingleFire)
+        if (currentFireMode == WeaponFireMode.semi && !hasSingleFire)
         {
-            currentFireMode = 2;
+            currentFireMode = WeaponFireMode.auto;
             ChangeFireMode(false);
         }
         if (currentFireMode < 0)
         {
-            currentFireMode = 2;
+            currentFireMode = WeaponFireMode.auto;
             ChangeFireMode(false);
         }
         return currentFireMode;

@@ -44,11 +44,11 @@ public class Weapon : MonoBehaviour
 	{
 		// Fire modes above 1 keep firing while input is held; lower modes fire only on a fresh
 		// press unless the gun allows holding.
-		if ((bool)gun && ((int)gun.currentFireMode > 1 || !autoInput || gun.alwaysAllowHoldToFireGun))
+		if ((bool)gun && (gun.currentFireMode > WeaponFireMode.burst || !autoInput || gun.alwaysAllowHoldToFireGun))
 		{
 			gun.Shoot(actor, ADS, SetNetworkShoot, burstShot: false, directionWrapper, forceShoot: false, isFirstShot, -1);
 			// Mode 0 fires once and stops remote shooting at once.
-			if ((int)gun.currentFireMode == 0 && RemoteStopShooting != null)
+			if (gun.currentFireMode == WeaponFireMode.semi && RemoteStopShooting != null)
 			{
 				RemoteStopShooting();
 			}
