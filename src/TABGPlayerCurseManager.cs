@@ -21,7 +21,7 @@ public class TABGPlayerCurseManager
     public TABGPlayerCurseManager()
     {
         m_Curses = new List<int>();
-        m_Blessings = new int[3] { -1, -1, -1 };
+        m_Blessings = new int[NUMBER_OF_BLESSINGS] { -1, -1, -1 };
         m_CursesInBag = new Dictionary<int, int>();
     }
 
