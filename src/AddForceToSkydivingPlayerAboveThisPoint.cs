@@ -33,7 +33,7 @@ public class AddForceToSkydivingPlayerAboveThisPoint : MonoBehaviour
             {
                 Rigidbody rigidbody = this.m_rigidbodies[index];
                 // Destroyed bodies in the list are skipped.
-                if ((bool)rigidbody)
+                if (rigidbody)
                 {
                     // The curve is sampled at the body's height above this point, so its shape
                     // sets lift by altitude.

@@ -19,10 +19,10 @@ public class AddPlayerEffect : PlayerEffect
         // applies to any player.
         if (!this.canHitSelf 
             && componentInParent != Player.localPlayer 
-            && (bool)Landfall.Network.PhotonServerConnector.IsNetworkMatch)
+            && Landfall.Network.PhotonServerConnector.IsNetworkMatch)
             return;
         
-        if ((bool)componentInParent.playerEffects)
+        if (componentInParent.playerEffects)
             componentInParent.playerEffects.CallNetworkedMiscEffect(this.effectType, this.amount, this.duration, this.networked);
     }
 }

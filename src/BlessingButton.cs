@@ -23,7 +23,7 @@ public class BlessingButton : MonoBehaviour, IPointerClickHandler, IEventSystemH
 
 	public void OnPointerEnter(PointerEventData eventData)
 	{
-		if ((bool)myBlessing)
+		if (myBlessing)
 		{
 			menu.StartHover(myBlessing, gameObject);
 		}

@@ -27,7 +27,7 @@ public class Blessing_AddObjectToBullet : MonoBehaviour
 
 	private void OnDisable()
 	{
-		if ((bool)player)
+		if (player)
 		{
 			player.SpawnProjectileAction -= Shoot;
 		}
@@ -35,11 +35,11 @@ public class Blessing_AddObjectToBullet : MonoBehaviour
 
 	private void Shoot(ProjectileHit bullet, Gun gun)
 	{
-		if (leftRightAllowed == LeftRight.Right && (bool)wh.rightWeapon && gun.gameObject != wh.rightWeapon.gameObject)
+		if (leftRightAllowed == LeftRight.Right && wh.rightWeapon && gun.gameObject != wh.rightWeapon.gameObject)
 		{
 			return;
 		}
-		if (leftRightAllowed == LeftRight.Left && (bool)wh.leftWeapon && gun.gameObject != wh.leftWeapon.gameObject)
+		if (leftRightAllowed == LeftRight.Left && wh.leftWeapon && gun.gameObject != wh.leftWeapon.gameObject)
 		{
 			return;
 		}

@@ -19,7 +19,7 @@ public class Blessing_CharacterStats : Curse
 
     private void Start()
     {
-        if ((bool)player)
+        if (player)
         {
             player.ChangeStats(stats, true);
             statsAreOn = true;
@@ -28,7 +28,7 @@ public class Blessing_CharacterStats : Curse
 
     private void OnDestroy()
     {
-        if ((bool)player && statsAreOn)
+        if (player && statsAreOn)
         {
             player.ChangeStats(stats, false);
         }

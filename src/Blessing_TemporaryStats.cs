@@ -19,7 +19,7 @@ public class Blessing_TemporaryStats : MonoBehaviour
 
 	public void AddStats()
 	{
-		if ((bool)player)
+		if (player)
 		{
 			player.ChangeStats(tmpStats, add: true);
 		}
@@ -36,7 +36,7 @@ public class Blessing_TemporaryStats : MonoBehaviour
 			counter -= Time.deltaTime;
 			if (counter < 0f)
 			{
-				if ((bool)player)
+				if (player)
 				{
 					player.ChangeStats(tmpStats, add: false);
 				}
@@ -49,7 +49,7 @@ public class Blessing_TemporaryStats : MonoBehaviour
 	{
 		// Takes the mods back off only if the timer has not already done so, so a destroyed
 		// blessing never removes them twice.
-		if ((bool)player && statsAreOn)
+		if (player && statsAreOn)
 		{
 			player.ChangeStats(tmpStats, add: false);
 		}

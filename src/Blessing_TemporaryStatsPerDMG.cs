@@ -57,7 +57,7 @@ public class Blessing_TemporaryStatsPerDMG : MonoBehaviour
 		// Walks backwards because expired entries are removed from the list inside the loop.
 		for (int num = stats.Count - 1; num >= 0; num--)
 		{
-			if (stats[num].uiObject != null && (bool)stats[num].uiObject.currentUIObject)
+			if (stats[num].uiObject != null && stats[num].uiObject.currentUIObject)
 			{
 				buffStack.UpdateBuff(stats[num].uiObject, "SPEED", (stats[num].dmg * 100f * movementSpeedPerDMG).ToString("F0") + "%", stats[num].remainging, duration);
 				// Chase audio only plays for the controlling player; release() lets FMOD free the
@@ -93,7 +93,7 @@ public class Blessing_TemporaryStatsPerDMG : MonoBehaviour
 
 	private void Remove(StatsInstance toRemove)
 	{
-		if (toRemove.uiObject != null && (bool)toRemove.uiObject.currentUIObject)
+		if (toRemove.uiObject != null && toRemove.uiObject.currentUIObject)
 		{
 			buffStack.RemoveBuff(toRemove.uiObject);
 		}
@@ -102,7 +102,7 @@ public class Blessing_TemporaryStatsPerDMG : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		if ((bool)player && (bool)player.m_playerDeath)
+		if (player && player.m_playerDeath)
 		{
 			player.m_playerDeath.dealDamageAction -= AddStats;
 		}

@@ -25,7 +25,7 @@ public class Blessing_Trigger_CatchPhrase : MonoBehaviour
 		cdhandler.AddBlessing(curse);
 		// Only the local player listens for catchphrases; remote copies run DoBlessing through the
 		// sync watcher instead.
-		if ((bool)player && player == Player.localPlayer)
+		if (player && player == Player.localPlayer)
 		{
 			base.transform.root.GetComponentInChildren<PlayCatchphrase>().CatchPhraseAction += TryDoBlessing;
 		}
@@ -40,10 +40,10 @@ public class Blessing_Trigger_CatchPhrase : MonoBehaviour
 	{
 		// The cooldown handler decides whether the blessing may fire; success is also sent over
 		// the network in online matches.
-		if ((bool)curse && cdhandler.TryDoBlessing(curse, "Word", 0.05f))
+		if (curse && cdhandler.TryDoBlessing(curse, "Word", 0.05f))
 		{
 			DoBlessing();
-			if ((bool)syncWatcher && PhotonServerConnector.IsNetworkMatch)
+			if (syncWatcher && PhotonServerConnector.IsNetworkMatch)
 			{
 				syncWatcher.CallDoStuffWithInt(syncID);
 			}

@@ -98,7 +98,7 @@ public class Blessing_WeaponChargeUp : MonoBehaviour
 			doneParts[i].Stop();
 		}
 		// After a charged shot, the gun is briefly held back.
-		if ((bool)currentWeapon && isCharged)
+		if (currentWeapon && isCharged)
 		{
 			currentWeapon.DontShootFor(0.3f);
 		}
@@ -123,7 +123,7 @@ public class Blessing_WeaponChargeUp : MonoBehaviour
 			{
 				chargeParts[j].Stop();
 			}
-			if ((bool)wh.rightWeapon)
+			if (wh.rightWeapon)
 			{
 				currentWeapon = wh.rightWeapon.GetComponent<Gun>();
 				leftRightAllowed = LeftRight.Right;
@@ -133,17 +133,17 @@ public class Blessing_WeaponChargeUp : MonoBehaviour
 				currentWeapon = wh.leftWeapon.GetComponent<Gun>();
 				leftRightAllowed = LeftRight.Left;
             }
-			if ((bool)currentWeapon)
+			if (currentWeapon)
 			{
 				if((bool)toBullet)
                 {
 					toBullet.leftRightAllowed = leftRightAllowed;
                 }
-				if ((bool)toBulletHit)
+				if (toBulletHit)
 				{
 					toBulletHit.leftRightAllowed = leftRightAllowed;
 				}
-				if ((bool)shootAction)
+				if (shootAction)
 				{
 					shootAction.leftRightAllowed = leftRightAllowed;
 				}
@@ -182,7 +182,7 @@ public class Blessing_WeaponChargeUp : MonoBehaviour
 				return;
             }
 		}
-		if ((bool)partTarget)
+		if (partTarget)
 		{
 			particleParent.transform.position = partTarget.position;
 			particleParent.transform.rotation = partTarget.rotation;

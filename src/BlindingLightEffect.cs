@@ -16,7 +16,7 @@ public class BlindingLightEffect : MonoBehaviour
 
 	public void Blind()
 	{
-		if ((bool)Player.localPlayer)
+		if (Player.localPlayer)
 		{
 			PlayerCamera playerCamera = Player.localPlayer.m_playerCamera;
 			if (!playerCamera)

@@ -54,7 +54,7 @@ public class BossController : MonoBehaviour
 		{
 			gearHandler.AttachGear(gear[j]);
 		}
-		if ((bool)healthBar)
+		if (healthBar)
 		{
 			healthBar = UnityEngine.Object.Instantiate(healthBar);
 			healthBar.data = bossUnit.m_playerDeath;
@@ -105,12 +105,12 @@ public class BossController : MonoBehaviour
         }
 		if (bossUnit.m_playerDeath.dead)
 		{
-			if ((bool)healthBar)
+			if (healthBar)
 			{
 				healthBar.gameObject.SetActive(value: false);
 			}
 		}
-		else if ((bool)healthBar)
+		else if (healthBar)
 		{
 			// Floats above the head at a height that grows with the bar's scale, and is turned to
 			// face the local camera.

@@ -82,7 +82,7 @@ public class Car : MonoBehaviour
 		Seat[] seats = GetComponentsInChildren<Seat>();
 		for (int i = 0; i < seats.Length; i++)
 		{
-			if ((bool)seats[i].inputHandler)
+			if (seats[i].inputHandler)
 			{
 				driverSeat = seats[i];
 			}
@@ -137,7 +137,7 @@ public class Car : MonoBehaviour
 
 	private void Update()
 	{
-		if ((bool)temporaryOwner)
+		if (temporaryOwner)
 		{
 			temporaryOwnerTime -= Time.deltaTime;
 			sendCounter += Time.deltaTime;
@@ -156,7 +156,7 @@ public class Car : MonoBehaviour
 		{
 			return;
 		}
-		if ((bool)driverSeat && (bool)driverSeat.occupant)
+		if (driverSeat && driverSeat.occupant)
 		{
 			sound.Drive();
 		}
@@ -204,7 +204,7 @@ public class Car : MonoBehaviour
 
 	public void NetworkUpdate(Vector3 pos, Quaternion rot, Vector3 inputDirection, CarDrivingState state)
 	{
-		if ((bool)temporaryOwner)
+		if (temporaryOwner)
 		{
 			temporaryOwner = null;
 			StopLocalDrive();

@@ -50,7 +50,7 @@ public class CurseHandler : MonoBehaviour
                 index = System.Array.IndexOf(currentBlessings, null);
             }
             currentBlessings[index] = spawned;
-            if (visual && (bool)gloriaHandler)
+            if (visual && gloriaHandler)
             {
                 gloriaHandler.AddGloria(spawned, index);
             }
@@ -64,7 +64,7 @@ public class CurseHandler : MonoBehaviour
     public void RemoveCurse(Curse curse, bool visual)
     {
         Curse applied = currentCurses.Find(c => c.curseName == curse.curseName);
-        if ((bool)applied)
+        if (applied)
         {
             currentCurses.Remove(applied);
             Destroy(applied.gameObject);
@@ -82,7 +82,7 @@ public class CurseHandler : MonoBehaviour
     public Curse ClearBlessing(int index)
     {
         Curse blessing = currentBlessings[index];
-        if ((bool)blessing)
+        if (blessing)
         {
             Destroy(blessing.gameObject);
         }

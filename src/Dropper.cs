@@ -113,7 +113,7 @@ public class Dropper : MonoBehaviour
 		dropperObject.transform.rotation = Quaternion.LookRotation(pathToTravel);
 		Player.localPlayer.transform.root.GetComponent<Sitting>().currentSeat = PlayerSeat;
 		Player.localPlayer.GetComponentInChildren<VisualEffects>().AddVisualEffect(VisualEffect.CamShake, 1f, 10f);
-		if ((bool)Player.localPlayer)
+		if (Player.localPlayer)
 		{
 			Player.localPlayer.GetComponentInChildren<CameraMovement>().transform.GetChild(0).rotation = Quaternion.LookRotation(pathToTravel);
 			Player.localPlayer.GetComponentInChildren<CameraMovement>().transform.GetChild(0).GetChild(0)
@@ -175,7 +175,7 @@ public class Dropper : MonoBehaviour
 			return;
 		}
 		hasJumped = true;
-		if ((bool)Player.localPlayer)
+		if (Player.localPlayer)
 		{
 			hasNotDropped = false;
 			Player.localPlayer.m_cameraMovement.m_Camera.cam.cullingMask = Player.localPlayer.m_cameraMovement.m_normalMask;

@@ -26,7 +26,7 @@ public class E_Knowledge : MonoBehaviour
 		dth = GetComponentInParent<PlayerDeath>();
 		pl = GetComponentInParent<Player>();
 		NetworkPlayer component = pl.GetComponent<NetworkPlayer>();
-		if ((bool)component)
+		if (component)
 		{
 			nameText.text = component.m_Player.PlayerName;
 		}
@@ -38,7 +38,7 @@ public class E_Knowledge : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		if ((bool)dth)
+		if (dth)
 		{
 			// Health is scaled by the stats multiplier: with health 50 and Health() returning 1.2,
 			// the text reads "60 / 120".

@@ -76,7 +76,7 @@ public class Elevator : MonoBehaviour
 		foreach (Collider collider in array)
 		{
 			Player componentInParent = collider.GetComponentInParent<Player>();
-			if ((bool)componentInParent && !list.Contains(componentInParent))
+			if (componentInParent && !list.Contains(componentInParent))
 			{
 				list.Add(componentInParent);
 			}

@@ -26,10 +26,10 @@ public class EndGameScreen : MonoBehaviour
 		m_timeHandler = Player.localPlayer.GetComponent<TimeHandler>();
 		m_timeHandler.ChangeTimeMode(m_timeTransition, m_slowDownDuration);
 		m_wHandler = Player.localPlayer.GetComponent<WeaponHandler>();
-		if ((bool)m_wHandler.rightWeapon)
+		if (m_wHandler.rightWeapon)
 		{
 			Gun component = m_wHandler.rightWeapon.GetComponent<Gun>();
-			if ((bool)component)
+			if (component)
 			{
 				component.shootEvent.AddListener(WinShooting);
 			}
@@ -41,7 +41,7 @@ public class EndGameScreen : MonoBehaviour
 			return;
 		}
 		Gun component2 = m_wHandler.leftWeapon.GetComponent<Gun>();
-		if ((bool)component2)
+		if (component2)
 		{
 			component2.shootEvent.AddListener(WinShooting);
 		}

@@ -55,7 +55,7 @@ public class GlobalTextureSystem : MonoBehaviour
 
 	public void DisposeWorldCamera()
 	{
-		if ((bool)worldCamera)
+		if (worldCamera)
 		{
 			worldCamera.targetTexture = null;
 			DestroyImmediate(worldCamera.gameObject);

@@ -709,27 +709,27 @@ public class Gun : TABGWeapon
                         componentsInChildren[j].SetOwnership(btemp);
                         // The seat's root is ignored so a seated shooter's projectiles do not hit
                         // the vehicle they sit in.
-                        if ((bool)player && player.m_sitting.isSeated)
+                        if (player && player.m_sitting.isSeated)
                         {
                             componentsInChildren[j].AddIgnoredRoot(player.m_sitting.currentSeat.transform.root);
                         }
                         RaycastTrail component5 = componentsInChildren[j].GetComponent<RaycastTrail>();
-                        if ((bool)component5)
+                        if (component5)
                         {
                             component5.mask = -2015477761;
                         }
                         BouncyRayCastTrail component6 = componentsInChildren[j].GetComponent<BouncyRayCastTrail>();
-                        if ((bool)component6)
+                        if (component6)
                         {
                             component6.mask = -2015477761;
                         }
                         RaycastAllTrail component7 = componentsInChildren[j].GetComponent<RaycastAllTrail>();
-                        if ((bool)component7)
+                        if (component7)
                         {
                             component7.mask = -2015477761;
                         }
                         SpawnerHolder spawnerHolder = componentsInChildren[j].GetComponent<SpawnerHolder>();
-                        if ((bool)spawnerHolder && (bool)shooter)
+                        if (spawnerHolder && shooter)
                         {
                             spawnerHolder.spawner = shooter;
                         }

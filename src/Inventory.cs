@@ -100,7 +100,7 @@ public class Inventory
                     if (this.WeaponInSlot != null)
                     {
                         Gun gun = this.WeaponInSlot.Gun;
-                        if ((bool)gun && (bool)gun.m_ammoType)
+                        if (gun && gun.m_ammoType)
                         {
                             this.slot.inventory.AddItem(gun.m_ammoType.GetComponent<Pickup>(), this.ammo);
                         }
@@ -129,7 +129,7 @@ public class Inventory
                 if (this.WeaponInSlot != null)
                 {
                     Gun gun = this.WeaponInSlot.Gun;
-                    if ((bool)gun)
+                    if (gun)
                     {
                         if (firemode == 2 && !gun.hasFullAuto)
                         {
@@ -168,7 +168,7 @@ public class Inventory
                 if (this.WeaponInSlot)
                 {
                     Gun gun = this.WeaponInSlot.Gun;
-                    if ((bool)gun && (bool)gun.m_ammoType && m_itemIndex == gun.m_ammoType.GetComponent<Pickup>().m_itemIndex)
+                    if (gun && gun.m_ammoType && m_itemIndex == gun.m_ammoType.GetComponent<Pickup>().m_itemIndex)
                     {
                         return true;
                     }
@@ -315,7 +315,7 @@ public class Inventory
         /// </summary>
         public void EquipWeapon(Pickup p)
         {
-            if ((bool)p && p.OneHanded && !oneHanded)
+            if (p && p.OneHanded && !oneHanded)
             {
                 if (this.Slot01.WeaponInSlot == null)
                 {
@@ -380,17 +380,17 @@ public class Inventory
         internal Pickup[] GetAllAttatchments()
         {
             List<Pickup> list = new List<Pickup>();
-            if ((bool)this.ScopeAttatchment)
+            if (this.ScopeAttatchment)
             {
                 list.Add(this.ScopeAttatchment);
             }
 
-            if ((bool)this.MuzzleAttatchment)
+            if (this.MuzzleAttatchment)
             {
                 list.Add(this.MuzzleAttatchment);
             }
 
-            if ((bool)this.UtlityAttatchment)
+            if (this.UtlityAttatchment)
             {
                 list.Add(this.UtlityAttatchment);
             }
@@ -715,7 +715,7 @@ public class Inventory
         {
             for (int i = 0; i < GrenadeSlots.Length; i++)
             {
-                if ((bool)GrenadeSlots[i].Pickup && GrenadeSlots[i].Pickup.m_itemIndex == index)
+                if (GrenadeSlots[i].Pickup && GrenadeSlots[i].Pickup.m_itemIndex == index)
                 {
                     Debug.Log(string.Format("Removing item from throw slot, count: {0}", count));
                     GrenadeSlots[i].Quantity -= count;
@@ -1272,7 +1272,7 @@ public class Inventory
                         Curse currentBlessing = BlessingSlots[i].GetComponent<BlessingPickup>().currentBlessing;
                         Curse curse = component.ClearBlessing(i);
                         bool equipedLocal = true;
-                        if ((bool)curse && curse.curseName == currentBlessing.curseName)
+                        if (curse && curse.curseName == currentBlessing.curseName)
                         {
                             equipedLocal = false;
                         }

@@ -17,7 +17,7 @@ public class PDSOLookUp : MonoBehaviour
 
     private void FixedUpdate()
     {
-        if ((bool)rig)
+        if (rig)
         {
             rig.AddTorque(Vector3.Cross(base.transform.up, Vector3.up) * Vector3.Angle(base.transform.up, Vector3.up) * force);
         }

@@ -28,7 +28,7 @@ public class PDSORoot : PDSO
         yield return null;
         yield return null;
         Rigidbody component = GetComponent<Rigidbody>();
-        if ((bool)component)
+        if (component)
         {
             Destroy(component);
         }

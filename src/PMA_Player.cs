@@ -63,7 +63,7 @@ public class PMA_Player : MonoBehaviour
             characterGearHandler.AttachGear(clothes[i], false);
         }
 
-        if ((bool)weapon)
+        if (weapon)
         {
             // The weapon spawns at this object's position under "Rigidbodies". Its GetComponent
             // result is used without a check, so the weapon must carry a Rigidbody.
@@ -145,7 +145,7 @@ public class PMA_Player : MonoBehaviour
                 }
 
                 Transform transform = targetTransform.Find(anim.animationObjects[i].transformPath);
-                if ((bool)transform)
+                if (transform)
                 {
                     transform.position = anim.animationObjects[i].positions[animFrames] + relativePos;
                     transform.rotation = anim.animationObjects[i].rotations[animFrames];
@@ -188,7 +188,7 @@ public class PMA_Player : MonoBehaviour
                 }
 
                 Transform transform = targetTransform.Find(anim.animationObjects[i].transformPath);
-                if ((bool)transform)
+                if (transform)
                 {
                     Vector3 a = anim.animationObjects[i].positions[animFrames] + overrideRelativePos;
                     Quaternion a2 = anim.animationObjects[i].rotations[animFrames];

@@ -87,17 +87,17 @@ public class ParticlePlayer : MonoBehaviour
 			}
 		}
 
-		if ((bool)effect.explosion)
+		if (effect.explosion)
 		{
 			effect.explosion.Explode(owner);
 		}
 
-		if ((bool)effect.screenShake)
+		if (effect.screenShake)
 		{
 			effect.screenShake.DoShake();
 		}
 
-		if ((bool)effect.sound)
+		if (effect.sound)
 		{
 			effect.sound.Play(position);
 		}

@@ -63,7 +63,7 @@ public class PhysicsEffects : MonoBehaviour
         {
             Pickup.EquipSlots currentWeapon = component.m_weaponHandler.CurrentWeapon;
             Pickup equipmentInSlot = component.m_inventory.GetEquipmentInSlot(currentWeapon);
-            if ((bool)equipmentInSlot)
+            if (equipmentInSlot)
             {
                 bool flag = (currentWeapon == Pickup.EquipSlots.WeaponSlot01 || currentWeapon == Pickup.EquipSlots.WeaponSlot02 || currentWeapon == Pickup.EquipSlots.WeaponSlot03);
                 if (flag)

@@ -16,7 +16,7 @@ public class PhysicsFunctions
 
 		// hit.transform stays null when nothing was hit, and the bool cast tests it that way, so
 		// true means no terrain or map lies between the points.
-		return !(bool)hit.transform;
+		return !hit.transform;
 	}
 
 	public static List<T> GetObjectsInBox<T>(BoxCollider box) where T : UnityEngine.Object
@@ -59,7 +59,7 @@ public class PhysicsFunctions
 		Collider[] hitColliders = Physics.OverlapBox(box.transform.position, box.transform.localScale / 2.0f);
 		for (int i = 0; i < hitColliders.Length; i++)
 		{
-			if ((bool)player && hitColliders[i].GetComponentInParent<Player>() == player)
+			if (player && hitColliders[i].GetComponentInParent<Player>() == player)
 			{
 				return true;
 			}

@@ -18,7 +18,7 @@ public class PhysicsLerpWhenDowned : MonoBehaviour
     private void Start()
     {
         m_lerper = GetComponent<PhysicsLerpToLocalPosition>();
-        if ((bool)Player.localPlayer)
+        if (Player.localPlayer)
         {
             // m_playerDeath is found only if a local player exists at Start, while Update uses it
             // whenever a local player exists, so one must already exist at Start.

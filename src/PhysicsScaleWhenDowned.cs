@@ -19,7 +19,7 @@ public class PhysicsScaleWhenDowned : MonoBehaviour
     private void Start()
     {
         m_scaler = GetComponent<PhysicsScaler>();
-        if ((bool)Player.localPlayer)
+        if (Player.localPlayer)
         {
             m_playerDeath = Player.localPlayer.transform.root.GetComponent<PlayerDeath>();
         }

@@ -99,7 +99,7 @@ public class PickupInfoObject : MonoBehaviour
 
     private void LateUpdate()
     {
-        if ((bool)lastHoveredPickup)
+        if (lastHoveredPickup)
         {
             // vel eases toward five times the remaining gap, so worldPos chases the pickup
             // smoothly. It keeps following the last pickup after hovering ends, so the panel plays
@@ -131,7 +131,7 @@ public class PickupInfoObject : MonoBehaviour
         currentHoveredPickup = pickup;
         BlessingPickup component = currentHoveredPickup.GetComponent<BlessingPickup>();
         // Blessing pickups show their stats in place of the review text.
-        if ((bool)component)
+        if (component)
         {
             reviewText.gameObject.SetActive(value: false);
             stats.gameObject.SetActive(value: true);
@@ -152,10 +152,10 @@ public class PickupInfoObject : MonoBehaviour
             Sprite sprite = null;
             string text = "";
             Gun component2 = currentHoveredPickup.GetComponent<Gun>();
-            if ((bool)component2)
+            if (component2)
             {
                 GameObject ammoType = component2.m_ammoType;
-                if ((bool)ammoType)
+                if (ammoType)
                 {
                     Pickup component3 = ammoType.GetComponent<Pickup>();
                     sprite = component3.icon;
@@ -165,7 +165,7 @@ public class PickupInfoObject : MonoBehaviour
                 }
             }
 
-            if ((bool)sprite)
+            if (sprite)
             {
                 ammoText.text = text;
                 ammoIcon.sprite = sprite;

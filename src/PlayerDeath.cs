@@ -477,7 +477,7 @@ public class PlayerDeath : MonoBehaviour
         if (this.player == Player.localPlayer)
         {
             // The weapon is taken away only if a teammate can still revive, or offline.
-            if ((bool)m_netPlayer && m_netPlayer.GetVeryAliveTeamMateCount() > 0 || !Landfall.Network.PhotonServerConnector.IsNetworkMatch)
+            if (m_netPlayer && m_netPlayer.GetVeryAliveTeamMateCount() > 0 || !Landfall.Network.PhotonServerConnector.IsNetworkMatch)
             {
                 this.player.m_inventory.WeaponSlot01.EquipWeapon(null);
                 this.player.m_weaponHandler.CurrentWeapon = Pickup.EquipSlots.None;

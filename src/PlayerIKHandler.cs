@@ -48,7 +48,7 @@ public class PlayerIKHandler : MonoBehaviour
 				isSitting = true;
 			}
 			base.transform.localPosition = new Vector3(0f, -1.3f, 0.3f);
-			if ((bool)holding.heldObjectOffHand)
+			if (holding.heldObjectOffHand)
 			{
 				handLeft.transform.position = holding.heldObjectOffHand.rightHandPos.position;
 			}
@@ -58,11 +58,11 @@ public class PlayerIKHandler : MonoBehaviour
 				// slightly left, below and in front of the view.
 				DoSimulatedPID(handLeft, player.m_playerCamera.transform.TransformPoint(-0.1f, -0.25f, 0.35f), sitting.currentSeat.hipConnectionRig);
 			}
-			if ((bool)holding.heldObject)
+			if (holding.heldObject)
 			{
 				// A two-handed item with a left grip overrides the left hand only when nothing is
 				// held in the off hand.
-				if (!holding.heldObjectOffHand && (bool)holding.heldObject.leftHandPos)
+				if (!holding.heldObjectOffHand && holding.heldObject.leftHandPos)
 				{
 					handLeft.transform.position = holding.heldObject.leftHandPos.position;
 				}

@@ -52,7 +52,7 @@ public class PlayerLootArm : MonoBehaviour
 	{
 		isDraggingHome = true;
 		KeepRelativePos relPos = armObject.GetComponent<KeepRelativePos>();
-		if ((bool)p)
+		if (p)
 		{
 			// The component list is read from the clone before anything is destroyed, so the clone
 			// keeps its renderers while losing its scripts.
@@ -72,10 +72,10 @@ public class PlayerLootArm : MonoBehaviour
 		// The drag ends after 0.1 s, when the clone is within 0.5 units of the right hand, or when
 		// the clone is gone, whichever comes first.
 		float counter = 0.1f;
-		while ((bool)currentDragged && Vector3.Distance(currentDragged.transform.position, handRight.transform.position) > 0.5f && counter > 0f)
+		while (currentDragged && Vector3.Distance(currentDragged.transform.position, handRight.transform.position) > 0.5f && counter > 0f)
 		{
 			counter -= Time.deltaTime;
-			if ((bool)currentDragged)
+			if (currentDragged)
 			{
 				currentDragged.transform.position = handTransform.position;
 			}
@@ -85,7 +85,7 @@ public class PlayerLootArm : MonoBehaviour
 			handTransform.position += handVel * Time.deltaTime;
 			yield return null;
 		}
-		if ((bool)currentDragged)
+		if (currentDragged)
 		{
 			Object.Destroy(currentDragged);
 		}

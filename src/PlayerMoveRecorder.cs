@@ -58,7 +58,7 @@ public class PlayerMoveRecorder : MonoBehaviour
 	{
 		// The weapon proxy is a child of the recorded root, so it is captured as a track if it
 		// already existed when recording started.
-		if ((bool)weaponObj && isRecording)
+		if (weaponObj && isRecording)
 		{
 			weaponObj.transform.position = recordedRootTransform.transform.root.GetComponent<WeaponHandler>().rightWeapon.transform.position;
 			weaponObj.transform.rotation = recordedRootTransform.transform.root.GetComponent<WeaponHandler>().rightWeapon.transform.rotation;

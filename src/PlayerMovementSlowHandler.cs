@@ -51,13 +51,13 @@ public class PlayerMovementSlowHandler : MonoBehaviour
 		statusEffect.duration = duration;
 		statusEffect.amount = amount;
 		statusEffect.sender = sender;
-		if ((bool)cameraParticles)
+		if (cameraParticles)
 		{
 			// Particle count is ten per unit of scaled amount, truncated; for example, 0.6 gives
 			// 6.
 			cameraParticles.Emit((int)(amount * 10f));
 		}
-		if ((bool)worldParticles)
+		if (worldParticles)
 		{
 			worldParticles.Emit((int)(amount * 10f));
 		}

@@ -44,9 +44,9 @@ public class PlayerPlaceMarkerEvent : MonoBehaviour
 
 	private void Place(Vector3 pos, Vector3 normal)
 	{
-		if ((bool)cdH && cdH.TryDoBlessing(curse, blessingType, 0.3f))
+		if (cdH && cdH.TryDoBlessing(curse, blessingType, 0.3f))
 		{
-			if ((bool)moveObjectToMarker)
+			if (moveObjectToMarker)
 			{
 				moveObjectToMarker.position = pos;
 				// Faces the object along the surface normal of the marked point.

@@ -26,7 +26,7 @@ public class PlayerShootAction : MonoBehaviour
 	private void OnDisable()
 	{
 		Player componentInParent = GetComponentInParent<Player>();
-		if ((bool)componentInParent)
+		if (componentInParent)
 		{
 			componentInParent.SpawnProjectileAction -= Shoot;
 		}
@@ -36,11 +36,11 @@ public class PlayerShootAction : MonoBehaviour
 	{
 		// The hand filter applies only when that hand holds a weapon; with the hand empty, shots
 		// from any gun pass.
-		if (leftRightAllowed == LeftRight.Right && (bool)wh.rightWeapon && gun.gameObject != wh.rightWeapon.gameObject)
+		if (leftRightAllowed == LeftRight.Right && wh.rightWeapon && gun.gameObject != wh.rightWeapon.gameObject)
 		{
 			return;
 		}
-		if (leftRightAllowed == LeftRight.Left && (bool)wh.leftWeapon && gun.gameObject != wh.leftWeapon.gameObject)
+		if (leftRightAllowed == LeftRight.Left && wh.leftWeapon && gun.gameObject != wh.leftWeapon.gameObject)
 		{
 			return;
 		}

@@ -29,7 +29,7 @@ public class PlayerTakeDamageEvent : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		if ((bool)player && (bool)player.m_playerDeath && player.m_playerDeath.IsNetownerTakeDamageAction != null)
+		if (player && player.m_playerDeath && player.m_playerDeath.IsNetownerTakeDamageAction != null)
 		{
 			player.m_playerDeath.IsNetownerTakeDamageAction -= TakeDamage;
 		}
@@ -37,7 +37,7 @@ public class PlayerTakeDamageEvent : MonoBehaviour
 
 	private void TakeDamage(Vector3 dmg, Vector3 dir, bool downDamage, Rigidbody hitRig)
 	{
-		if ((bool)cdH && cdH.TryDoBlessing(curse, blessingType, 0.3f))
+		if (cdH && cdH.TryDoBlessing(curse, blessingType, 0.3f))
 		{
 			NetworkCallEvent();
 		}

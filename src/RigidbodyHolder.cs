@@ -72,7 +72,7 @@ public class RigidbodyHolder : MonoBehaviour
 		// rebuilds one more time, so the dropped rig leaves the list.
 		if (!weapons.leftWeapon || !weapons.leftWeapon.rig)
 		{
-			if ((bool)weapons.rightWeapon && (bool)weapons.rightWeapon.rig)
+			if (weapons.rightWeapon && weapons.rightWeapon.rig)
 			{
 				FetchAllRigs();
 			}
@@ -108,7 +108,7 @@ public class RigidbodyHolder : MonoBehaviour
 		{
 			return;
 		}
-		if ((bool)weapons.leftWeapon && (bool)weapons.leftWeapon.rig)
+		if (weapons.leftWeapon && weapons.leftWeapon.rig)
 		{
 			m_allRigs.Add(weapons.leftWeapon.rig);
 			m_allDragHandlers.Add(weapons.leftWeapon.rig.GetComponent<DragHandler>());
@@ -117,7 +117,7 @@ public class RigidbodyHolder : MonoBehaviour
 				m_lastFrameWeaponState = true;
 			}
 		}
-		if ((bool)weapons.rightWeapon && (bool)weapons.rightWeapon.rig)
+		if (weapons.rightWeapon && weapons.rightWeapon.rig)
 		{
 			m_allRigs.Add(weapons.rightWeapon.rig);
 			m_allDragHandlers.Add(weapons.rightWeapon.rig.GetComponent<DragHandler>());

@@ -48,7 +48,7 @@ public class RoadCreator : MonoBehaviour
 		for (int i = 0; i < target.childCount; i++)
 		{
 			RaycastHit raycastHit = RaycastFunctions.CheckForGround(target.GetChild(i).position);
-			if ((bool)raycastHit.transform)
+			if (raycastHit.transform)
 			{
 				_ = raycastHit.point;
 			}
@@ -86,7 +86,7 @@ public class RoadCreator : MonoBehaviour
 		gameObject.transform.position = pos;
 		gameObject.transform.SetParent(base.transform);
 		gameObject.AddComponent<Rigidbody>();
-		if ((bool)connectedTo)
+		if (connectedTo)
 		{
 			ConnectObjects(gameObject, connectedTo);
 		}

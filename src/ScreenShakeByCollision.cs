@@ -13,7 +13,7 @@ public class ScreenShakeByCollision : MonoBehaviour
 
 	private void Start()
 	{
-		if ((bool)Player.localPlayer)
+		if (Player.localPlayer)
 		{
 			shake = Player.localPlayer.GetComponentInChildren<WobbleShake>();
 		}

@@ -60,9 +60,9 @@ public class Seat : Interactable
 	{
 		// The seat counts as submerged when its exit point drops below the water height, and then
 		// the occupant is ejected.
-		if ((bool)occupant && exit.transform.position.y < MapSettings.currentWaterHeight)
+		if (occupant && exit.transform.position.y < MapSettings.currentWaterHeight)
 		{
-			if ((bool)car)
+			if (car)
 			{
 				car.RemoveColliders();
 			}
@@ -75,20 +75,20 @@ public class Seat : Interactable
 		occupant = sitterRoot;
 		rigidbodyHolderOfOccupant = occupant.GetComponent<RigidbodyHolder>();
 		// Only an occupant who has control drives the vehicle and starts the engine sound.
-		if ((bool)inputHandler && occupant.GetComponent<HasControl>().hasControl)
+		if (inputHandler && occupant.GetComponent<HasControl>().hasControl)
 		{
 			inputHandler.hasControl = true;
-			if ((bool)vehicleSoundHandler)
+			if (vehicleSoundHandler)
 			{
 				vehicleSoundHandler.StartSound(occupant.gameObject);
 			}
 		}
-		if ((bool)door)
+		if (door)
 		{
 			door.CloseDoor();
 		}
 		enterSeatEvent.Invoke();
-		if ((bool)vehicleSoundHandler)
+		if (vehicleSoundHandler)
 		{
 			vehicleSoundHandler.Enter(listenerGameObject);
 		}
@@ -96,18 +96,18 @@ public class Seat : Interactable
 
 	public void Eject()
 	{
-		if ((bool)occupant)
+		if (occupant)
 		{
 			Transform target = null;
 			occupant.transform.root.GetComponent<RagdollHandler>().Fall(2f, sound: false);
-			if ((bool)frontExit)
+			if (frontExit)
 			{
 				target = frontExit.transform;
 			}
 			// Exits through the front if there is one. A null target is left for Sitting to
 			// handle.
 			occupant.GetComponent<Sitting>().GetOut(target, 1f, makePlayerRagdoll: false);
-			if ((bool)vehicleSoundHandler)
+			if (vehicleSoundHandler)
 			{
 				vehicleSoundHandler.Eject();
 			}
@@ -116,19 +116,19 @@ public class Seat : Interactable
 
 	public void LeaveSeat(GameObject listenerGameObject)
 	{
-		if ((bool)inputHandler)
+		if (inputHandler)
 		{
 			inputHandler.hasControl = false;
 			inputHandler.ResetInput();
 		}
 		occupant = null;
 		rigidbodyHolderOfOccupant = null;
-		if ((bool)door)
+		if (door)
 		{
 			door.OpenDoor();
 		}
 		leaveSeatEvent.Invoke();
-		if ((bool)vehicleSoundHandler)
+		if (vehicleSoundHandler)
 		{
 			vehicleSoundHandler.Exit(listenerGameObject);
 		}

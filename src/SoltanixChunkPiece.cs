@@ -31,7 +31,7 @@ public class SoltanixChunkPiece
 		isEntered = true;
 		for (int i = 0; i < chunkObjects.Count; i++)
 		{
-			if ((bool)chunkObjects[i])
+			if (chunkObjects[i])
 			{
 				chunkObjects[i].Enter();
 			}
@@ -43,7 +43,7 @@ public class SoltanixChunkPiece
 		isEntered = false;
 		for (int i = 0; i < chunkObjects.Count; i++)
 		{
-			if ((bool)chunkObjects[i])
+			if (chunkObjects[i])
 			{
 				chunkObjects[i].Exit();
 			}

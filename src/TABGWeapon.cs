@@ -200,14 +200,14 @@ public class TABGWeapon : MonoBehaviour
 					for (int k = 0; k < m_removeIfHasScope.Length; k++)
 					{
 						// Null or destroyed entries are skipped.
-						if ((bool)m_removeIfHasScope[k])
+						if (m_removeIfHasScope[k])
 						{
 							m_removeIfHasScope[k].SetActive(value: false);
 						}
 					}
 					for (int l = 0; l < m_activateIfHasScope.Length; l++)
 					{
-						if ((bool)m_activateIfHasScope[l])
+						if (m_activateIfHasScope[l])
 						{
 							m_activateIfHasScope[l].SetActive(value: true);
 						}

@@ -24,7 +24,7 @@ public class TimeTrail : MonoBehaviour
 	private void Start()
 	{
 		text = GetComponentInChildren<TextMeshProUGUI>();
-		if ((bool)populateArrayFromTransform)
+		if (populateArrayFromTransform)
 		{
 			targets = populateArrayFromTransform.GetComponentsInChildren<Damagable>();
 		}

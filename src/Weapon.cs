@@ -34,7 +34,7 @@ public class Weapon : MonoBehaviour
 		holdable = GetComponent<HoldableObject>();
 		// The railing starts hidden, including when it is already inactive.
 		Railing componentInChildren = GetComponentInChildren<Railing>(includeInactive: true);
-		if ((bool)componentInChildren)
+		if (componentInChildren)
 		{
 			componentInChildren.gameObject.SetActive(value: false);
 		}
@@ -44,7 +44,7 @@ public class Weapon : MonoBehaviour
 	{
 		// Fire modes above 1 keep firing while input is held; lower modes fire only on a fresh
 		// press unless the gun allows holding.
-		if ((bool)gun && (gun.currentFireMode > WeaponFireMode.burst || !autoInput || gun.alwaysAllowHoldToFireGun))
+		if (gun && (gun.currentFireMode > WeaponFireMode.burst || !autoInput || gun.alwaysAllowHoldToFireGun))
 		{
 			gun.Shoot(actor, ADS, SetNetworkShoot, burstShot: false, directionWrapper, forceShoot: false, isFirstShot, -1);
 			// Mode 0 fires once and stops remote shooting at once.
@@ -53,7 +53,7 @@ public class Weapon : MonoBehaviour
 				RemoteStopShooting();
 			}
 		}
-		if (!autoInput && (bool)meleeWeapon)
+		if (!autoInput && meleeWeapon)
 		{
 			// Melee swings only on a fresh press, and a remote-stop callback is passed as true.
 			meleeWeapon.Attack(SetNetworkShoot, RemoteStopShooting != null, true);

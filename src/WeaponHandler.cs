@@ -115,7 +115,7 @@ public class WeaponHandler : MonoBehaviour
                 if (value == Pickup.EquipSlots.ThrowableSlot)
                 {
                     Pickup pickup = player.m_inventory.GetGrenadeInSelectedSlot().Pickup;
-                    if ((bool)pickup)
+                    if (pickup)
                     {
                         Pickup pickup2 = Instantiate(pickup.gameObject).GetComponent<Pickup>();
                         pickup2.transform.parent = player.m_rightHand.transform;
@@ -127,7 +127,7 @@ public class WeaponHandler : MonoBehaviour
                             pickup2.gameObject.SetLayerRecursively(13);
                         }
                         Rigidbody component = pickup2.GetComponent<Rigidbody>();
-                        if ((bool)component)
+                        if (component)
                         {
                             Destroy(component);
                         }
@@ -221,7 +221,7 @@ public class WeaponHandler : MonoBehaviour
                 pickup = SpawnWeapon(pickup, newSlot, true);
                 pickup.TABGWeapon.Setup(newSlot, isDualWeilding, player);
                 Gun gun = pickup.Gun;
-                if ((bool)gun)
+                if (gun)
                 {
                     // Ammo and fire mode live in the inventory, not on the spawned gun, so they
                     // are reapplied on every spawn.
@@ -236,7 +236,7 @@ public class WeaponHandler : MonoBehaviour
                     pickup = weaponSlot.Slot02.WeaponInSlot;
                     pickup = SpawnWeapon(pickup, newSlot, true);
                     InvertThis componentInChildren = pickup.GetComponentInChildren<InvertThis>();
-                    if ((bool)componentInChildren)
+                    if (componentInChildren)
                     {
                         // The off-hand copy is mirrored on X so that it reads correctly in the
                         // left hand.
@@ -247,7 +247,7 @@ public class WeaponHandler : MonoBehaviour
                     weaponSlot.Slot02.SpawnedWeapon = pickup.gameObject;
                     player.m_interactionHandler.Equip2(pickup);
                     gun = pickup.Gun;
-                    if ((bool)gun)
+                    if (gun)
                     {
                         gun.bullets = player.m_inventory.GetWeaponAmmo(newSlot, isMainWeapon: false);
                         gun.currentFireMode = player.m_inventory.GetWeaponFireMode(newSlot, isMainWeapon: false);
@@ -311,11 +311,11 @@ public class WeaponHandler : MonoBehaviour
         }
         // Hand joints are removed immediately, not at end of frame, so OnWeaponChanged can attach
         // new joints in this same call without colliding with the old ones.
-        if ((bool)m_holding.leftHandJoint)
+        if (m_holding.leftHandJoint)
         {
             DestroyImmediate(m_holding.leftHandJoint);
         }
-        if ((bool)m_holding.rightHandJoint)
+        if (m_holding.rightHandJoint)
         {
             DestroyImmediate(m_holding.rightHandJoint);
         }
@@ -348,7 +348,7 @@ public class WeaponHandler : MonoBehaviour
         if (weaponSlot != null)
         {
             Pickup weaponInSlot = weaponSlot.Slot01.WeaponInSlot;
-            if ((bool)weaponInSlot)
+            if (weaponInSlot)
             {
                 Pickup pickup = SpawnWeapon(weaponInSlot, slot);
                 weaponSlot.Slot01.SpawnedWeapon = pickup.gameObject;
@@ -505,24 +505,24 @@ public class WeaponHandler : MonoBehaviour
         if (m_PlayerActions.Reload.WasPressed)
         {
             int bullets = 0;
-            if ((bool)rightWeapon && (bool)rightWeapon.gun)
+            if (rightWeapon && rightWeapon.gun)
             {
                 bullets = rightWeapon.gun.ReloadGun();
             }
-            if ((bool)leftWeapon && (bool)leftWeapon.gun && bullets > 0)
+            if (leftWeapon && leftWeapon.gun && bullets > 0)
             {
                 leftWeapon.gun.ReloadGun(bullets);
             }
         }
-        if ((bool)camMove)
+        if (camMove)
         {
-            if ((bool)leftWeapon)
+            if (leftWeapon)
             {
                 leftWeapon.isADS = camMove.ADS;
             }
-            if ((bool)rightWeapon)
+            if (rightWeapon)
             {
-                if ((bool)rightWeapon.gun && rightWeapon.isADS != camMove.ADS)
+                if (rightWeapon.gun && rightWeapon.isADS != camMove.ADS)
                 {
                     rightWeapon.gun.AimSFX(!camMove.ADS);
                     (camMove.ADS ? rightWeapon.gun.startADSEvent : rightWeapon.gun.stopADSEvent).Invoke();
@@ -552,11 +552,11 @@ public class WeaponHandler : MonoBehaviour
             ScopeADS componentInChildren2 = g.GetComponentInChildren<ScopeADS>();
             // A scope ADS point takes priority over a plain ADS point. With neither, gunADS is
             // null.
-            if ((bool)componentInChildren2)
+            if (componentInChildren2)
             {
                 gunADS = componentInChildren2.transform;
             }
-            else if ((bool)componentInChildren)
+            else if (componentInChildren)
             {
                 gunADS = componentInChildren.transform;
             }
@@ -569,7 +569,7 @@ public class WeaponHandler : MonoBehaviour
             RedDot componentInChildren4 = g.GetComponentInChildren<RedDot>();
             // A red dot overrides both FOVs. Otherwise a scope camera supplies SCOPEADSFOV, and 0
             // means no scope.
-            if ((bool)componentInChildren4)
+            if (componentInChildren4)
             {
                 if (player == Player.localPlayer)
                 {
@@ -578,7 +578,7 @@ public class WeaponHandler : MonoBehaviour
                 SCOPEADSFOV = componentInChildren4.FOV;
                 ADSFOV = componentInChildren4.FOV;
             }
-            else if ((bool)componentInChildren3)
+            else if (componentInChildren3)
             {
                 SCOPEADSFOV = componentInChildren3.GetComponent<Camera>().fieldOfView;
             }
@@ -619,12 +619,12 @@ public class WeaponHandler : MonoBehaviour
         }
         if (shootWithRightGun)
         {
-            if ((bool)rightWeapon)
+            if (rightWeapon)
             {
                 rightWeapon.Attack(base.transform.root, ADS, true, null, SetNetworkShoot);
             }
         }
-        else if ((bool)leftWeapon)
+        else if (leftWeapon)
         {
             leftWeapon.Attack(base.transform.root, ADS, true, null, SetNetworkShoot);
         }
@@ -644,12 +644,12 @@ public class WeaponHandler : MonoBehaviour
 
         if (shootWithRightGun)
         {
-            if ((bool)rightWeapon)
+            if (rightWeapon)
             {
                 rightWeapon.Attack(base.transform.root, ADS, false, RemoteStopShooting, SetNetworkShoot, directionWrapper, true);
             }
         }
-        else if ((bool)leftWeapon)
+        else if (leftWeapon)
         {
             leftWeapon.Attack(base.transform.root, ADS, false, RemoteStopShooting, SetNetworkShoot, directionWrapper, true);
         }
@@ -659,7 +659,7 @@ public class WeaponHandler : MonoBehaviour
         {
             Punch(RemoteStopShooting != null);
         }
-        if ((bool)progress)
+        if (progress)
         {
             progress.StopAllProgress();
         }
@@ -667,13 +667,13 @@ public class WeaponHandler : MonoBehaviour
 
     public void SwitchFireMode()
     {
-        if ((bool)rightWeapon && (bool)rightWeapon.gun)
+        if (rightWeapon && rightWeapon.gun)
         {
             // The new fire mode is written back to the inventory so that respawning the weapon
             // restores it.
             player.m_inventory.SetWeaponFireMode(currentWeapon, rightWeapon.gun.ChangeFireMode(), isMainWeapon: true);
         }
-        if ((bool)leftWeapon && (bool)leftWeapon.gun)
+        if (leftWeapon && leftWeapon.gun)
         {
             player.m_inventory.SetWeaponFireMode(currentWeapon, leftWeapon.gun.ChangeFireMode(), isMainWeapon: false);
         }
@@ -814,11 +814,11 @@ public class WeaponHandler : MonoBehaviour
             p = LootDatabase.Instance.GetDataEntry(itemId).pickup;
         }
 
-        if ((bool)p)
+        if (p)
         {
             if (equipSlots == Pickup.EquipSlots.ThrowableSlot)
             {
-                if ((bool)p)
+                if (p)
                 {
                     Pickup pickup2 = Instantiate(p.gameObject).GetComponent<Pickup>();
                     pickup2.transform.parent = player.m_rightHand.transform;
@@ -826,7 +826,7 @@ public class WeaponHandler : MonoBehaviour
                     pickup2.transform.position = player.m_rightHand.transform.GetChild(0).position;
                     interactionHandler.RecenterObject(pickup2.gameObject);
                     Rigidbody component = pickup2.GetComponent<Rigidbody>();
-                    if ((bool)component)
+                    if (component)
                     {
                         Destroy(component);
                     }
@@ -854,11 +854,11 @@ public class WeaponHandler : MonoBehaviour
                     // equip.
                     p = LootDatabase.Instance.HasDataEntry(itemId2) ? LootDatabase.Instance.GetDataEntry(itemId2).pickup : null;
                     weaponSlot.Slot02.WeaponInSlot = p;
-                    if ((bool)p)
+                    if (p)
                     {
                         p = SpawnWeaponNetworkRemote(p, equipSlots2, optic, suppressor, true);
                         InvertThis componentInChildren = p.GetComponentInChildren<InvertThis>();
-                        if ((bool)componentInChildren)
+                        if (componentInChildren)
                         {
                             componentInChildren.transform.localScale = new Vector3(-1f, 1f, 1f);
                         }
@@ -937,7 +937,7 @@ public class WeaponHandler : MonoBehaviour
             return;
         }
         Pickup pickup = LootDatabase.Instance.GetDataEntry(id).pickup;
-        if ((bool)pickup)
+        if (pickup)
         {
             Pickup pickup2 = SpawnWeaponNetworkRemote(pickup, slot, attach1, attach2);
             player.m_inventory.GetWeaponSlot(slot).Slot01.SpawnedWeapon = pickup2.gameObject;
@@ -1018,11 +1018,11 @@ public class WeaponHandler : MonoBehaviour
     /// </summary>
     internal void SetWeaponFireModes()
     {
-        if ((bool)rightWeapon && (bool)rightWeapon.gun)
+        if (rightWeapon && rightWeapon.gun)
         {
             rightWeapon.gun.ChangeFireMode();
         }
-        if ((bool)leftWeapon && (bool)leftWeapon.gun)
+        if (leftWeapon && leftWeapon.gun)
         {
             leftWeapon.gun.ChangeFireMode();
         }

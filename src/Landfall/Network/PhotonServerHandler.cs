@@ -571,7 +571,7 @@ namespace Landfall.Network
             {
                 Debug.Log("Duplicate Weapon " + index);
                 m_Weapons.Remove(networkGun);
-                if ((bool)networkGun.PickUpGun)
+                if (networkGun.PickUpGun)
                 {
                     UnityEngine.Object.Destroy(networkGun.PickUpGun.gameObject);
                 }
@@ -683,7 +683,7 @@ namespace Landfall.Network
             if (networkGun2 != null)
             {
                 m_Weapons.Remove(networkGun2);
-                if ((bool)networkGun2.PickUpGun)
+                if (networkGun2.PickUpGun)
                 {
                     UnityEngine.Object.Destroy(networkGun2.PickUpGun.gameObject);
                 }

@@ -132,7 +132,7 @@ namespace Landfall.TABG.UI
             Inventory.Stack stack = Remove(1);
             // When the backpack cannot take the attachment, it is put back on the weapon so it is
             // not lost.
-            if ((bool)stack.Pickup && !Player.localPlayer.m_inventory.PickupToBackpack(stack.Pickup, stack.Quantity))
+            if (stack.Pickup && !Player.localPlayer.m_inventory.PickupToBackpack(stack.Pickup, stack.Quantity))
             {
                 Place(stack);
             }

@@ -53,7 +53,7 @@ namespace Landfall.TABG.UI.MainMenu
             DripEquipSlot des = dripMenu.GetSelectedSlot();
 
             Gear g = null;
-            if ((bool)des && (bool)des.gear)
+            if (des && des.gear)
             {
                 g = des.gear;
             }
