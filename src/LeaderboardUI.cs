@@ -55,7 +55,7 @@ public class LeaderboardUI : MonoBehaviour
 		{
 			for (int v = 0; v < (int)LeaderboardVision.GetNames(typeof(LeaderboardVision)).Length; v++)
 			{
-				for (int l = 0; l < (int)LeaderboardLength.GetNames(typeof(LeaderboardLength)).Length; l++)
+				for (int l = 0; l < LeaderboardLength.GetNames(typeof(LeaderboardLength)).Length; l++)
 				{
 					var typed = (LeaderboardType)t;
 					var vised = (LeaderboardVision)v;

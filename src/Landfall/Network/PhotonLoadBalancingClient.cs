@@ -121,7 +121,7 @@ namespace Landfall.Network
         {
             {TABGKeys.MATCHMODE_KEY, (byte)settings.MatchMode },
             {TABGKeys.GAMEMODE_KEY, (byte)settings.GameMode },
-            {TABGKeys.PLAYER_COUNT_KEY, (int)50 },
+            {TABGKeys.PLAYER_COUNT_KEY, 50 },
             {TABGKeys.PRIVATE_GAME_KEY, (bool) settings.IsPrivate }
         };
 

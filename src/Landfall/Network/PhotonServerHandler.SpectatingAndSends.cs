@@ -1009,7 +1009,7 @@ namespace Landfall.Network
 
         public void ClientChangeGear(int[] gear)
         {
-            int gearCount = (int) (gear.Length);
+            int gearCount = gear.Length;
             // Player byte, the gear count as a 4-byte int, then 4 bytes per item; three items make
             // 17 bytes.
             byte[] data = new byte[(gearCount * 4) + 4 + 1];
