@@ -15,7 +15,7 @@ using Object = UnityEngine.Object;
 /// <summary>The editor tools, the bundled packages' parts, the managed update loops of the body, the debug tools and the rest of engine-core.</summary>
 public class EditorToolTests : EngineCoreTest
 {
-    // The global animation, balance and collision checkers (notes-1 job 31).
+    // The global animation, balance and collision checkers.
 
     [Fact]
     public void GlobalLoopsDriveTheBodyPartsThatRegisterUntilTheyAreDestroyed()
@@ -55,7 +55,7 @@ public class EditorToolTests : EngineCoreTest
         Near(0.22f, checker.sinceGrounded);
     }
 
-    // Place and ground level objects in the editor (notes-1 job 24).
+    // Place and ground level objects in the editor.
 
     [Fact]
     public void GoToGroundSinksAnObjectUntilItsLowestReachingGroundPointTouchesTheMasksGround()
@@ -101,7 +101,7 @@ public class EditorToolTests : EngineCoreTest
         Assert.False(chunk.isTerrain);
     }
 
-    // The bundled packages' parts: cron schedule fields (third-party-partial) and the ocean (notes-5 job 21).
+    // The bundled packages' parts: cron schedule fields and the ocean.
 
     [Fact]
     public void CronFieldsParseStarsValuesRangesListsAndStepsWithinTheirBounds()
@@ -153,7 +153,7 @@ public class EditorToolTests : EngineCoreTest
         Near(new Vector3(-2f * (Mathf.Sin(angle + 0.05f) - Mathf.Sin(angle)), 0.1f, 0f).normalized, boat.transform.up);
     }
 
-    // Debug and dev tools (notes-1 job 30, notes-5 job 34).
+    // Debug and dev tools.
 
     [Fact]
     public void GodCamFliesAlongTheCameraWhileItHoldsThePlayersControl()
@@ -384,7 +384,7 @@ public class EditorToolTests : EngineCoreTest
         ProgramTests.LeaveRun();
     }
 
-    // Generate icons and map images in the editor (notes-5 job 23).
+    // Generate icons and map images in the editor.
 
     [Fact]
     public void GearCamPhotographsEachGearOfACategoryOnTheCharacterIntoTheDataFolder()
@@ -488,7 +488,7 @@ public class EditorToolTests : EngineCoreTest
         });
     }
 
-    // The rest of engine-core: shared helpers that other objects or the local player drive (notes-1 job 31).
+    // The rest of engine-core: shared helpers that other objects or the local player drive.
 
     [Fact]
     public void DragHandlerSetsAHeldPickupsDragAtOnceAndEasesBodyPartsButSkipsSimplifiedPlayers()

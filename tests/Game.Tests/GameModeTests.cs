@@ -43,7 +43,7 @@ public class GameModeTests : EngineTest, IDisposable
         base.Dispose();
     }
 
-    // Team score, rounds and timer (notes-1 job 10).
+    // Team score, rounds and timer.
 
     [Fact]
     public void PointCounterCountsEachTeamsPointsIntoItsTextsAndTellsListeners()
@@ -125,7 +125,7 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.Equal(0f, timer.currentTimer);
     }
 
-    // Game-mode hooks (notes-1 job 11).
+    // Game-mode hooks.
 
     [Fact]
     public void TheBombScenesHooksFireOnTheServersCountdownStartRoundWinPlantAndLostGame()
@@ -191,7 +191,7 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.True(later.gameObject.activeSelf);
     }
 
-    // Brawl arenas (notes-1 job 12).
+    // Brawl arenas.
 
     [Fact]
     public void BrawlSceneDatabasePicksArenasByIndexOrAtRandom()
@@ -209,7 +209,7 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.Equal(new byte[] { 0, 1, 2 }, picks.Distinct().OrderBy(b => b).ToArray());
     }
 
-    // Blessing effects and their HUD bars (notes-1 job 5).
+    // Blessing effects and their HUD bars.
 
     [Fact]
     public void ChargeUpFiresEachEventAboveItsMinimumOncePerEarnedCall()
@@ -303,7 +303,7 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.Equal(12, stack.buffs.Count);
     }
 
-    // Special rounds (notes-5 job 30).
+    // Special rounds.
 
     [Fact]
     public void ASpecialRoundThatTheServersFlightNamesShowsItsTitleOnTheHudAndRestartsTheIntro()
@@ -330,7 +330,7 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.Equal("RoundIntro", PlayedState(ui.GetComponentInChildren<Animator>()));
     }
 
-    // Boss adds (notes-1 job 7).
+    // Boss adds.
 
     [Fact]
     public void BossSpawnSequenceSpawnsSpacedAddsOnItsCircleOverTime()
@@ -362,7 +362,7 @@ public class GameModeTests : EngineTest, IDisposable
         }
     }
 
-    // The altar, blessings in play and spell drops (notes-1 jobs 4 to 6, notes-5 job 29).
+    // The altar, blessings in play and spell drops.
 
     [Fact]
     public void AnEquippedStatBlessingChangesTheStatsShowsItsHaloAndItsTimedStatsRunOut()
@@ -564,7 +564,7 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.Equal(new[] { "epic", "legendary", "rare" }, shown);
     }
 
-    // Bomb mode: plant, defuse, money and the buy menu (notes-1 jobs 8, 9 and 11).
+    // Bomb mode: plant, defuse, money and the buy menu.
 
     [Fact]
     public void ALocallySpawnedPlayerGetsTheModesStartingItems()
@@ -582,7 +582,7 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.Equal(40, me.m_inventory.GetPickupTypeCountInInventory(50));
     }
 
-    // The boss fight (notes-1 job 7).
+    // The boss fight.
 
     [Fact]
     public void TheBossFightPutsThePlayerInTheArenaAgainstAScaledBossThatChasesAndDiesToItsEvent()
@@ -670,7 +670,7 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.Equal(new[] { -5f, 5f }, Object.FindObjectsOfType<BossController>().Where(c => c != controller).Select(c => c.bossUnit.transform.position.x).OrderBy(x => x));
     }
 
-    // The training range (notes-5 job 31).
+    // The training range.
 
     [Fact]
     public void TheRangeRespawnsItsDummyAfterEachKillAndItsCannonPlaysItsIntroThenLaunchesThreeDummiesAlongItsBarrel()
@@ -739,7 +739,7 @@ public class GameModeTests : EngineTest, IDisposable
         Assert.Equal(1f, PlayerPrefs.GetFloat("Best"), 3);
     }
 
-    // The modes' server paths in a running match that the start joins from the menu (notes-1 jobs 4, 7 to 9 and 12, notes-3 jobs 16 and 23).
+    // The modes' server paths in a running match that the start joins from the menu.
 
     [Fact]
     public void AnOnlineAltarSpendsSoulsOnRequestsToSummonABlessingCleanseACurseAndReviveATeammate()

@@ -24,7 +24,7 @@ using Object = UnityEngine.Object;
 /// <summary>The main menu, its popups and UI pieces, the store and cosmetics lookups, screen effects and the map.</summary>
 public class MenuTests : EngineTest
 {
-    // Main-menu presentation and patch-notes popup (notes-4 job 12, notes-3 job 34).
+    // Main-menu presentation and patch-notes popup.
 
     [Fact]
     public void PatchNotesOfANewPatchOpenOverTheMenuAfterItsIntroAndTheirButtonsWork()
@@ -187,7 +187,7 @@ public class MenuTests : EngineTest
         }
     }
 
-    // Menu intro, transitions and end-of-match screens (notes-1 job 27).
+    // Menu intro, transitions and end-of-match screens.
 
     [Fact]
     public void IdleCameraFollowsTheMouseAndSpringsBack()
@@ -327,7 +327,7 @@ public class MenuTests : EngineTest
         Assert.True(word > 3f * rise, "word " + word);
     }
 
-    // Equipables, featured store, coin packs (notes-1 job 19, notes-4 job 6).
+    // Equipables, featured store, coin packs.
 
     [Fact]
     public void EquipableDatabaseFindsItemsByIdAndType()
@@ -405,7 +405,7 @@ public class MenuTests : EngineTest
         Assert.False(icon.otherIcon.enabled);
     }
 
-    // Catchphrase voices (notes-1 job 21).
+    // Catchphrase voices.
 
     [Fact]
     public void CatchphraseStringIsParsedIntoWordsVoiceAndPitch()
@@ -451,7 +451,7 @@ public class MenuTests : EngineTest
         Assert.Equal(new[] { "Bob", "Ryan" }, dropdown.options.Select(o => o.text));
     }
 
-    // Battle-pass pieces (notes-1 job 17).
+    // Battle-pass pieces.
 
     [Fact]
     public void BattlepassLevelCellShowsLevelReachAndProgress()
@@ -566,7 +566,7 @@ public class MenuTests : EngineTest
         Assert.False(stats.HasPass("Season2"));
     }
 
-    // Store rows and previews (notes-5 job 28), gear and leaderboard rows.
+    // Store rows and previews, gear and leaderboard rows.
 
     [Fact]
     public void StorePopupRowShowsItsItemThenLoadingThenBought()
@@ -669,7 +669,7 @@ public class MenuTests : EngineTest
         Assert.All(new[] { theirs.placementText, theirs.nameText, theirs.valueText }, t => Assert.NotEqual(Color.magenta, t.color));
     }
 
-    // Leaving and HUD labels (notes-5 job 33).
+    // Leaving and HUD labels.
 
     [Fact]
     public void QuitButtonEndsTheGame()
@@ -697,7 +697,7 @@ public class MenuTests : EngineTest
         Assert.Equal("Slam", PlayedState(animator));
     }
 
-    // Camera shake and screen effects (notes-5 job 17).
+    // Camera shake and screen effects.
 
     [Fact]
     public void WobbleShakeFallsOffWithDistanceAndSettlesBack()
@@ -744,7 +744,7 @@ public class MenuTests : EngineTest
         Assert.Equal(new[] { "start1", "end1" }, calls);
     }
 
-    // Server debug camera (notes-5 job 32) and the map view (notes-4 job 25).
+    // Server debug camera and the map view.
 
     [Fact]
     public void ServerCameraPansFasterWhenZoomedOutOrSprintingAndZoomsWithKeys()
@@ -832,7 +832,7 @@ public class MenuTests : EngineTest
         Assert.Equal(20f, map.localScale.x, 1);
     }
 
-    // The message box, menu doors, gravestone and options (notes-1 job 2, notes-4 jobs 12, 13, 14).
+    // The message box, menu doors, gravestone and options.
 
     [Fact]
     public void MessageBoxShowsQueuedMessagesOneAtATimeAndRunsEachCloseAction()
@@ -930,7 +930,7 @@ public class MenuTests : EngineTest
         ProgramTests.LeaveRun();
     }
 
-    // The Steam party: invites both ways, the party's slots with name, ready and outfit, a member's start request, leaving (notes-2 job 27, notes-4 job 28).
+    // The Steam party: invites both ways, the party's slots with name, ready and outfit, a member's start request, leaving.
 
     [Fact]
     public void AFriendsInviteAndTheirJoinFillAPartySlotWithNameReadyAndOutfitAndTheirStartRequestFindsTheMatch()
@@ -979,7 +979,7 @@ public class MenuTests : EngineTest
         ProgramTests.LeaveRun();
     }
 
-    // In-match menus, leaving and the result screen (notes-2 job 24, notes-4 job 11).
+    // In-match menus, leaving and the result screen.
 
     [Fact]
     public void EscapeInAMatchOpensTheEscapeMenuWithWobblingButtonsAndClosesIt()
@@ -1079,7 +1079,7 @@ public class MenuTests : EngineTest
         Assert.Equal(Color.red, markers[1].GetComponentInChildren<Image>().color);
     }
 
-    // The HUD (notes-2 jobs 14, 16, 17; notes-4 job 16).
+    // The HUD.
 
     [Fact]
     public void HudFollowsTheLocalPlayersHealthAndDrawsOneEntryPerFilledWeaponSlot()
@@ -1257,7 +1257,7 @@ public class MenuTests : EngineTest
         ProgramTests.LeaveRun();
     }
 
-    // Chat and the talking rock (notes-5 job 11).
+    // Chat and the talking rock.
 
     [Fact]
     public void ChatOpensOnReturnAndSendsTheTextWithoutTagsToTheHeadPopup()
@@ -1333,7 +1333,7 @@ public class MenuTests : EngineTest
         return popup;
     }
 
-    // The map, markers, pings and the compass bar (notes-2 job 23, notes-4 job 25).
+    // The map, markers, pings and the compass bar.
 
     [Fact]
     public void MapClickPlacesAMarkerOnTheMapAndCompassAndALookedAtPingExpires()

@@ -54,7 +54,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Dispose();
     }
 
-    // Sign in (notes-4 job 1).
+    // Sign in.
 
     [Fact]
     public void SignInFromTheStartLoadsProfileTitleDataAndBattlepass()
@@ -72,7 +72,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
         ProgramTests.LeaveRun();
     }
 
-    // Dress the character (notes-4 job 2).
+    // Dress the character.
 
     [Fact]
     public void PickedGearAndColourDressTheCharacterAreSavedAndWornOnTheNextStart()
@@ -128,7 +128,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Assert.Equal(new[] { -1, -1 }, PlayFabManager.ConvertFromDripString(null).Take(2));
     }
 
-    // Equip a parrot or a music kit (notes-4 job 3).
+    // Equip a parrot or a music kit.
 
     [Fact]
     public void ChosenParrotAndMusicKitShowInTheirSlotsAndAreSavedOnClose()
@@ -154,7 +154,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Assert.Equal("MUSIC_STANDARD", ServiceData(PlayfabKeys.EQUIPED_MUSIC_KEY));
     }
 
-    // Edit and preview the catchphrase (notes-1 job 21).
+    // Edit and preview the catchphrase.
 
     [Fact]
     public void CatchphraseWordsVoiceAndPitchArePreviewedAndSaved()
@@ -191,7 +191,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Assert.Equal("Bob-Verb-ALIVE", voice.clip.name);
     }
 
-    // The store: shops, previews, buying, coin packs (notes-4 jobs 4 to 6, notes-3 job 29).
+    // The store: shops, previews, buying, coin packs.
 
     [Fact]
     public void StoreShowsShopsWithPreviewsAndABuyAnswersUnpaid()
@@ -276,7 +276,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Assert.Equal(new[] { "SUCCESSFULLY PURCHASED" }, popup.GetComponentsInChildren<StorePopupItem>().Select(r => r.nameText.text));
     }
 
-    // The battle pass: view, preview, progress and level-up, premium purchase (notes-4 jobs 7 and 8, notes-1 job 17).
+    // The battle pass: view, preview, progress and level-up, premium purchase.
 
     [Fact]
     public void BattlepassShowsTrackPreviewsAndLevelUpRewardsWhilePremiumStaysUnpaid()
@@ -358,7 +358,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Assert.Empty(popup.GetComponentsInChildren<RecievedItemUI>());
     }
 
-    // Leaderboards (notes-4 job 9).
+    // Leaderboards.
 
     [Fact]
     public void LeaderboardsRankEachStatisticAndCircleAndTintTheLocalPlayer()
@@ -380,7 +380,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Assert.False(board.transform.Find("Level").gameObject.activeSelf);
     }
 
-    // The stock market (notes-3 job 32).
+    // The stock market.
 
     [Fact]
     public void OwnedStocksAreListedAndTheStockPageSellsButCannotBuyUnpaid()
@@ -411,7 +411,7 @@ public class OnlineServicesTests : EngineTest, IDisposable
         Assert.Equal(new[] { true, false, false, false, false }, navigation.pages.Select(p => p.activeSelf));
     }
 
-    // Report a player (notes-2 job 30, notes-4 job 10).
+    // Report a player.
 
     [Fact]
     public void AKillFromTheLastMatchIsReportedFromTheResultScreenWithTypeAndComment()

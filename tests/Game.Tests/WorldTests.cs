@@ -22,7 +22,7 @@ public class WorldTests : EngineTest
         Landfall.Network.PhotonServerConnector.SetNetworkMatch(false);
     }
 
-    // Level designer: fix terrain and place buildings/vegetation (notes-5 job 22).
+    // Level designer: fix terrain and place buildings/vegetation.
 
     [Fact]
     public void FixGrassRewritesEveryDetailPrototypeAndTheWindOfEachTerrain()
@@ -324,7 +324,7 @@ public class WorldTests : EngineTest
         Assert.Equal(2f, Value("_YOffset"));
     }
 
-    // Build physics roads from road points (notes-5 job 24).
+    // Build physics roads from road points.
 
     [Fact]
     public void RoadCreatorChainsJointedBallsEveryThirtyUnitsBetweenConnectedPoints()
@@ -416,7 +416,7 @@ public class WorldTests : EngineTest
         Assert.Null(RaycastFunctions.CheckForGround(new Vector3(50, 40, 0)).transform);
     }
 
-    // Load the world and its water data (notes-4 job 29); water level (notes-5 job 21).
+    // Load the world and its water data; water level.
 
     [Fact]
     public void WaterHeightFollowsTheOceanUntilATemporaryWaterOverridesIt()
@@ -592,7 +592,7 @@ public class WorldTests : EngineTest
         Assert.Equal(chains[1], GetField<List<Vector3>>(shortRoad.road, "m_markers"));
     }
 
-    // Stream world chunks by player distance (notes-1 job 23), streaming profiles (notes-5 job 20).
+    // Stream world chunks by player distance, streaming profiles.
 
     [Fact]
     public void ChunkingSystemHidesEveryChunkOnAwakeAndMapsPositionsToChunks()
@@ -712,7 +712,7 @@ public class WorldTests : EngineTest
         Assert.Equal(5, buildings.sceneLoadWaitFrames);
     }
 
-    // Place and ground level objects in the editor (notes-1 job 24), haze contexts (notes-1 job 22).
+    // Place and ground level objects in the editor, haze contexts.
 
     [Fact]
     public void CompoundPlacerSnapsChildrenAboveTheGroundThenTiltsThemToTheSlope()
@@ -764,7 +764,7 @@ public class WorldTests : EngineTest
         Assert.Same(day, view.ContextAsset);
     }
 
-    // Icons and impostor views (notes-5 job 23); the impostor package's TGA encoder and triangulator.
+    // Icons and impostor views; the impostor package's TGA encoder and triangulator.
 
     [Fact]
     public void ThrowableIconGeneratorPhotographsEveryParrotOneAtATime()
@@ -878,7 +878,7 @@ public class WorldTests : EngineTest
         Assert.Equal(-1f, squareAreas.Sum(), 4);
     }
 
-    // Stream the world around the viewer: chunk grids, far LODs and the streamers (issue 14).
+    // Stream the world around the viewer: chunk grids, far LODs and the streamers.
 
     [Fact]
     public void StreamingShowsTheChunksAroundTheViewerAndTheFarLodsElsewhere()
@@ -988,7 +988,7 @@ public class WorldTests : EngineTest
         Assert.True(gravity.enabled);
     }
 
-    // The ring: its shrinking, the wall, damage outside it and its visuals (issue 14).
+    // The ring: its shrinking, the wall, damage outside it and its visuals.
 
     [Fact]
     public void RingMovesTheBlueCircleOntoTheWhiteOneOverTheStagesTime()
@@ -1174,7 +1174,7 @@ public class WorldTests : EngineTest
         Assert.Equal(new[] { skin, glass }, first.m_head.GetComponent<MeshRenderer>().sharedMaterials);
     }
 
-    // Day and night and the atmosphere (issue 14).
+    // Day and night and the atmosphere.
 
     [Fact]
     public void DayAndNightBlendsLightSkyAndHazeBetweenTheKeyframesAroundTheServersTime()
@@ -1232,7 +1232,7 @@ public class WorldTests : EngineTest
         Assert.NotEqual(fixedStart.timeOfDay, randomStart.timeOfDay);
     }
 
-    // The ocean: water height around the player and the shore data (issue 14).
+    // The ocean: water height around the player and the shore data.
 
     [Fact]
     public void DepthCacheFollowsThePlayerOnlyOnceTheyHaveDriftedAway()
@@ -1283,7 +1283,7 @@ public class WorldTests : EngineTest
         ProgramTests.LeaveRun();
     }
 
-    // World interactables: elevators, falling trees and their sync (issue 14).
+    // World interactables: elevators, falling trees and their sync.
 
     [Fact]
     public void ElevatorClosesCarriesThePlayersInsideToTheCalledFloorAndOpensThere()
