@@ -192,8 +192,7 @@ namespace Landfall.Network
         {
             // Encoding.Unicode is UTF-16 at two bytes per character. A 5-character text gives 10
             // bytes and a 12-byte buffer: the player index, one length byte, then the text bytes.
-            if (text.Length > byte.MaxValue / 2)
-                text = text.Substring(0, char.IsHighSurrogate(text[byte.MaxValue / 2 - 1]) ? byte.MaxValue / 2 - 1 : byte.MaxValue / 2);
+            text = CutToOneByteLength(text);
             byte[] enc = Encoding.Unicode.GetBytes(text);
 
             byte[] data = new byte[2 + enc.Length];

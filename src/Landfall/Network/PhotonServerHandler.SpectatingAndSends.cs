@@ -653,13 +653,23 @@ namespace Landfall.Network
             SendMessageToServer(Client.RpcSendMessageToOthers, parameters, true);
         }
 
+        /// <summary>
+        /// Cuts a text to the 127 UTF-16 characters that a one-byte length prefix can count,
+        /// without splitting a surrogate pair.
+        /// </summary>
+        private static string CutToOneByteLength(string text)
+        {
+            if (text.Length > byte.MaxValue / 2)
+                text = text.Substring(0, char.IsHighSurrogate(text[byte.MaxValue / 2 - 1]) ? byte.MaxValue / 2 - 1 : byte.MaxValue / 2);
+            return text;
+        }
+
         public void SendChatMessage(string text)
         {
 
             // UTF-16, two bytes per char for most text. The length is sent as a single byte, so
             // texts are cut to 127 characters.
-            if (text.Length > byte.MaxValue / 2)
-                text = text.Substring(0, char.IsHighSurrogate(text[byte.MaxValue / 2 - 1]) ? byte.MaxValue / 2 - 1 : byte.MaxValue / 2);
+            text = CutToOneByteLength(text);
             byte[] textBytes = System.Text.Encoding.Unicode.GetBytes(text);
             //write data as bytes
             byte[] data = new byte[2 + textBytes.Length];
