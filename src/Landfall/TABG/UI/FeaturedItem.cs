@@ -93,12 +93,7 @@ namespace Landfall.TABG.UI {
             }
 
             //UI setup
-            if (item == null) {
-                gameObject.SetActive(false);
-                return;
-            } else {
-                gameObject.SetActive(true);
-            }
+            gameObject.SetActive(true);
 
             m_itemDisplayNameText.text = item.DisplayName;
             this.itemID = item.ItemId;            
