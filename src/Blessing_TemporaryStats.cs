@@ -19,13 +19,13 @@ public class Blessing_TemporaryStats : MonoBehaviour
 
 	public void AddStats()
 	{
-		if (player)
+		if (player && !statsAreOn)
 		{
 			player.ChangeStats(tmpStats, add: true);
 		}
 		statsAreOn = true;
-		// Restarts the timer on every call; stats are added again each time, so repeated calls
-		// stack the mods while only one removal runs at expiry.
+		// Restarts the timer on every call; a call while the stats are on adds nothing more, so
+		// the one removal at expiry takes them all back.
 		counter = duration;
 	}
 

@@ -141,6 +141,14 @@ public class BossControllerActionPhase : MonoBehaviour
 
 	private void CompletePhase()
 	{
+		// The action still running is ended too, so it does not carry into the next phase.
+		for (int i = 0; i < actions.Length; i++)
+		{
+			if (actions[i].isActive)
+			{
+				actions[i].EndAction();
+			}
+		}
 		StopAllCoroutines();
 	}
 }

@@ -30,10 +30,8 @@ public class FlexibleGridLayout : LayoutGroup
         float parentWidth = rectTransform.rect.width;
         float parentHeight = rectTransform.rect.height;
 
-        // Width divides by the serialized columns field, not the computed count; columns of 0
-        // gives an infinite width.
-        float cellWidth = (parentWidth / (float)columns) - (spacing.x / (float)columns) * 2 // Subtract spacing while calculating
-            - ((float)padding.right / (float)columns) - ((float)padding.left / (float)columns); // Subtract horizontal padding
+        float cellWidth = (parentWidth / (float)columnCount) - (spacing.x / (float)columnCount) * 2 // Subtract spacing while calculating
+            - ((float)padding.right / (float)columnCount) - ((float)padding.left / (float)columnCount); // Subtract horizontal padding
         // Example: height 300, 3 rows, spacing 10, no padding gives 100 - 6.67 = 93.33 per cell.
         float cellHeight = (parentHeight / (float)rowCount) - (spacing.y / (float)rowCount) * 2 // Subtract spacing while calculating
             - ((float)padding.top / (float)rowCount) - ((float)padding.bottom / (float)rowCount); // Subtract vertical padding

@@ -253,8 +253,8 @@ public class Inventory
                 list.Add(this.Slot02.WeaponInSlot);
             }
 
-            this.Slot01.EquipWeapon(null);
             this.Slot02.EquipWeapon(null);
+            this.Slot01.EquipWeapon(null);
             return list.ToArray();
         }
 
@@ -310,8 +310,8 @@ public class Inventory
         /// <summary>
         /// A one-handed weapon in a two-weapon slot fills Slot01 first. Next to a one-handed Slot01
         /// it goes into Slot02 and drops any weapon already there, and next to a two-handed Slot01
-        /// it drops and replaces it. Any other weapon, or null, drops Slot01's weapon and takes
-        /// Slot01 alone.
+        /// it drops and replaces it. Any other weapon, or null, drops the weapons in both halves and
+        /// takes Slot01 alone.
         /// </summary>
         public void EquipWeapon(Pickup p)
         {
@@ -344,6 +344,11 @@ public class Inventory
                 if (this.Slot01.WeaponInSlot != null)
                 {
                     inventory.DropItem(new Stack(this.Slot01.WeaponInSlot, 1));
+                }
+
+                if (this.Slot02.WeaponInSlot != null)
+                {
+                    inventory.DropItem(new Stack(this.Slot02.WeaponInSlot, 1));
                 }
 
                 // Slot02 is cleared before Slot01 is assigned. Clearing Slot01 while Slot02 still

@@ -60,9 +60,9 @@ namespace AmplifyImpostors
 						for (var i = 0; i < pixels.Length; ++i)
 						{
 							var data = pixels[i];
-							tgaFile.Write(data.r);
-							tgaFile.Write(data.g);
 							tgaFile.Write(data.b);
+							tgaFile.Write(data.g);
+							tgaFile.Write(data.r);
 
 							if (pixelSize == 4)
 								tgaFile.Write(data.a);
@@ -120,9 +120,9 @@ namespace AmplifyImpostors
 								// Writing Packet as RLE (Run-length encoding)
 								tgaFile.Write((byte) (packetSize - 1 | 0x80)); // [ 0x80 = 128
 
-								tgaFile.Write(firstPixel.r);
-								tgaFile.Write(firstPixel.g);
 								tgaFile.Write(firstPixel.b);
+								tgaFile.Write(firstPixel.g);
+								tgaFile.Write(firstPixel.r);
 
 								if (pixelSize == 4)
 									tgaFile.Write(firstPixel.a);
@@ -137,9 +137,9 @@ namespace AmplifyImpostors
 								for (var p = i; p < count; ++p)
 								{
 									var data = pixels[p];
-									tgaFile.Write(data.r);
-									tgaFile.Write(data.g);
 									tgaFile.Write(data.b);
+									tgaFile.Write(data.g);
+									tgaFile.Write(data.r);
 
 									if (pixelSize == 4)
 										tgaFile.Write(data.a);

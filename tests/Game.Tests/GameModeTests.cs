@@ -176,6 +176,7 @@ public class GameModeTests : EngineTest, IDisposable
         GM_UI_TogglerObject custom = MakeToggled("Scoreboard", GM_UI_TogglerObject.DisableType.Custom, "Rounds");
         int customOff = 0;
         custom.turnOffEvent = Event(() => customOff++);
+        MakeToggled("Killfeed", GM_UI_TogglerObject.DisableType.Custom, "Timer").turnOffEvent = Event(() => customOff++);
 
         Frames(1);
 
@@ -403,6 +404,7 @@ public class GameModeTests : EngineTest, IDisposable
         Frames(30);
         Assert.Equal(0.8f, halo.discs[0].Radius);
 
+        me.GetComponentInChildren<Blessing_TemporaryStats>().AddStats();
         me.GetComponentInChildren<Blessing_TemporaryStats>().AddStats();
         Assert.Equal(1.5f, me.stats.speedMultiplier);
         Assert.Equal(3f, me.stats.Health());
@@ -660,6 +662,10 @@ public class GameModeTests : EngineTest, IDisposable
         int afterHit = roars;
         Frames(10);
         Assert.Equal(afterHit, roars);
+        roar.completionType = BossControllerAction_Combination.CompletionType.Time;
+        phase.StartCoroutine(phase.DoActions());
+        Frames(2);
+        Assert.False(roar.isActive);
 
         SpawnBossAds adds = Make<SpawnBossAds>();
         adds.bossController = controller;
@@ -759,6 +765,8 @@ public class GameModeTests : EngineTest, IDisposable
         me.m_inventory.PickupItem(souls);
         me.curseHandler.ApplyCurse(old, false, true);
         OtherPlayerJoins(6, local.GroupIndex, "Mate");
+        me.GetComponent<NetworkPlayer>().RequestSummonFriendsBackToLife();
+        Assert.Equal(5, me.m_inventory.GetCountOfSoulsInInventory());
         Dies(6);
         new GameObject("Altar", typeof(BoxCollider), typeof(Altar)).transform.position = me.GetComponentInChildren<Camera>().transform.TransformPoint(0f, 0f, 2f);
         Frames(2);

@@ -346,6 +346,8 @@ public class InventoryTests : EngineTest
         Assert.Equal(30, backpack[0].quantity);
         Assert.Same(bandage, backpack[1].itemPrefab);
         Assert.Null(backpack[5].itemPrefab);
+        Drag(slots[0], Screen().GrenadeSlots[0]);
+        Assert.Null(player.m_inventory.GrenadeSlots[0].Pickup);
         WeaponTests.Hover(slots[0]);
         WeaponTests.Run("wait 1");
         Assert.Equal("INVENTORY", Object.FindObjectOfType<InventoryTooltip>().m_headerText.text);
@@ -358,6 +360,8 @@ public class InventoryTests : EngineTest
         WeaponTests.LootPack((12, 1), (13, 1));
         Drag(Screen().WeaponSlot03, Screen().WeaponSlot01.transform.Find("subSlot01"));
         Assert.Equal(new[] { weapons[2], weapons[3] }, new[] { player.m_inventory.WeaponSlot01.Slot01, player.m_inventory.WeaponSlot01.Slot02 }.Select(w => w.WeaponInSlot));
+        WeaponTests.LootPack((11, 1));
+        Assert.Equal(13, System.BitConverter.ToInt32(WeaponTests.Sent((byte)TABGPhoton.Common.TABG_SubOpCodes.RequestDrop, 17), 1));
         ProgramTests.LeaveRun();
     }
 

@@ -238,7 +238,6 @@ public class MenuTests : EngineTest
         GameObject gridObject = new GameObject("Grid", typeof(RectTransform));
         ((RectTransform)gridObject.transform).sizeDelta = new Vector2(300f, 300f);
         FlexibleGridLayout grid = gridObject.AddComponent<FlexibleGridLayout>();
-        grid.columns = 3;
         grid.spacing = new Vector2(10f, 10f);
         RectTransform[] cells = Enumerable.Range(0, 5).Select(i => (RectTransform)new GameObject("Cell" + i, typeof(RectTransform)).transform).ToArray();
         foreach (RectTransform cell in cells)

@@ -839,10 +839,10 @@ public class NetworkTests : EngineTest
         w.Write("Body");
     }
 
-    private static int CarPoseUpdates()
+    private static int Updates(RpcCode code)
     {
         return PhotonServerStandIn.CustomOperations.Count(o => o.Code == (byte)OperationCode.RpcSendMessageToOthers
-            && (byte)o.Parameters[(byte)ServerParameter.SubOperationCode] == (byte)RpcCode.ReceiveCarUpdateTemp);
+            && (byte)o.Parameters[(byte)ServerParameter.SubOperationCode] == (byte)code);
     }
 
     [Fact]
@@ -903,6 +903,9 @@ public class NetworkTests : EngineTest
         Assert.False(car.isFrozen);
         Assert.False(car.mainRig.isKinematic);
         Assert.True(local.PlayerObject.GetComponent<Sitting>().isSeated);
+        int looks = Updates(RpcCode.RequestPassiveUpdate);
+        Frames(50);
+        Assert.InRange(Updates(RpcCode.RequestPassiveUpdate) - looks, 8, 10);
 
         ServerSends(EventCode.SEAT_ACCEPTED, w =>
         {
@@ -913,13 +916,13 @@ public class NetworkTests : EngineTest
         });
         Assert.Null(local.CurrentCar);
         Assert.False(local.PlayerObject.GetComponent<Sitting>().isSeated);
-        int sent = CarPoseUpdates();
+        int sent = Updates(RpcCode.ReceiveCarUpdateTemp);
         Frames(50);
-        Assert.InRange(CarPoseUpdates() - sent, 8, 10);
+        Assert.InRange(Updates(RpcCode.ReceiveCarUpdateTemp) - sent, 8, 10);
         Frames(200);
-        sent = CarPoseUpdates();
+        sent = Updates(RpcCode.ReceiveCarUpdateTemp);
         Frames(50);
-        Assert.Equal(sent, CarPoseUpdates());
+        Assert.Equal(sent, Updates(RpcCode.ReceiveCarUpdateTemp));
         Assert.True(car.mainRig.isKinematic);
 
         TABGPlayerClient driver = OtherPlayerJoins(6, local.GroupIndex, "Driver");

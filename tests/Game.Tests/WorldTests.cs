@@ -811,7 +811,7 @@ public class WorldTests : EngineTest
     }
 
     [Fact]
-    public void EncodeToTgaRunsNeverCrossARowAndRawPacketsCarryTheirPixels()
+    public void EncodeToTgaRunsNeverCrossARowAndRawPacketsCarryTheirPixelsBlueFirst()
     {
         Camera camera = Make<Camera>();
         RenderTexture target = new RenderTexture(4, 2, 0);
@@ -821,10 +821,10 @@ public class WorldTests : EngineTest
         Texture2D Paint(TextureFormat format)
         {
             Texture2D texture = new Texture2D(4, 2, format, false);
-            camera.backgroundColor = Color.white;
+            camera.backgroundColor = Color.red;
             camera.Render();
             texture.ReadPixels(new Rect(0, 0, 4, 2), 0, 0);
-            camera.backgroundColor = Color.green;
+            camera.backgroundColor = Color.white;
             camera.Render();
             texture.ReadPixels(new Rect(0, 0, 1, 1), 0, 0);
             return texture;
@@ -835,11 +835,11 @@ public class WorldTests : EngineTest
         Assert.Equal(4, rle[12]);
         Assert.Equal(2, rle[14]);
         Assert.Equal(32, rle[16]);
-        byte[] green = { 0, 255, 0, 255 };
+        byte[] red = { 0, 0, 255, 255 };
         byte[] white = { 255, 255, 255, 255 };
-        byte[] packets = new byte[] { 0x01 }.Concat(green).Concat(white)
-            .Concat(new byte[] { 0x81 }).Concat(white)
-            .Concat(new byte[] { 0x83 }).Concat(white).ToArray();
+        byte[] packets = new byte[] { 0x01 }.Concat(white).Concat(red)
+            .Concat(new byte[] { 0x81 }).Concat(red)
+            .Concat(new byte[] { 0x83 }).Concat(red).ToArray();
         Assert.Equal(packets, rle.Skip(18).Take(packets.Length));
         Assert.Equal(18 + packets.Length + 8 + 18, rle.Length);
         Assert.Equal((byte)'T', rle[18 + packets.Length + 8]);
@@ -848,7 +848,7 @@ public class WorldTests : EngineTest
         Assert.Equal(2, raw[2]);
         Assert.Equal(24, raw[16]);
         Assert.Equal(18 + 8 * 3 + 8 + 18, raw.Length);
-        Assert.Equal(new byte[] { 0, 255, 0, 255, 255, 255 }, raw.Skip(18).Take(6));
+        Assert.Equal(new byte[] { 255, 255, 255, 0, 0, 255 }, raw.Skip(18).Take(6));
     }
 
     [Fact]

@@ -767,6 +767,8 @@ namespace Landfall.Network
 
                 HandleShooting();
 
+                ResetCounter();
+
                 return;
             }
 

@@ -345,16 +345,15 @@ namespace Landfall.Network
 
         public void ClientRequestRespawnTeamMate(TABGPlayerClient deadTeamMate = null, int cost = 1)
         {
-            // The soul is checked and removed from the inventory before the teammate check, so a
-            // call that then returns for lack of dead teammates still consumes the soul.
-            if (!CheckIfHasSoul(cost))
-            {
-                return;
-            }
-
+            // The teammate check comes first, so a call with no dead teammates keeps its soul.
             if (!HasDeadTeamMates())
             {
                 Debug.LogError("Cant find dead teammate with group Index: ");
+                return;
+            }
+
+            if (!CheckIfHasSoul(cost))
+            {
                 return;
             }
 

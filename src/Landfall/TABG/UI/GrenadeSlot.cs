@@ -52,8 +52,7 @@ namespace Landfall.TABG.UI
 
         public override bool CanPlace(Pickup p)
         {
-            // Only weapons are refused; every other pickup type may go into a grenade slot.
-            return (p.weaponType == Pickup.WeaponType.Weapon) ? false : true;
+            return p.weaponType == Pickup.WeaponType.Grenade;
         }
 
         public override Pickup GetItemInSlot()
