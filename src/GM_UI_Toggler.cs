@@ -14,7 +14,8 @@ public class GM_UI_Toggler : MonoBehaviour
     }
 
     /// <summary>
-    /// Any single shared key is enough to deactivate the checked object.
+    /// Any single shared key is enough to turn the checked object off: a Custom object runs its
+    /// own turn-off event once, any other is deactivated.
     /// </summary>
     public void CheckMe(GM_UI_TogglerObject checkedObject)
     {
@@ -24,7 +25,15 @@ public class GM_UI_Toggler : MonoBehaviour
             {
                 if (KeysToDisable[i] == checkedObject.keys[j])
                 {
-                    checkedObject.gameObject.SetActive(false);
+                    if (checkedObject.disableType == GM_UI_TogglerObject.DisableType.Custom)
+                    {
+                        checkedObject.turnOffEvent.Invoke();
+                    }
+                    else
+                    {
+                        checkedObject.gameObject.SetActive(false);
+                    }
+                    return;
                 }
             }
         }

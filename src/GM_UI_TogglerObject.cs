@@ -19,14 +19,7 @@ public class GM_UI_TogglerObject : MonoBehaviour
         // Without a toggler in the scene nothing happens.
         if (GM_UI_Toggler.instance)
         {
-            // Custom objects that share a disabled key run their own turn-off event instead of
-            // being hidden.
-            if (disableType == DisableType.Custom && System.Array.Exists(keys, key => System.Array.IndexOf(GM_UI_Toggler.instance.KeysToDisable, key) >= 0))
-            {
-                turnOffEvent.Invoke();
-            }
-            else
-                GM_UI_Toggler.instance.CheckMe(this);
+            GM_UI_Toggler.instance.CheckMe(this);
         }
     }
 }
